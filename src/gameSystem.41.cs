@@ -1,0 +1,1341 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+
+public partial class gameSystem
+{
+	private SHARED_DATA shared_data;					// 共有変数用
+	
+	/// <summary>
+	/// Per character: x, y of the first face overlay, then x, y of the second.
+	/// </summary>
+	private short[][] face_pos_tbl = { new short[]{ 47, -10, 47, -10 }, 
+										new short[]{ 35, -27, 40, -6 }, 
+										new short[]{ 32, 5, 45, -32 }, 
+										new short[]{ 32, -10, 44, -20 }, 
+										new short[]{ 35, -21, 46, -15 } };
+										
+	private short[] face_ptn_ofs_tbl = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 0, 28, 29,
+											30, 31, 32, 33, 34, 35, 36, 37, 38, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56 };
+
+	private int[] stat_bup_start_tbl = { 985, 1038, 1091, 1144, 1197 };
+	private int[] stat_hyoujyou_start_tbl = { 0, 1250, 1305, 1360, 1455 };
+	private int[,] stat_hyoujyou_ofs_tbl;
+
+	private int[] col_tbl = { 14, -1, 6, 3 };
+	private short[][][] gatya_rare_tbl = { null, null, null, new short[][]
+									   {new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1, 1, 1, 2, 61, 10, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1, 1, 1, 61, 1, 10, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
+										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1}} };
+	/// <summary>
+	/// Indexed [mode][0][row]. get_have_equ_max reads a row only when gatya_rare_tbl[3][mode] has a
+	/// positive weight at the same index.
+	/// </summary>
+	private short[][][][] gatya_item_tbl = new short[][][][]
+									   {new short[][][]{new short[][]{
+										new short[]{8145, 8206, 8266}, new short[]{8147, 8207, 8268},
+										new short[]{8205}, new short[]{8265},
+										new short[]{8265}, new short[]{8205},
+										new short[]{8146, 8208, 8267}, new short[]{8148, 8209, 8269},
+										new short[]{401, 402, 403, 404}, new short[]{4351, 4302, 4361, 4312, 4371, 4322, 4381, 4332, 4391, 4342}, 
+										new short[]{405, 406, 407, 408}, new short[]{410, 411, 412, 413}, 
+										new short[]{414, 415, 416, 417}, new short[]{418, 419, 420, 421}, 
+										new short[]{422, 423, 424, 425}, new short[]{370, 371, 372, 373}, 
+										new short[]{366, 367, 368, 369}, new short[]{4146, 4158}, 
+										new short[]{4166, 4168}, new short[]{233 ,234}, 
+										new short[]{4376}}, 
+										new short[][]{new short[]{8112, 8220, 8269, 8326}},
+										new short[][]{new short[]{264, 265, 266, 267}, new short[]{242, 243, 244, 245, 314, 315, 316,
+										317, 322, 323, 324, 325}, new short[]{286, 287, 288, 289, 290, 291, 292, 293, 294, 295, 296}, 
+										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 296, 4273, 4274},
+										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 4273, 296},
+										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 4273, 291, 296}, 
+										new short[]{286, 287, 288, 289, 290, 296}, new short[]{242, 243, 244, 291, 322, 323}, 
+										new short[]{266, 296}, new short[]{244}, new short[]{284, 285}, new short[]{}, new short[]{},
+										new short[]{}, new short[]{2651, 2654, 2661, 2664, 2671, 2674, 2681, 2684, 2691, 2694}, new short[]{},
+										new short[]{4374}}},
+										
+										new short[][][]{new short[][]{
+										new short[]{8145, 8206, 8266}, new short[]{8147, 8207, 8268},
+										new short[]{8205}, new short[]{8265},
+										new short[]{8265}, new short[]{8205},
+										new short[]{8146, 8208, 8267}, new short[]{8148, 8209, 8269},
+										new short[]{401, 402, 403, 404}, new short[]{4351, 4302, 4361, 4312, 4371, 4322, 4381, 4332, 4391, 4342}, 
+										new short[]{405, 406, 407, 408}, new short[]{410, 411, 412, 413}, 
+										new short[]{414, 415, 416, 417}, new short[]{418, 419, 420, 421}, 
+										new short[]{422, 423, 424, 425}, new short[]{370, 371, 372, 373}, 
+										new short[]{366, 367, 368, 369}, new short[]{4146, 4158}, 
+										new short[]{4166, 4168}, new short[]{233, 234}, 
+										new short[]{4376}, new short[]{4600}, new short[]{4601}, new short[]{4602}, 
+										new short[]{4603}, new short[]{4604}, new short[]{4605}, new short[]{4606}, 
+										new short[]{4607}, new short[]{4608}, new short[]{4614}, new short[]{508}, 
+										new short[]{506}, new short[]{4182}, new short[]{4193, 4194}, new short[]{4147, 4149, 4151, 4153, 4148, 4150, 4152, 4154} },
+						
+										new short[][]{new short[]{8220, 8278, 8327, 8384}},
+										new short[][]{new short[]{264, 265, 266, 267}, new short[]{242, 243, 244, 245, 314, 315, 316,
+										317, 322, 323, 324, 325}, new short[]{286, 287, 288, 289, 290, 291, 292, 293, 294, 295, 296}, 
+										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 296, 4273, 4274},
+										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 4273, 296},
+										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 4273, 291, 296}, 
+										new short[]{286, 287, 288, 289, 290, 296}, new short[]{242, 243, 244, 291, 322, 323}, 
+										new short[]{266, 296}, new short[]{244}, new short[]{284, 285}, new short[]{}, new short[]{},
+										new short[]{}, new short[]{2651, 2654, 2661, 2664, 2671, 2674, 2681, 2684, 2691, 2694},
+										new short[]{4374}, new short[]{4614}, new short[]{508}, new short[]{506}}}};
+
+	/// <summary>
+	/// Each innermost array is a flat list of (item, count) pairs.
+	/// </summary>
+	private short[][][][] gatya_seed_item_tbl = new short[][][][]
+									   {new short[][][]{new short[][]{new short[]{1038},
+										new short[]{7141},
+										new short[]{1035, 1030, 8145, 8206, 8266, 8147, 8207, 8268, 8205, 1028, 1032},
+										new short[]{1034, 1029, 8265, 1027, 1031, 1028, 1032, 8205},
+										new short[]{8265, 1034, 1029, 8205, 1028, 1032},
+										new short[]{1035, 1030, 8205, 1027, 1031, 1028, 1032, 8145, 8206, 8266, 8147, 8207, 8268},
+										new short[]{1034, 1029, 1027, 1031, 8146, 8208, 8267, 8148, 8209, 8269},
+										new short[]{1035, 1030, 8205, 1028, 1032, 1034, 1029, 8265, 1027, 1031},
+										new short[]{1065, 1026, 1041, 4151, 4181, 4127, 4154, 1066, 1022, 1043, 4153, 4182, 4126, 4150, 401, 403},
+										new short[]{1064, 1025, 1042, 4152, 401, 404, 403},
+										new short[]{1062, 1023, 1040, 4148, 4184, 4128, 403, 401, 4147, 4179, 4125, 4149},
+										new short[]{1063, 1024, 1042, 4152, 401, 404, 403},
+										new short[]{1636, 1629, 414, 417, 418, 415, 1635, 1643, 1634, 1642, 416, 419, 420, 421, 1631, 1633, 1640, 1637, 1575, 1573, 1583, 1580, 1576, 1574, 1584, 1581, 1614, 1608, 1618, 1612, 1616, 1606, 1622, 1620, 1610, 1605, 1588, 1589, 1590, 1591, 1617, 1621, 1607, 1611, 1392, 1391, 1389, 1398, 1400, 1404, 1405, 1459, 1515, 2081, 2080, 2086, 2087, 75, 74, 80, 81, 1402, 1403, 1397, 1396, 1835, 1824, 1045, 1020, 1030, 1035, 1041, 1046, 1047, 1044, 1032, 1027, 1042, 1044, 1044, 1021, 4191, 369, 372},
+										new short[]{1639, 1629, 1632, 1640, 1638, 1590, 1591, 1582, 1626, 1628, 1630, 1614, 1622, 1620, 1608, 1612, 1616, 1610, 1606, 1605, 1588, 1589, 1617, 1621, 1607, 1611, 1389, 1398, 1400, 1404, 1405, 1393, 2080, 2086, 2087, 1402, 1403, 1396, 1397, 266, 1835, 1830, 1020, 1026, 1030, 1036, 1037, 1034, 1021, 1031, 1042, 1042, 1044, 1042, 4191, 372},
+										new short[]{1245, 1253, 1254, 1256, 1234, 1242, 1257, 1258, 1240, 1247, 1483, 1481, 1491, 1488, 1484, 1482, 1492, 1489, 1523, 1515, 1526, 1519, 1524, 1516, 1527, 1520, 1552, 1546, 1561, 1562, 1553, 1556, 1564, 1558, 1554, 1548, 1563, 1565, 1549, 1559, 1457, 1449, 1459, 1466, 1468, 1472, 1473, 1692, 1450, 2600, 2598, 2613, 2614, 2603, 2606, 2626, 2620, 2616, 2610, 2627, 2629, 2611, 2621, 2025, 2012, 2022, 2023, 2006, 2007, 2015, 2010, 2014, 2016, 2008, 2005, 2020, 2027, 2024, 2029, 2011, 2019, 2009, 1175, 1139, 1117, 1063, 1050, 1076, 1077, 1074, 1060, 1198, 1114, 1071, 1082, 1065, 1072, 1062, 1109, 1111, 1169, 1152, 1178, 1158, 1158, 1134, 4194, 426, 429, 432},
+										new short[]{1254, 1242, 1239, 1247, 1244, 1484, 1489, 1477, 1519, 1521, 1523, 1524, 1526, 1516, 1552, 1554, 1556, 1546, 1548, 1564, 1558, 1554, 1562, 1565, 1457, 1459, 1466, 1468, 2613, 2981, 2923, 2603, 2606, 2617, 2611, 2614, 1692, 1450, 2005, 2015, 2025, 2013, 2029, 2024, 2023, 2008, 2020, 2027, 2024, 2029, 1175, 1137, 1115, 1050, 1062, 1076, 1077, 1074, 1177, 1108, 1068, 1080, 1058, 1071, 1053, 1167, 1120, 1181, 1162, 1155, 1137, 4194, 432},
+										new short[]{1456, 1454, 1455, 1477, 1479, 1487, 1480, 1488, 1481, 1485, 1489, 1482, 1521, 1515, 1526, 1519, 1522, 1516, 1527, 1520, 1546, 1561, 1562, 1547, 1557, 1556, 1560, 1558, 1563, 1559, 1553, 1548, 1549, 1555, 1456, 1457, 1470, 1468, 1473, 1471, 1469, 1466, 1692, 1450, 2023, 2016, 2026, 2012, 2020, 2010, 2017, 2005, 2027, 2029, 2013, 2023, 2007, 2015, 2011, 2023, 2010, 2020, 2024, 2008, 1155, 1113, 1150, 1169, 1181, 1158, 1174, 1154, 1162, 1177, 1169, 1152, 1158, 4198, 432, 435, 429},
+										new short[]{1455, 1487, 1490, 1520, 1523, 1550, 1557, 1563, 4003, 1451, 1452, 1453, 1454, 1460, 1461, 1464, 1621, 1610, 1617, 1606, 1613, 1605, 1622, 1611, 1406, 1408, 1412, 1414, 1410, 1407, 1394, 1391, 703, 1692, 1450, 2787, 2785, 2803, 4208, 977, 778, 249, 507, 780, 776, 509, 1876, 1871, 647, 631, 962, 2122, 2123, 2123, 4235, 413, 4193, 1019, 1093, 1095, 1093, 1091, 1089, 1087, 1083, 1085, 1142, 1094, 1045, 1030, 1030, 4221, 1070, 4191, 366, 1050, 1079, 1067, 1069, 1056, 4188, 1041, 4210, 1020, 4188, 3133, 4204, 1560, 1141, 1147, 4217, 4215, 4219, 4188, 4188, 994, 4203, 3106, 1550, 1550, 1550, 1565, 1145, 1145, 4227, 1096, 1087, 1087, 3124, 575, 569, 2356, 2020, 2071, 4213, 4215, 4219, 738, 1090, 4219, 3124, 917, 591, 621, 3122, 4179, 4138, 3118, 1029, 1038, 4178, 4221, 432, 2559, 2559, 2559, 1096, 1038, 4184, 4177, 2082, 3122, 3122},
+										new short[]{3075, 3071, 499, 3080, 3084, 3118, 765, 560, 3123, 780, 3118, 3126, 1292, 1281, 3113, 3126, 958, 3127, 3122, 778, 3127, 3131, 3126, 3131, 3123, 777, 1907, 769, 776, 537, 1929, 537, 4003, 1451, 1452, 1453, 1454, 1460, 1461, 1464, 1642, 1640, 1646, 1644, 1655, 1656, 1651, 1621, 1610, 1617, 1606, 1613, 1605, 1622, 1611, 1406, 1408, 1412, 1414, 1410, 1407, 1394, 1391, 703, 1692, 1450, 2792, 2784, 2796, 507, 742, 796, 828, 823, 964, 4244, 576, 426, 4221, 1021, 3129, 264, 347, 537, 1352, 1911, 964, 994, 1041, 1038, 1042, 1038, 1026, 1033, 1035, 1039, 506, 509, 525, 526, 3130, 3117, 3126, 3130, 3080, 3113, 3126, 534, 3127, 3126, 1281, 1294, 1286, 538, 3127, 573, 3121, 555, 560, 3123, 1173, 1117, 1062, 1080, 1076, 1181, 1173, 1189, 1226, 1162, 1122, 1191, 945, 909, 917, 4194, 432, 3113, 708, 2561, 769, 1930, 1941, 3127, 1161, 763, 3120, 785, 3118, 761, 1169, 2145, 1071, 1179, 3124, 1881, 3117, 1879, 1881, 2561, 3130, 4199, 3118, 3118, 3130, 1640, 1646, 1644, 4180, 3111, 2501, 3126, 1305, 1286, 1012, 4238, 3113, 2529, 2529, 2559, 2561, 775, 513, 3127, 915, 1096, 1040, 1022, 2559, 3125, 965, 3123, 947, 4184, 3117, 1116, 1062, 1076, 1084, 1179, 1175, 1180, 1181, 1161, 1122, 1189, 899, 913, 913, 917, 1042, 1022, 3122},
+										new short[]{943, 900, 909, 939, 944, 2837, 1869, 1568, 2831, 1918, 2835, 1928, 1921, 939, 929, 903, 1916, 935, 2830, 1918, 2832, 1925, 1912, 932, 1917, 929, 1783, 1785, 1806, 1774, 1786, 1765, 3075, 3071, 499, 3080, 3084, 3118, 765, 560, 3123, 780, 3118, 3126, 1292, 1281, 3113, 3126, 958, 3127, 3122, 778, 3127, 3131, 3126, 3131, 3123, 777, 1907, 769, 776, 537, 1929, 537, 4003, 1451, 1452, 1453, 1454, 1460, 1461, 1464, 1647, 1655, 1653, 1632, 1640, 1638, 1627, 1621, 1610, 1617, 1606, 1613, 1605, 1622, 1611, 1406, 1408, 1412, 1414, 1410, 1407, 1394, 1391, 703, 1692, 1450, 2792, 2784, 2796, 507, 742, 796, 828, 823, 4244, 1938, 1938, 937, 926, 900, 1788, 1863, 1846, 1785, 1764, 1757, 1803, 1774, 2827, 901, 932, 1918, 264, 347, 964, 994, 994, 1041, 1038, 1041, 4184, 1938, 3073, 3077, 1587, 3084, 3127, 937, 926, 1926, 488, 551, 1782, 3122, 1783, 1758, 1787, 4381, 493, 3713, 551, 776, 553, 776, 555, 4211, 4217, 708, 1037, 783, 1028, 1855, 1845, 1876, 562, 1869, 1043, 2846, 2852, 3717, 1848, 1810, 1761, 1908, 1871, 2830, 897, 2562, 2562, 940, 961, 946, 933, 1944, 573, 1855, 1855, 1873, 1873},
+										new short[]{3520, 3518, 3530, 3147, 3514, 3520, 1341, 1312, 3521, 1874, 1874, 894, 2309, 884, 1308, 895, 2305, 893, 1871, 898, 1857, 565, 563, 1311, 2321, 758, 3518, 3521, 2301, 1872, 2302, 3160, 938, 2319, 755, 1848, 1342, 1289, 1843, 4238, 1002, 3301, 743, 2170, 2171, 1785, 897, 894, 1785, 2027, 3642, 757, 896, 900, 764, 781, 2641, 3122, 1044, 777, 2302, 3160, 915, 902, 896, 3120, 909, 3149, 2770, 768, 751, 898, 1103, 1085, 3150, 886, 1269, 909, 2680, 984, 4243, 990, 2625, 2170, 2171, 1285, 2173, 1285, 2320, 2770, 1840, 1916, 3309, 2969, 3141, 3155, 3147, 2050, 3151, 2050, 1308, 1284, 2109, 3139, 2103, 3152, 2763, 3163, 2777, 767, 755, 3308, 3105, 912, 578, 2800, 1179, 2763, 2763, 2773, 1874, 909, 915, 895, 4184, 897, 1873}}}};
+
+	/// <summary>
+	/// Colour code indexed by a weapon's slot count, 0-4 from get_wep_slot_num.
+	/// </summary>
+	private int[] col_idx_tbl = { 6, 3, 2, 1, 0, 22, 59, 536902, 0, 0 };
+	/// <summary>
+	/// Base attack indexed by item_no - 100.
+	/// </summary>
+	private short[] wep_str_tbl = {	5, 7, 11, 15, 30, 12, 16, 20, 25, 50, 18, 23, 28, 35, 70, 21, 27, 32, 40, 80, 26, 31, 38, 45, 90,
+										30, 35, 42, 50, 100, 34, 38, 45, 55, 110, 46, 55, 64, 75, 150, 144 };
+						
+	public static bool japan;
+	
+	// 防具/杖のテキスト
+	private static string[] item_nam_tbl;
+	private static string[] e_item_nam_tbl;
+	
+	// 特殊な顔の描画
+	private void menu_bup_draw_sub(GameLib app, int x, int y, int chr, int mode, int hyoujyou, int gray_flg, int ofs_w, int sin)
+	{
+		int hy1 = -1, hy2 = -1;
+		int scx, scy;
+		int col_par = 100;
+		int sin2;
+		int idx = 0;
+		int chip = stat_bup_start_tbl[chr];
+		int all_idx = app.all_idx[chip];
+
+		if(shared_data.all_img[all_idx] == -1)
+			return;
+
+		// gray_flg 0 draws at 100. 1 uses KEY_DIR_ANA_ALL. 2 uses icade_col_par_get(). 3 scales
+		// that result by KEY_DIR_ANA_ALL / 100.
+		if(gray_flg == 1)
+		{
+			col_par = KEY_DIR_ANA_ALL;
+		}
+		else if(gray_flg >= 2)
+		{
+			col_par = icade_col_par_get();
+
+			if(gray_flg == 3)
+				col_par = col_par * KEY_DIR_ANA_ALL / 100;
+		}
+		
+		if(mode == 6)
+			chip += KEY_DIR_SC_UP;
+		else if(mode == 5)
+			chip += KEY_DIR_SC_DN;
+		else if(mode == 8)
+			chip += 14;
+		else if(mode == 0)
+			chip += 8;
+		else if(mode == 2)
+			chip += 1;
+		else if(mode == 3)
+			chip += KEY_DIR_5;
+		else if(mode == 1)
+			chip += KEY_DIR_6;
+	
+		idx = chip * 4;
+		// The overlay origin is the body pattern's offset from all_ptn (4 entries per pattern),
+		// shifted by half of ofs_w to match the body's x offset.
+		scx = x - (app.all_ptn[idx] - ofs_w / 2);
+		scy = y - app.all_ptn[idx + 1];
+
+		draw_ptn_sub2(app, chip, x, y, 100, 100, 0, 100, col_par, ofs_w / -2, 0, ofs_w, 0, 0, 0);
+	
+		// 表情
+		if(hyoujyou != 0)
+		{
+			// Overlay 2 sits 8 patterns after overlay 1 in mode 0 and 7 after it in other modes.
+			hy1 = 0 + (hyoujyou -1);
+			if(mode == 0)
+			{
+				hy2 = 8 + (hyoujyou -1);						// 表情２
+			} 
+			else 
+			{
+				hy2 = 7 + (hyoujyou -1);						// 表情２
+			}
+		}
+
+		if(chr > 0)
+		{
+			// sin -1 reads the character's value from scr_hensu, sin -2 forces 0, and any other
+			// value is used as given. Character 0 skips this.
+			if(sin == -1)
+				sin2 = app.scr_hensu[KEY_DIR_25 + chr - 1];
+			else if(sin == -2)
+				sin2 = 0;
+			else
+				sin2 = sin;
+
+			// At 85 or more, overlay 1 moves 4 patterns on, or becomes pattern 3 when there was
+			// none. For example, hyoujyou 2 with 90 gives pattern 5.
+			if(sin2 >= 85)
+			{
+				if(hy1 >= 0)
+				{
+					hy1 += 4;
+				}
+				else
+				{
+					hy1 = 3;
+				}
+			}
+		}
+
+		if(hy1 >= 0)
+		{
+			draw_ptn_sub2(app, stat_hyoujyou_start_tbl[chr] + hy1, scx + stat_hyoujyou_ofs_tbl[chr, 0], scy + stat_hyoujyou_ofs_tbl[chr, 1], 100, 100, 0, 100, col_par, 0, 0, 0, 0, 0, 0);
+		}
+		if(hy2 >= 0)
+		{
+			draw_ptn_sub2(app, stat_hyoujyou_start_tbl[chr] + hy2, scx + stat_hyoujyou_ofs_tbl[chr, 2], scy + stat_hyoujyou_ofs_tbl[chr, 3], 100, 100, 0, 100, col_par, 0, 0, 0, 0, 0, 0);
+		}
+	}
+	
+	// バストアップの描画
+	private void menu_bup_draw(GameLib app, int x, int y, int chr, int hyoujyou, int tere, int alpha)
+	{
+		int[] chip_tbl = { 985, 1038, 1091, 1144, 1197 };
+		// Maps hyoujyou 0-4 to the face index for each overlay. Index 4 shows the same faces as 1.
+		int[,] hyoujyou_tbl = { {0, 0}, {1, 1}, {2, 2}, {3, 3}, {1, 1} };
+
+		int hy1 = -1, hy2 = -1;
+
+		int chip = chip_tbl[chr];
+		int all_idx = app.all_idx[chip];
+
+		if(shared_data.all_img[all_idx] == -1)
+			return;
+
+		// ベースと表示位置調整
+		draw_ptn_sub2(app, chip + KEY_DIR_ANA_ALL4, x, y, 100, 100, 0, alpha, 100, 0, 0, 0, 0, 0, 0);
+		int idx = (chip + KEY_DIR_ANA_ALL4) * 4;
+		int ofs_x = app.all_ptn[idx];
+		int ofs_y = app.all_ptn[idx + 1];
+
+		// Moves x, y by the difference between the base pattern's origin and the chip's origin, so
+		// face_pos_tbl offsets line up with the base.
+		idx = chip_tbl[chr] * 4;
+		x -= ofs_x - app.all_ptn[idx];
+		y -= ofs_y - app.all_ptn[idx + 1];
+
+		if(tere != 0)
+		{
+			hy1 = chip + face_ptn_ofs_tbl[KEY_DIR_22 + hyoujyou_tbl[hyoujyou, 0]];
+		}
+		else 
+		{
+			// A face index of 0 means that overlay is not drawn. For example, hyoujyou 2 uses chip
+			// + face_ptn_ofs_tbl[1], which is chip + 2.
+			if(hyoujyou_tbl[hyoujyou, 0] > 0)
+				hy1 = chip + face_ptn_ofs_tbl[hyoujyou_tbl[hyoujyou, 0] - 1];
+		}
+
+		if(hyoujyou_tbl[hyoujyou, 1] > 0)
+			hy2 = chip + face_ptn_ofs_tbl[KEY_DIR_1 + (hyoujyou_tbl[hyoujyou, 1] - 1)];
+
+		// 表情
+		if(hy1 >= 0)
+		{
+			ofs_x = x + face_pos_tbl[chr][0];
+			ofs_y = y + face_pos_tbl[chr][1];
+			draw_ptn_sub2(app, hy1, ofs_x, ofs_y, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
+		}
+		if(hy2 >= 0)
+		{
+			ofs_x = x + face_pos_tbl[chr][2];
+			ofs_y = y + face_pos_tbl[chr][3];
+			draw_ptn_sub2(app, hy2, ofs_x, ofs_y, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
+		}
+	}
+
+	// 種一覧から所持数が上限を超える種
+	// 種扱いの属性玉もここで判別してやる
+	private int get_have_seed_max(GameLib app, int mode, int play_num)
+	{
+		int i, j, k, ret = 0;
+		int cnt2, num = 0;
+		int[,] data = new int[KEY_DIR_ANA_ALL, 2];
+
+		for(i = 0; i < data.GetLength(0); i++)
+		{
+			data[i, 0] = -1;
+			data[i, 1] = 0;
+		}
+
+		// 重複を無くしたテーブルを作る
+		for(k = 0; k < gatya_seed_item_tbl[mode].Length; k++)
+		{
+			// Rows whose weight at the same index in gatya_rare_tbl[3][mode] is 0 or less cannot
+			// be drawn, so their items are not counted.
+			if(gatya_rare_tbl[3][mode][k] <= 0)
+				continue;
+			
+			for(i = 0; i < gatya_seed_item_tbl[mode][k].Length; i++)
+			{
+				// Each row is read as (item, count) pairs, which is why j steps by 2 and j + 1 is
+				// the count.
+				for(j = 0; j < gatya_seed_item_tbl[mode][k][i].Length; j+=2)
+				{
+					// Keeps one entry per item with the largest count seen. A distinct item beyond
+					// the table's KEY_DIR_ANA_ALL entries finds no free slot and is not recorded.
+					for(cnt2 = 0; cnt2 < data.GetLength(0); cnt2++)
+					{
+						if(data[cnt2, 0] == gatya_seed_item_tbl[mode][k][i][j] && data[cnt2, 1] >= gatya_seed_item_tbl[mode][k][i][j+1])
+							break;
+					
+						if(data[cnt2, 0] == gatya_seed_item_tbl[mode][k][i][j] && data[cnt2, 1] < gatya_seed_item_tbl[mode][k][i][j+1])
+						{
+							data[cnt2, 0] = gatya_seed_item_tbl[mode][k][i][j];
+							data[cnt2, 1] = gatya_seed_item_tbl[mode][k][i][j+1];
+							break;
+						}
+
+						if((data[cnt2, 0] != gatya_seed_item_tbl[mode][k][i][j] && data[cnt2, 0] == -1))
+						{
+							data[cnt2, 0] = gatya_seed_item_tbl[mode][k][i][j];
+							data[cnt2, 1] = gatya_seed_item_tbl[mode][k][i][j+1];
+							break;
+						}
+					}
+				}
+			}
+		}
+
+
+		// 属性板を3倍する
+		for(i = 0; i < data.GetLength(0); i++)
+		{
+			if(data[i, 0] != -1)
+			{
+				// Bit 0x1000 marks a board; its low 12 bits are the id passed to spe_board_chk.
+				if((data[i, 0] & 0x1000) != 0 && spe_board_chk(app, data[i, 0] & 0xfff) != 0)
+				{
+					data[i, 1] *= 3;
+				}
+			}
+		}
+
+
+		// 素材判定
+		cnt2 = 0;
+		for(i = 0; i < data.GetLength(0); i++)
+		{
+			if(data[i, 0] != -1)
+			{
+				// Boards are checked against the combined board total from GetBoardNum with a
+				// limit of 19602. Other items are checked against their own held count with a
+				// limit of 99.
+				if((data[i, 0] & 0x1000) != 0)
+				{
+					num = GetBoardNum(app);
+					
+					// Projects the worst case, where every one of the play_num pulls gives this
+					// item's largest count.
+					for(j = 0; j < play_num; j++)
+					{
+						num += data[i, 1];
+					}
+					if(num > 19602)
+					{
+						if(ret == 0)
+							ret = data[i, 0];
+						
+						cnt2++;
+					}
+				}
+				else
+				{
+					num = get_have_item_num(app, data[i, 0], 0, 0);
+					
+					for(j = 0; j < play_num; j++)
+					{
+						num += data[i, 1];
+					}
+
+					if(num > 99)
+					{
+						if(ret == 0)
+							ret = data[i, 0];
+						
+						cnt2++;
+					}
+				}
+			}
+		}
+		if(cnt2 > 0)
+			ret = cnt2 << 16 | ret;
+
+		return ret;
+	}
+
+	// 武器一覧から所持数が99を超えるアイテム
+	private int get_have_equ_max(GameLib app, int mode, int play_num)
+	{
+		int i, j, ret = 0;
+		int cnt2, num = 0;
+		int[] data = new int[KEY_DIR_ANA_ALL];
+
+		for(i = 0; i < data.Length; i++)
+		{
+			data[i] = -1;
+		}
+
+		for(j = 0; j < gatya_item_tbl[mode][0].Length; j++)
+		{
+			if(gatya_rare_tbl[3][mode][j] <= 0)
+				continue;
+			
+			for(i = 0; i < gatya_item_tbl[mode][0][j].Length; i++)
+			{
+				for(cnt2 = 0; cnt2 < data.GetLength(0); cnt2++)
+				{
+					// Collects each distinct item once. Items beyond KEY_DIR_ANA_ALL distinct
+					// entries are not recorded.
+					if(data[cnt2] == gatya_item_tbl[mode][0][j][i])
+						break;
+				
+					if(data[cnt2] == -1)
+					{
+						data[cnt2] = gatya_item_tbl[mode][0][j][i];
+						break;
+					}
+				}
+			}
+		}
+
+		cnt2 = 0;
+		for(i = 0; i < data.Length; i++)
+		{
+			if(data[i] != -1)
+			{
+				num = get_have_item_num(app, data[i], 0, 0);
+				for(j = 0; j < play_num; j++)
+				{
+					num++;
+				}
+
+				if(num > 99)
+				{
+					if(ret == 0)
+						ret = data[i];
+					
+					cnt2++;
+				}
+			}
+		}
+		if(cnt2 > 0)
+			ret = cnt2 << 16 | ret;
+
+		return ret;
+	}
+
+	// 武器ワーク初期化
+	private void wep_work_init(GameLib app)
+	{
+		int i, j;
+
+		for(i = 0; i < 150; i++)
+		{
+			app.scr_hensu[1890 + 8 * i] = -1;
+
+			for(j = 1; j < 8; j++)
+			{
+				app.scr_hensu[1890 + 8 * i + j] = 0;
+			}
+		}
+		for(i = 0; i < 150; i++)
+		{
+			app.scr_hensu[1740 + i] = -1;
+		}
+	}
+
+	// 空き武器ワークを取得
+	private int get_empty_wep_work(GameLib app)
+	{
+		int i, ret = -1;
+
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1890 + 8 * i] == -1)
+			{
+				ret = i;
+				break;
+			}
+		}
+
+		return ret;
+	}
+
+	// 特定のパラメータをクリア
+	private void wep_work_clr(GameLib app, int param_idx)
+	{
+		int i;
+		int work = (param_idx - 1) * 8;
+
+		if(0 <= work && work < 150 * 8)
+		{
+			app.scr_hensu[1890 + work] = -1;
+
+			for(i = 1; i < 8; i++)
+			{
+				app.scr_hensu[1890 + work + i] = 0;
+			}
+		}
+	}
+
+	// 武器パラメータのスロット数
+	private int get_wep_slot_num(GameLib app, int param_idx)
+	{
+		int i, type;
+		int num = 0;
+
+		for(i = 0; i < 4; i++)
+		{
+			type = get_wep_param(app, param_idx, 10 + i);
+
+			if(type > 0 && type != KEY_DIR_29)
+			{
+				num++;
+			}
+		}
+
+		return num;
+	}
+
+	// 武器パラメータの空きスロット数
+	private int get_wep_slot_num_empty(GameLib app, int param_idx)
+	{
+		int i, type;
+		int num = 0;
+
+		for(i = 0; i < 4; i++)
+		{
+			type = get_wep_param(app, param_idx, 10 + i);
+
+			// Only 0 counts as empty. The -1 from an invalid param_idx does not, so such a weapon
+			// has 0 empty slots.
+			if(type == 0)
+			{
+				num++;
+			}
+		}
+
+		return num;
+	}
+
+	// 武器ワークチェック宝石錬金時に使ったパラメータをクリア
+	private void wep_work_err_chk(GameLib app)
+	{
+		int[] flg = new int[150];
+		int i, j;
+		int sh;
+
+		for(i = 0; i < 8; i++)
+		{
+			if(100 <= app.scr_hensu[514 + i] && app.scr_hensu[514 + i] < 100 + 120 && app.scr_hensu[1734 + i] > 0)
+			{
+				flg[app.scr_hensu[1734 + i] - 1] = 1;
+			}
+		}
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1740 + i] != -1)
+			{
+				sh = (short)((app.scr_hensu[1740 + i] & 0xff00) >> 8);
+				if(sh > 0)
+					flg[sh - 1] = 1;
+			}
+		}
+		// The inner loop only stops early when j == i and flg[i] is set, so record i survives
+		// exactly when it was marked.
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1890 + i * 8] != -1)
+			{
+				for(j = 0; j < 150; j++)
+				{
+					if(j == i && flg[j] == 1)
+						break;
+				}
+				if(j >= 150)
+				{
+					wep_work_clr(app, i + 1);
+				}
+			}
+		}
+	}
+
+	// 武器名（スロット数による色付き対応版）
+	// 防具と兼用
+	private string get_wep_name_code(GameLib app, int item_no, int atk_lv, int slot_num, int mode)
+	{
+		string str;
+
+		if(atk_lv == 0)
+		{
+			if(japan)
+			{
+				if(mode == 0)
+				{
+					str = string.Format("%C{0}%{1}%C0%", col_idx_tbl[slot_num], item_nam_tbl[item_no]);
+				}
+				else
+				{
+					str = string.Format("%C{0}{1}%C0", col_idx_tbl[slot_num], item_nam_tbl[item_no]);
+				}
+			}
+			else
+			{
+				if(mode == 0)
+				{
+					str = string.Format("%C{0}%{1}%C0%", col_idx_tbl[slot_num], e_item_nam_tbl[item_no]);
+				}
+				else
+				{
+					str = string.Format("%C{0}{1}%C0", col_idx_tbl[slot_num], e_item_nam_tbl[item_no]);
+				}
+			}
+		}
+		else
+		{
+			if(japan)
+			{
+				if(mode == 0)
+				{
+					str = string.Format("%C{0}%{1}+{2}%C0%", col_idx_tbl[slot_num], item_nam_tbl[item_no], atk_lv);
+				}
+				else
+				{
+					str = string.Format("%C{0}{1}+{2}%C0", col_idx_tbl[slot_num], item_nam_tbl[item_no], atk_lv);
+				}
+			}
+			else
+			{
+				if(mode == 0)
+				{
+					str = string.Format("%C{0}%{1}+{2}%C0%", col_idx_tbl[slot_num], e_item_nam_tbl[item_no], atk_lv);
+				}
+				else
+				{
+					str = string.Format("%C{0}{1}+{2}%C0", col_idx_tbl[slot_num], e_item_nam_tbl[item_no], atk_lv);
+				}
+			}
+		}
+
+		return str;
+	}
+
+	// 所持武器リストの武器名（ソート後一覧もここから参照）
+	private string get_have_wep_name_code(GameLib app, int list_idx, int mode)
+	{
+		int item_no, param_idx;
+		
+		// Indices 150 and up stand for the weapons equipped by characters 0-3. The item is at 514
+		// + n and its record at 1734 + n. Anything outside 100-219 is not a weapon.
+		if(list_idx >= 150)
+		{
+			list_idx -= 150;
+			item_no = app.scr_hensu[514 + list_idx];
+			if(100 <= app.scr_hensu[514 + list_idx] && app.scr_hensu[514 + list_idx] < 220)
+			{
+				param_idx = app.scr_hensu[1734 + list_idx];
+			}
+			else
+			{
+				// A non-weapon gives item 0 and record -1. get_wep_param then returns -1 and
+				// get_wep_slot_num returns 0.
+				item_no = 0;
+				param_idx = -1;
+			}
+		}
+		else
+		{
+			// A list entry packs item_no - 100 in bits 0-7 and the 1-based record index in bits
+			// 8-15. For example, 0x0305 is item 105 using record 3.
+			item_no = (short)(app.scr_hensu[1740 + list_idx] & 0xff) + 100;
+			param_idx = (short)((app.scr_hensu[1740 + list_idx] & 0xff00) >> 8);
+		}
+
+		int atk_lv = get_wep_param(app, param_idx, 1);
+		string str = get_wep_name_code(app, item_no, atk_lv, get_wep_slot_num(app, param_idx), mode);
+
+		return str;
+	}
+
+	// 所持武器リストの指定武器スロット数
+	private int get_have_wep_col_num(GameLib app, int param_idx)
+	{
+		return col_idx_tbl[get_wep_slot_num(app, param_idx)];
+	}
+
+	// 所持武器リストの武器名
+	private void wep_name_draw(GameLib app, int list_idx, int x, int y, int col_mode, int mode)
+	{
+		int item_no, param_idx, head;
+		string str;
+		// The current text and outline colours are saved, so they can be put back after a coloured
+		// name is drawn.
+		int col = shared_data.now_col;
+		int huti = app.huti_col;
+
+		if(list_idx >= 150)
+		{
+			list_idx -= 150;
+			item_no = app.scr_hensu[514 + list_idx];
+			if(100 <= app.scr_hensu[514 + list_idx] && app.scr_hensu[514 + list_idx] < 220)
+			{
+				param_idx = app.scr_hensu[1734 + list_idx];
+			}
+			else
+			{
+				item_no = 0;
+				param_idx = -1;
+			}
+		}
+		else
+		{
+			item_no = (short)(app.scr_hensu[1740 + list_idx] & 0xff) + 100;
+			param_idx = (short)((app.scr_hensu[1740 + list_idx] & 0xff00) >> 8);
+		}
+
+		if(col_mode == 0)
+		{
+			__setColor(app, col_tbl[get_have_wep_col_num(app, param_idx)]);
+		}
+		head = get_wep_param(app, param_idx, 1);
+		// Level 0, or -1 for a missing record, is drawn without a "+n" suffix.
+		if(head <= 0)
+		{
+			if(japan)
+			{
+				str = item_nam_tbl[item_no];
+			}
+			else
+			{
+				str = e_item_nam_tbl[item_no];
+			}
+		}
+		else
+		{
+			if(japan)
+			{
+				str = string.Format("{0}+{1}", item_nam_tbl[item_no], head);
+			}
+			else
+			{
+				str = string.Format("{0}+{1}", e_item_nam_tbl[item_no], head);
+			}
+		}
+		drawString_sub(app, str, x, y, mode);
+		if(col_mode == 0)
+		{
+			__setColor(app, col);
+			setHutiColor(app, huti);
+		}
+	}
+
+	private string wep_name_get(GameLib app, int list_idx)
+	{
+		int item_no, param_idx, head;
+		string str;
+		if(list_idx >= 150)
+		{
+			list_idx -= 150;
+			item_no = app.scr_hensu[514 + list_idx];
+			if(100 <= app.scr_hensu[514 + list_idx] && app.scr_hensu[514 + list_idx] < 220)
+			{
+				param_idx = app.scr_hensu[1734 + list_idx];
+			}
+			else
+			{
+				item_no = 0;
+				param_idx = -1;
+			}
+		}
+		else
+		{
+			item_no = (short)(app.scr_hensu[1740 + list_idx] & 0xff) + 100;
+			param_idx = (short)((app.scr_hensu[1740 + list_idx] & 0xff00) >> 8);
+		}
+		head = get_wep_param(app, param_idx, 1);
+		if(japan)
+		{
+			if(head <= 0)
+			{
+				str = item_nam_tbl[item_no];
+			}
+			else
+			{
+				str = string.Format("{0}+{1}", item_nam_tbl[item_no], head);
+			}
+		}
+		else
+		{
+			if(head <= 0)
+			{
+				str = e_item_nam_tbl[item_no];
+			}
+			else
+			{
+				str = string.Format("{0}+{1}", e_item_nam_tbl[item_no], head);
+			}
+		}
+		return str;
+	}
+
+	// 武器パラメータ取得
+	private int get_wep_param_chk(GameLib app, int param_idx, int mode)
+	{
+		int ret = -1;
+		int atk = 0;
+
+		if(get_wep_param(app, param_idx, 10) == mode)
+			atk += get_wep_param(app, param_idx, 2);
+
+		if(get_wep_param(app, param_idx, 11) == mode)
+			atk += get_wep_param(app, param_idx, 3);
+
+		if(get_wep_param(app, param_idx, KEY_DIR_SC_UP) == mode)
+			atk += get_wep_param(app, param_idx, 4);
+
+		if(get_wep_param(app, param_idx, KEY_DIR_SC_DN) == mode)
+			atk += get_wep_param(app, param_idx, 5);
+
+		if(atk > 0)
+			ret = atk;
+
+		return ret;
+	}
+	// 武器パラメータ取得・値は一時変数に
+	private int get_wep_param(GameLib app, int param_idx, int mode)
+	{
+		int work;
+		int ret = -1;
+		
+		work = param_idx - 1;
+		if(work >= 0 && work < 150)
+		{
+			work = 1890 + work * 8;
+			switch(mode)
+			{
+			case 0:
+				ret = app.scr_hensu[work + 0];
+				break;
+			case 1:
+				ret = app.scr_hensu[work + 1] & 0xfff;
+				break;
+			case 14:
+				ret = (app.scr_hensu[work + 1] & 0xf000) >> 12;
+				break;
+			case 2:
+				// The sbyte cast makes a byte of 0x80 or more come back negative, so 0xFF reads as
+				// -1, not 255.
+				ret = (sbyte)((((app.scr_hensu[work + 2] & 0xff00) >> 8) & 0xff));
+				break;
+			case 6:
+				ret = (sbyte)((((app.scr_hensu[work + 2]) >> 0) & 0xff));
+				break;
+			case 3:
+				ret = (sbyte)((((app.scr_hensu[work + 3] & 0xff00) >> 8) & 0xff));
+				break;
+			case 7:
+				ret = (sbyte)((((app.scr_hensu[work + 3]) >> 0) & 0xff));
+				break;
+			case 4:
+				ret = (sbyte)((((app.scr_hensu[work + 4] & 0xff00) >> 8) & 0xff));
+				break;
+			case 8:
+				ret = (sbyte)((((app.scr_hensu[work + 4]) >> 0) & 0xff));
+				break;
+			case 5:
+				ret = (sbyte)((((app.scr_hensu[work + 5] & 0xff00) >> 8) & 0xff));
+				break;
+			case 9:
+				ret = (sbyte)((((app.scr_hensu[work + 5]) >> 0) & 0xff));
+				break;
+			case 10:
+				ret = (sbyte)((((app.scr_hensu[work + 6] & 0xff00) >> 8) & 0xff));
+				break;
+			case 11:
+				ret = (sbyte)((((app.scr_hensu[work + 6]) >> 0) & 0xff));
+				break;
+			case 12:
+				ret = (sbyte)((((app.scr_hensu[work + 7] & 0xff00) >> 8) & 0xff));
+				break;
+			case 13:
+				ret = (sbyte)((((app.scr_hensu[work + 7]) >> 0) & 0xff));
+				break;
+			default:
+				break;
+			}
+		}
+		
+		return ret;
+	}
+
+	// 武器パラメータセット
+	private void set_wep_param(GameLib app, int param_idx, int mode, int value)
+	{
+		int sh_work;
+		int work;
+		
+		work = param_idx - 1;
+		if(work >= 0)
+		{
+			work = 1890 + work * 8;
+			switch(mode)
+			{
+			case 0:
+				app.scr_hensu[work + 0] = (short)value;
+				break;
+			case 1:
+				app.scr_hensu[work + 1] = (short)((value & 0xfff) | (app.scr_hensu[work + 1] & 0xf000));
+				break;
+			case 14:
+				app.scr_hensu[work + 1] = (short)(((value & 15) << 12) | (app.scr_hensu[work + 1] & 0x0fff));
+				break;
+			case 2:
+				// The neighbouring byte is read before the word is rebuilt; writing first would
+				// lose it.
+				sh_work = (sbyte)((app.scr_hensu[work + 2] & 0xff) >> 0);
+				app.scr_hensu[work + 2] = (short)(((sbyte)value & 0xff) << 8 | (sh_work & 0xff));
+				break;
+			case 6:
+				sh_work = (sbyte)((app.scr_hensu[work + 2] & 0xff00) >> 8);
+				app.scr_hensu[work + 2] = (short)((sh_work & 0xff) << 8 | ((sbyte)value & 0xff));
+				break;
+			case 3:
+				sh_work = (sbyte)((app.scr_hensu[work + 3] & 0xff) >> 0);
+				app.scr_hensu[work + 3] = (short)(((sbyte)value & 0xff) << 8 | (sh_work & 0xff));
+				break;
+			case 7:
+				sh_work = (sbyte)((app.scr_hensu[work + 3] & 0xff00) >> 8);
+				app.scr_hensu[work + 3] = (short)((sh_work & 0xff) << 8 | ((sbyte)value & 0xff));
+				break;
+			case 4:
+				sh_work = (sbyte)((app.scr_hensu[work + 4] & 0xff) >> 0);
+				app.scr_hensu[work + 4] = (short)(((sbyte)value & 0xff) << 8 | (sh_work & 0xff));
+				break;
+			case 8:
+				sh_work = (sbyte)((app.scr_hensu[work + 4] & 0xff00) >> 8);
+				app.scr_hensu[work + 4] = (short)((sh_work & 0xff) << 8 | ((sbyte)value & 0xff));
+				break;
+			case 5:
+				sh_work = (sbyte)((app.scr_hensu[work + 5] & 0xff) >> 0);
+				app.scr_hensu[work + 5] = (short)(((sbyte)value & 0xff) << 8 | (sh_work & 0xff));
+				break;
+			case 9:
+				sh_work = (sbyte)((app.scr_hensu[work + 5] & 0xff00) >> 8);
+				app.scr_hensu[work + 5] = (short)((sh_work & 0xff) << 8 | ((sbyte)value & 0xff));
+				break;
+			case 10:
+				sh_work = (sbyte)((app.scr_hensu[work + 6] & 0xff) >> 0);
+				app.scr_hensu[work + 6] = (short)(((sbyte)value & 0xff) << 8 | (sh_work & 0xff));
+				break;
+			case 11:
+				sh_work = (sbyte)((app.scr_hensu[work + 6] & 0xff00) >> 8);
+				app.scr_hensu[work + 6] = (short)((sh_work & 0xff) << 8 | ((sbyte)value & 0xff));
+				break;
+			case 12:
+				sh_work = (sbyte)((app.scr_hensu[work + 7] & 0xff) >> 0);
+				app.scr_hensu[work + 7] = (short)(((sbyte)value & 0xff) << 8 | (sh_work & 0xff));
+				break;
+			case 13:
+				sh_work = (sbyte)((app.scr_hensu[work + 7] & 0xff00) >> 8);
+				app.scr_hensu[work + 7] = (short)((sh_work & 0xff) << 8 | ((sbyte)value & 0xff));
+				break;
+			default:
+				break;
+			}
+		}
+	}
+
+	// 装備中の武器の攻撃力 ※一時変数からの参照以外は禁止
+	private int get_equ_wep_atk(GameLib app, int chr, int mode)
+	{
+		int wep, head;
+		int ret = 0;
+		
+		wep = app.scr_hensu[514 + chr];
+		if(100 <= app.scr_hensu[514 + chr] && app.scr_hensu[514 + chr] < 220)
+		{
+			if(mode != 2)
+				ret += wep_str_tbl[wep - 100];
+			
+			// A record index of 0 means the weapon has no record, so no level is added.
+			if(app.scr_hensu[1734 + chr] > 0 && mode != 1)
+			{
+				head = get_wep_param(app, app.scr_hensu[1734 + chr], 1);
+				if(mode == 2)
+					ret = head;
+				else
+					ret += head;
+			}
+		}
+
+		if(mode == 0)
+			ret += app.scr_hensu[474 + chr] + app.scr_hensu[562 + chr] + app.scr_hensu[936 + chr] + app.scr_hensu[968 + chr];
+		
+		return ret;
+	}
+
+	// 装備武器攻撃力＋α
+	private int get_equ_wep_atk(GameLib app, int chr, int mode, int add_lv)
+	{
+		int wep, head;
+		int ret = 0;
+		
+		wep = app.scr_hensu[514 + chr];
+		if(100 <= app.scr_hensu[514 + chr] && app.scr_hensu[514 + chr] < 220)
+		{
+			if(mode != 2)
+				ret += wep_str_tbl[wep - 100];
+			
+			if(app.scr_hensu[1734 + chr] > 0 && mode != 1)
+			{
+				head = get_wep_param(app, app.scr_hensu[1734 + chr], 1);
+				head += add_lv;
+				if(mode == 2)
+					ret = head;
+				else
+					ret += head;
+			}
+		}
+
+		if(mode == 0)
+			ret += app.scr_hensu[474 + chr] + app.scr_hensu[562 + chr] + app.scr_hensu[936 + chr] + app.scr_hensu[968 + chr];
+		
+		return ret;
+	}
+
+	/// <summary>
+	/// Like get_equ_wep_atk, but for any item/record pair and without character bonuses, so mode 0
+	/// gives base + level here. A non-weapon item gives 0.
+	/// </summary>
+	private int get_wep_atk(GameLib app, int wep, int param, int mode, int add_lv)
+	{
+		int head;
+		int ret = 0;
+		
+		if(100 <= wep && wep < 100 + 120)
+		{
+			if(mode != 2)
+				ret += wep_str_tbl[wep - 100];
+			
+			if(param > 0 && mode != 1)
+			{
+				head = get_wep_param(app, param, 1);
+				head += add_lv;
+				if(mode == 2)
+					ret = head;
+				else
+					ret += head;
+			}
+		}
+		
+		return ret;
+	}
+
+	// 所持武器リストの武器攻撃力
+	private int get_have_wep_atk(GameLib app, int list_idx, int mode)
+	{
+		int wep, param;
+		int ret = 0;
+		
+		if(list_idx >= 150)
+		{
+			wep = app.scr_hensu[514 + (list_idx - 150)];
+			param = app.scr_hensu[1734 + (list_idx - 150)];
+		}
+		else
+		{
+			wep = (short)(app.scr_hensu[1740 + list_idx] & 0xff) + 100;
+			param = (short)((app.scr_hensu[1740 + list_idx] & 0xff00) >> 8);
+		}
+
+		ret = get_wep_atk(app, wep, param, mode, 0);
+
+		return ret;
+	}
+
+	// 所持武器リストの武器攻撃力＋α
+	private int get_have_wep_atk(GameLib app, int list_idx, int mode, int add_lv)
+	{
+		int wep, param;
+		int ret = 0;
+		
+		if(list_idx >= 150)
+		{
+			wep = app.scr_hensu[514 + (list_idx - 150)];
+			param = app.scr_hensu[1734 + (list_idx - 150)];
+		}
+		else
+		{
+			wep = (short)(app.scr_hensu[1740 + list_idx] & 0xff) + 100;
+			param = (short)((app.scr_hensu[1740 + list_idx] & 0xff00) >> 8);
+		}
+
+		ret = get_wep_atk(app, wep, param, mode, add_lv);
+
+		return ret;
+	}
+
+	// 所持武器リストの武器登録数（装備中＋所持）
+	private int get_have_wep_num(GameLib app)
+	{
+		int i;
+		int num = 0;
+
+		for(i = 0; i < 4; i++)
+		{
+			if(app.scr_hensu[514 + i] != -1 && app.scr_hensu[1734 + i] > 0)
+				num++;
+		}
+
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1740 + i] == -1)
+				break;
+			
+			num++;
+		}
+		
+		return num;
+	}
+
+	// 所持武器リストの指定武器保持数
+	// mode 0 -> 所持数 + 装備中数
+	// mode 1 -> 所持数のみ
+	private int get_have_wep_num(GameLib app, int item_no, int mode)
+	{
+		int i;
+		int num = 0;
+		
+		if(mode == 0)
+		{
+			for(i = 0; i < 4; i++)
+			{
+				if(app.scr_hensu[514 + i] == item_no && app.scr_hensu[1734 + i] > 0)
+					num++;
+			}
+		}
+		
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1740 + i] == -1)
+				break;
+
+			// List entries store item_no - 100 in the low byte, so the comparison uses the same
+			// offset.
+			if((short)(app.scr_hensu[1740 + i] & 0xff) == item_no - 100)
+				num++;
+		}
+		
+		return num;
+	}
+
+	// 所持武器リストの指定タイプのスロット確認
+	private bool chk_have_wep_slot(GameLib app, int idx, int slot_type)
+	{
+		int i;
+		int type = -1;
+		int param_idx;
+		bool ret = false;
+
+		// Only valid owned entries (below the list top) and equipped weapons (150 and up) are
+		// examined. Any other index gives false.
+		if(idx < get_have_wep_list_top(app) || idx >= 150)
+		{
+			if(idx >= 150)
+			{
+				param_idx = app.scr_hensu[1734 + (idx - 150)];
+			}
+			else
+			{
+				param_idx = (short)((app.scr_hensu[1740 + idx] & 0xff00) >> 8);
+			}
+			
+			for(i = 0; i < 4; i++)
+			{
+				type = get_wep_param(app, param_idx, 10 + i);
+				
+				// Only a real type matches. Empty (0), invalid (-1) and KEY_DIR_29 or higher never
+				// do.
+				if(0 < type && type < KEY_DIR_29 && type == slot_type)
+				{
+					ret = true;
+					break;
+				}
+			}
+		}
+		
+		return ret;
+	}
+
+	// 所持武器リストの指定タイプのスロットが存在する場所を返す
+	private int chk_have_wep_slot_pos(GameLib app, int idx, int slot_type)
+	{
+		int i;
+		int type = -1;
+		int param_idx;
+		int ret = -1;
+
+		if(idx < get_have_wep_list_top(app) || idx >= 150)
+		{
+			if(idx >= 150)
+			{
+				param_idx = app.scr_hensu[1734 + (idx - 150)];
+			}
+			else
+			{
+				param_idx = (short)((app.scr_hensu[1740 + idx] & 0xff00) >> 8);
+			}
+			
+			for(i = 0; i < 4; i++)
+			{
+				type = get_wep_param(app, param_idx, 10 + i);
+				
+				// Unlike chk_have_wep_slot, type 0 can match here, so slot_type 0 finds the first
+				// empty slot. Returns -1 when nothing matches.
+				if(0 <= type && type < KEY_DIR_29 && type == slot_type)
+				{
+					ret = i;
+					break;
+				}
+			}
+		}
+		
+		return ret;
+	}
+
+	// 所持武器リストの指定タイプのスロットが存在する場所をビットで返す
+	private int chk_have_wep_slot_pos2(GameLib app, int idx, int slot_type, int mode)
+	{
+		int i;
+		int type = -1;
+		int param_idx;
+		int ret = 0;
+
+		if(idx < get_have_wep_list_top(app) || idx >= 150)
+		{
+			if(idx >= 150)
+			{
+				param_idx = app.scr_hensu[1734 + (idx - 150)];
+			}
+			else
+			{
+				param_idx = (short)((app.scr_hensu[1740 + idx] & 0xff00) >> 8);
+			}
+			
+			for(i = 0; i < 4; i++)
+			{
+				type = get_wep_param(app, param_idx, 10 + i);
+				
+				if(0 <= type && type < KEY_DIR_29 && type == slot_type)
+				{
+					if(mode == 1 && get_wep_param(app, param_idx, 2 + i) >= wep_option_lv_max(app, type))
+						continue;
+					
+					ret |= 1 << i;
+				}
+			}
+		}
+		
+		return ret;
+	}
+
+	// 武器リスト操作用のテーブルの先頭を返す
+	private int get_have_wep_list_top(GameLib app)
+	{
+		int i;
+		int num = 150;
+
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1740 + i] == -1)
+			{
+				num = i;
+				break;
+			}
+		}
+		
+		return num;
+	}
+
+	// ゲーム内のテーブルではなくリスト中での武器位置取得
+	private int get_have_wep_list_idx(GameLib app, int item)
+	{
+		int i;
+		int ret = -1;
+
+		for(i = 0; i < 150; i++)
+		{
+			if(app.scr_hensu[1740 + i] != -1 && (app.scr_hensu[1740 + i] & 0xffff) == item)
+			{
+				ret = i;
+				break;
+			}
+		}
+
+		return ret;
+	}
+}
