@@ -6,7 +6,6 @@ public partial class gameSystem
 
 //----------------@gameSystem--------------
 
-	private SHARED_DATA shared_data;
 	private short[] sys_sav_tbl;
 	private sbyte[] opt_idx_cnt;
 	private sbyte[] opt_dat_idx_nor;
@@ -15,7 +14,6 @@ public partial class gameSystem
 	private string[][] e_menu_sel_ans_str_tbl;
 	private string[] eula_pp_str;
 	private string[] e_eula_pp_str;
-	public static bool japan;
 
 	private void menu_load_draw( GameLib app )
 	{

@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private gameSystem.SHARED_DATA shared_data;
 
 	private string[][] quest_setumei_tbl;
 
@@ -16,7 +15,6 @@ public partial class gameSystem
 
 	private short[,] seisoku_point_tbl;
 
-	private short[][] map_bit_tbl;
 
 	private int[][] world_point_tbl;
 
@@ -24,7 +22,6 @@ public partial class gameSystem
 
 	private int[,] world_point_str_pos_tbl;
 
-	private short[][] map_pos_tbl;
 
 	private string[] seisoku_point_name;
 
@@ -34,11 +31,11 @@ public partial class gameSystem
 
 	private string[][] e_menu_sel_str_tbl;
 
-	private string[][] menu_sel_ans_str_tbl;
 
-	private string[][] e_menu_sel_ans_str_tbl;
 
-	private int[][] item_dat_tbl;
+	/// <summary>
+	/// Selects the Japanese or the English table in every name and description lookup.
+	/// </summary>
 	public static bool japan = false;
 
 	private static readonly string[] mini_map_str;

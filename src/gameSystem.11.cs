@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 public partial class gameSystem
@@ -10,14 +9,8 @@ public partial class gameSystem
 	private short[][] map_floor_tbl;				// フロア数管理テーブル
 	private sbyte[][] encount_hosuu_tbl;			// 地下迷宮の設定
 	private short[,] world_ptn_enc_tbl;				// しゅくさい のせかいちずの設定
-	private short[] item_base_tbl;					// 道具テーブルベース				// 2014.09.15
-	private int[][] item_dat_tbl;					// アイテムデータテーブル 0:シナリオ 1:メインメニュー-つよさ 2:オフェンス対策 3設置個所 4表示テキスト 5乗算値 // 2014.09.15
-	private int[] soubi_item_narabi_chg_tbl;		// 装備品名前順に入れ替え一時代入用 // 2014.09.15
 	private static int all_kaifuku_chk;
 	private static int last_encount_idx;			// 前回の戦闘ID
-	private static int screen_shot_timer;
-	private static int screen_shot_timer2;
-	public static bool japan;
 	private static readonly string[] quest_map_str;
 	private static readonly string[] e_quest_map_str;
 	

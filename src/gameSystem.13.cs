@@ -1,19 +1,15 @@
 using System;
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 public partial class gameSystem {
-    private SHARED_DATA shared_data;
     /// <summary>
     /// Packed 0xRRGGBB colours indexed by top_msg_tbl[slot][3].
     /// </summary>
     private int[] top_msg_col_tbl;
-    private short[][] skill_data_tbl;
     /// <summary>
     /// Status masks counted by st_icon_draw_num_get when mode is not 0.
     /// </summary>
     private int[] stat_darw_list;
-    public static bool japan;
 
     private void mini_map_write_new(GameLib app, int mode, int sx_base, int sy_base, int sizex, int sizey, ref int map_px, int map_py, int ofx, int ofy, int pos = -1)
     {

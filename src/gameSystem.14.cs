@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
-using UnityEngine.SceneManagement;
 
 
 using Debug = UnityEngine.Debug;
@@ -10,20 +8,12 @@ public partial class gameSystem
 {
     private int[] soubi_idx_tbl;
     private int[] soubi_type_tbl2;
-    private short[][] skill_data_tbl;
     private int[,] skill_icon_idx_tbl;
     private int[,] skill_icon_chg_tbl;
-    private string[][] menu_sel_ans_str_tbl;
-    private string[][] e_menu_sel_ans_str_tbl;
-    private int[][] item_dat_tbl;
-    private short[] amr_def_tbl;
 
 
     public static int party_stat_draw_disable = 0;
     private static long[] key_idx_flg_tbl;
-    public static bool japan;
-    private static readonly string[] skill_name_tbl;
-    private static readonly string[] e_skill_name_tbl;
     /// <summary>
     /// Draws the skill screen. It shows a tab row (element tabs when m_mode is 1, party portraits
     /// otherwise), the paged skill list, scroll arrows, the auto-heal button, and the auto-heal

@@ -2,9 +2,6 @@ using System.Security.Cryptography;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
-using UnityEngine.Advertisements;
-using UnityEngine.SocialPlatforms;
 
 public partial class gameSystem : MonoBehaviour
 {

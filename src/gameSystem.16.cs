@@ -7,7 +7,6 @@ using System;
 public partial class gameSystem
 {
 
-	short[] item_base_tbl;
 
 	/// <summary>
 	/// Walks blocks of script bytes from start_idx, each with a base_size header followed by

@@ -1,10 +1,8 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	private gameSystem.SHARED_DATA shared_data;
 
 	private void menu_page_up(ref int menu_start,ref int menu_csr,int menu_max,int menu_show_max)
 	{

@@ -1,6 +1,5 @@
 public partial class gameSystem
 {
-    private gameSystem.SHARED_DATA shared_data;
     private int[] ptn_top_tbl;
     /// <summary>
     /// [img_no, 0] is the digit scale and [img_no, 1] the step between digits.
@@ -10,7 +9,6 @@ public partial class gameSystem
     private int[] ptn_col_tbl;
     private string[] num_str_large;
     private string[] e_num_str_large;
-    public static bool japan;
 
     private int v2_chr_view_idx_area_get(gameSystem.GameLib app, int chr)
     {

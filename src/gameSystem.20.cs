@@ -3,7 +3,6 @@ using System.Linq;
 using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 using maxKEY = System.UInt32;
 

@@ -1,18 +1,14 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 
 #if UNITY_IOS
-using UnityEngine.iOS;
 #endif
 
 public partial class gameSystem
 {
-	SHARED_DATA shared_data;
 	int[] drag_start_y;
 	int[][] anime_link_tbl;
-	public static bool japan;
 
 	//シナリオ履歴
 	void msg_rireki_init(GameLib app)

@@ -2,10 +2,7 @@ using System;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
-using UnityEngine.Advertisements;
-using UnityEngine.SceneManagement;
 #if UNITY_IPHONE
-using UnityEngine.iOS;
 #endif
 
 public partial class gameSystem {
@@ -675,17 +672,9 @@ public partial class gameSystem {
 	private short[,] world_snow_area_tbl;
 	private short[] gatya_price_tbl;
 	private short[] gatya_10_price_tbl;
-	private short[][][] gatya_rare_tbl;
 	private short[][] gatya_atk_tbl;
 	private short[][][] gatya_op_tbl;
 	private short[][] gatya_op_num_tbl;
 	private short[][] gatya_op_lv_tbl;
-	private short[][][][] gatya_item_tbl;
-	private short[][][][] gatya_seed_item_tbl;
 	private int[,] spe_item_list;
-	private short[] amr_def_tbl;
-	private sbyte[][] wep_fast_kouka_tbl;
-	public static bool japan;
-	private static string[] item_nam_tbl;
-	private static string[] e_item_nam_tbl;
 }

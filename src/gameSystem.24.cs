@@ -1230,24 +1230,15 @@ public partial class gameSystem{
 	private int twitter_req_time;
 	private int twitter_sel_idx;
 	private short[][][] nuru_chk_tbl;
-	private gameSystem.SHARED_DATA shared_data;
 	private short[] btbg00_ptn;
 	private short[,] world_ride_map_flg_idx_tbl;
 	private short[,] world_ride_pos_idx_tbl;
 	private int[][][] prologue_img_tbl;
-	private short[][] map_floor_tbl;
-	private short[][] face_pos_tbl;
-	private short[] face_ptn_ofs_tbl;
-	private short[][] map_bit_tbl;
 	private int[][] mini_map_town_point;
-	private short[][] skill_data_tbl;
 	private short[][][] nuru_chk_tbl_base;
 	private byte[] wep_tex_chg_tbl;
 	private byte[] amr_tex_chg_tbl;
 	private byte[] ace_tex_chg_tbl;
 	private string[] ace_fbx_name;
 	private byte[][] ace_use_skill_type_tbl;
-	public static bool japan;
-	private static readonly string[] mini_map_str;
-	private static readonly string[] e_mini_map_str;
 }

@@ -1,11 +1,7 @@
 using UnityEngine;
-using PRIRITECShare;
-using UnityEngine.Advertisements;
 
 public partial class gameSystem
 {
-	public		GameLib			gameLibWork;
-	private		SHARED_DATA		shared_data;
 
 	/// <summary>
 	/// Runs the share prompt once per frame. twitter_req_mode picks the content: 0 is a progress
@@ -504,11 +500,8 @@ public partial class gameSystem
 	/// <summary>
 	/// Static, so it sets text and button layout for every instance.
 	/// </summary>
-	public static bool	japan = false;
 	private static string [] map_str;
 	private static string [] e_map_str;
-	private static string [] item_nam_tbl;
-	private static string [] e_item_nam_tbl;
 
 	private string[]	gatya_rare_str_tbl;
 	private string[]	e_gatya_rare_str_tbl;

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 public partial class gameSystem : MonoBehaviour {
 
@@ -13,16 +11,8 @@ public partial class gameSystem : MonoBehaviour {
 	private short[][] map_escape_tbl;						// マップごとの脱出情報テーブル
 	private int[,] stamp_housyuu_tbl;						// スタンプ報酬テーブル（条件数、報酬番号、個数）
 
-	private string[][] menu_sel_str_tbl;					// メニュー選択文字列テーブル
-	private string[][] e_menu_sel_str_tbl;					// メニュー選択文字列テーブル（英語）
-	private string[][] menu_sel_ans_str_tbl;				// メニュー選択文字列テーブル
-	private string[][] e_menu_sel_ans_str_tbl;				// メニュー選択文字列テーブル（英語）
 
-	private static long[] key_idx_flg_tbl;					// キー番号ごとの入力フラグ
-	public static bool japan;								// 日本語表示
 
-	private static string[] item_nam_tbl;					// アーティファクト名称用テーブル
-	private static string[] e_item_nam_tbl;					// アーティファクト名称用テーブル（英語）
 	private static string[] item_setumei_tbl;				// 説明名称用テーブル
 	private static string[] e_item_setumei_tbl;				// 説明名称用テーブル（英語）
 

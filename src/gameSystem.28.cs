@@ -2,13 +2,9 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
-	public float[] layer_zoom;	
-	public GameLib gameLibWork;	
-	private SHARED_DATA shared_data;	
 	/******/
 
 	/****** ゲームで使用する変数 ******/
-	private short[] chr_ptn;	
 
 	private short[] tougijyou_btl_cnt_tbl = new short[]{ 30, 30, 30, 40 };
 	private short[][][] btl_guild_tbl = new short[][][]{
@@ -138,7 +134,6 @@ public partial class gameSystem {
 	private static int[] def_face_opt2;
 	private static int[] def_face_opt2_x;
 	private static int[] def_face_opt2_y;
-	public static bool japan;
 	/**
 	 * エンカウントoff判定
 	 * @return 0:off要因無, 1off要因有

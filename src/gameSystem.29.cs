@@ -2,11 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem {
 	private int gchr_rinsetu_idx;
-	public float[] layer_zoom;
-	private SHARED_DATA shared_data;
-	private short[] chr_ptn;
 	private int[] mark_alpha_tbl;
-	private static int mini_map_write_flg;
 	private static int mini_map_write_flg_cnt;
 
 	void mini_map_write(GameLib app, int x ,int y , int szx , int szy){

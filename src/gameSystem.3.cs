@@ -1,15 +1,9 @@
 using UnityEngine;
 public partial class gameSystem  {
-	private int gchr_rinsetu_idx;
-	public float[] layer_zoom;
-	private SHARED_DATA shared_data;
 
-	private short[] chr_ptn;
 
 	private short[] map_bgm_tbl;
 	private int[] map_item_max_sum;
-	private int[] map_item_max_tbl;
-	private static int gchr_tbox_flg;
 	private void bdat_set2( gameSystem.GameLib app, sbyte[] bdat, int idx, int idx2, int dat )
 	{
 		// Stores dat in little-endian order: 0x1234 puts 0x34 at idx and 0x12 at idx2.

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	gameSystem.SHARED_DATA shared_data;
 	/// <summary>
 	/// Four shorts per pattern: source x, source y, width and height of one cell in a half-size
 	/// sheet. Callers double each value and halve it again for the sprite call. Pattern n starts at

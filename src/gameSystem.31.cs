@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Runtime.CompilerServices;
-using UnityEngine.Advertisements;
 
 public partial class gameSystem
 {

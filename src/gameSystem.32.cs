@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private gameSystem.SHARED_DATA shared_data;
 
 	/// <summary>
 	/// Sets the move target for character num from direction code, then either starts the step

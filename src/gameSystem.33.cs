@@ -1,28 +1,17 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 
 public partial class gameSystem {
 	public const int KEY_DIR_SC_UP = 12;
-	public const int KEY_DIR_SC_DN = 13;
-	public const int KEY_DIR_1 = 15;
 	public const int KEY_DIR_5 = 19;
-	public const int KEY_DIR_8 = 22;
 	public const int KEY_DIR_9 = 23;
-	public const int KEY_DIR_11 = 25;
 	public const int KEY_DIR_14 = 28;
-	public const int KEY_DIR_15 = 29;
-	public const int KEY_DIR_16 = 30;
 	public const int KEY_DIR_18 = 32;
 	public const int KEY_DIR_31 = 45;
 	public const int SYS_KEY_BUTTON_MOVE_END = 1024;
 	public const int USER_KEY_BUTTON_MAX = 64;
-	public const int KEY_ALL_WORK_IDX = 120;
 	public static int sys_key_req_wait;
-	static short cel_move_cnt;
-	short[][][] nuru_chk_tbl;
-	SHARED_DATA shared_data;
 	sbyte[][] move_point_tbl2;
 	sbyte[] ply_act_kyori_tbl;
 	/// <summary>

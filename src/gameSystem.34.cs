@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 public partial class gameSystem {	
 
-private SHARED_DATA			shared_data;
 
 private int[][] ply_act_ach_tbl;
 

@@ -1,6 +1,5 @@
 public partial class gameSystem {
     private sbyte[][] move_point_tbl;
-    private sbyte[][] move_point_tbl2;
     private short[][] jmp_chk_hosei_tbl;
     private short[][] chr_ver_chk_tbl;
     private int mov_hit_chk(gameSystem.GameLib app, int num, short x, short y, sbyte vec, int mod) {

@@ -1,6 +1,5 @@
 public partial class gameSystem
 {
-    private sbyte[][] move_point_tbl;
     private sbyte[][] map_flo_max_tbl;
     private short[][] flo_thk_tbl;
     /// <summary>

@@ -862,9 +862,7 @@ public partial class gameSystem
 
 	private short[] sikake_pos;
 
-	private sbyte[][] map_flo_max_tbl;
 
-	private short[][] flo_thk_tbl;
 
 	private sbyte[][] mst_think_tbl;
 }

@@ -1,13 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 public partial class gameSystem{
 
-	int gchr_rinsetu_idx ;
 
-	int [] tbl_make_base = {1};
-	int [] tbl_make_makFlg = {1};
 
 	/// <summary>
 	/// Columns are: map image number, lowest and highest damaging pattern number (inclusive), and
@@ -354,18 +350,6 @@ public partial class gameSystem{
 	};
 
 
-	int [][] item_dat_tbl = {
-		new int[]{12,	2,	20},	//0
-		new int[]{12,	1,	27},	//1
-		new int[]{13,	2,	33},	//2
-		new int[]{13,	1,	21},	//3
-		new int[]{15,	2,	36},	//4
-		new int[]{15,	1,	26},	//5
-		new int[]{15,	2,	91},	//6
-		new int[]{15,	1,	132},	//7
-		new int[]{15,	2,	8},	//8
-		new int[]{11,	1,	133},	//9
-	};
 
 	int map_ptn_dam_get(gameSystem.GameLib app,int px,int py,int map_png_no){
 		int i,j,ptn_type=0;

@@ -3,20 +3,16 @@ using System;
 
 public partial class gameSystem {
 
-	public float[] layer_zoom;
 	
 	//		*	32ビット対応用にデータ保持構造体も作成
-	SHARED_DATA shared_data;
 
 	
-	private short[] chr_ptn;
 
 	private short[][] chr_ptn_tbl;
 	private short[][] chr_ptn_idx_tbl;
 
 	private int[,] hukidasi_ptn_tbl;
 
-	private int[][] pyon_spd_tbl;
 
 	/// <summary>
 	/// Draws one sprite from a six-entry table: [0..3] is the source rectangle, with [2] as width

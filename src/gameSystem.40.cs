@@ -2,12 +2,8 @@ public partial class gameSystem {
 
 	private long[][] spc_key_buff;
 	public int[] file_cash_buff_size;
-	public GameLib gameLibWork;
-	private SHARED_DATA shared_data;
 	private Delegate[][] menu_func_tbl;
 	private short[][][][] map_ani_ofs_tbl;
-	private int[] stat_bup_start_tbl;
-	private int[] stat_hyoujyou_start_tbl;
 	private int[,] stat_hyoujyou_ofs_tbl;
 	private string[][] map_atr_file_table;
 	private string[][] map_png_name_tbl;
@@ -19,9 +15,6 @@ public partial class gameSystem {
 	private short[][] home_map_pos_tbl;
 	private static string sys_dialog_titile;
 	private static string sys_dialog_msg;
-	public static bool japan;
-	private static string[] map_str;
-	private static string[] e_map_str;
 
 	private void mini_map_png_draw( GameLib app )
 	{

@@ -1,10 +1,8 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 
 public partial class gameSystem
 {
-	private SHARED_DATA shared_data;					// 共有変数用
 	
 	/// <summary>
 	/// Per character: x, y of the first face overlay, then x, y of the second.
@@ -20,9 +18,7 @@ public partial class gameSystem
 
 	private int[] stat_bup_start_tbl = { 985, 1038, 1091, 1144, 1197 };
 	private int[] stat_hyoujyou_start_tbl = { 0, 1250, 1305, 1360, 1455 };
-	private int[,] stat_hyoujyou_ofs_tbl;
 
-	private int[] col_tbl = { 14, -1, 6, 3 };
 	private short[][][] gatya_rare_tbl = { null, null, null, new short[][]
 									   {new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1, 1, 1, 2, 61, 10, 1},
 										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1, 1, 1, 61, 1, 10, 1},
@@ -142,11 +138,8 @@ public partial class gameSystem
 	private short[] wep_str_tbl = {	5, 7, 11, 15, 30, 12, 16, 20, 25, 50, 18, 23, 28, 35, 70, 21, 27, 32, 40, 80, 26, 31, 38, 45, 90,
 										30, 35, 42, 50, 100, 34, 38, 45, 55, 110, 46, 55, 64, 75, 150, 144 };
 						
-	public static bool japan;
 	
 	// 防具/杖のテキスト
-	private static string[] item_nam_tbl;
-	private static string[] e_item_nam_tbl;
 	
 	// 特殊な顔の描画
 	private void menu_bup_draw_sub(GameLib app, int x, int y, int chr, int mode, int hyoujyou, int gray_flg, int ofs_w, int sin)

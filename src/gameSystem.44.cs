@@ -3,41 +3,28 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 public partial class gameSystem {
-	public gameSystem.GameLib gameLibWork;
 
 	private sbyte[,] chr_soubi_job_tbl;
 
 	private short[] job_passive_skill_tbl;
 
-	private short[][] skill_data_tbl;
 
 	private string[] job_str_tbl;
 
 	private short[][] equ_up_stat_tbl;
 
-	private short[] wep_str_tbl;
 
-	private short[] amr_def_tbl;
 
 	public static readonly int[] CenterTextSkillID;
 
-	public static bool japan;
 
-	private static readonly string[] skill_name_tbl;
 
-	private static readonly string[] e_skill_name_tbl;
 
-	private static readonly string[] skill_setumei_tbl;
 
-	private static readonly string[] e_skill_setumei_tbl;
 
-	private static string[] item_nam_tbl;
 
-	private static string[] e_item_nam_tbl;
 
-	private static string[] item_setumei_tbl;
 
-	private static string[] e_item_setumei_tbl;
 
 	public void SetEnergy(gameSystem.GameLib app, int chr, int value)
 	{

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
-using UnityEngine.Events;
-using UnityEngine.Advertisements;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -381,16 +378,7 @@ public partial class gameSystem
 
 	private int ResetStoneID = 163;
 
-	public gameSystem.GameLib gameLibWork;
-	private int[] soubi_idx_tbl;
-	private short[][] skill_data_tbl;
-	private short[] amr_def_tbl;
 	private static readonly int[] ItemSkillIndex;
-	public static bool japan;
-	private static string[] item_nam_tbl;
-	private static string[] e_item_nam_tbl;
-	private static string[] item_setumei_tbl;
-	private static string[] e_item_setumei_tbl;
 
 	public void RebornUsed(int id)
 	{

@@ -13,14 +13,9 @@ public partial class gameSystem
     //20130513 add (start)
     short[] mon_zukan_narabi_tbl   =	null;
     short[] e_mon_zukan_narabi_tbl =	null;
-    short[][]	    skill_data_tbl = null;
 	float[,]        btl_cam_dat = null;
 	short[] skl_iryoku_tbl = null;
 	short[] mag_iryoku_tbl = null;
-	/// <summary>
-	/// Selects the Japanese or the English table in every name and description lookup.
-	/// </summary>
-	public static bool japan = true;
     private static readonly string[] skill_name_tbl = {
 		"ノーマル攻撃",
 		"ノーマル防御",

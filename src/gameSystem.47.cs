@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Text;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 public unsafe partial class gameSystem
 {

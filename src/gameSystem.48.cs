@@ -3,13 +3,10 @@ using UnityEngine;
 public partial class gameSystem {
     public Texture2D[] tex_tbl;
     public byte[] cobj_ani_type;
-    private gameSystem.SHARED_DATA shared_data;
-    private short[][] skill_data_tbl;
     public string[] anime_name_tbl;
     public byte[] anime_type_tbl;
     private string[] emy_anime_name_tbl;
     public byte[] emy_anime_type_tbl;
-    private float[,] btl_cam_dat;
     private int[][] chart_chk_tbl;
     private short[] non_center_mov_efe_tbl;
     private short[] chr_center_mov_efe_tbl;

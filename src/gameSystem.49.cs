@@ -4,14 +4,9 @@ using System.Linq;				// OrderBy用
 
 public partial class gameSystem {
 
-	public byte[]	cobj_ani_type;
-	short[][]		skill_data_tbl;
 	float[,]		btl_atk_snd_req_tbl;
 	int[]			sup_skill_tbl;
 	short[]			jidou_non_use_skill_kouka_list;		// 自動で使用しない技の一覧
-	byte[]			wep_tex_chg_tbl;
-	byte[]			amr_tex_chg_tbl;
-	string[]		ace_fbx_name;
 	short[]			ace_fbx_chg_tbl;
 
 	void btl_chr_fbx_road_idx(GameLib app, int mode, int idx, int read_mode){	// モード,No

@@ -1,6 +1,5 @@
 public partial class gameSystem
 {
-		private short[][] skill_data_tbl;
 		private int[] chr_brain_idx_tbl;
 		private sbyte[,] job_brain_tbl_sub;
 		private int[] ijyou_tbl;
@@ -11,7 +10,6 @@ public partial class gameSystem
 		private int[] sp_heel_item_tbl;
 		private int[] hp_heel_item_tbl_num;
 		private int[] zen_hp_heel_item_tbl;
-		private int[] sup_skill_tbl;
 		private int[] sup_chk_para_tbl;
 		private int[] sort_mode_tbl;
 		private int[] chk_flg_tbl;
@@ -19,12 +17,8 @@ public partial class gameSystem
 		private int[] sta_dowm_tim_flg_tbl;
 		private int[] sta_ijyou_flg_tbl;
 		private int[] sta_ijyou_tim_flg_tbl;
-		private int[][] item_dat_tbl;
 		private int[][] item_effect_no_tbl;
 		private int[][] item_heal_hmp_add_tbl;
-		public static bool japan;
-		private static string[] item_nam_tbl;
-		private static string[] e_item_nam_tbl;
 
 		/// <summary>
 		/// dat 0 counts party members at or below percent of max HP. dat -1 returns the qualifying

@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public static bool japan = false;
 
     /// <summary>
     /// Works in long so the stacked multipliers (x4, x8 and the percent steps) are summed without

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 public partial class gameSystem {
-    public static bool japan;
 
     /// <summary>
     /// Removes a knocked-out combatant at idx. Indices below btl_ply_max are players and the rest

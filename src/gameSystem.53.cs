@@ -2,11 +2,9 @@ using UnityEngine;
 using System.Runtime;
 using System.Xml.Serialization;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;		//Unity Ads を使用するためネームスペースを参照する
 
 public partial class gameSystem
 {
-	short[][] skill_data_tbl;
 	
 	void
 	ref_ere_del(GameLib app, int idx)

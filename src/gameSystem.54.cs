@@ -3,7 +3,6 @@ public partial class gameSystem
     /// <summary>
     /// Indexed [skill_no][column]. Column 0 feeds the SP cost lookup.
     /// </summary>
-    private short[][] skill_data_tbl;
     
     private int[] btl_one_skill_tbl;
     

@@ -6,17 +6,14 @@ public partial class gameSystem {
 	//バトルシステム
 	//-----------------------------------
 	//スキルテーブル
-	short[][] skill_data_tbl;
 
 	//能力アップ、ダウンフラグリスト
 	int[] stat_up_flg_list;
 	int[] stat_down_flg_list;
 	int[] stat_icon_list;
 
-	int[] stat_darw_list;
 	short[] stat_darw_icon_tbl;
 
-	int[][] item_dat_tbl;	
 
 
 

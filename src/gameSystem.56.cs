@@ -2,16 +2,11 @@ using UnityEngine;
 using System;
 using System.IO.Compression;
 using System.Security.Cryptography;
-using fastJSON ;
-using UnityEngine.Advertisements;
 #if USE_NCMB
-using NCMB;
 #endif
 #if USE_GMS
 using UnityEngine.UI ;
-using GoogleMobileAds.Api ;
 #endif
-using UnityEngine.SceneManagement ;
 
 public partial class gameSystem {
    //***********************************************

@@ -8,9 +8,7 @@ public partial class gameSystem
 	private int old_font_size;
 
 	// ゲーム環境
-	public gameSystem.GameLib gameLibWork;
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	/// <summary>
 	/// Parallel to all_img, this records how each slot was loaded, for Iimage_free.
@@ -23,7 +21,6 @@ public partial class gameSystem
 	private int[] sin90_tbl;
 
 	// 言語用
-	public static bool japan = false;
 
 	public static string[] sftKeyTbl;
 

@@ -2,24 +2,17 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using System;
-using VitaminExtensions;
 using Glb;
-using DarkTonic.MasterAudio;
 
 public partial class gameSystem {
     public int[] e_pos;
-    public Texture2D[] tex_tbl;
-    public GameLib gameLibWork;
-    SHARED_DATA shared_data;
     Hashtable uni;
     public string nums;
     byte touch_mode;
-    sbyte[] img_load_type;
     string[] texture_tbl;
     string[] e_texture_tbl;
     string[][] data_in_bundle_tbl;
     short[,] sel_btn_pos_tbl;
-    public static Boolean japan;
     public static int[] num_keta_tbl;
     static string[] ask_str;
     static string[] e_ask_str;

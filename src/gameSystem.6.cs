@@ -3,13 +3,9 @@ using UnityEngine.UI;
 
 public partial class gameSystem {
     //拡大で横画面と縦画面登場キャラが入れ替わると表示が狂うので修正
-    int gchr_rinsetu_idx;
 
-    public float[] layer_zoom;			//25.3.4 変更と拡大縮小情報
 
     // フィールド関連
-    public gameSystem.GameLib gameLibWork;
-    gameSystem.SHARED_DATA shared_data;
 
     short[] sys00_ptn;
     short[] sys01_ptn;
@@ -22,9 +18,7 @@ public partial class gameSystem {
     short[] kumo01_ptn;
     short[] kumo02_ptn;
 
-    short[][] chr_ptn_idx_tbl;
 
-    short[][] top_obj_make_area_tbl;
 
     public static string[] story_notify_titile;
     public static string[] story_notify_msg;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.Advertisements;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 public partial class gameSystem {
 	/// 画面キャプチャ処理 */

@@ -4,11 +4,8 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
-using Cutscene;
-using UnityEngine.Advertisements;
 
 #if UNITY_IOS
-using NendUnityPlugin.AD;
 #endif
 
 public partial class gameSystem

@@ -8,7 +8,6 @@ public partial class gameSystem
 {
     private GameObject[] gcam_tbl;
     private GameObject[] gobj2d_tbl;
-    public Texture2D[] tex_tbl;
     private int[] req_tno;
     private Vector3[][] req_vert;
     private Vector2[][] req_uv;
@@ -18,11 +17,8 @@ public partial class gameSystem
     public Font[] tex_font_res;
     private int[][] save_clip;
     public bool[] cobj_tex_del_flg;
-    public GameLib gameLibWork;
-    private SHARED_DATA shared_data;
     public static int font_reset_flg;
     public static int text_font_start_flg;
-    public static bool japan;
 
 	private int makeTexture_png(int no, string name, int type)
     {

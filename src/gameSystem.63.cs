@@ -5,16 +5,12 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	Vector3[][] req_vert;
-	Color[][] req_col;
-	int[] req_vcnt,req_flg;
 	public string[] keep_read_tex_name;
 	public short[] cobj_ani_tim;
 	public short[] cobj_ani_st;
 	public short[] cobj_ani_ed;
 	public short[] cobj_ani_stop;
 	public bool[] cobj_ani_loop_flg;
-	public GameLib gameLibWork;
 
 	/// <summary>
 	/// -1 marks a slot as not touched; down, move and release all test it.

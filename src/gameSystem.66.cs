@@ -2,14 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public gameSystem.GameLib gameLibWork;
 	int[] flick_time;
-	int[] touch_pos_x;
-	int[] touch_pos_y;
-	int[] last_touch_pos_x;
-	int[] last_touch_pos_y;
-	int[] first_touch_pos_x;
-	int[] first_touch_pos_y;
 	int[] drag_set_flg;
 	int[] drag_area_x;
 	int[] drag_area_y;
@@ -20,7 +13,6 @@ public partial class gameSystem
 	int[] drag_area_wh2;
 	int[] drag_area_ht2;
 	int[] drag_start_x;
-	int[] drag_start_y;
 	int[] drag_idx;
 	int[] drag_mode;
 	int[] drag_time;

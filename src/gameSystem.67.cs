@@ -2,49 +2,17 @@ using UnityEngine;
 
 public partial class gameSystem {
 private int[][] check_key_dim_tbl = new int[10][];
-public GameLib gameLibWork;
-public volatile int[] old_mv_x = new int [3];
-public volatile int[] old_mv_y = new int [3];
 public volatile int[] old_mv_x2 = new int [3];
 public volatile int[] old_mv_y2 = new int [3];
 
-SHARED_DATA shared_data;
 
 // タッチコントロール用
 int[] flick_start_x;
 int[] flick_start_y;
-int[] flick_time;
-int[] touch_pos_x;
-int[] touch_pos_y;
-int[] last_touch_pos_x = new int [3];
-int[] last_touch_pos_y = new int [3];
 float[] double_touch_chk_time;
 byte[] double_touch_stat;
 
 // ドラッグボタンコントロール用
-int[] drag_set_flg;
-int[] drag_start_x;
-int[] drag_start_y;
-int[] drag_mode;
-int[] drag_btn_mode;
-int[] drag_btn_stat;
-int[] drag_btn_width;
-int[] drag_btn_height;
-int[] drag_btn_list_all_num;
-int[] drag_btn_retu;
-int[] drag_btn_gyo;
-int[] drag_btn_idx;
-int[] drag_btn_add_idx;
-int[] drag_btn_spdx;
-int[] drag_btn_spdy;
-int[] drag_btn_addx;
-int[] drag_btn_addy;
-int[] drag_btn_hoseix;
-int[] drag_btn_hoseiy;
-int[] drag_btn_hosei_addx;
-int[] drag_btn_hosei_addy;
-int[] drag_btn_add_posx;
-int[] drag_btn_add_posy;
 int[] drag_btn_select_idx;
 int[] drag_btn_select_roll_cnt;
 short[][] dram_roll_list;
@@ -65,7 +33,6 @@ public static int[] sys_button_set_idx;
 public static int[,,] sys_button_set_move;
 public static int[] sys_key_proc;
 public static int[] sys_key_draw_proc;
-public static long sys_key_old_cnt;
 public static long sys_key_old_cnt_w;
 
 /****************************************************/

@@ -1,12 +1,8 @@
 using UnityEngine;
-using GameData;
 
 
 public partial class gameSystem
 {
-	private static readonly string[] skill_name_tbl = {
-		"カミカケ２",
-	};
 
 	public static string[] SkillList
 	{
@@ -880,8 +876,6 @@ public partial class gameSystem
 	/// </summary>
 	private short[] icade_button_type;
 
-	public gameSystem.GameLib gameLibWork = new gameSystem.GameLib();
-	private gameSystem.SHARED_DATA shared_data = new gameSystem.SHARED_DATA();
 
 	/////////////////////////////
 	private static short[][] icade_key_code_tbl =

@@ -1,20 +1,11 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 public partial class gameSystem
 {
-    public float[] layer_zoom;
     private short[] takara_sousuu_minus_chk;
     private short[][] quest_narabi_tbl;
-    private int[] soubi_idx_tbl;
     private int[] soubi_type_tbl;
     private int[] item_type_tbl;
-    private short[] item_base_tbl;
-    private short[] wep_str_tbl;
-    private short[] amr_def_tbl;
-    private short[] tbox_data;
-    private int[] map_item_max_sum;
-    private int[] map_item_max_tbl;
     /// <summary>
     /// Counts efe_draw_time down once per call and returns true only on the call where it reaches
     /// 0. A timer already at 0 returns false and changes nothing.

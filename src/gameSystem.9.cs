@@ -1,21 +1,16 @@
 public partial class gameSystem {
-        private gameSystem.SHARED_DATA shared_data;
 
     /// <summary>
     /// Base index into scr_hensu per slot mode; adding a character id gives that character's
     /// equipped entry, -1 when empty.
     /// </summary>
-    private int[] soubi_idx_tbl;
 
     //装備品のタイプ変換
-    private int[] soubi_type_tbl;
 
     /// <summary>
     /// Type bitmask per equipment type, tested against column 0 of item_dat_tbl.
     /// </summary>
-    private int[] item_type_tbl;
 
-    private int[] stat_darw_list;
 
     private short[] stat_darw_icon_tbl2;
 
@@ -23,22 +18,18 @@ public partial class gameSystem {
     /// Columns used here: 0 type bits, 1 compared between items when filtering, 2 use kind, 3 one
     /// bit per character allowed to equip.
     /// </summary>
-    private int[][] item_dat_tbl;
 
     /// <summary>
     /// Only entries 120 to 199 are read here; they give item ids in listing order.
     /// </summary>
-    private int[] soubi_item_narabi_chg_tbl;
 
     /// <summary>
     /// Nonzero suppresses party_stat_draw and ply_stat_one_draw_sub.
     /// </summary>
-    public static int party_stat_draw_disable;
 
     /// <summary>
     /// Selects full-width stat labels in the mode 6 panel.
     /// </summary>
-    public static bool japan;
     
     private void stat_gage_draw_sub(gameSystem.GameLib app, long num, long num_max, int x, int y, int col, int f_scale, int b_scale)
     {

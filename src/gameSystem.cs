@@ -2,19 +2,14 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public float[] layer_zoom;
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	private sbyte[][] map_sea_ofs_tbl;
 
 	private sbyte[][] shake_pos_tbl;
 
-	private static int mini_map_write_flg;
 
-	private static int mini_map_write_flg_cnt;
 
-	private static int screen_shot_timer;
 
 	private void scroll_map(gameSystem.GameLib app, int xpos, int ypos)
 	{

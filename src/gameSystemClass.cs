@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Xml.Serialization;
 using UnityStandardAssets.ImageEffects;
 using UnityEngine;
-using UnityEngine.TestTools;
 using UnityEngine.UI;
 
 public partial class gameSystem

@@ -10,13 +10,10 @@ public partial class gameSystem
     /// <summary>
     /// layer_zoom[1] is the zoom driven by effect 21.
     /// </summary>
-    public float[] layer_zoom;
 
     // 共有印
-    private SHARED_DATA shared_data;
 
     // テーブル=======================
-    private int[] col_tbl;              // 文字カラーテーブル
 
     /// <summary>
     /// These are the first numbers of the item groups. The last entry only bounds the final group.
@@ -29,10 +26,7 @@ public partial class gameSystem
     /// <summary>
     /// Selects item_nam_tbl rather than e_item_nam_tbl for names.
     /// </summary>
-    public static bool japan = true;
 
-    private static string[] item_nam_tbl;
-    private static string[] e_item_nam_tbl;
 
 
     // =================================================================

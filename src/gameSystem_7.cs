@@ -3,17 +3,10 @@ using UnityEngine;
 public partial class gameSystem
 {
     private gameSystem.GCHR_PTN_CTRL[] gchr_ptn_ctrl_work;
-    private long[][] spc_key_buff;
     private gameSystem.COBWEB_CTRL[] cobweb_ctrl_work;
     private int[][] vect_spd_tbl;
-    public gameSystem.GameLib gameLibWork;
-    private gameSystem.SHARED_DATA shared_data;
-    private short[][] chr_ptn_idx_tbl;
-    private short[][] bos_war_item_stat_tbl;
     private string[] bos_war_item_name_tbl;
     private short[] cobweb_yure_tbl;
-    private short[] mini_map_png_size_tbl;
-    private short[][] mini_map_png_data_tbl;
 
     private void bos_war_item_ckpt_draw(gameSystem.GameLib app)
     {

@@ -909,7 +909,6 @@ public partial class gameSystem
     /*========================================================================*/
     /*	スクリプトからの変数値等取得(無い場合は0を返す)							*/
     /*========================================================================*/
-    private short[] wep_str_tbl = new short[128];	// 武器の攻撃力配列
     private short[] amr_def_tbl = new short[128];	// 防具の防御力配列
 
     private int hensu_chk_data_get(GameLib app, int hensu_no, int num)

@@ -1,12 +1,9 @@
 public partial class gameSystem
 {
     private short[][] btl_mon_tap_aera_ofs_tbl;
-    private short[][] skill_data_tbl;
     private short[] skl_hatudou_motion_type;
     private short[] emy_skill_chg_model;
     private int[] mon_zoku_icon_tbl;
-    private int[][] item_dat_tbl;
-    private int[][] item_effect_no_tbl;
 
     private void btl_msg_log_draw(gameSystem.GameLib app)
     {

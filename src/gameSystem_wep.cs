@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -8,7 +7,6 @@ public partial class gameSystem
 {
 	string[] wepSlotStr = {"攻", "防", "体", "機"};
 	string[] e_wepSlotStr = {"Atk", "Def", "HP", "Ep"};
-	SHARED_DATA shared_data;
 	int[][] para_icon_tbl = new int[][] {
 		new int[] {1, 75},		// 1 攻撃力アップ
 		new int[] {1, 75},		// 2 防御力アップ
@@ -121,7 +119,6 @@ public partial class gameSystem
 		new sbyte[] {69, 30, 101, unchecked((sbyte)200)},					// 肥大化する費用？
 	};
 
-	public static bool japan;
 
 	// 保持備品アイテム追加
 	int add_have_wep_item(gameSystem.GameLib app, int item, int mode, params short[] para)

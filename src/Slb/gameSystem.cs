@@ -1,7 +1,5 @@
 using UnityEngine;
 
-namespace Slb
-{
     public partial class gameSystem
     {
         /// <summary>
@@ -1148,4 +1146,3 @@ namespace Slb
         }
 
     }
-}

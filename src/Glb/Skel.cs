@@ -1,0 +1,5 @@
+namespace Glb
+{
+    public static class Wk { }
+    public static class Def { }
+}
