@@ -380,7 +380,7 @@ public partial class gameSystem {
 				}
 				this.GatyaObject.StartAnimation();
 				gameTime = this.now_get_game_time(app);
-				app.startGameTime = gameSystem.currentTimeMillis();
+				app.startGameTime = this.currentTimeMillis();
 				if (app.sys_save[4] < 3) {
 					this.game_save(app, gameTime, app.sys_save[4]);
 				} else {
@@ -450,7 +450,7 @@ public partial class gameSystem {
 				}
 				if (app.gatya_event_flg == 0) {
 					gameTime = this.now_get_game_time(app);
-					app.startGameTime = gameSystem.currentTimeMillis();
+					app.startGameTime = this.currentTimeMillis();
 					if (app.sys_save[4] < 3) {
 						this.game_save(app, gameTime, app.sys_save[4]);
 					} else {

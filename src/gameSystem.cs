@@ -463,7 +463,7 @@ public partial class gameSystem
 				num3 = (int)this.shake_pos_tbl[num5][0];
 				num4 = (int)this.shake_pos_tbl[num5][1];
 				gameSystem.__setColor(app, 0);
-				gameSystem._fillRect(0, 0, 640, 960);
+				this._fillRect(0, 0, 640, 960);
 			}
 			else if (this.shared_data.back_shake != 0)
 			{
@@ -471,7 +471,7 @@ public partial class gameSystem
 				num3 = (int)this.shake_pos_tbl[num5][0];
 				num4 = (int)this.shake_pos_tbl[num5][1];
 				gameSystem.__setColor(app, 0);
-				gameSystem._fillRect(0, 0, 640, 960);
+				this._fillRect(0, 0, 640, 960);
 			}
 			this.map_write(app, app.map_rewrite_flg, app.scr_x / app.map_cel_size, app.scr_y / app.map_cel_size, app.scr_put_size_x, app.scr_put_size_y, num3, num4, 0);
 		}
@@ -486,7 +486,7 @@ public partial class gameSystem
 		}
 		if (gameSystem.screen_shot_timer > 0)
 		{
-			gameSystem.fillRectRGB(0, 0, 640, 960, -1, -1, 1);
+			this.fillRectRGB(0, 0, 640, 960, -1, -1, 1);
 		}
 		int num = -1;
 		// One extra column and row are drawn because a partial-cell scroll exposes part of one
@@ -523,12 +523,12 @@ public partial class gameSystem
 		int num8 = app.sysTim >> 4 & 3;
 		int num9 = (app.sysTim >> 3 & 2) >> 1;
 		int num10 = app.sysTim / 3 & 1;
-		gameSystem.set_tex_pofs(0.5f);
+		this.set_tex_pofs(0.5f);
 		if (sml == 0)
 		{
 			int i = app.map_cel_size;
 			int map_cel_size = app.map_cel_size;
-			if (gameSystem.drawAtPointMapBuff_Write_id_init())
+			if (this.drawAtPointMapBuff_Write_id_init())
 			{
 				int num11 = sx;
 				while (num11 < num2)
@@ -577,7 +577,7 @@ public partial class gameSystem
 					num11++;
 					num4 += i;
 				}
-				gameSystem.drawAtPointMapBuff_Write_id_end();
+				this.drawAtPointMapBuff_Write_id_end();
 			}
 		}
 		else
@@ -627,17 +627,17 @@ public partial class gameSystem
 					if (num18 != 0)
 					{
 						gameSystem.__setColor(app, 255);
-						gameSystem._fillRect(num4, num5, num16, map_cel_size2);
+						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					else if (num21 == 9)
 					{
 						gameSystem.__setColor(app, 16777215);
-						gameSystem._fillRect(num4, num5, num16, map_cel_size2);
+						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					else if (num21 == 0)
 					{
 						gameSystem.__setColor(app, 65280);
-						gameSystem._fillRect(num4, num5, num16, map_cel_size2);
+						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					else
 					{
@@ -657,14 +657,14 @@ public partial class gameSystem
 						// Height 0 gives 0x101010 + 0x050505 = 0x151515. Each height step adds 12
 						// to the top channel and 40 to the low one.
 						gameSystem.__setColor(app, 1052688 + (num23 * 12 * 1048576 + num23 * 40 + 328965));
-						gameSystem._fillRect(num4, num5, num16, map_cel_size2);
+						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					num17++;
 					// Queued rectangles are flushed every 10000 so the request buffer does not
 					// fill up on large maps.
 					if (num17 >= 10000)
 					{
-						gameSystem.req_flush(1);
+						this.req_flush(1);
 						gameSystem.g2d_req_init(this.layer_zoom[this.cam_layer]);
 						num17 = 0;
 					}
@@ -676,11 +676,11 @@ public partial class gameSystem
 			}
 		}
 		// The 0.5 texel offset set earlier is reset here, so it does not leak into later drawing.
-		gameSystem.tex_req_end();
-		gameSystem.set_tex_pofs(0f);
+		this.tex_req_end();
+		this.set_tex_pofs(0f);
 		// Sprite requests queued by the tile pass are sorted and sent before returning.
-		gameSystem.SprReqSort(0, this.shared_data.spr_req_cnt);
-		gameSystem.SprReqTrans(0, this.shared_data.spr_req_cnt, 0);
+		this.SprReqSort(0, this.shared_data.spr_req_cnt);
+		this.SprReqTrans(0, this.shared_data.spr_req_cnt, 0);
 	}
 
 	private void map_write_ex(gameSystem.GameLib app)
@@ -728,9 +728,9 @@ public partial class gameSystem
 		int num14 = (int)(app.all_ptn[9391] & 65535);
 		// Texture id is kept to 15 bits; the top bit is added only for the font-set call.
 		this.shared_data.map_write_texture = (short)((int)this.shared_data.all_img[15] & 32767);
-		gameSystem.spr_req_font_set((int)(this.shared_data.map_write_texture | 32768));
-		gameSystem.set_tex_pofs(0.5f);
-		gameSystem.tex_req_start((short)this.shared_data.map_write_texture);
+		this.spr_req_font_set((int)(this.shared_data.map_write_texture | 32768));
+		this.set_tex_pofs(0.5f);
+		this.tex_req_start((short)this.shared_data.map_write_texture);
 		for (int i = num; i < num8; i++)
 		{
 			num11 = num12;
@@ -757,8 +757,8 @@ public partial class gameSystem
 			}
 			num10 += app.map_cel_size;
 		}
-		gameSystem.tex_req_end();
-		gameSystem.set_tex_pofs(0f);
+		this.tex_req_end();
+		this.set_tex_pofs(0f);
 	}
 
 	private void v2_ctrl_draw(gameSystem.GameLib app)
@@ -769,7 +769,7 @@ public partial class gameSystem
 		{
 			app.v2_scr_idx = num;
 			app.v2_scr_chr = app.scr_hensu[291 + num];
-			gameSystem.gctrl_v2_scr_push(app, num);
+			this.gctrl_v2_scr_push(app, num);
 			int map_put_size_x = (int)app.map_put_size_x;
 			// While a stop area is active, the view width is narrowed to map_stop_err_sizex cells.
 			// It is restored before the pop so the stored view keeps the full width.
@@ -794,9 +794,9 @@ public partial class gameSystem
 			// The map is drawn in two passes around the characters, layer 0 below them and layer 1
 			// above.
 			gameSystem.gctrl_scr_map_write(app, (int)app.v2_scr_ofs_x[num], (int)app.v2_scr_ofs_y[num], 0);
-			gameSystem.char_disp(app);
+			this.char_disp(app);
 			gameSystem.gctrl_scr_map_write(app, (int)app.v2_scr_ofs_x[num], (int)app.v2_scr_ofs_y[num], 1);
-			gameSystem.fukidasi_draw(app);
+			this.fukidasi_draw(app);
 			// While the camera is stopped at an edge, the area past the map edge is filled black.
 			if (app.scr_hensu[299] > 1 && app.scr_stop_cnt > 0)
 			{
@@ -805,7 +805,7 @@ public partial class gameSystem
 				{
 					int num2 = app.scr_ofs_x - app.scr_x % app.map_cel_size + (int)app.map_write_ofx + (int)app.map_stop_err_ofx + app.scr_put_dot_size_x;
 					int num3 = app.scr_ofs_y - app.scr_y % app.map_cel_size + (int)app.map_write_ofy;
-					gameSystem._fillRect(num2, num3, 640 - num2, 960);
+					this._fillRect(num2, num3, 640 - num2, 960);
 				}
 				if (app.scr_x <= app.scr_min_x)
 				{
@@ -813,7 +813,7 @@ public partial class gameSystem
 					int num3 = app.scr_ofs_y - app.scr_y % app.map_cel_size + (int)app.map_write_ofy;
 					if (num2 > 0)
 					{
-						gameSystem._fillRect(0, num3, num2, 240);
+						this._fillRect(0, num3, num2, 240);
 					}
 				}
 			}
@@ -831,14 +831,14 @@ public partial class gameSystem
 				app.scr_put_size_x = map_put_size_x;
 				app.scr_put_dot_size_x = map_put_size_x * app.map_cel_size;
 			}
-			gameSystem.gctrl_v2_scr_pop(app, num);
+			this.gctrl_v2_scr_pop(app, num);
 		}
 		// The mini-map is drawn only when the screen is unlocked with no message waiting, or for
 		// the listed scr_hensu[3] values. While scr_flg[56] is set in phase 13, it is drawn only
 		// when the counter is positive and no menu is open.
 		if (app.scr_flg[56] == 0 || app.gamPha != 13)
 		{
-			if ((!gameSystem.Scr_lock_chk(app) && app.scr_msg_wait == 0) || app.scr_hensu[3] == 39 || app.scr_hensu[3] == 40 || app.scr_hensu[3] == 26 || app.scr_hensu[3] == 27)
+			if ((!this.Scr_lock_chk(app) && app.scr_msg_wait == 0) || app.scr_hensu[3] == 39 || app.scr_hensu[3] == 40 || app.scr_hensu[3] == 26 || app.scr_hensu[3] == 27)
 			{
 				this.draw_mini_map(app);
 			}
@@ -868,14 +868,14 @@ public partial class gameSystem
 				this.v2_scr_push(app, num);
 				if (app.v2_scr_chr == app.plyIdx)
 				{
-					gameSystem.mini_map_draw(app);
+					this.mini_map_draw(app);
 				}
 				this.v2_scr_pop(app, num);
 			}
 		}
 		else
 		{
-			gameSystem.mini_map_draw(app);
+			this.mini_map_draw(app);
 		}
 	}
 

@@ -124,7 +124,7 @@ public partial class gameSystem
             }
             else if ((gameLib.joyTrg & 17664L) != 0L)
             {
-                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                 gameLib.zenmetu_bonus_item_cnt = 0;
             }
             return 0;
@@ -704,13 +704,13 @@ public partial class gameSystem
                     gameLib.gchr_talk_flg[(int)gameLib.gchr_talk_id] = -1;
                     gameLib.gchr_talk_id = -1;
                 }
-                if (gameSystem.gchr_rinsetu_idx == -1)
+                if (this.gchr_rinsetu_idx == -1)
                 {
                     talkIdx = this.talk_chk(gameLib, gameLib.plyIdx, gameLib.gchr_x[(int)gameLib.plyIdx], gameLib.gchr_y[(int)gameLib.plyIdx], gameLib.gchr_move_muki[(int)gameLib.plyIdx], 1);
                 }
                 else
                 {
-                    talkIdx = gameSystem.gchr_rinsetu_idx;
+                    talkIdx = this.gchr_rinsetu_idx;
                 }
                 if (gameLib.ply_srp_cnt == 0 && talkIdx == -1)
                 {
@@ -739,7 +739,7 @@ public partial class gameSystem
                     }
                     else if (gameLib.scr_msg_wait == 0 && gameLib.play_lock_cnt == 0 && slideFlag == 0 && gameLib.ply_efe_cnt < 0 && pushFlag == 0)
                     {
-                        gameSystem.shared_data.sys_window_flg |= KEY_DIR_2;
+                        this.shared_data.sys_window_flg |= KEY_DIR_2;
                         // If the shared timer advanced by more than one tick since the last frame
                         // that reached here, it gets one extra tick. For example, old 10 and now
                         // 13 becomes 14.
@@ -844,10 +844,10 @@ public partial class gameSystem
                         }
                         if (gameLib.movKey == 0 && gameLib.worpWalk == 0 && (gameLib.joy & DEF_KEY_MOVE) == 0L)
                         {
-                            gameSystem.shared_data.menuKeyChk = _KEY_DIR_SOFT1;
+                            this.shared_data.menuKeyChk = _KEY_DIR_SOFT1;
                         }
                         // While zoomed in, any key in 230144 resets the zoom and is consumed.
-                        if (gameSystem.layer_zoom[1] != 1f && (gameLib.joyTrg & 230144L) != 0L)
+                        if (this.layer_zoom[1] != 1f && (gameLib.joyTrg & 230144L) != 0L)
                         {
                             this.efe_set(gameLib, KEY_DIR_7, 3, 100, 0, 0);
                             gameSystem.pinch_flg = 0;
@@ -871,7 +871,7 @@ public partial class gameSystem
                             }
                             else if ((gameLib.joyTrg & 787456L) != 0L)
                             {
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                 if ((gameLib.joyTrg & _KEY_DIR_4) != 0L || ((gameLib.joyTrg & _KEY_DIR_SELECT) != 0L && gameLib.selAsk == 0))
                                 {
                                     gameLib.scr_hensu[3] = KEY_DIR_31;
@@ -889,7 +889,7 @@ public partial class gameSystem
                             }
                             else if ((gameLib.joyTrg & _KEY_DIR_SOFT1) != 0L)
                             {
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                 gameLib.air_submarine_pha = 0;
                             }
                             // Soft keys are restored whenever the question closes, whichever way
@@ -907,7 +907,7 @@ public partial class gameSystem
                         {
                             if ((gameLib.joyTrg & _KEY_DIR_22) != 0L)
                             {
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                 gameLib.menu_open_flg = 0;
                                 this.sys_key_req_init();
                             }
@@ -928,7 +928,7 @@ public partial class gameSystem
                                 {
                                     if ((gameLib.joyTrg & _KEY_DIR_SOFT1) == 0L)
                                     {
-                                        gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                        this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                         if ((gameLib.joyTrg & _KEY_DIR_4) != 0L || gameLib.selAsk == 0)
                                         {
                                             gameLib.world_map_ret_flg = 2;
@@ -942,13 +942,13 @@ public partial class gameSystem
                                     }
                                     else
                                     {
-                                        gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                        this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                         gameLib.world_map_ret_flg = 0;
                                     }
                                 }
                                 else if ((gameLib.joyTrg & _KEY_DIR_5) != 0L)
                                 {
-                                    gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                    this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                     gameLib.world_map_ret_flg = 0;
                                 }
                                 if (gameLib.world_map_ret_flg == 0)
@@ -968,7 +968,7 @@ public partial class gameSystem
                         {
                             if ((gameLib.joyTrg & _KEY_DIR_SOFT1) != 0L)
                             {
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                 gameLib.mnuFlg = KEY_DIR_18;
                                 gameLib.sftKeyChg2 = 0;
                                 gameLib.sftKeyChg = 0;
@@ -1006,7 +1006,7 @@ public partial class gameSystem
                                 {
                                     gameLib.menu_title = "Menu";
                                 }
-                                gameSystem.shared_data.key_spr_not_draw = 1;
+                                this.shared_data.key_spr_not_draw = 1;
                                 this.cock_half_wait_init(gameLib);
                                 this.ply_next_pos_init(gameLib);
                                 this.sp_chr_save(gameLib, gameLib.scr_hensu[299], gameLib.scr_hensu[300]);
@@ -1028,7 +1028,7 @@ public partial class gameSystem
                             {
                                 if ((gameLib.joyTrg & _KEY_DIR_1) != 0L || this.hp_history_btn_chk(2))
                                 {
-                                    gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                    this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                     gameLib.mnuFlg = KEY_DIR_SHARP;
                                     gameLib.sftKeyChg2 = 0;
                                     gameLib.scr_hensu[7] = 1;
@@ -1056,7 +1056,7 @@ public partial class gameSystem
                                     gameLib.menu_act_time = -1;
                                     gameLib.sub_cock_draw_cancel_flg = 0;
                                     gameLib.scut_kakin_flg = 1;
-                                    gameSystem.shared_data.key_spr_not_draw = 1;
+                                    this.shared_data.key_spr_not_draw = 1;
                                     this.cock_half_wait_init(gameLib);
                                     this.ply_next_pos_init(gameLib);
                                     this.menu_koukoku_clear_init(gameLib);
@@ -1071,11 +1071,11 @@ public partial class gameSystem
                             // between 1 and 2 (any other value becomes 1) and saves at once.
                             // _KEY_DIR_20 starts effect 14, which moves to phase KEY_DIR_26 and
                             // keeps the current phase in bk_gamPha.
-                            if (gameLib.map_size_x != 0 && gameSystem.shared_data.all_img[57] != -1)
+                            if (gameLib.map_size_x != 0 && this.shared_data.all_img[57] != -1)
                             {
                                 if ((gameLib.joyTrg & _KEY_DIR_23) != 0L)
                                 {
-                                    gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                    this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                     if (gameLib.sys_save[65] == 1)
                                     {
                                         gameLib.sys_save[65] = 2;
@@ -1088,7 +1088,7 @@ public partial class gameSystem
                                 }
                                 else if ((gameLib.joyTrg & _KEY_DIR_20) != 0L)
                                 {
-                                    gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                    this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                     this.efe_set(gameLib, 14, 5, 0, 0, 0);
                                     gameLib.efe_end_next_pha = KEY_DIR_26;
                                     gameLib.bk_gamPha = gameLib.gamPha;
@@ -1111,14 +1111,14 @@ public partial class gameSystem
                                 gameLib.scr_hensu[3700] &= -3;
                                 gameLib.ply_sub_mov_flg = 0;
                                 gameLib.last_sepa_cnt = 7;
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                             }
                             else if ((gameLib.scr_hensu[3700] & 2) == 0)
                             {
                                 this.ply_act_init(gameLib, gameLib.plyIdx, 8);
                                 gameLib.gchr_muki[(int)gameLib.ply_sub_num] = 3;
                                 gameLib.last_sepa_cnt = 7;
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                             }
                             gameLib.chg_key_flg = 0L;
                             gameLib.chg_key_flgw = 7L;
@@ -1131,9 +1131,9 @@ public partial class gameSystem
                             gameLib.map_name_pha = 0;
                             gameLib.sftKeyChg = 3;
                             gameLib.sftKeyChg2 = 0;
-                            gameSystem.shared_data._selNum = -1;
-                            gameSystem.shared_data.syswindow_key_on_wait = 1;
-                            gameSystem.shared_data.sys_window_flg &= -17;
+                            this.shared_data._selNum = -1;
+                            this.shared_data.syswindow_key_on_wait = 1;
+                            this.shared_data.sys_window_flg &= -17;
                         }
                         else if (gameLib.movKey == 0 && gameLib.worpWalk == 0 && gameLib.last_sepa_cnt == 0 && ((gameLib.joyAddTrg & 566231040L) == _KEY_DIR_8 || (gameLib.joyAddTrg & 566231040L) == _KEY_DIR_9 || (gameLib.joyAddTrg & 566231040L) == _KEY_DIR_15))
                         {
@@ -1149,7 +1149,7 @@ public partial class gameSystem
                                     {
                                         gameLib.last_sepa_cnt = 6;
                                         this.ply_act_init(gameLib, gameLib.plyIdx, 9);
-                                        gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                        this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                         // Keys are cleared so the press that started action 9 is
                                         // not reused this frame.
                                         gameLib.joyTrg = (gameLib.joy = (gameLib.joyAdd = (gameLib.joyAddTrg = 0L)));
@@ -1174,7 +1174,7 @@ public partial class gameSystem
                                             gameLib.last_sepa_cnt = KEY_DIR_6;
                                         }
                                         gameLib.joyTrg = (gameLib.joy = (gameLib.joyAdd = (gameLib.joyAddTrg = 0L)));
-                                        gameSystem.snd_req_sub(gameLib, KEY_DIR_11, 1);
+                                        this.snd_req_sub(gameLib, KEY_DIR_11, 1);
                                         result = 10;
                                     }
                                 }
@@ -1182,7 +1182,7 @@ public partial class gameSystem
                         }
                         else if (gameLib.movKey == 0 && ((gameLib.joyTrg & 2348810240L) != 0L || (gameLib.joy & _KEY_DIR_SELECT) != 0L || (gameLib.ply_next_talk_id != -1 && gameLib.ply_next_talk_id == talkIdx && gameLib.gchr_x[(int)gameLib.plyIdx] % 60 == 0 && gameLib.gchr_y[(int)gameLib.plyIdx] % 60 == 0) || gameLib.magTrg != 0 || gameLib.mag_atk_cnt != 0))
                         {
-                            if (gameSystem.layer_zoom[1] != 1f)
+                            if (this.layer_zoom[1] != 1f)
                             {
                                 this.efe_set(gameLib, KEY_DIR_7, 3, 100, 0, 0);
                                 gameSystem.pinch_flg = 0;
@@ -1214,13 +1214,13 @@ public partial class gameSystem
                                     // Talking works on foot (vehicle state 0), or in a submarine.
                                     if (talkIdx != -1 && (gameLib.scr_flg[KEY_DIR_23] == 0 || this.now_submarine_chk(gameLib) != 0))
                                     {
-                                        if (talkIdx != -1 && gameSystem.gchr_rinsetu_idx != -1)
+                                        if (talkIdx != -1 && this.gchr_rinsetu_idx != -1)
                                         {
-                                            if (gameLib.gchr_spc_type[gameSystem.gchr_rinsetu_idx] == 2)
+                                            if (gameLib.gchr_spc_type[this.gchr_rinsetu_idx] == 2)
                                             {
                                                 gameLib.gchr_muki[(int)gameLib.plyIdx] = (sbyte)this.talk_dir_chk(gameLib, gameLib.plyIdx, talkIdx);
                                             }
-                                            gameSystem.gchr_rinsetu_idx = -1;
+                                            this.gchr_rinsetu_idx = -1;
                                         }
                                         gameLib.scr_hensu[11] = (int)gameLib.plyIdx;
                                         eventStarted = this.Scr_event_go_chk(gameLib, (short)talkIdx);
@@ -1441,7 +1441,7 @@ public partial class gameSystem
                                     gameLib.itemIdx = (gameLib.itemIdxSta = 0);
                                     gameLib.player_walk_end_flg_bk = 0;
                                     this.chk_ply_spc_ctrl(gameLib);
-                                    gameSystem.shared_data.sys_window_flg |= KEY_DIR_2;
+                                    this.shared_data.sys_window_flg |= KEY_DIR_2;
                                     int newKeys;
                                     if (gameLib.sys_save[KEY_DIR_14] > 1)
                                     {
@@ -1474,7 +1474,7 @@ public partial class gameSystem
                                             gameLib.jidou_muki = -1;
                                         }
                                     }
-                                    if ((newKeys != 0 || (gameLib.sys_save[KEY_DIR_14] <= 1 && gameSystem.touch_pos_x[0] != -1)) && gameSystem.layer_zoom[1] != 1f)
+                                    if ((newKeys != 0 || (gameLib.sys_save[KEY_DIR_14] <= 1 && this.touch_pos_x[0] != -1)) && this.layer_zoom[1] != 1f)
                                     {
                                         newKeys = 0;
                                         gameLib.joy = 0L;
@@ -1485,7 +1485,7 @@ public partial class gameSystem
                                             this.ply_next_pos_init(gameLib);
                                         }
                                     }
-                                    else if ((newKeys != 0 || (gameLib.sys_save[KEY_DIR_14] <= 1 && gameSystem.touch_pos_x[0] != -1)) && gameLib.menu_open_flg > 0)
+                                    else if ((newKeys != 0 || (gameLib.sys_save[KEY_DIR_14] <= 1 && this.touch_pos_x[0] != -1)) && gameLib.menu_open_flg > 0)
                                     {
                                         gameLib.menu_open_flg = 0;
                                     }
