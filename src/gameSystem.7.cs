@@ -1097,7 +1097,7 @@ public partial class gameSystem
 									// KEY_DIR_16.
 									draw_ptn
 										(app, 189, 780 -
-										(kazu_keta_get(app,
+										(get_num_keta(app,
 										app.shop_all_price) * KEY_DIR_2 +
 										KEY_DIR_16) / 2 - 3, 360 + totalOffY);
 								}
@@ -1129,7 +1129,7 @@ public partial class gameSystem
 								{
 									draw_kazu_str_sub
 										(app, app.shop_all_price, 1,
-										780 + ((kazu_keta_get(
+										780 + ((get_num_keta(
 										app, app.shop_all_price) * KEY_DIR_2 + KEY_DIR_16
 										) / 2 - KEY_DIR_2) - 3, 326 + totalOffY, 1,
 										8, KEY_DIR_1);
@@ -1878,7 +1878,7 @@ public partial class gameSystem
 					// mirroring logic entirely.
 					if (app.bupImg[pos] >= KEY_DIR_11)
 					{
-						_drawImageNum(app, 4, px, py);
+						java__drawImageNum(4, px, py);
 						continue;
 					}
 					// Slot 2 is pushed right and slot 1 pushed left by the screen offset, and slot
