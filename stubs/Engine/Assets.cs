@@ -66,8 +66,8 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
+		internal readonly Shader shader;
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; } = new Color(1, 1, 1, 1);
 		public int renderQueue { get; set; } = 2000;
@@ -151,6 +151,17 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
+	}
+
+	// Holds what it is told to play; no sound is made.
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1;
+		public bool loop { get; set; }
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
 	}
 
 	public static class Resources

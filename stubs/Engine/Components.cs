@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
 	public class Camera : Behaviour
 	{
@@ -105,7 +105,6 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly HashSet<string> triggers = new HashSet<string>();
 		int stateHash;
-		float stateTime;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
@@ -113,17 +112,16 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public void SetTrigger(string name) { triggers.Add(name); }
-		public void Play(int stateNameHash, int layer, float normalizedTime) { stateHash = stateNameHash; stateTime = normalizedTime; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(stateHash, stateTime);
+		public void Play(int stateNameHash, int layer, float normalizedTime) { stateHash = stateNameHash; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(stateHash);
 
 		internal override Component Clone() => new Animator { runtimeAnimatorController = runtimeAnimatorController, speed = speed, cullingMode = cullingMode, enabled = enabled };
 	}
 
 	public struct AnimatorStateInfo
 	{
-		internal AnimatorStateInfo(int hash, float time) { nameHash = hash; normalizedTime = time; length = 0; }
+		internal AnimatorStateInfo(int hash) { nameHash = hash; length = 0; }
 		public int nameHash { get; }
-		public float normalizedTime { get; }
 		// Blank controllers hold no clips, so every state is 0 seconds long.
 		public float length { get; }
 	}
@@ -139,7 +137,7 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name { get; internal set; }
+		internal string name;
 		public float time { get; set; }
 		public float length { get; internal set; }
 	}

@@ -39,6 +39,15 @@ namespace UnityEngine
 		}
 	}
 
+	// Named by the engine's type list; the game draws through meshes only (counted in Engine.DrawCalls).
+	public static class GL
+	{
+	}
+
+	public static class Graphics
+	{
+	}
+
 	public class YieldInstruction
 	{
 	}

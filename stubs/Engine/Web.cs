@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string target = Redirect(url);
 			if (target == null) {
 				failure = "no data server set (DATA_SERVER_URL or WWW.DataServerUrl)";
@@ -35,7 +34,6 @@ namespace UnityEngine
 			task = Fetch(target);
 		}
 
-		public string url { get; }
 		public bool isDone => task.IsCompleted;
 		public string error => isDone ? failure : null;
 		public byte[] bytes => isDone && failure == null ? result : new byte[0];
