@@ -38,7 +38,8 @@ namespace UnityEngine
 		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
 		// Unity order: rotate about z, then x, then y (angles in degrees).
-		public static Quaternion Euler(Vector3 e) => AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, new Vector3(1, 0, 0)) * AngleAxis(e.z, Vector3.forward);
+		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+		public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
 		internal static Quaternion AngleAxis(float deg, Vector3 axis)
 		{
 			axis = axis.normalized;
