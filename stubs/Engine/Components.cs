@@ -29,10 +29,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject go in GameObject.live) {
-					Camera c = go.GetComponent<Camera>();
-					if (c != null && c.enabled && go.activeInHierarchy) return c;
-				}
+				foreach (GameObject go in GameObject.live)
+					foreach (Component c in go.components)
+						if (c is Camera cam && cam.enabled && go.activeInHierarchy) return cam;
 				return null;
 			}
 		}
