@@ -1,9 +1,29 @@
 // Stand-in for the standard-assets image effects: camera components that keep their settings and draw nothing.
+using UnityEngine;
+
 namespace UnityStandardAssets.ImageEffects
 {
-    public class Twirl { }
-    public class Bloom { }
-    public class SepiaTone { }
-    public class VignetteAndChromaticAberration { }
-    public class Vortex { }
+	public class Twirl : MonoBehaviour
+	{
+		public float angle;
+	}
+
+	public class Bloom : MonoBehaviour
+	{
+		public float bloomIntensity;
+	}
+
+	public class SepiaTone : MonoBehaviour
+	{
+	}
+
+	public class VignetteAndChromaticAberration : MonoBehaviour
+	{
+		public float intensity;
+	}
+
+	public class Vortex : MonoBehaviour
+	{
+		public float angle;
+	}
 }

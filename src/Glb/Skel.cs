@@ -1,5 +1,0 @@
-namespace Glb
-{
-    public static class Wk { }
-    public static class Def { }
-}

@@ -1,0 +1,5 @@
+// Prefab names
+public static class PrefabData
+{
+	public const string uGUIMenu = "uGUIMenu";
+}
