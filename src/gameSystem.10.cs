@@ -559,8 +559,8 @@ public partial class gameSystem
 				{
 					num8 *= -1;
 				}
-				app.view_x += (float)num5;
-				app.view_y += (float)num8;
+				app.view_x += (int)(float)num5;
+				app.view_y += (int)(float)num8;
 				// Waits and new points are handled only once the view has reached its target.
 				return;
 			}
@@ -589,8 +589,8 @@ public partial class gameSystem
 				// A nonzero move_jmp puts the view at the point at once instead of scrolling.
 				if (app.move_jmp[num2][app.move_pos_idx[num2]] != 0)
 				{
-					app.view_x = (float)num9;
-					app.view_y = (float)num10;
+					app.view_x = (int)(float)num9;
+					app.view_y = (int)(float)num10;
 				}
 				app.view_spd = app.move_spd[num2][app.move_pos_idx[num2]];
 				app.move_wait_time[num2] = app.move_wait[num2][app.move_pos_idx[num2]];

@@ -264,7 +264,7 @@ public partial class gameSystem
 		    // エンカウントトリガ
 		    app.enco_chk_flg = 1;
 		    // 敵にあったら
-		    i = gctrl_chr_idx_search(app, app.plyIdx, (int)app.gchr_x[app.plyIdx], (int)app.gchr_y[app.plyIdx], 4);
+		    i = gctrl_chr_idx_search(app, app.plyIdx, (short)app.gchr_x[app.plyIdx], (short)app.gchr_y[app.plyIdx], 4);
 		    if(i >= 0){
 		        encount_off_hosei_flg = 1;
 		    }

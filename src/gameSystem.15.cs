@@ -818,7 +818,7 @@ public partial class gameSystem : MonoBehaviour
                     for (j = 0; j < cel_move_cnt; j++)
                     {
                         hit_chk_res = mov_hit_chk(app, cidx, (short)(app.gchr_x[cidx] + clm)
-                                   , (short)(app.gchr_y[cidx] + muki), (int)app.gchr_move_muki[cidx], 0);
+                                   , (short)(app.gchr_y[cidx] + muki), (sbyte)app.gchr_move_muki[cidx], 0);
                         if (hit_chk_res >= app.atrWlk[1] || (hit_chk_res & 0x2000) != 0)
                         {
                             hit_chk_res = 1;
@@ -898,12 +898,12 @@ public partial class gameSystem : MonoBehaviour
                         //横移動できるかcheck
                         hit_chk_res = mov_hit_chk(app, cidx
                                    , (short)(app.gchr_x[cidx] + move_x_dir)
-                                   , (short)(app.gchr_y[cidx]), (int)app.gchr_move_muki[cidx], 0);
+                                   , (short)(app.gchr_y[cidx]), (sbyte)app.gchr_move_muki[cidx], 0);
                         if (hit_chk_res >= app.atrWlk[1] || (hit_chk_res & 0x2000) != 0)
                         {
                             hit_chk_res = mov_hit_chk(app, cidx,
                                 (short)(app.gchr_x[cidx]), (short)(app.gchr_y[cidx] + move_y_dir)
-                                 , (int)app.gchr_move_muki[cidx], 0);
+                                 , (sbyte)app.gchr_move_muki[cidx], 0);
                             if (hit_chk_res >= app.atrWlk[1] || (hit_chk_res & 0x2000) != 0)
                             {
                                 hit_chk_res = 1;
@@ -927,7 +927,7 @@ public partial class gameSystem : MonoBehaviour
                             for (j = 0; j < cel_move_cnt; j++)
                             {
                                 hit_chk_res = mov_hit_chk(app, cidx, (short)(app.gchr_x[cidx] + clm)
-                                           , (short)(app.gchr_y[cidx] + muki), (int)app.gchr_move_muki[cidx], 0);
+                                           , (short)(app.gchr_y[cidx] + muki), (sbyte)app.gchr_move_muki[cidx], 0);
                                 if (hit_chk_res >= app.atrWlk[1] || (hit_chk_res & 0x2000) != 0)
                                 {
                                     hit_chk_res = 1;

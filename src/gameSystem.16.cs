@@ -716,7 +716,7 @@ public partial class gameSystem
 				int event_no = app.msg_jmp_lavel - 10000;
 				if( event_no >= 0 && event_no < 170 ) {
 					flg_eve_sys_set( app , app.scr_hensu[275] );	// 前のイベントの解除
-					app.scr_hensu[275] = app.map_msg_eve = (short)event_no;
+					app.scr_hensu[275] = (short)(app.map_msg_eve = (short)event_no);
 				}
 				app.scr_hensu[293] = (short)app.msg_jmp_lavel;
 			}

@@ -66,7 +66,7 @@ public partial class gameSystem
 							// call sets it to 25, so it can sit at 20 for one call.
 							if( app.cock_draw_alpha > 25 )
 							{
-								app.cock_draw_alpha=(int)( app.cock_draw_alpha - 10 );
+								app.cock_draw_alpha=(sbyte)( app.cock_draw_alpha - 10 );
 							}
 							else
 							{
@@ -80,7 +80,7 @@ public partial class gameSystem
 							{
 								if( app.cock_draw_alpha < 100 )
 								{
-									app.cock_draw_alpha=(int)( app.cock_draw_alpha + 10 );
+									app.cock_draw_alpha=(sbyte)( app.cock_draw_alpha + 10 );
 								}
 								else
 								{

@@ -838,7 +838,7 @@ public partial class gameSystem{
 			}
 			if (this.prologue_img_tbl[mode][i][0] != -1)
 			{
-				image_ptn_set_name_png(app, "set1", (byte)(62 + set_cnt), null, -1, this.prologue_img_tbl[mode][i][0], 120L);
+				image_ptn_set_name_png(app, "set1", (byte)(62 + set_cnt), null, -1, this.prologue_img_tbl[mode][i][0], (int)120L);
 				set_cnt++;
 			}
 		}
@@ -1071,7 +1071,7 @@ public partial class gameSystem{
 			if (app.bg_num != num)
 			{
 				image_delete(app, 43);
-				image_ptn_set_name_png(app, "set", 43, this.btbg00_ptn, 2257, 50 + idx, 120L);
+				image_ptn_set_name_png(app, "set", 43, this.btbg00_ptn, 2257, 50 + idx, (int)120L);
 				app.bg_num = num;
 			}
 			app.cptDrw |= 2097152;

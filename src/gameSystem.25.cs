@@ -734,10 +734,10 @@ public partial class gameSystem
 
 						app.show_stat_sel =
 						app.show_chr	=
-						app.selGrp	=
+						(sbyte)(app.selGrp	=
 						app.selSys	=
 						app.item_use_mode	=
-						app.selEqu	=
+						(sbyte)(app.selEqu	=
 						app.selUse	=
 						app.selSubMnu	=
 						app.selOptSta	=
@@ -745,7 +745,7 @@ public partial class gameSystem
 						app.genCnt	=
 						app.selItm	=
 						app.selPos	=
-						app.sftKeyChg2	= 0;
+						(short)(app.sftKeyChg2	= 0)));
 
 						app.selCurPos  =
 						app.selCurSubPos  =

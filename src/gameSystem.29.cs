@@ -393,7 +393,7 @@ private int gctrl_v2_chr_view_idx_area_get(GameLib app, int chr) {
 
 private void gctrl_char_view_change(GameLib app, int num) {
 
-	gctrl_map_stop_set(app, (int)app.gchr_x[num], (int)app.gchr_y[num]);
+	gctrl_map_stop_set(app, (short)app.gchr_x[num], (short)app.gchr_y[num]);
 	if(app.scr_hensu[290] == 0) {
 		gctrl_scroll_base_pos_get(app, app.gchr_x[num], app.gchr_y[num]); // マップ左上ポス設定
 		app.v2_scr_x[0] = app.scr_now_x;
@@ -454,7 +454,7 @@ void gctrl_gchr_init(GameLib app)
 	app.flo_idx_max = 0;
 	app.flo_ply_sub_flg =0;
 	app.scr_flg[15] = 0;
-	app.iniMesFlg = app.selSys = app.selMnu = app.selItm = app.selEqu = 0; //初めてのメッセージフラグ設定
+	app.iniMesFlg = (sbyte)(app.selSys = app.selMnu = app.selItm = app.selEqu = 0); //初めてのメッセージフラグ設定
 	app.mnuFlg = 0;
 	app.plyDth = 0;
 	app.magSelFlg = 0;

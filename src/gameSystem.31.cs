@@ -48,8 +48,8 @@ public partial class gameSystem
 		int result = 0;
 		int plyIdx = app.plyIdx;
 		// Tests the tile one step of 60 ahead in the facing direction.
-		int num = this.muki_pos_get(app, 0, (int)app.gchr_x[plyIdx], (int)app.gchr_muki[plyIdx], 60);
-		int num2 = this.muki_pos_get(app, 1, (int)app.gchr_y[plyIdx], (int)app.gchr_muki[plyIdx], 60);
+		int num = this.muki_pos_get(app, 0, (short)app.gchr_x[plyIdx], (sbyte)app.gchr_muki[plyIdx], 60);
+		int num2 = this.muki_pos_get(app, 1, (short)app.gchr_y[plyIdx], (sbyte)app.gchr_muki[plyIdx], 60);
 		if (this.land_hit_chk(app, plyIdx, num, num2) != 0) {
 			int num3 = this.chr_idx_search(app, plyIdx, (short)num, (short)num2, 5);
 			// A character of type 11 on the target tile does not block getting off.
@@ -230,7 +230,7 @@ public partial class gameSystem
 		// Result 3 comes from the tile-76 test alone, skipping the land, character and talk
 		// checks; otherwise the land and character checks must pass before talk_chk runs.
 		if (num8 != 0 && this.chr_hit_chk2(app, app.plyIdx, (int)posX, (int)posY) == -1 || num != 0) {
-			if (this.talk_chk(app, app.plyIdx, (int)posX, (int)posY, (int)app.gchr_move_muki[app.plyIdx], 0) == -1) {
+			if (this.talk_chk(app, app.plyIdx, (short)posX, (short)posY, (sbyte)app.gchr_move_muki[app.plyIdx], 0) == -1) {
 				if (num != 0) {
 					result = 3;
 				} else {
@@ -356,7 +356,7 @@ public partial class gameSystem
 		}
 		int num3 = this.land_hit_chk(app, app.plyIdx, (int)posX, (int)posY);
 		app.scr_flg[KEY_DIR_23] = b;
-		if (num3 != 0 && this.chr_hit_chk2(app, app.plyIdx, (int)posX, (int)posY) == -1 && this.talk_chk(app, app.plyIdx, (int)posX, (int)posY, (int)app.gchr_move_muki[app.plyIdx], 0) == -1) {
+		if (num3 != 0 && this.chr_hit_chk2(app, app.plyIdx, (int)posX, (int)posY) == -1 && this.talk_chk(app, app.plyIdx, (short)posX, (short)posY, (sbyte)app.gchr_move_muki[app.plyIdx], 0) == -1) {
 			int num4 = (int)posX / 60;
 			int num5 = (int)posY / 60;
 			result = 1;

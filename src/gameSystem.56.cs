@@ -146,7 +146,7 @@ public partial class gameSystem {
       app.reflect_cnt = 0 ;
       app.reflect_cnt_keep = 0 ;
       app.double_atk_death_time = -1 ;
-      app.mov_chk_cnt = app.efe_chk_cnt = 0 ;
+      app.mov_chk_cnt = (sbyte)(app.efe_chk_cnt = 0) ;
       app.btlaniTime2 = -1 ;
       app.btl_shouhi_ep = app.btl_shouhi_hp = 0 ;
       for( i = 0; i < KEY_DIR_2; i++ ) { app.steal_item_no[i] = -1 ; app.steal_msg[i] = string.Empty ; }

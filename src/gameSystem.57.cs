@@ -509,7 +509,7 @@ public partial class gameSystem
         }
     }
 
-    private void i3d_flush()
+    private void i3d_flush(GameLib app)
     {
     }
 

@@ -982,7 +982,7 @@ public partial class gameSystem
 			}
 			this.shared_data.all_img[num] = -1;
 			this.img_load_type[num] = 0;
-			this.GSYS.res_unload_req_flg = 1;
+			GSYS.res_unload_req_flg = 1;
 		}
 	}
 

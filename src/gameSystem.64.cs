@@ -239,7 +239,7 @@ public partial class gameSystem {
 
 	// アナログスティックで使用する定義をしてあるか？
 	public int chk_key_req_ana() {
-		if (this.sys_button_key[KEY_DIR_MOVE, 0] != -1)	// 移動キー
+		if (sys_button_key[KEY_DIR_MOVE, 0] != -1)	// 移動キー
 			return 1;
 		return 0;
 	}
@@ -261,7 +261,7 @@ public partial class gameSystem {
 		
 			// タッチ無し状態なので、Onキーワークを消す★
 			for (no = 0; no < 2; no++) {
-				this.sys_on_key_buff[no] = 0;
+				sys_on_key_buff[no] = 0;
 			}
 
 			// ワーク初期化
@@ -273,9 +273,9 @@ public partial class gameSystem {
 		long off_key = 0;
 		long up_key_work = 0;
 		for (no = 0; no < 2; no++) {	// 半フレーム前と現フレームのキー情報を蓄積
-			old_key |= this.sys_on_key_buff[no];	// トリガー判定用Onキー（蓄積の都合上Onは過去情報から押す場合有り）
-			off_key |= this.sys_off_key_buff[no];	// 色抜け判定用Offキー
-			up_key_work |= this.up_sys_key_buff[no];
+			old_key |= sys_on_key_buff[no];	// トリガー判定用Onキー（蓄積の都合上Onは過去情報から押す場合有り）
+			off_key |= sys_off_key_buff[no];	// 色抜け判定用Offキー
+			up_key_work |= up_sys_key_buff[no];
 		}
 
 		//-----------------------
@@ -294,9 +294,9 @@ public partial class gameSystem {
 
 		// 次回処理の為キー情報クリア
 		for (no = 0; no < 2; no++) {
-			this.sys_on_key_buff[no] &= ~off_key;
-			this.sys_off_key_buff[no] = 0;
-			this.up_sys_key_buff[no] = 0;
+			sys_on_key_buff[no] &= ~off_key;
+			sys_off_key_buff[no] = 0;
+			up_sys_key_buff[no] = 0;
 		}
 	
 		// The buffers above are already consumed when the wait returns -1. Since -1 has every bit
@@ -312,7 +312,7 @@ public partial class gameSystem {
 	// Offに移行するアイテムの入力をクリア
 	public void sys_key_ctrl_end() {
 		for (int no = 0; no < 2; no++) {
-			this.sys_on_key_buff[no] &= ~this.end_off_key;
+			sys_on_key_buff[no] &= ~this.end_off_key;
 		}
 
 		this.sys_touch_ana_ctrl(0);	// タッチパネルを使ったアナログは終了
@@ -544,10 +544,10 @@ public partial class gameSystem {
 				// Clearing sets the off bit and removes the on bit in both halves, so the key
 				// reads as released. Clearing with -5 skips this.
 				if (key_dir != -5) {	// 「空押し」扱い解除
-					sys_off_key_buff[(int)(0)] |= this.key_idx_flg_tbl[i];
-					sys_off_key_buff[(int)(1)] |= this.key_idx_flg_tbl[i];
-					sys_on_key_buff[(int)(0)] &= ~this.key_idx_flg_tbl[i];
-					sys_on_key_buff[(int)(1)] &= ~this.key_idx_flg_tbl[i];
+					sys_off_key_buff[(int)(0)] |= key_idx_flg_tbl[i];
+					sys_off_key_buff[(int)(1)] |= key_idx_flg_tbl[i];
+					sys_on_key_buff[(int)(0)] &= ~key_idx_flg_tbl[i];
+					sys_on_key_buff[(int)(1)] &= ~key_idx_flg_tbl[i];
 				}
 			}
 			// Columns 4..7 copy the final rectangle, and 8 and 9 hold how much was trimmed off the
@@ -603,14 +603,14 @@ public partial class gameSystem {
 				}
 			}
 		}
-		this.sys_on_key_buff[0] = 0;	// キーONワーク初期化
-		this.sys_off_key_buff[0] = -1;	// キーOFFワーク初期化
-		this.sys_on_key_buff[1] = 0;	// キーONワーク初期化
-		this.sys_off_key_buff[1] = -1;	// キーOFFワーク初期化
-		this.last_sys_key_buff[0] = 0;	// キーON簡易ワーク初期化
-		this.last_sys_key_buff[1] = 0;	// キーON簡易ワーク初期化
-		this.up_sys_key_buff[0] = 0;	// 押し念入りワーク初期化
-		this.up_sys_key_buff[1] = 0;	// 押し念入りワーク初期化
+		sys_on_key_buff[0] = 0;	// キーONワーク初期化
+		sys_off_key_buff[0] = -1;	// キーOFFワーク初期化
+		sys_on_key_buff[1] = 0;	// キーONワーク初期化
+		sys_off_key_buff[1] = -1;	// キーOFFワーク初期化
+		last_sys_key_buff[0] = 0;	// キーON簡易ワーク初期化
+		last_sys_key_buff[1] = 0;	// キーON簡易ワーク初期化
+		up_sys_key_buff[0] = 0;	// 押し念入りワーク初期化
+		up_sys_key_buff[1] = 0;	// 押し念入りワーク初期化
 		this.shared_data.sys_key_req_wait = 0;
 	}
 
@@ -699,15 +699,15 @@ public partial class gameSystem {
 						// The off bit is cleared in both halves so that an earlier release in this
 						// window cannot cancel the new press. The on bit is set in the current
 						// half only.
-						this.sys_off_key_buff[ofs] &= ~this.key_idx_flg_tbl[no];
-						this.sys_off_key_buff[((int)((this.sys_key_buff_idx+1)&1))] &= ~this.key_idx_flg_tbl[no];
-						sys_on_key_buff[ofs] |= this.key_idx_flg_tbl[no];
+						sys_off_key_buff[ofs] &= ~key_idx_flg_tbl[no];
+						sys_off_key_buff[((int)((this.sys_key_buff_idx+1)&1))] &= ~key_idx_flg_tbl[no];
+						sys_on_key_buff[ofs] |= key_idx_flg_tbl[no];
 
-						this.last_sys_key_buff[idx] = key_idx_flg_tbl[no];
-						this.sys_button_set_idx[no] = SYS_KEY_BUTTON_ON;
+						last_sys_key_buff[idx] = key_idx_flg_tbl[no];
+						sys_button_set_idx[no] = SYS_KEY_BUTTON_ON;
 						return;
 					} else {	// onじゃない場合はでバッグｘｙが有効とのことです
-						this.in_key_work |= this.key_idx_flg_tbl[no];
+						this.in_key_work |= key_idx_flg_tbl[no];
 					}
 				}
 			}
@@ -778,7 +778,7 @@ public partial class gameSystem {
 							sys_button_set_move[no, SYS_KEY_TOUCH_NOW, 1] = y;	// 〃
 							sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 0] = x;	// 動かした時の位置
 							sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 1] = y;		// 〃
-							int keyproc = this.sys_key_proc[no];
+							int keyproc = sys_key_proc[no];
 							switch (keyproc) {	// 登録の種類でふり分け
 								case 0:	// 確保してない場合
 									break;
@@ -795,9 +795,9 @@ public partial class gameSystem {
 									this.key_on_proc_ana_d(no, SYS_KEY_BUTTON_OFF);
 									break;
 							}
-							this.sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no] | last_sys_key_buff[idx]);
-							this.last_sys_key_buff[idx] = 0;
-							this.sys_button_set_idx[no] = -1;
+							sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no] | last_sys_key_buff[idx]);
+							last_sys_key_buff[idx] = 0;
+							sys_button_set_idx[no] = -1;
 							this.sys_buton_old_posi[idx,2] = -1;
 						}
 					}
@@ -825,7 +825,7 @@ public partial class gameSystem {
 			sys_button_set_move[no, SYS_KEY_TOUCH_NOW, 1] = y;	// 〃
 			sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 0] = x;	// 動かした時の位置
 			sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 1] = y;	// 〃
-			int keyproc = this.sys_key_proc[no];
+			int keyproc = sys_key_proc[no];
 			switch (keyproc) {	// 登録の種類でふり分け
 				case 0:	// 確保してない場合
 					break;
@@ -842,9 +842,9 @@ public partial class gameSystem {
 					this.key_on_proc_ana_d(no, SYS_KEY_BUTTON_OFF);
 					break;
 			}
-			this.sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no] | last_sys_key_buff[idx]);
-			this.last_sys_key_buff[idx] = 0;
-			this.sys_button_set_idx[no] = -1;
+			sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no] | last_sys_key_buff[idx]);
+			last_sys_key_buff[idx] = 0;
+			sys_button_set_idx[no] = -1;
 			this.sys_buton_old_posi[idx,2] = -1;
 		}
 
@@ -859,25 +859,25 @@ public partial class gameSystem {
 			    sys_button_key[no, 1] <= yw && yw <= (sys_button_key[no, 1] + sys_button_key[no, 3])) {
 
 				if (mode != 0) {
-					if ((this.key_idx_flg_tbl[no] & this._KEY_DIR_MOVE) != 0) {	// 移動キーの場合
+					if ((key_idx_flg_tbl[no] & this._KEY_DIR_MOVE) != 0) {	// 移動キーの場合
 						// A move key that is not yet in move state is handled as a fresh press by
 						// sys_key_button_on, so its press position gets recorded first.
-						if (this.sys_button_set_idx[no] == -1 || (this.sys_button_set_idx[no] & SYS_KEY_BUTTON_MOVE) == 0) {	// 押してない、もしくMOVE押しじゃない場合
+						if (sys_button_set_idx[no] == -1 || (sys_button_set_idx[no] & SYS_KEY_BUTTON_MOVE) == 0) {	// 押してない、もしくMOVE押しじゃない場合
 							this.sys_key_button_on(xw, yw, mode);
 							return;
 						}
 					}
 					// Once a key is in move state, each slide keeps updating its position, even
 					// for keys that are not move keys.
-					if ((this.key_idx_flg_tbl[no] & this._KEY_DIR_MOVE) != 0 || 
-					    (this.sys_button_set_idx[no] != -1 && (this.sys_button_set_idx[no] & SYS_KEY_BUTTON_MOVE) != 0)) {	// 移動キーの場合は常に動かす（簡易排他制御）
+					if ((key_idx_flg_tbl[no] & this._KEY_DIR_MOVE) != 0 || 
+					    (sys_button_set_idx[no] != -1 && (sys_button_set_idx[no] & SYS_KEY_BUTTON_MOVE) != 0)) {	// 移動キーの場合は常に動かす（簡易排他制御）
 						int ofs = (int)this.sys_key_buff_idx;
-						this.sys_on_key_buff[ofs] |= (key_idx_flg_tbl[no]);
-						this.last_sys_key_buff[idx] = key_idx_flg_tbl[no];
-						this.sys_button_set_idx[no] = SYS_KEY_BUTTON_MOVE;
+						sys_on_key_buff[ofs] |= (key_idx_flg_tbl[no]);
+						last_sys_key_buff[idx] = key_idx_flg_tbl[no];
+						sys_button_set_idx[no] = SYS_KEY_BUTTON_MOVE;
 						sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 0] = x;
 						sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 1] = y;
-						switch (this.sys_key_proc[no]) {	// 登録の種類でふり分け
+						switch (sys_key_proc[no]) {	// 登録の種類でふり分け
 							case 0:	// 確保してない場合
 								break;
 							case 1:	// メニューキー
@@ -973,7 +973,7 @@ public partial class gameSystem {
 						sys_button_set_move[no2, SYS_KEY_TOUCH_NOW, 1] = y;	// 〃
 						sys_button_set_move[no2, SYS_KEY_TOUCH_MOVE, 0] = x;	// 動かした時の位置
 						sys_button_set_move[no2, SYS_KEY_TOUCH_MOVE, 1] = y;	// 〃
-						int keyproc = this.sys_key_proc[no2];
+						int keyproc = sys_key_proc[no2];
 						switch (keyproc) {	// 登録の種類でふり分け
 							case 0:	// 確保してない場合
 								break;
@@ -990,9 +990,9 @@ public partial class gameSystem {
 								this.key_on_proc_ana_d(no2, SYS_KEY_BUTTON_OFF);
 								break;
 						}
-						this.sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no2] | last_sys_key_buff[idx]);
-						this.last_sys_key_buff[idx] = 0;
-						this.sys_button_set_idx[no2] = -1;
+						sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no2] | last_sys_key_buff[idx]);
+						last_sys_key_buff[idx] = 0;
+						sys_button_set_idx[no2] = -1;
 						this.sys_buton_old_posi[idx,2] = -1;
 					}
 				}
@@ -1013,7 +1013,7 @@ public partial class gameSystem {
 				sys_button_set_move[no, SYS_KEY_TOUCH_NOW, 1] = y;	// 〃
 				sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 0] = x;	// 動かした時の位置
 				sys_button_set_move[no, SYS_KEY_TOUCH_MOVE, 1] = y;	// 〃
-				int keyproc = this.sys_key_proc[no];
+				int keyproc = sys_key_proc[no];
 				switch (keyproc) {	// 登録の種類でふり分け
 					case 0:	// 確保してない場合
 						break;
@@ -1031,9 +1031,9 @@ public partial class gameSystem {
 						break;
 				}
 
-				this.sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no] | last_sys_key_buff[idx]);
-				this.last_sys_key_buff[idx] = 0;
-				this.sys_button_set_idx[no] = -1;
+				sys_off_key_buff[(int)(this.sys_key_buff_idx)] |= (key_idx_flg_tbl[no] | last_sys_key_buff[idx]);
+				last_sys_key_buff[idx] = 0;
+				sys_button_set_idx[no] = -1;
 				this.sys_buton_old_posi[idx,2] = -1;
 				// old_sw_idx is set only when the finger was lifted over a key. A release that
 				// comes from the remembered key gives no up bit.

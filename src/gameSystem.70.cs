@@ -53,7 +53,7 @@ public partial class gameSystem
         public int bgm_wait;
         public int offwidth;
         public int offheight;
-        public sbyte alpha_mode;
+        public short alpha_mode;
         public sbyte back_shake;
         public int err_code;
         public int enable_vol;

@@ -75,7 +75,7 @@ public partial class gameSystem {
 	public const long _KEY_DIR_SC_UP = 1L << KEY_DIR_SC_UP;
 	public const long _KEY_DIR_SELECT = 1024L;
 	public const long _KEY_DIR_SOFT1 = 256L;
-	public Gatya.Object GatyaObject;
+	public GatyaObject GatyaObject;
 	public short[][] KyukaTbl = { new short[] { -1, 0 } };
 	public short[][] MyukaTbl = { new short[] { -1, -1, 0 } };
 	public int SysScreenSizeX;
@@ -150,8 +150,8 @@ public partial class gameSystem {
 	public int btl_end_key_wait;
 	public int[,] btl_mon_pos_dat;
 	public int[] bup_opt_ptn;
-	public int calac_key_x;
-	public int calac_key_y;
+	public int calac_key_x = -9999;
+	public int calac_key_y = -9999;
 	public int call_touch_x;
 	public int call_touch_y;
 	public bool[] cam_flush_flg = new bool[3];
@@ -161,7 +161,7 @@ public partial class gameSystem {
 	public int cam_shake_time;
 	public int cam_shake_time2;
 	public int canvas_rotate;
-	public int canvas_scale;
+	public float canvas_scale;
 	public int cb_show_interstitial_flg;
 	public int check_dim_key_csr_num;
 	public int check_dim_key_csr_num_chg_wait;
@@ -551,4 +551,30 @@ public partial class gameSystem {
 	public int zoom_ty;
 	public int zoom_up_down_flg_old;
 	public int zoom_up_flg;
+
+	// Game phase numbers and key masks that gameSystem.19.cs reads through _pp.
+	private static class _pp
+	{
+		public const int GMM_MAIN = KEY_DIR_SC_DN;		// the field phase: gamPha == KEY_DIR_SC_DN (13) elsewhere
+		public const int GMM_DEBUG = -1;				// no debug phase exists in this build
+		public const long DEF_KEY_MOVE = gameSystem.DEF_KEY_MOVE;
+		public const long KEY_DIR_SELECT = _KEY_DIR_SELECT;
+		public const long KEY_DIR_SOFT1 = _KEY_DIR_SOFT1;
+		public const long KEY_DIR_20 = _KEY_DIR_20;
+		public const long KEY_DIR_21 = _KEY_DIR_21;
+		public const long KEY_DIR_22 = _KEY_DIR_22;
+		public const long KEY_DIR_23 = _KEY_DIR_23;
+	}
+
+	// Damage pop kinds that the combo damage passes to dam_draw_req_sub.
+	private static class dam_draw_data
+	{
+		public enum DAMAGE_NUM { RENKEI, RENKEI_CLR }
+	}
+
+	// scr_hensu indexes named by what they keep.
+	private static class data_save
+	{
+		public enum KEY { X207_BATTLE_ROUND_TMP = 207 }
+	}
 }

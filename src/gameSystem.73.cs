@@ -13,7 +13,7 @@ public partial class gameSystem
 		public sbyte[] all_idx = new sbyte[2412];
 		public short[] all_ptn = new short[2412*4];
 		public sbyte[] any_buff = new sbyte[1 << 19];
-		public int[] any_str = new int[4];
+		public string[] any_str = new string[4];
 		public sbyte[] area_emy_idx_tbl = new sbyte[12];
 		public int[] atrWlk = new int[25];
 		public int[] atrWlkCnt = new int[25];

@@ -129,4 +129,14 @@ public partial class gameSystem
 	{
 		throw new NotImplementedException();
 	}
+
+	private void drawString_sub(GameLib app, string str, int x, int y, int mode)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void drawString_sub(GameLib app, string str, int x, int y, int mode, int size)
+	{
+		throw new NotImplementedException();
+	}
 }

@@ -57,4 +57,34 @@ public partial class gameSystem
 	{
 		throw new NotImplementedException();
 	}
+
+	private void menu_option_draw(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_option_ret(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_save_ctrl(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_save_draw(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_save_ret(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void paint(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
 }

@@ -63,7 +63,7 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
-	private void map_space_get(int a0, int a1, int a2, int a3, int a4, int a5)
+	private void map_space_get(int a0, int a1, ref int set_map, ref int height, ref int branch_num, ref int route)
 	{
 		throw new NotImplementedException();
 	}

@@ -88,4 +88,24 @@ public partial class gameSystem
 	{
 		throw new NotImplementedException();
 	}
+
+	private int GetBoardNum(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_uGUIMenu_ctrl(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_uGUIMenu_draw(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
+
+	private void menu_uGUIMenu_ret(GameLib app)
+	{
+		throw new NotImplementedException();
+	}
 }

@@ -112,7 +112,7 @@ public partial class gameSystem
 						// The other axis is saved and restored around the warp so that only this
 						// axis jumps.
 						int num5 = app.scr_y;
-						gameSystem.chara_worp(app, (short)(13 * app.map_cel_size), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
+						this.chara_worp(app, (short)(13 * app.map_cel_size), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
 						app.scr_x = app.scr_min_x + app.map_cel_size + 6 * app.map_cel_size;
 						app.scr_y = num5;
 						// The mini-map view is placed 6 cells behind the camera on a wrap. num is
@@ -147,7 +147,7 @@ public partial class gameSystem
 						int num5 = app.scr_y;
 						// The mirror wrap for the low edge puts the player 2 cells short of the
 						// far wrap threshold and the camera 7 cells inside the far limit.
-						gameSystem.chara_worp(app, (short)(app.scr_max_x - app.scr_put_dot_size_x - 6 * app.map_cel_size + 4 * app.map_cel_size), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
+						this.chara_worp(app, (short)(app.scr_max_x - app.scr_put_dot_size_x - 6 * app.map_cel_size + 4 * app.map_cel_size), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
 						app.scr_x = app.scr_max_x - app.scr_put_dot_size_x - app.map_cel_size - 6 * app.map_cel_size;
 						app.scr_y = num5;
 						app.mini_scr_x = app.scr_x - 6 * app.map_cel_size;
@@ -176,7 +176,7 @@ public partial class gameSystem
 					if (app.scr_y >= app.scr_max_y - app.scr_put_dot_size_y - 6 * app.map_cel_size)
 					{
 						int num5 = app.scr_x;
-						gameSystem.chara_worp(app, app.gchr_x[app.plyIdx], (short)(13 * app.map_cel_size), app.gchr_muki[app.plyIdx]);
+						this.chara_worp(app, app.gchr_x[app.plyIdx], (short)(13 * app.map_cel_size), app.gchr_muki[app.plyIdx]);
 						app.scr_y = app.scr_min_y + app.map_cel_size + 6 * app.map_cel_size;
 						app.scr_x = num5;
 						app.mini_scr_y = app.scr_y - 6 * app.map_cel_size;
@@ -196,7 +196,7 @@ public partial class gameSystem
 					if (app.scr_y <= app.scr_min_y + 6 * app.map_cel_size)
 					{
 						int num5 = app.scr_x;
-						gameSystem.chara_worp(app, app.gchr_x[app.plyIdx], (short)(app.scr_max_y - app.scr_put_dot_size_y - 6 * app.map_cel_size + 4 * app.map_cel_size), app.gchr_muki[app.plyIdx]);
+						this.chara_worp(app, app.gchr_x[app.plyIdx], (short)(app.scr_max_y - app.scr_put_dot_size_y - 6 * app.map_cel_size + 4 * app.map_cel_size), app.gchr_muki[app.plyIdx]);
 						app.scr_y = app.scr_max_y - app.scr_put_dot_size_y - app.map_cel_size - 6 * app.map_cel_size;
 						app.scr_x = num5;
 						app.mini_scr_y = app.scr_y - 6 * app.map_cel_size;
@@ -433,7 +433,7 @@ public partial class gameSystem
 		{
 			int num = (app.map_put_size_x - app.scr_put_size_x) * app.map_cel_size >> 1;
 			int num2 = (app.map_put_size_y - app.scr_put_size_y) * app.map_cel_size >> 1;
-			gameSystem.__setColor(app, 0);
+			this.__setColor(app, 0);
 			// The camera is clamped before the tile origin is taken from it, so the first tile
 			// index is never negative or past the last full view.
 			if (app.scr_x < app.scr_min_x)
@@ -462,7 +462,7 @@ public partial class gameSystem
 				int num5 = (app.efe_draw_st_time - app.efe_draw_time) % 6;
 				num3 = (int)this.shake_pos_tbl[num5][0];
 				num4 = (int)this.shake_pos_tbl[num5][1];
-				gameSystem.__setColor(app, 0);
+				this.__setColor(app, 0);
 				this._fillRect(0, 0, 640, 960);
 			}
 			else if (this.shared_data.back_shake != 0)
@@ -470,7 +470,7 @@ public partial class gameSystem
 				int num5 = app.sysTim % 6;
 				num3 = (int)this.shake_pos_tbl[num5][0];
 				num4 = (int)this.shake_pos_tbl[num5][1];
-				gameSystem.__setColor(app, 0);
+				this.__setColor(app, 0);
 				this._fillRect(0, 0, 640, 960);
 			}
 			this.map_write(app, app.map_rewrite_flg, app.scr_x / app.map_cel_size, app.scr_y / app.map_cel_size, app.scr_put_size_x, app.scr_put_size_y, num3, num4, 0);
@@ -517,7 +517,7 @@ public partial class gameSystem
 		}
 		int num6 = num4;
 		int num7 = num5;
-		gameSystem.__setColor(app, 0);
+		this.__setColor(app, 0);
 		// Animation phase 0..3, advancing every 16 frames. It indexes map_sea_ofs_tbl[0], which
 		// therefore needs 4 entries.
 		int num8 = app.sysTim >> 4 & 3;
@@ -547,11 +547,11 @@ public partial class gameSystem
 								// Tiles 37..48 take the animated offset so they cycle together.
 								if (num13 >= 37 && num13 <= 48)
 								{
-									gameSystem.id_drawImageNum(app, (int)num13 + (int)this.map_sea_ofs_tbl[0][num8], num4 + ofx, num5 + ofy);
+									this.id_drawImageNum(app, (int)num13 + (int)this.map_sea_ofs_tbl[0][num8], num4 + ofx, num5 + ofy);
 								}
 								else
 								{
-									gameSystem.id_drawImageNum(app, (int)num13, num4 + ofx, num5 + ofy);
+									this.id_drawImageNum(app, (int)num13, num4 + ofx, num5 + ofy);
 								}
 							}
 							else if (map_write_wrk[0] != -1)
@@ -559,17 +559,17 @@ public partial class gameSystem
 								int num15 = 0;
 								if (num15 == 0)
 								{
-									gameSystem.id_drawImageNum(app, (int)num13, num4 + ofx, num5 + ofy);
+									this.id_drawImageNum(app, (int)num13, num4 + ofx, num5 + ofy);
 								}
 							}
 							else
 							{
-								gameSystem.id_drawImageNum(app, (int)num13, num4 + ofx, num5 + ofy);
+								this.id_drawImageNum(app, (int)num13, num4 + ofx, num5 + ofy);
 							}
 						}
 						else
 						{
-							gameSystem.id_drawImageNum(app, num, num4 + ofx, num5 + ofy);
+							this.id_drawImageNum(app, num, num4 + ofx, num5 + ofy);
 						}
 						num12++;
 						num5 += map_cel_size;
@@ -626,17 +626,17 @@ public partial class gameSystem
 					// green, anything else is grey by height.
 					if (num18 != 0)
 					{
-						gameSystem.__setColor(app, 255);
+						this.__setColor(app, 255);
 						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					else if (num21 == 9)
 					{
-						gameSystem.__setColor(app, 16777215);
+						this.__setColor(app, 16777215);
 						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					else if (num21 == 0)
 					{
-						gameSystem.__setColor(app, 65280);
+						this.__setColor(app, 65280);
 						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					else
@@ -656,7 +656,7 @@ public partial class gameSystem
 						}
 						// Height 0 gives 0x101010 + 0x050505 = 0x151515. Each height step adds 12
 						// to the top channel and 40 to the low one.
-						gameSystem.__setColor(app, 1052688 + (num23 * 12 * 1048576 + num23 * 40 + 328965));
+						this.__setColor(app, 1052688 + (num23 * 12 * 1048576 + num23 * 40 + 328965));
 						this._fillRect(num4, num5, num16, map_cel_size2);
 					}
 					num17++;
@@ -665,7 +665,7 @@ public partial class gameSystem
 					if (num17 >= 10000)
 					{
 						this.req_flush(1);
-						gameSystem.g2d_req_init(this.layer_zoom[this.cam_layer]);
+						this.g2d_req_init(this.layer_zoom[this.cam_layer]);
 						num17 = 0;
 					}
 					num12++;
@@ -750,7 +750,7 @@ public partial class gameSystem
 					int num17 = num16 * 4;
 					if ((int)app.all_idx[num16] < 79)
 					{
-						gameSystem.drawAtPointMapBuff_Write((int)this.shared_data.map_write_texture, num10 + num5, num11 + num6, app.all_ptn[num17] & 65535, app.all_ptn[num17 + 1] & 65535, app.all_ptn[num17 + 2] & 65535, app.all_ptn[num17 + 3] & 65535, 1);
+						this.drawAtPointMapBuff_Write((int)this.shared_data.map_write_texture, num10 + num5, num11 + num6, app.all_ptn[num17] & 65535, app.all_ptn[num17 + 1] & 65535, app.all_ptn[num17 + 2] & 65535, app.all_ptn[num17 + 3] & 65535, 1);
 					}
 				}
 				num11 += app.map_cel_size;
@@ -784,7 +784,7 @@ public partial class gameSystem
 			{
 				if (app.scr_tobi_flg == 0)
 				{
-					gameSystem.gctrl_scroll_map(app, (int)((short)app.gchr_x[app.v2_scr_chr]), (int)((short)app.gchr_y[app.v2_scr_chr]), 0, 0, this.screen_width, this.screen_height, 0);
+					this.gctrl_scroll_map(app, (int)((short)app.gchr_x[app.v2_scr_chr]), (int)((short)app.gchr_y[app.v2_scr_chr]), 0, 0, this.screen_width, this.screen_height, 0);
 				}
 				else if (app.scr_tobi_flg == 2)
 				{
@@ -793,14 +793,14 @@ public partial class gameSystem
 			}
 			// The map is drawn in two passes around the characters, layer 0 below them and layer 1
 			// above.
-			gameSystem.gctrl_scr_map_write(app, (int)app.v2_scr_ofs_x[num], (int)app.v2_scr_ofs_y[num], 0);
+			this.gctrl_scr_map_write(app, (int)app.v2_scr_ofs_x[num], (int)app.v2_scr_ofs_y[num], 0);
 			this.char_disp(app);
-			gameSystem.gctrl_scr_map_write(app, (int)app.v2_scr_ofs_x[num], (int)app.v2_scr_ofs_y[num], 1);
+			this.gctrl_scr_map_write(app, (int)app.v2_scr_ofs_x[num], (int)app.v2_scr_ofs_y[num], 1);
 			this.fukidasi_draw(app);
 			// While the camera is stopped at an edge, the area past the map edge is filled black.
 			if (app.scr_hensu[299] > 1 && app.scr_stop_cnt > 0)
 			{
-				gameSystem.__setColor(app, 0);
+				this.__setColor(app, 0);
 				if (app.scr_x + app.scr_put_dot_size_x >= app.scr_max_x)
 				{
 					int num2 = app.scr_ofs_x - app.scr_x % app.map_cel_size + (int)app.map_write_ofx + (int)app.map_stop_err_ofx + app.scr_put_dot_size_x;
@@ -819,11 +819,11 @@ public partial class gameSystem
 			}
 			if (app.map_stop_err_flg == 1)
 			{
-				gameSystem.__setColor(app, 0);
+				this.__setColor(app, 0);
 			}
 			else if (app.map_stop_err_flg == 2)
 			{
-				gameSystem.__setColor(app, 0);
+				this.__setColor(app, 0);
 			}
 			if (app.map_stop_err_flg != 0)
 			{
@@ -851,8 +851,8 @@ public partial class gameSystem
 		// In split mode a 2-pixel white divider is drawn centred on view 1's left edge.
 		if (app.scr_hensu[290] != 0)
 		{
-			gameSystem.__setColor(app, 16777215);
-			gameSystem._fillRect((int)app.v2_scr_ofs_x[1] - 1, (int)app.v2_scr_ofs_y[1], 2, (int)app.v2_scr_put_dot_size_y[1]);
+			this.__setColor(app, 16777215);
+			this._fillRect((int)app.v2_scr_ofs_x[1] - 1, (int)app.v2_scr_ofs_y[1], 2, (int)app.v2_scr_put_dot_size_y[1]);
 		}
 	}
 

@@ -860,14 +860,14 @@ public partial class gameSystem
         app.can_idx = -1;
 
         app.kaiwa_sel_flg =
-        app.sel_cnt =
+        (sbyte)(app.sel_cnt =
         app.sel_idx =
         app.uin_cnt =
         app.uin_cnt_max =
-        app.scr_msg_wait_cnt =
+        (short)(app.scr_msg_wait_cnt =
         app.scr_msg_wait =
         app.scr_msg_wait_mode =
-        app.scr_msg_line = 0;
+        app.scr_msg_line = 0));
 
         // scr_hensu[7] picks one of two layouts from these two-entry tables and must be 0 or 1.
         app.scr_msg_x = msg_x[app.scr_hensu[7]];

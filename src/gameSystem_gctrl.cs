@@ -451,8 +451,8 @@ public partial class gameSystem
             gameLib.next_key_trg = -1L;
             if (gameLib.scr_hensu[299] <= 1)
             {
-                gameLib.scr_hensu[251] = (int)gameLib.gchr_x[(int)gameLib.plyIdx];
-                gameLib.scr_hensu[252] = (int)gameLib.gchr_y[(int)gameLib.plyIdx];
+                gameLib.scr_hensu[251] = (short)gameLib.gchr_x[(int)gameLib.plyIdx];
+                gameLib.scr_hensu[252] = (short)gameLib.gchr_y[(int)gameLib.plyIdx];
             }
             // When no player effect is running, the hero's bits 64|128 are cleared (-193 is ~192).
             if (gameLib.ply_efe_cnt < 0)
@@ -626,12 +626,12 @@ public partial class gameSystem
                     }
                     else
                     {
-                        gameLib.scr_hensu[11] = (int)gameLib.plyIdx;
+                        gameLib.scr_hensu[11] = (short)gameLib.plyIdx;
                         // Move type KEY_DIR_2 runs script 58 with the character index in
                         // scr_hensu[10] instead of its own event.
                         if (gameLib.gchr_move_type[talkIdx] == KEY_DIR_2)
                         {
-                            gameLib.scr_hensu[10] = talkIdx;
+                            gameLib.scr_hensu[10] = (short)(talkIdx);
                             gameLib.scr_hensu[3] = 58;
                             gameLib.scr_hensu[0] = 1;
                         }
@@ -693,8 +693,8 @@ public partial class gameSystem
             }
             else if (eventMoveFlag != 0)
             {
-                gameLib.chr_eve_pos_x = (int)gameLib.gchr_x[(int)gameLib.plyIdx];
-                gameLib.chr_eve_pos_y = (int)gameLib.gchr_y[(int)gameLib.plyIdx];
+                gameLib.chr_eve_pos_x = (short)gameLib.gchr_x[(int)gameLib.plyIdx];
+                gameLib.chr_eve_pos_y = (short)gameLib.gchr_y[(int)gameLib.plyIdx];
                 this.ply_act_init(gameLib, gameLib.plyIdx, 11);
             }
             else if (talkIdx == -1 && gameLib.map_effect_mode == 0)
@@ -866,7 +866,7 @@ public partial class gameSystem
                             // and phase 2. SOFT1 cancels.
                             if ((gameLib.joyCnt & 9L) != 0L)
                             {
-                                gameSystem.snd_req_sub(gameLib, KEY_DIR_10, 1);
+                                this.snd_req_sub(gameLib, KEY_DIR_10, 1);
                                 gameLib.selAsk = gameLib.selAsk + 1 & 1;
                             }
                             else if ((gameLib.joyTrg & 787456L) != 0L)
@@ -921,7 +921,7 @@ public partial class gameSystem
                                 // or closes the question. SOFT1 or _KEY_DIR_5 closes it.
                                 if ((gameLib.joyCnt & 192L) != 0L)
                                 {
-                                    gameSystem.snd_req_sub(gameLib, KEY_DIR_10, 1);
+                                    this.snd_req_sub(gameLib, KEY_DIR_10, 1);
                                     gameLib.selAsk = gameLib.selAsk + 1 & 1;
                                 }
                                 else if ((gameLib.joyTrg & 263424L) != 0L)
@@ -977,9 +977,9 @@ public partial class gameSystem
                                 this.draw_2d_req_init(gameLib);
                                 this.syuukaku_time_err_chk(gameLib);
                                 sel_ctrl_sub_init(gameLib, 2, gameLib.selMnu, KEY_DIR_SC_UP, 4, 1);
-                                gameLib.scr_hensu[294] = (int)gameLib.gchr_object_x[(int)gameLib.plyIdx];
-                                gameLib.scr_hensu[295] = (int)gameLib.gchr_object_y[(int)gameLib.plyIdx];
-                                gameLib.scr_hensu[1110] = (int)gameLib.gchr_muki[(int)gameLib.plyIdx];
+                                gameLib.scr_hensu[294] = (short)gameLib.gchr_object_x[(int)gameLib.plyIdx];
+                                gameLib.scr_hensu[295] = (short)gameLib.gchr_object_y[(int)gameLib.plyIdx];
+                                gameLib.scr_hensu[1110] = (short)gameLib.gchr_muki[(int)gameLib.plyIdx];
                                 gameLib.cur_col = 0;
                                 gameLib.show_stat_sel = 0;
                                 gameLib.show_chr = 0;
@@ -1032,9 +1032,9 @@ public partial class gameSystem
                                     gameLib.mnuFlg = KEY_DIR_SHARP;
                                     gameLib.sftKeyChg2 = 0;
                                     gameLib.scr_hensu[7] = 1;
-                                    gameLib.scr_hensu[294] = (int)gameLib.gchr_object_x[(int)gameLib.plyIdx];
-                                    gameLib.scr_hensu[295] = (int)gameLib.gchr_object_y[(int)gameLib.plyIdx];
-                                    gameLib.scr_hensu[1110] = (int)gameLib.gchr_muki[(int)gameLib.plyIdx];
+                                    gameLib.scr_hensu[294] = (short)gameLib.gchr_object_x[(int)gameLib.plyIdx];
+                                    gameLib.scr_hensu[295] = (short)gameLib.gchr_object_y[(int)gameLib.plyIdx];
+                                    gameLib.scr_hensu[1110] = (short)gameLib.gchr_muki[(int)gameLib.plyIdx];
                                     gameLib.selMnu = 11;
                                     gameLib.player_max = (sbyte)this.player_num_get(gameLib);
                                     gameLib.map_name_pha = 0;
@@ -1125,7 +1125,7 @@ public partial class gameSystem
                         }
                         else if (gameLib.movKey == 0 && (gameLib.joyTrg & _KEY_DIR_MENU) != 0L)
                         {
-                            gameSystem.snd_req_sub(gameLib, KEY_DIR_10, 1);
+                            this.snd_req_sub(gameLib, KEY_DIR_10, 1);
                             gameLib.magSelFlg = 1;
                             this.ply_efe_draw_clr(gameLib);
                             gameLib.map_name_pha = 0;
@@ -1222,7 +1222,7 @@ public partial class gameSystem
                                             }
                                             this.gchr_rinsetu_idx = -1;
                                         }
-                                        gameLib.scr_hensu[11] = (int)gameLib.plyIdx;
+                                        gameLib.scr_hensu[11] = (short)gameLib.plyIdx;
                                         eventStarted = this.Scr_event_go_chk(gameLib, (short)talkIdx);
                                         if (eventStarted)
                                         {
@@ -1777,7 +1777,7 @@ public partial class gameSystem
                             gameLib.gchr_stp_cnt[(int)gameLib.plyIdx] = 0;
                             gameLib.ply_jmp_cnt = 0;
                         }
-                        gameLib.scr_hensu[92] = (int)gameLib.gchr_muki[(int)gameLib.plyIdx];
+                        gameLib.scr_hensu[92] = (short)gameLib.gchr_muki[(int)gameLib.plyIdx];
                         if (moveDir >= 0)
                         {
                             // Cobwebs slow the hero: an even speed is halved, an odd one divided
@@ -2138,7 +2138,7 @@ public partial class gameSystem
                 {
                     if (this.party_dmg(gameLib, -1, KEY_DIR_1) != 0)
                     {
-                        gameSystem.snd_req_sub(gameLib, KEY_DIR_3, 1);
+                        this.snd_req_sub(gameLib, KEY_DIR_3, 1);
                         this.efe_set(gameLib, 1, 1, 1, 2, 0);
                         gameLib.yuka_dam_ptn = (short)damagePtn;
                         gameLib.yuka_dam_posx = (short)damagePosX;

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public partial class gameSystem
+{
+	// Unity's entry: fills the global work, lays out the screen from the camera's pixels, sets up drawing, fonts and
+	// keys, then hands the screen to Unity through game_sys_init.
+	void Start()
+	{
+		Glb.Wk.game_system = this;
+		Glb.Wk.main_camear = camera;
+		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
+		app_mem_init(gameLibWork);
+		set_screen_size();
+		g2d_init(screen_width, screen_height);
+		g3d_init();
+		font_init();
+		game_sys_init();
+	}
+
+	void Update()
+	{
+		not_flip_cnt_ctrl();
+		game_exec();
+	}
+
+	// Touches reach onTouchEventSub in screen units (0..screen_width); the game's canvas is the 640x960 base area
+	// that set_screen_size centres in it by screen_ofx and screen_ofy, turned half round when the screen is.
+	private void appCanvas(GameLib app)
+	{
+		sys_width = screen_width;
+		sys_height = screen_height;
+		touch_offwidth = screen_ofx;
+		touch_offheight = screen_ofy;
+		touch_screen_width = screen_width - screen_ofx * 2;
+		touch_screen_height = screen_height - screen_ofy * 2;
+		canvas_scale = 1.0f;
+		canvas_rotate = screen_rotate != 0 ? 180 : 0;
+	}
+}
