@@ -6,17 +6,17 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    private GameObject[] gcam_tbl;
-    private GameObject[] gobj2d_tbl;
-    private int[] req_tno;
-    private Vector3[][] req_vert;
-    private Vector2[][] req_uv;
-    private Color[][] req_col;
-    private int[] req_vcnt;
-    private int[] req_flg;
+    private GameObject[] gcam_tbl = new GameObject[10];
+    private GameObject[] gobj2d_tbl = new GameObject[10];
+    private int[] req_tno = new int[5000];
+    private Vector3[][] req_vert = new Vector3[5000][];
+    private Vector2[][] req_uv = new Vector2[5000][];
+    private Color[][] req_col = new Color[5000][];
+    private int[] req_vcnt = new int[5000];
+    private int[] req_flg = new int[5000];
     public Font[] tex_font_res;
-    private int[][] save_clip;
-    public bool[] cobj_tex_del_flg;
+    private int[][] save_clip = new int[10][];
+    public bool[] cobj_tex_del_flg = new bool[300];
     public static int font_reset_flg;
     public static int text_font_start_flg;
 

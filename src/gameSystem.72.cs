@@ -97,7 +97,8 @@ public partial class gameSystem {
 	public int admob_show_interstitial_flg;
 	public int admob_show_interstitial_scene;
 	public int all_trophy_cnt;
-	public string[] ama_key;
+	// Pad button names after the platform prefix, by button number: the directions, the four face buttons, L1, R1, L2, R2, start.
+	public string[] ama_key = { "Up", "Down", "Right", "Left", "Square", "Cross", "Triangle", "Circle", "L1", "R1", "L2", "R2", "Start" };
 	public string ama_key_str;
 	public string ama_key_str_back;
 	public int analytics_item_cnt;
@@ -232,11 +233,11 @@ public partial class gameSystem {
 	public string[] e_kakinShopMessageTable;
 	public string[][] e_notify_achievement_tbl;
 	public string[] e_retry_str;
-	public sbyte[] efe_buff_data_act_mode;
-	public short[] efe_buff_data_efe_file_no;
+	public sbyte[] efe_buff_data_act_mode = new sbyte[200];
+	public short[] efe_buff_data_efe_file_no = new short[200];
 	public short[] efe_buff_data_mk_wait;
-	public sbyte[] efe_buff_data_mode;
-	public float[] efe_buff_data_size;
+	public sbyte[] efe_buff_data_mode = new sbyte[200];
+	public float[] efe_buff_data_size = new float[200];
 	public Vector3[] efe_buff_hatudou_pos;
 	public Vector3[] efe_buff_target_pos;
 	public int efe_cam_idx;
@@ -374,12 +375,12 @@ public partial class gameSystem {
 	public int msg_show_flg;
 	public int msg_skip_wait;
 	public Dictionary<long, int> mtl_dict;
-	public int[] mtl_flg;
+	public int[] mtl_flg = new int[5000];
 	public int mtl_idx;
-	public int[] mtl_s;
+	public int[] mtl_s = new int[5000];
 	public Material[] mtl_tbl = new Material[500];
-	public int[] mtl_tcnt;
-	public int[] mtl_tno;
+	public int[] mtl_tcnt = new int[5000];
+	public int[] mtl_tno = new int[5000];
 	public int n_icon_w;
 	public int n_icon_x;
 	public bool network_act;
@@ -447,7 +448,7 @@ public partial class gameSystem {
 	public int req_efe_idx2;
 	public float req_efe_size;
 	public float req_efe_speed;
-	public int[] req_mtl;
+	public int[] req_mtl = new int[5000];
 	public long reset_gpad_key;
 	public string[] retry_str;
 	public bool reward_daily_bonus_err;
