@@ -30,6 +30,17 @@ namespace UnityEngine
 			Time.frameCount++;
 		}
 
+		// A fresh scene, as when a player starts: no objects, coroutines, input or time left from before.
+		public static void Reset()
+		{
+			GameObject.live.Clear();
+			running.Clear();
+			Input.Reset();
+			Time.deltaTime = Time.time = Time.realtimeSinceStartup = 0;
+			Time.frameCount = 0;
+			DrawCalls = 0;
+		}
+
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine(owner, routine);

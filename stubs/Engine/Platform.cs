@@ -73,6 +73,12 @@ namespace UnityEngine
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int index) => touches[index];
 
+		internal static void Reset()
+		{
+			keys.Clear(); lastKeys.Clear(); buttons.Clear(); lastButtons.Clear(); axes.Clear();
+			touches = new Touch[0];
+		}
+
 		internal static void EndFrame()
 		{
 			lastKeys = new HashSet<KeyCode>(keys);

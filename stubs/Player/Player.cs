@@ -18,6 +18,7 @@ public class Player
 
 	public Player(int width = 640, int height = 960)
 	{
+		Engine.Reset();
 		Screen.width = width;
 		Screen.height = height;
 		GameObject camera = new GameObject("Main Camera");

@@ -1,0 +1,28 @@
+using System.Reflection;
+using Xunit;
+
+// Starts the game through the player as Unity would, on a tall 1080x1920 screen.
+public class StartTests
+{
+	static T Field<T>(object o, string name) =>
+		(T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+
+	[Fact]
+	public void StartLaysOutTheScreenFromTheCameraAndMapsATapOntoTheBaseArea()
+	{
+		Player player = new Player(1080, 1920);
+		player.Step();
+
+		// 1920 / 1080 = 1.77: the 640 wide screen grows to 1137 high, the 960 base area centred 88 down.
+		Assert.Equal(640, Field<int>(player.Game, "screen_width"));
+		Assert.Equal(1137, Field<int>(player.Game, "screen_height"));
+		Assert.Equal(88, Field<int>(player.Game, "screen_ofy"));
+		Assert.Equal(960, Field<int>(player.Game, "SysScreenSizeX"));
+
+		// A finger in the middle of the screen (pixels from the bottom left) lands in the middle of the base area.
+		player.Touch("down", 540, 960);
+		player.Step();
+		Assert.Equal(320, Field<int>(player.Game, "last_key_pos_on_x"));
+		Assert.Equal(480, Field<int>(player.Game, "last_key_pos_on_y"));
+	}
+}
