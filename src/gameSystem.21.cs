@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	int[] drag_start_y;
+	int[] drag_start_y = new int[3];
 	int[][] anime_link_tbl;
 
 	//シナリオ履歴

@@ -120,20 +120,20 @@ public partial class gameSystem {
 		return ret;
 	}
 
-	private static int[] def_face_name;
-	private static int[] def_face_chr;
-	private static int[] def_face_posi;
-	private static int[] def_face_type;
-	private static int[] def_face_mouth;
-	private static int[] def_face_tere;
-	private static int[] def_face_sub_type;
-	private static int[] def_face_mouth_sub_type;
-	private static int[] def_face_opt1;
-	private static int[] def_face_opt1_x;
-	private static int[] def_face_opt1_y;
-	private static int[] def_face_opt2;
-	private static int[] def_face_opt2_x;
-	private static int[] def_face_opt2_y;
+	private static int[] def_face_name = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_chr = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_posi = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_type = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_mouth = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_tere = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_sub_type = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_mouth_sub_type = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_opt1 = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_opt1_x = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_opt1_y = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_opt2 = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_opt2_x = new int[KEY_DIR_ANA_ALL];
+	private static int[] def_face_opt2_y = new int[KEY_DIR_ANA_ALL];
 	/**
 	 * エンカウントoff判定
 	 * @return 0:off要因無, 1off要因有

@@ -3,7 +3,7 @@ public partial class gameSystem  {
 
 
 	private short[] map_bgm_tbl;
-	private int[] map_item_max_sum;
+	private int[] map_item_max_sum = new int[100];
 	private void bdat_set2( gameSystem.GameLib app, sbyte[] bdat, int idx, int idx2, int dat )
 	{
 		// Stores dat in little-endian order: 0x1234 puts 0x34 at idx and 0x12 at idx2.

@@ -1,8 +1,8 @@
 public partial class gameSystem {
 
-	private long[][] spc_key_buff;
-	public int[] file_cash_buff_size;
-	private Delegate[][] menu_func_tbl;
+	private long[][] spc_key_buff = new long[8][];
+	public int[] file_cash_buff_size = new int[1];
+	private Delegate[][] menu_func_tbl = new Delegate[4][];
 	private short[][][][] map_ani_ofs_tbl;
 	private int[,] stat_hyoujyou_ofs_tbl;
 	private string[][] map_atr_file_table;

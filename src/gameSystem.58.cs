@@ -13,7 +13,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Parallel to all_img, this records how each slot was loaded, for Iimage_free.
 	/// </summary>
-	private sbyte[] img_load_type;
+	private sbyte[] img_load_type = new sbyte[256];
 
 	/// <summary>
 	/// This is indexed 0..90 by sin_get.

@@ -5,7 +5,7 @@ using System;
 using Glb;
 
 public partial class gameSystem {
-    public int[] e_pos;
+    public int[] e_pos = new int[2];
     Hashtable uni;
     public string nums;
     byte touch_mode;

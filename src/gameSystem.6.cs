@@ -20,8 +20,8 @@ public partial class gameSystem {
 
 
 
-    public static string[] story_notify_titile;
-    public static string[] story_notify_msg;
+    public static string[] story_notify_titile = new string[5];
+    public static string[] story_notify_msg = new string[5];
     public static int story_notify_cnt;
 
     /// <summary>

@@ -14,7 +14,7 @@ public partial class gameSystem
     private Color[][] req_col = new Color[5000][];
     private int[] req_vcnt = new int[5000];
     private int[] req_flg = new int[5000];
-    public Font[] tex_font_res;
+    public Font[] tex_font_res = new Font[1];
     private int[][] save_clip = new int[10][];
     public bool[] cobj_tex_del_flg = new bool[300];
     public static int font_reset_flg;

@@ -5,12 +5,12 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	public string[] keep_read_tex_name;
-	public short[] cobj_ani_tim;
-	public short[] cobj_ani_st;
-	public short[] cobj_ani_ed;
-	public short[] cobj_ani_stop;
-	public bool[] cobj_ani_loop_flg;
+	public string[] keep_read_tex_name = new string[300];
+	public short[] cobj_ani_tim = new short[145];
+	public short[] cobj_ani_st = new short[145];
+	public short[] cobj_ani_ed = new short[145];
+	public short[] cobj_ani_stop = new short[145];
+	public bool[] cobj_ani_loop_flg = new bool[145];
 
 	/// <summary>
 	/// -1 marks a slot as not touched; down, move and release all test it.

@@ -7,32 +7,32 @@ public volatile int[] old_mv_y2 = new int [3];
 
 
 // タッチコントロール用
-int[] flick_start_x;
-int[] flick_start_y;
-float[] double_touch_chk_time;
-byte[] double_touch_stat;
+int[] flick_start_x = new int[4];
+int[] flick_start_y = new int[4];
+float[] double_touch_chk_time = new float[3];
+byte[] double_touch_stat = new byte[3];
 
 // ドラッグボタンコントロール用
-int[] drag_btn_select_idx;
-int[] drag_btn_select_roll_cnt;
-short[][] dram_roll_list;
-string[][] dram_roll_str_list;
-short[][] dram_roll_icon_list;
-int[] dram_roll_width;
-int[] dram_roll_height;
-sbyte[] dram_roll_move_flg;
+int[] drag_btn_select_idx = new int[3];
+int[] drag_btn_select_roll_cnt = new int[3];
+short[][] dram_roll_list = new short[3][];
+string[][] dram_roll_str_list = new string[3][];
+short[][] dram_roll_icon_list = new short[3][];
+int[] dram_roll_width = new int[3];
+int[] dram_roll_height = new int[3];
+sbyte[] dram_roll_move_flg = new sbyte[3];
 
 // キーボードコントロール用
-public static long[] sys_on_key_buff;
-public static long[] sys_off_key_buff;
-public static long[] last_sys_key_buff;
-public static long[] up_sys_key_buff;
-public static long[,] sys_button_key;
-public static int[,] sys_key_ana;
-public static int[] sys_button_set_idx;
-public static int[,,] sys_button_set_move;
-public static int[] sys_key_proc;
-public static int[] sys_key_draw_proc;
+public static long[] sys_on_key_buff = new long[2];
+public static long[] sys_off_key_buff = new long[2];
+public static long[] last_sys_key_buff = new long[2];
+public static long[] up_sys_key_buff = new long[2];
+public static long[,] sys_button_key = new long[KEY_ALL_WORK_IDX, 15];
+public static int[,] sys_key_ana = new int[KEY_ALL_WORK_IDX, 2];
+public static int[] sys_button_set_idx = new int[KEY_ALL_WORK_IDX];
+public static int[,,] sys_button_set_move = new int[KEY_ALL_WORK_IDX, 3, 2];
+public static int[] sys_key_proc = new int[KEY_ALL_WORK_IDX];
+public static int[] sys_key_draw_proc = new int[KEY_ALL_WORK_IDX];
 public static long sys_key_old_cnt_w;
 
 /****************************************************/

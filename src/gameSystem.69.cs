@@ -870,11 +870,11 @@ public partial class gameSystem
 
 	/////////////////////////////
 
-	private bool[] icade_button_selected;
+	private bool[] icade_button_selected = new bool[12];
 	/// <summary>
 	/// For each button, a bit mask of the input types (table column 4) currently holding it.
 	/// </summary>
-	private short[] icade_button_type;
+	private short[] icade_button_type = new short[12];
 
 
 	/////////////////////////////

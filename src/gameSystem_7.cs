@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    private gameSystem.GCHR_PTN_CTRL[] gchr_ptn_ctrl_work;
+    private gameSystem.GCHR_PTN_CTRL[] gchr_ptn_ctrl_work = new gameSystem.GCHR_PTN_CTRL[1];
     private gameSystem.COBWEB_CTRL[] cobweb_ctrl_work;
     private int[][] vect_spd_tbl;
     private string[] bos_war_item_name_tbl;
