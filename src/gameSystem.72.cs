@@ -294,7 +294,9 @@ public partial class gameSystem {
 	public sbyte[] icade_joy_act_chk = new sbyte[KEY_DIR_SC_UP];
 	public sbyte[] icade_joy_data_idx = new sbyte[KEY_DIR_SC_UP];
 	public long icade_joy_mem;
-	public int[][] icade_joy_tbl;
+	// Pad button to key bits (column: action type) is game data that no file has; its plainest form: the 11 rows that
+	// icade_joy_data_idx selects (0-3 directions, 4 + save slots 102..108) each answer 0, no key.
+	public int[][] icade_joy_tbl = { new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1] };
 	public int icade_not_flip_flg;
 	public string[] icade_opt_btn_str;
 	public int icade_opt_chg_btn;
