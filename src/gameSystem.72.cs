@@ -235,11 +235,11 @@ public partial class gameSystem {
 	public string[] e_retry_str;
 	public sbyte[] efe_buff_data_act_mode = new sbyte[200];
 	public short[] efe_buff_data_efe_file_no = new short[200];
-	public short[] efe_buff_data_mk_wait;
+	public short[] efe_buff_data_mk_wait = new short[200];
 	public sbyte[] efe_buff_data_mode = new sbyte[200];
 	public float[] efe_buff_data_size = new float[200];
-	public Vector3[] efe_buff_hatudou_pos;
-	public Vector3[] efe_buff_target_pos;
+	public Vector3[] efe_buff_hatudou_pos = new Vector3[200];
+	public Vector3[] efe_buff_target_pos = new Vector3[200];
 	public int efe_cam_idx;
 	public bool efe_cam_idx_off_flg;
 	public int efe_cam_time;
@@ -264,8 +264,8 @@ public partial class gameSystem {
 	public int game_center_access;
 	public int game_center_access_mode;
 	public int game_center_chk_timer;
-	public sbyte[] game_center_save_back;
-	public sbyte[] game_center_save_back_trans;
+	public sbyte[] game_center_save_back = new sbyte[8];
+	public sbyte[] game_center_save_back_trans = new sbyte[8];
 	public static long game_q_save_flg;
 	public static long game_q_save_wait;
 	public static long game_synch_timer;
@@ -291,10 +291,12 @@ public partial class gameSystem {
 	public int icade_cur_loop_typ;
 	public int icade_cur_snd_ok;
 	public sbyte[] icade_joy_act = new sbyte[KEY_DIR_SC_UP];
-	public sbyte[] icade_joy_act_chk;
-	public sbyte[] icade_joy_data_idx;
+	public sbyte[] icade_joy_act_chk = new sbyte[KEY_DIR_SC_UP];
+	public sbyte[] icade_joy_data_idx = new sbyte[KEY_DIR_SC_UP];
 	public long icade_joy_mem;
-	public int[][] icade_joy_tbl;
+	// Pad button to key bits (column: action type) is game data that no file has; its plainest form: the 11 rows that
+	// icade_joy_data_idx selects (0-3 directions, 4 + save slots 102..108) each answer 0, no key.
+	public int[][] icade_joy_tbl = { new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1] };
 	public int icade_not_flip_flg;
 	public string[] icade_opt_btn_str;
 	public int icade_opt_chg_btn;
@@ -329,11 +331,11 @@ public partial class gameSystem {
 	public DateTime key_start_on_time;
 	public DateTime key_start_wait_time;
 	public int key_up_down_flg;
-	public GameObject[] kp_now_act_ply_obj;
-	public byte[] kp_now_act_ply_obj_idx;
-	public Vector3[] kp_now_act_ply_pos;
-	public Vector3[] kp_now_act_ply_scale;
-	public string[] kp_now_ply_motion_name;
+	public GameObject[] kp_now_act_ply_obj = new GameObject[200];
+	public byte[] kp_now_act_ply_obj_idx = new byte[200];
+	public Vector3[] kp_now_act_ply_pos = new Vector3[200];
+	public Vector3[] kp_now_act_ply_scale = new Vector3[200];
+	public string[] kp_now_ply_motion_name = new string[200];
 	public int l2r2_flg;
 	public bool l_code_escape_on;
 	public bool lang_flg;
