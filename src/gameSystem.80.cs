@@ -2,8 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	// Unity's entry: fills the global work, lays out the screen from the camera's pixels, sets up drawing, fonts and
-	// keys, then hands the screen to Unity through game_sys_init.
+	// Unity's entry: fills the global work, lays out the screen from the camera's pixels, sets up drawing (the first
+	// layer's camera gives the view that touches are mapped through), fonts and keys, then hands the screen to Unity
+	// through game_sys_init.
 	void Start()
 	{
 		Glb.Wk.game_system = this;
@@ -12,6 +13,8 @@ public partial class gameSystem
 		app_mem_init(gameLibWork);
 		set_screen_size();
 		g2d_init(screen_width, screen_height);
+		req_init();
+		g2d_req_init(1.0f);
 		g3d_init();
 		font_init();
 		game_sys_init();
