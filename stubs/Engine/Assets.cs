@@ -151,17 +151,25 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
+		// Seconds; a blank placeholder is 0 long.
+		public float length { get; set; }
 	}
 
-	// Holds what it is told to play; no sound is made.
+	// Holds what it is told to play; no sound is made. A clip plays from Play for its length as Time advances
+	// (looping, until stopped); a pause holds its place.
 	public class AudioSource : Behaviour
 	{
+		bool on;
+		float start, pausedAt = -1;
+
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
+		public bool isPlaying => on && pausedAt < 0 && (loop || Time.time - start < clip.length);
+		public void Play() { on = clip != null; start = Time.time; pausedAt = -1; }
+		public void Stop() { on = false; pausedAt = -1; }
+		public void Pause() { if (isPlaying) pausedAt = Time.time; }
+		public void UnPause() { if (pausedAt >= 0) { start += Time.time - pausedAt; pausedAt = -1; } }
 	}
 
 	public static class Resources
