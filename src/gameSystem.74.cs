@@ -10,9 +10,20 @@ public partial class gameSystem
 		_setColor(col);
 	}
 
-	private void menu_title_draw(GameLib app, int a1, int a2, string a3)
+	//･メニュー名の描画
+	/*
+		x, y	左上（窓の58上、窓幅は左右x空け）
+		str		nullならapp.menu_title
+	 */
+	private void menu_title_draw(GameLib app, int x, int y, string str)
 	{
-		throw new NotImplementedException();
+		if (str == null) {
+			str = app.menu_title;
+		}
+		// The plate ends 2 above the window below it, as the split windows leave a 2 px gap.
+		window_draw(app, x, y, 640 - x * 2, 56, KEY_DIR_2, 0, 100);
+		__setColor(app, 0xffffff);
+		drawString_sub(app, str, 320, y + (56 - font_size) / 2, 9);
 	}
 
 	private void pad_chg_draw(GameLib app, int a1)
@@ -20,29 +31,114 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
+	//･選択カーソルの移動
+	/*
+		selVec	0	上下(1/8)で±1
+				1	左右(128/64)で±1
+				2	左右で±1、上下で±selXlen
+		selLoopMode	1	端で反対側へ回る	0	端で止まる
+		戻り値は移動後のselNum（決定・キャンセルは呼び出し側で見る）
+	 */
 	private int sel_ctrl(GameLib app)
 	{
-		throw new NotImplementedException();
+		int add = 0;
+
+		if (app.selVec != 1) {
+			if ((app.joyCnt & 1L) != 0L) {
+				add = (app.selVec == 2) ? -app.selXlen : -1;
+			}
+			else if ((app.joyCnt & 8L) != 0L) {
+				add = (app.selVec == 2) ? app.selXlen : 1;
+			}
+		}
+		if (app.selVec != 0) {
+			if ((app.joyCnt & 128L) != 0L) {
+				add = -1;
+			}
+			else if ((app.joyCnt & 64L) != 0L) {
+				add = 1;
+			}
+		}
+		if (add != 0 && app.selMax > 0) {
+			int num = app.selNum + add;
+			if (num < 0 || num >= app.selMax) {
+				if (app.selLoopMode != 0) {
+					num = (num % app.selMax + app.selMax) % app.selMax;
+				}
+				else {
+					num = app.selNum;
+				}
+			}
+			app.selNum = num;
+		}
+		return app.selNum;
 	}
 
-	private void sel_ctrl_init(GameLib app, int a1, int selGrp, int use_zoku_max)
+	private void sel_ctrl_init(GameLib app, int vec, int num, int max)
 	{
-		throw new NotImplementedException();
+		// The menus re-initialise the same list with sel_ctrl_sub_init(vec, num, max, 1, 1).
+		sel_ctrl_sub_init(app, vec, num, max, 1, 1);
 	}
 
-	private void sel_ctrl_sub_init(GameLib app, int a1, int show_chr, int player_max, int a4, int a5)
+	private void sel_ctrl_sub_init(GameLib app, int vec, int num, int max, int xlen, int loop)
 	{
-		throw new NotImplementedException();
+		// The same five fields that are saved to and restored from bk_sel*.
+		app.selVec = vec;
+		app.selNum = num;
+		app.selMax = max;
+		app.selXlen = xlen;
+		app.selLoopMode = loop;
 	}
 
-	private void sel_window_draw(GameLib app, int a1, int a2, string[] a3, string[] a4, int player_max, int a6, int a7, int a8, int a9)
+	private void sel_window_draw(GameLib app, int x, int y, string[] str, string[] ans, int max, int sel, int key, int yoko, int a9)
 	{
-		throw new NotImplementedException();
+		sel_window_draw_sub(app, x, y, str, ans, null, max, sel, key, yoko, a9, 0, 0);
 	}
 
-	private void sel_window_draw_sub(GameLib app, int a1, int a2, string[] a3, string[] a4, string[] a5, int player_max, int show_chr, int a8, int a9, int a10, int a11, int a12)
+	//･選択肢ウインドウの描画
+	/*
+		str		問いの行（nullなら窓を描かず、選択肢だけをyから並べる）
+		ans		選択肢、max個
+		sel		カーソル位置（-1でなし）
+		key		選択肢iのタッチキーはkey+i（-1で登録しない）
+		yoko	0	縦に並べる	1	横に並べる
+	 */
+	private void sel_window_draw_sub(GameLib app, int x, int y, string[] str, string[] ans, string[] sub, int max, int sel, int key, int yoko, int a10, int a11, int a12)
 	{
-		throw new NotImplementedException();
+		int i, bx, by, bw;
+		int line_h = 28;
+		int btn_h = KEY_DIR_ANA_ALL3;
+		int top = y;
+
+		if (str != null) {
+			int ht = 12 + str.Length * line_h + 12;
+			ht += (yoko != 0) ? btn_h + 20 : max * 70 - 18 + 20;
+			window_draw(app, x, y, 640 - x * 2, ht, 8, 0, 100);
+			__setColor(app, 0xffffff);
+			for (i = 0; i < str.Length; i++) {
+				drawString_sub(app, str[i], 320, y + 12 + i * line_h, 9);
+			}
+			top = y + 12 + str.Length * line_h + 12;
+		}
+		bw = (yoko != 0) ? (640 - x * 2 - 40) / max - 20 : 306;
+		for (i = 0; i < max; i++) {
+			int frame = KEY_DIR_2;
+			__setColor(app, 0xffffff);
+			if (i == sel) {
+				frame |= 16384;
+				__setColor(app, 0xffff00);
+			}
+			if (yoko != 0) {
+				bx = x + 20 + 10 + i * (bw + 20);
+				by = top;
+			}
+			else {
+				bx = 320 - bw / 2;
+				by = top + i * 70;
+			}
+			draw_win_cur_area(app, bx, by, bw, btn_h, frame, 0, 100, (key < 0) ? 0 : key + i);
+			drawString_sub(app, ans[i], bx + bw / 2, by + 10, 9);
+		}
 	}
 
 	private void setHutiColor(GameLib app, int col)
@@ -55,8 +151,46 @@ public partial class gameSystem
 		app.shadow_col = col;
 	}
 
-	private void window_draw(GameLib app, int a1, int a2, int wh, int a4, int a5, int a6, int a7)
+	//･ウインドウの描画
+	/*
+		window_draw3と同じ部品（塗り60、枠44～51、64で36～43）で描く
+		mode		窓の種類のビット（1,2,4,8,16,...）はどれも同じ部品
+			2048	塗りなし	4096	枠なし
+			16384	icade_col_par_getの色	1048576	色を点滅	32768	固定色
+		rgb_alpha	明るさ（100が通常、50で暗く）
+	 */
+	private void window_draw(GameLib app, int x, int y, int wh, int ht, int mode, int col, int rgb_alpha)
 	{
-		throw new NotImplementedException();
+		int col1 = rgb_alpha;
+
+		if ((mode & 1048576) != 0) {
+			col1 = 50 + ((app.sysTim / 2) & 1) * 50;
+		}
+		else if ((mode & 16384) != 0) {
+			col1 = icade_col_par_get();
+		}
+		if ((mode & 32768) != 0) {
+			col1 = 30;
+		}
+
+		int ptn_mini = ((mode & 64) != 0) ? 8 : 0;
+		float bmg_x = (float)(wh - 8) / (float)get_ptn_width(app, 60);
+		float bmg_y = (float)(ht - 8) / (float)get_ptn_height(app, 60);
+
+		if ((mode & 2048) == 0) {
+			draw_ptn_sub2f(app, 60, x + 4, y + 4, bmg_x, bmg_y, 0, 100, col1, 0, 0, 0, 0, 0, 0);
+		}
+		if ((mode & 4096) == 0) {
+			bmg_x = (float)(wh - 32) / (float)get_ptn_width(app, 45 - ptn_mini);
+			draw_ptn_sub2f(app, 45 - ptn_mini, x + 16, y, bmg_x, 1, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･上枠
+			draw_ptn_sub2f(app, 50 - ptn_mini, x + 16, y + ht - 16, bmg_x, 1, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･下枠
+			bmg_y = (float)(ht - 32) / (float)get_ptn_height(app, 47 - ptn_mini);
+			draw_ptn_sub2f(app, 47 - ptn_mini, x, y + 16, 1, bmg_y, 0, 100, col1, 0, 0, 0, 0, 0, 0);
+			draw_ptn_sub2f(app, 48 - ptn_mini, x + wh - 16, y + 16, 1, bmg_y, 0, 100, col1, 0, 0, 0, 0, 0, 0);
+			draw_ptn_sub2(app, 44 - ptn_mini, x, y, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･左上
+			draw_ptn_sub2(app, 46 - ptn_mini, x + wh - 16, y, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･右上
+			draw_ptn_sub2(app, 49 - ptn_mini, x, y + ht - 16, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･左下
+			draw_ptn_sub2(app, 51 - ptn_mini, x + wh - 16, y + ht - 16, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･右下
+		}
 	}
 }
