@@ -9,6 +9,7 @@ public partial class gameSystem
 	{
 		Glb.Wk.game_system = this;
 		Glb.Wk.main_camear = camera;
+		mem_path = Application.persistentDataPath + "/";
 		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
 		app_mem_init(gameLibWork);
 		set_screen_size();
