@@ -24,19 +24,50 @@ public static class GSYS
 	public static int next_pause_on;
 
 	//------------------------------------------------------------------------- 3D
+	// Puts a copy of the model at name into slot idx; the same model already there is kept.
 	public static void fbx_data_read(int idx, string name)
 	{
-		throw new NotImplementedException();
+		if (cobj_data_obj[idx] != null && keep_read_fbx_name[idx] == name)
+			return;
+		if (cobj_data_obj[idx] != null)
+			UnityEngine.Object.Destroy(cobj_data_obj[idx]);
+		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name)) as GameObject;
+		obj.name = name;
+		cobj_data_obj[idx] = gobj3d_tbl[idx] = obj;
+		keep_read_fbx_name[idx] = name;
 	}
 
+	// Hangs the model of slot idx under the model of slot parent, named name (an attachment or
+	// a shadow that follows its character).
 	public static void obj_parent_set(int parent, int idx, string name)
 	{
-		throw new NotImplementedException();
+		if (cobj_data_obj[parent] == null || cobj_data_obj[idx] == null)
+			return;
+		cobj_data_obj[idx].name = name;
+		cobj_data_obj[idx].transform.SetParent(cobj_data_obj[parent].transform, false);
 	}
 
+	// Gives the renderers of slot obj_idx (and of its children) texture tno of the game's texture
+	// table; a negative tno keeps each renderer's texture. dblend 1 draws them blended (after the
+	// solid ones), flg 1 opaque-white, and reset_mode 1 makes fresh materials.
 	public static void set_material(int obj_idx, int tno, int dblend, int flg, int reset_mode)
 	{
-		throw new NotImplementedException();
+		if (cobj_data_obj[obj_idx] == null)
+			return;
+		Texture2D tex = tno >= 0 ? Glb.Wk.game_system.tex_tbl[tno] : null;
+		foreach (Renderer r in cobj_data_obj[obj_idx].GetComponentsInChildren<Renderer>())
+		{
+			if (reset_mode == 1 || r.materials.Length == 0)
+				r.materials = new Material[] { new Material(Shader.Find(dblend == 1 ? "Transparent/Diffuse" : "Diffuse")) };
+			foreach (Material m in r.materials)
+			{
+				if (tex != null)
+					m.mainTexture = tex;
+				if (flg == 1)
+					m.color = new Color(1, 1, 1, 1);
+				m.renderQueue = dblend == 1 ? 3000 : 2000;
+			}
+		}
 	}
 
 	//------------------------------------------------------------------------- タップ移動のルート
