@@ -1,0 +1,110 @@
+using System.Reflection;
+using Xunit;
+
+// The battle's rules, called on the started game with one member (battle slot 0) against monsters (slots 1, 2).
+public class BattleTests
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, All).Invoke(o, args);
+
+	static (gameSystem game, gameSystem.GameLib app) Fight(int monsters)
+	{
+		Player player = new Player(1080, 1920);
+		player.Step();
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		app.battle_flg = true;
+		app.btl_ply_max = 1;
+		app.btl_emy_max = app.btl_mst_max = (short)monsters;
+		app.btl_chr_max = (short)(1 + monsters);
+		app.scr_hensu[269] = 0;
+		for (int i = 1; i < 4; i++)
+			app.scr_hensu[269 + i] = -1;
+		for (int i = 0; i < app.btl_chr_max; i++) {
+			app.btl_chr_hp[i] = app.btl_chr_hp_max[i] = 100;
+			app.btl_act_que_tbl[i] = (short)i;
+		}
+		app.btl_chr_str[0] = 40;
+		app.btl_chr_def[1] = 20;
+		return (player.Game, app);
+	}
+
+	[Fact]
+	public void AnAttackDealsStrengthLessHalfTheDefenceAndElementsMakeItWeakOrResisted()
+	{
+		var (game, app) = Fight(1);
+		Call(game, "btl_attack_dat_set", app);
+		Assert.Equal(1, app.btl_com_dat);
+		Assert.Equal(40 - 20 / 2, Call(game, "btl_damage_get", app, 0, 1, 0, 0));
+
+		// Element 1 beats 2 (+50%) and is resisted by 3 (-50%); a guarding target halves it.
+		app.ply_zoku_chg_flg[0] = 1;
+		app.btl_mst_zoku[0] = 2;
+		Assert.Equal(45, Call(game, "btl_damage_get", app, 0, 1, 0, 0));
+		app.btl_mst_zoku[0] = 3;
+		Assert.Equal(15, Call(game, "btl_damage_get", app, 0, 1, 0, 0));
+		app.btl_act_que_tbl[0] = 1;
+		Call(game, "def_action_set", app);
+		Assert.Equal(7, Call(game, "btl_damage_get", app, 0, 1, 0, 0));
+
+		// The hit is queued as a pop on the target, shown as pending once its wait is over.
+		Call(game, "dam_draw_req_sub", app, 1, -30, 0, 0);
+		Assert.Equal(1, Call(game, "dam_draw_now_chk", app, 1, 0));
+		Assert.Equal(30, app.dam_keep_tbl[1]);
+	}
+
+	[Fact]
+	public void AStatusLandsAndWearsOffWhenItsCountRunsOut()
+	{
+		var (game, app) = Fight(1);
+		Call(game, "btl_status_set", app, 0, 9, 200);
+		Assert.Equal(1 << 9, app.btl_chr_stat[0] & (1 << 9));
+
+		// Lasting two turns: still there after the first count, gone after the second.
+		Call(game, "stat_counter_set", app, 0, 9, 2, 2);
+		Assert.Equal(0, Call(game, "stat_counter_reset", app, 0, 9, 1 << 9, 0));
+		Assert.NotEqual(0, app.btl_chr_stat[0] & (1 << 9));
+		Assert.Equal(1, Call(game, "stat_counter_reset", app, 0, 9, 1 << 9, 0));
+		Assert.Equal(0, app.btl_chr_stat[0] & (1 << 9));
+		Assert.Equal(0, app.btl_chr_stat_chk[0] & (1 << 9));
+	}
+
+	[Fact]
+	public void TheQueueOrdersBySpeedAndTheScriptCanPutAFighterFirst()
+	{
+		var (game, app) = Fight(2);
+		app.btl_act_que_time_cnt[0] = 10;
+		app.btl_act_que_time_cnt[1] = 30;
+		app.btl_act_que_time_cnt[2] = 20;
+		Call(game, "btl_que_chr_sort", app, 0);
+		Assert.Equal(new short[] { 1, 2, 0 }, app.btl_act_que_tbl[..3]);
+
+		Call(game, "btl_que_chr_pos_set", app, 0, 0);
+		Assert.Equal(new short[] { 0, 1, 2 }, app.btl_act_que_tbl[..3]);
+	}
+
+	[Fact]
+	public void BeatenSidesAreCountedAndALevelUpRaisesTheStats()
+	{
+		var (game, app) = Fight(2);
+		app.btl_chr_hp[1] = 0;
+		Assert.Equal(1, Call(game, "living_chr_get", app, 1));
+		app.btl_chr_hp[2] = 0;
+		Assert.Equal(0, Call(game, "living_chr_get", app, 1));
+		app.btl_chr_hp[0] = 0;
+		Assert.Equal(0, Call(game, "living_chr_get", app, 0));
+
+		// Growth goes to the base layer and shows in the totals; SP stays within its new maximum.
+		int str = (int)Call(game, "chr_para_get", app, 0, 2);
+		int hp = (int)Call(game, "chr_para_get", app, 0, 8);
+		Call(game, "stat_add_set", app, 0, 2, 5, 0);
+		Call(game, "stat_add_set", app, 0, 0, 20, 0);
+		Call(game, "stat_add_set", app, 0, 1, 10, 0);
+		Assert.Equal(str + 5, Call(game, "chr_para_get", app, 0, 2));
+		Assert.Equal(str + 5, Call(game, "get_stat", app, 0, 2, 2));
+		Assert.Equal(hp + 20, Call(game, "chr_para_get", app, 0, 8));
+		int sp_max = (int)Call(game, "chr_para_get", app, 0, 9);
+		Call(game, "add_chr_sp", app, 0, 1000);
+		Assert.Equal(sp_max, Call(game, "get_chr_sp", app, 0));
+	}
+}
