@@ -5,11 +5,11 @@ using UnityEngine;
 public static class GSYS
 {
 	// 3D objects by slot: 0.. characters, 9.. monsters, 21 + character * 16.. attachments,
-	// 131.. character shadows, 139..144 monster slots (COBJ.IDX)
-	public static GameObject[] cobj_data_obj = new GameObject[145];
-	public static GameObject[] gobj3d_tbl = new GameObject[145];
-	public static string[] keep_read_fbx_name = new string[145];
-	public static string[] cobj_ply_motion_name = new string[145];
+	// 131.. character shadows, 139..144 monster slots (COBJ.IDX), 148 the light target of gameSystem.46.cs
+	public static GameObject[] cobj_data_obj = new GameObject[149];
+	public static GameObject[] gobj3d_tbl = new GameObject[149];
+	public static string[] keep_read_fbx_name = new string[149];
+	public static string[] cobj_ply_motion_name = new string[149];
 
 	// Per hit group of map_hit_grp_chk (0 to 11): the 2x2 quarters of a tile, '#' where they block
 	public static char[,] char_map_hit_tbl = new char[12, 4];

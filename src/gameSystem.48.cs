@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem {
     public Texture2D[] tex_tbl = new Texture2D[300];
-    public byte[] cobj_ani_type = new byte[145];
+    public byte[] cobj_ani_type = new byte[149];
     public string[] anime_name_tbl;
     public byte[] anime_type_tbl;
     private string[] emy_anime_name_tbl;

@@ -6,11 +6,11 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 	public string[] keep_read_tex_name = new string[300];
-	public short[] cobj_ani_tim = new short[145];
-	public short[] cobj_ani_st = new short[145];
-	public short[] cobj_ani_ed = new short[145];
-	public short[] cobj_ani_stop = new short[145];
-	public bool[] cobj_ani_loop_flg = new bool[145];
+	public short[] cobj_ani_tim = new short[149];
+	public short[] cobj_ani_st = new short[149];
+	public short[] cobj_ani_ed = new short[149];
+	public short[] cobj_ani_stop = new short[149];
+	public bool[] cobj_ani_loop_flg = new bool[149];
 
 	/// <summary>
 	/// -1 marks a slot as not touched; down, move and release all test it.
