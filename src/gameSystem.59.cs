@@ -6,7 +6,7 @@ using Glb;
 
 public partial class gameSystem {
     public int[] e_pos = new int[2];
-    Hashtable uni;
+    Hashtable uni = new Hashtable();
     public string nums;
     byte touch_mode;
     string[] texture_tbl;

@@ -544,7 +544,7 @@ public partial class gameSystem {
 	public int web_view_window_w;
 	public int web_view_window_x;
 	public int web_view_window_y;
-	public static string without_string;
+	public static string without_string = "%\\";
 	public int www_load_size;
 	public int xplay_chk_cnt;
 	public int xplay_flg;

@@ -9,7 +9,7 @@ public partial class gameSystem
 		public int[] MoveChr = new int[16];
 		public int[] MoveChrSetCnt = new int[16];
 		public short[][] _tex_size = new short[300][];
-		public System.Text.StringBuilder[] a_msg = new System.Text.StringBuilder[10];
+		public System.Text.StringBuilder[] a_msg = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 10), i => new System.Text.StringBuilder()));
 		public sbyte[] all_idx = new sbyte[2412];
 		public short[] all_ptn = new short[2412*4];
 		public sbyte[] any_buff = new sbyte[1 << 19];

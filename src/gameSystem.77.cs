@@ -1,115 +1,433 @@
 // gameSystem methods that the code calls and no file defined: event scripts, messages and dialogs.
 using System;
+using UnityEngine;
 
 public partial class gameSystem
 {
+	// Parameters of a message game (G=12) kept by setParaMessageGameWait for the wait slot they follow.
+	private System.Collections.Generic.List<MessageGameWaitPara> msg_game_wait_para = new System.Collections.Generic.List<MessageGameWaitPara>();
+	// Answers of the choice on the page shown (the lines after \S).
+	private System.Collections.Generic.List<string> scr_sel_ans = new System.Collections.Generic.List<string>();
+	// Portrait slots 0 (centre), 1 (left, drawn mirrored) and 2 (right).
+	private int[] bup_pos_x_tbl = { 160, 0, 320 };
+	private int bup_pos_y = 360;
+
 	private void bup_set(GameLib app, int a1, int a2)
 	{
-		throw new NotImplementedException();
+		bup_set(app, a1, a2, -1);
 	}
 
+	// Shows character a1's portrait in slot a2 (pattern a3, or the character's own when -1); slot 3 clears them all.
 	private void bup_set(GameLib app, int a1, int a2, int a3)
 	{
-		throw new NotImplementedException();
+		if (a2 >= 3) {
+			for (int i = 0; i < 3; i++) {
+				app.bupNum[i] = 0;
+				app.bupChr[i] = -1;
+			}
+			app.bup_active_pos = -1;
+			return;
+		}
+		if (a3 < 0) {
+			a3 = (a1 >= 0 && a1 < stat_bup_start_tbl.Length) ? stat_bup_start_tbl[a1] : 0;
+		}
+		app.bupChr[a2] = a1;
+		app.bupNum[a2] = a3;
+		app.bupImg[a2] = 0;
+		app.bupCnt[a2] = 0;
+		app.bup_active_pos = (short)a2;
 	}
 
+	// The slot showing character a1 (only slot chk_pos when it is 0 or more), or -1.
 	private int chkBustupChr(GameLib app, int a1, int chk_pos)
 	{
-		throw new NotImplementedException();
+		for (int i = 0; i < 3; i++) {
+			if ((chk_pos < 0 || chk_pos == i) && app.bupNum[i] != 0 && app.bupChr[i] == a1) {
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	private void clearUpdateBustupPosition()
 	{
-		throw new NotImplementedException();
+		GameLib app = gameLibWork;
+		for (int i = 0; i < 3; i++) {
+			app.bupPosX[i] = bup_pos_x_tbl[i];
+			app.bupPosY[i] = bup_pos_y;
+		}
 	}
 
+	// The platform's own dialog: it is closed again when the call returns.
 	private void dialog(GameLib app, string a1)
 	{
-		throw new NotImplementedException();
+		if (a1 != string.Empty) {
+			app.diaStr = a1;
+			app.diaSubStr = string.Empty;
+		}
+		Debug.Log(app.diaStr + " " + app.diaSubStr);
+		app.dialogFlg = 0;
 	}
 
+	// A message event may start only while no message is shown.
 	private bool eve_msg_go_chk(GameLib app)
 	{
-		throw new NotImplementedException();
+		return app.scr_msg_idx == -1 && app.scr_msg_wait == 0;
 	}
 
+	// Releases the map's message event a1 (0-169) before another one starts.
 	private void flg_eve_sys_set(GameLib app, int a1)
 	{
-		throw new NotImplementedException();
+		if (a1 >= 0 && a1 < 170) {
+			app.map_msg_eve = -1;
+		}
 	}
 
+	// The slot for character a1: where it already shows, else the first free one (a2: else the centre).
 	private int getBustupPosition(GameLib app, int a1, bool a2)
 	{
-		throw new NotImplementedException();
+		int pos = chkBustupChr(app, a1, -1);
+		for (int i = 0; pos < 0 && i < 3; i++) {
+			if (app.bupNum[i] == 0) {
+				pos = i;
+			}
+		}
+		if (pos < 0) {
+			pos = a2 ? 0 : app.bup_active_pos;
+		}
+		return pos;
 	}
 
+	// Slots back to their places; a1 != 0 also takes the portraits away.
 	private void initBustupPosition(GameLib app, int a1)
 	{
-		throw new NotImplementedException();
+		clearUpdateBustupPosition();
+		if (a1 != 0) {
+			bup_set(app, 0, 3);
+		}
+		app.bup_active_pos_old = -1;
 	}
 
 	private void initMessageGameWait(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.scr_btl_wait_idx = -1;
+		for (int i = 0; i < app.scr_btl_wait.Length; i++) {
+			app.scr_btl_wait[i] = 0;
+			app.scr_btl_wait_dat[i] = 0;
+			app.scr_btl_wait_chr[i] = -1;
+			app.scr_btl_wait_label[i] = 0;
+		}
+		msg_game_wait_para.Clear();
 	}
 
+	// Scripts set no sub state of their own beyond scr_init's: the message game and its waits start empty.
 	private void initScrSub(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.scr_hensu[276] = 0;
+		app.scr_hensu[277] = 0;
+		initMessageGameWait(app);
+		scr_sel_ans.Clear();
 	}
 
+	// History open: the message window is covered.
 	private bool isHideMessageWindow(GameLib app)
 	{
-		throw new NotImplementedException();
+		return app.rireki_disp_flg != 0;
 	}
 
+	/// <summary>
+	/// The message game (scr_hensu[276]: 2 asked by msg_game_set, 3 running, 1 over; scr_hensu[277] its kind, 5 the
+	/// name input of character scr_hensu[317]) and the history screen. Nonzero while a message game runs.
+	/// </summary>
 	private int msg_game_ctrl(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.rireki_disp_flg != 0) {
+			rireki_draw(app);
+			return 0;
+		}
+		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 5) {
+			name_input_init(app, app.scr_hensu[317]);
+			app.scr_hensu[276] = 3;
+		}
+		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 5) {
+			name_input_ctrl(app, 0);
+		}
+		if (app.scr_hensu[276] == 1) {
+			app.scr_hensu[276] = 0;
+		}
+		if (app.scr_hensu[276] != 0) {
+			return 1;
+		}
+		if (app.scr_msg_idx != -1 || app.scr_msg_wait != 0) {
+			rireki_ctrl(app);
+		}
+		return 0;
 	}
 
 	private void msg_window_draw(GameLib app, int a1, int a2, int a3)
 	{
-		throw new NotImplementedException();
+		window_draw(app, a1, a2, 640 - a1 * 2, 300, 8, a3, 100);
 	}
 
+	// Flag a1 becomes a2; chapter flags 6-9 set or clear only the bit of the chapter in scr_flg[10].
 	private void scr_flg_set(GameLib app, int a1, int a2)
 	{
-		throw new NotImplementedException();
+		if (a1 >= 6 && a1 <= 9) {
+			if (a2 != 0) {
+				a2 = app.scr_flg[a1] | (1 << app.scr_flg[10]);
+			}
+			else {
+				a2 = app.scr_flg[a1] & ~(1 << app.scr_flg[10]);
+			}
+		}
+		app.scr_flg[a1] = (sbyte)a2;
+		app.chrMakChk = true;
 	}
 
+	/// <summary>
+	/// Runs the script: an event asked for in scr_hensu[0] (code in scr_hensu[3]; 4 and KEY_DIR_8 show the message
+	/// labelled by the block's first parameter, else by the character spoken to), the jumps msg_jmp_chk takes, then the
+	/// message one page at a time, each page waiting for a tap.
+	/// </summary>
 	private void scr_go(GameLib app, int a1)
 	{
-		throw new NotImplementedException();
+		if (app.scr_hensu[0] != 0 && app.scr_msg_idx == -1 && app.scr_msg_wait == 0) {
+			int req = app.scr_hensu[0];
+			app.scr_hensu[0] = 0;
+			if (req == 4) {
+				// The NPC met on the way: its own talk blocks decide.
+				app.scr_flg[KEY_DIR_22] = 0;
+				Scr_event_go_chk(app, app.scr_hensu[11]);
+			}
+			else if (req != 3) {
+				if (app.scr_hensu[3] == 4 || app.scr_hensu[3] == KEY_DIR_8) {
+					app.msg_jmp_lavel = (app.makParCnt > 0) ? app.makParDat[0] : app.scr_hensu[10];
+					app.msg_jmp_map = app.scr_hensu[299];
+					app.msg_jmp_x = -1;
+					app.msg_jmp_flg = 2;
+				}
+				else {
+					scr_end(app);
+				}
+			}
+		}
+		if (app.scr_hensu[276] != 0 || app.rireki_disp_flg != 0) {
+			return;
+		}
+		if (app.scr_msg_wait != 0) {
+			if (app.scr_msg_wait == 2) {
+				sel_ctrl(app);
+			}
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+				if (app.scr_msg_put_cnt < app.scr_msg_cnt_max) {
+					app.scr_msg_put_cnt = app.scr_msg_cnt_max;
+					return;
+				}
+				if (app.scr_msg_wait == 2) {
+					app.msg_if_jyoken = app.selNum;
+				}
+				for (int i = 0; i < 11; i++) {
+					app.save_now_scr_msg[i] = app.now_scr_msg[i];
+				}
+				msg_rireki_set(app);
+				app.scr_msg_wait = 0;
+				if (app.scr_msg_idx == -1 && app.msg_if_jyoken == -1 && app.msg_jmp_flg == 0) {
+					scr_end(app);
+					return;
+				}
+			}
+		}
+		msg_jmp_chk(app);
+		if (app.scr_msg_idx >= 0 && app.scr_msg_wait == 0) {
+			scr_msg_page_set(app);
+		}
 	}
 
+	// The event is over: the field moves again.
+	private void scr_end(GameLib app)
+	{
+		scr_msg_clr(app);
+		bup_set(app, 0, 3);
+		app.scr_msg_idx = -1;
+		app.scr_hensu[3] = 0;
+		app.scr_flg[KEY_DIR_22] = 0;
+		app.name_win_cod = 999;
+	}
+
+	/// <summary>
+	/// Reads one page from scr_msg_idx: text lines (0x0a starts the next), \K waits and goes on, \E waits and ends,
+	/// \( hands the header to msg_game_set, and \X=n,...; runs command X: F flag, H variable, N speaker's name and
+	/// portrait, B the portrait of a name, S a choice among the lines after it (labels per answer, 0 goes on), J jump.
+	/// </summary>
+	private void scr_msg_page_set(GameLib app)
+	{
+		scr_msg_clr(app);
+		scr_sel_ans.Clear();
+		int idx = app.scr_msg_idx;
+		int line = 0;
+		int sel_line = -1;
+		int sta = idx;
+		string[] text = new string[10];
+		for (int i = 0; i < 10; i++) {
+			text[i] = string.Empty;
+		}
+		while (true) {
+			int c = app.scr_data[idx] & 0xff;
+			if (c == 92 || c == 0x0a || c == 0 || c == 0xff) {
+				text[line] += sjis_to_unicode(app.scr_data, sta, idx - sta);
+			}
+			if (c == 0x0a) {
+				if (line < 9) {
+					line++;
+				}
+				sta = ++idx;
+				continue;
+			}
+			if (c == 0 || c == 0xff) {
+				app.scr_msg_idx_mem = idx;
+				app.scr_msg_idx = -1;
+				break;
+			}
+			if (c != 92) {
+				idx += (c >= 0x80 && (c < 0xa0 || c >= 0xe0)) ? 2 : 1;
+				continue;
+			}
+			int k = app.scr_data[idx + 1] & 0xff;
+			if (k == 'K') {
+				app.scr_msg_idx = idx + 2;
+				break;
+			}
+			if (k == 'E') {
+				app.scr_msg_idx_mem = idx + 2;
+				app.scr_msg_idx = -1;
+				break;
+			}
+			if (k == '(') {
+				app.scr_msg_idx = idx;
+				msg_game_set(app);
+				return;
+			}
+			int end = idx + 1;
+			while ((app.scr_data[end] & 0xff) != ';' && (app.scr_data[end] & 0xff) != 0) {
+				end++;
+			}
+			msg_cmd_get(app, sjis_to_unicode(app.scr_data, idx + 1, end - idx), 0, ",;");
+			switch (app.msg_cmd_str) {
+			case "F":
+				scr_flg_set(app, app.msg_num[0], app.msg_num[1]);
+				break;
+			case "H":
+				scr_hensu_set(app, app.msg_num[0], app.msg_num[1]);
+				break;
+			case "N":
+				app.name_win_cod = (short)app.msg_num[0];
+				set_name_bust_up(app, app.msg_num[0]);
+				break;
+			case "B":
+				req_name_bust_up(app, app.msg_num[0], app.msg_num[1], app.msg_num[2], app.msg_num[3], app.msg_num[4], 0, 0, 0);
+				break;
+			case "S":
+				app.msg_if_jmp_cnt = app.msg_num_cnt;
+				for (int i = 0; i < app.msg_num_cnt && i < 2; i++) {
+					app.msg_if_jmp_lavel[i] = app.msg_num[i];
+					app.msg_if_jmp_lavel_adr[i] = 0;
+					app.msg_if_jmp_map[i] = app.scr_hensu[299];
+					app.msg_if_jmp_x[i] = -1;
+				}
+				sel_line = line + 1;
+				break;
+			case "J":
+				app.msg_jmp_lavel = app.msg_num[0];
+				app.msg_jmp_map = app.scr_hensu[299];
+				app.msg_jmp_x = -1;
+				app.msg_jmp_flg = 1;
+				break;
+			}
+			sta = idx = end + 1;
+		}
+		app.scr_msg_line = line;
+		app.scr_msg_cnt_max = 0;
+		for (int i = 0; i <= line; i++) {
+			if (sel_line >= 0 && i >= sel_line) {
+				if (text[i] != string.Empty) {
+					scr_sel_ans.Add(text[i]);
+				}
+				text[i] = string.Empty;
+			}
+			app.scr_msg[i] = text[i];
+			app.scr_msg_cnt[i] = text[i].Length;
+			app.scr_msg_cnt_max += text[i].Length;
+		}
+		app.scr_msg_put_cnt = 0;
+		app.scr_msg_wait = 1;
+		if (sel_line >= 0) {
+			app.scr_msg_wait = 2;
+			sel_ctrl_init(app, 0, 0, scr_sel_ans.Count);
+		}
+	}
+
+	// Variable a1 becomes a2.
 	private void scr_hensu_set(GameLib app, int a1, int a2)
 	{
-		throw new NotImplementedException();
+		app.scr_hensu[a1] = (short)a2;
+		app.chrMakChk = true;
 	}
 
+	// Types the page: one more character each frame.
 	private void scr_msg_code_set(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.scr_msg_put_cnt < app.scr_msg_cnt_max) {
+			app.scr_msg_put_cnt++;
+		}
 	}
 
+	// The page's lines up to the typed count, one character at a time so code_string_draw keeps each once in the
+	// history; then the choice's answers.
 	private void scr_msg_draw(GameLib app)
 	{
-		throw new NotImplementedException();
+		for (int i = 0; i < 11; i++) {
+			app.scr_keep_msg_line[i] = 0;
+		}
+		int put = app.scr_msg_put_cnt;
+		int y = 460 + 192 + screen_ofy + 24;
+		setFont(0, KEY_DIR_6);
+		for (int i = 0; i <= app.scr_msg_line && i < 10 && put > 0; i++) {
+			int x = app.scr_msg_x;
+			app.scr_keep_msg_idx2 = (short)(i + 1);
+			string s = app.scr_msg[i] ?? string.Empty;
+			for (int j = 0; j < s.Length && put > 0; j++, put--) {
+				string ch = s.Substring(j, 1);
+				code_string_draw(app, ch, x, y + i * app.fontHeight, 0, 0, 0);
+				x += get_str_width(ch);
+			}
+		}
+		if (app.scr_msg_wait == 2 && app.scr_msg_put_cnt >= app.scr_msg_cnt_max) {
+			sel_window_draw(app, 40, y + (app.scr_msg_line + 1) * app.fontHeight - 400, null, scr_sel_ans.ToArray(), scr_sel_ans.Count, app.selNum, -1, 0, 0);
+		}
 	}
 
+	// The speaker's name above the window.
 	private void scr_name_draw(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.name_win_cod == 999) {
+			return;
+		}
+		string name = get_chr_name(app, app.name_win_cod);
+		int y = 460 + 192 + screen_ofy - 56;
+		window_draw(app, 20, y, get_str_width(name) + 40, 56, 8, 0, 100);
+		app.scr_keep_msg_idx2 = 0;
+		code_string_draw(app, name, 40, y + 14, 5, 0, 0);
 	}
 
+	// 1 while a page is shown.
 	private int scr_window_chk(GameLib app)
 	{
-		throw new NotImplementedException();
+		return (app.scr_msg_wait != 0 && app.scr_msg_cnt_max > 0) ? 1 : 0;
 	}
 
+	// A parameter of a message game, for the wait slot it follows.
 	private void setParaMessageGameWait(GameLib app, string get_cmd, int a2)
 	{
-		throw new NotImplementedException();
+		msg_game_wait_para.Add(new MessageGameWaitPara(get_cmd, app.scr_btl_wait_idx, a2));
 	}
 }

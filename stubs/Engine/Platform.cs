@@ -62,6 +62,8 @@ namespace UnityEngine
 		public static void SetButton(string buttonName, bool down) { if (down) buttons.Add(buttonName); else buttons.Remove(buttonName); }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		public static void SetTouches(params Touch[] current) { touches = current ?? new Touch[0]; }
+		// Characters typed this frame ("\n" for Return, "\b" for backspace), as Unity's Input.inputString.
+		public static string inputString { get; set; } = "";
 
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
@@ -77,12 +79,14 @@ namespace UnityEngine
 		{
 			keys.Clear(); lastKeys.Clear(); buttons.Clear(); lastButtons.Clear(); axes.Clear();
 			touches = new Touch[0];
+			inputString = "";
 		}
 
 		internal static void EndFrame()
 		{
 			lastKeys = new HashSet<KeyCode>(keys);
 			lastButtons = new HashSet<string>(buttons);
+			inputString = "";
 			List<Touch> next = new List<Touch>();
 			foreach (Touch t in touches)
 				if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled) next.Add(new Touch(t.fingerId, t.position, TouchPhase.Stationary));

@@ -26,7 +26,8 @@ public class Player
 		Game = camera.AddComponent<gameSystem>();
 	}
 
-	// Input lines: "FRAME touch down|move|up X Y [FINGER]", "FRAME key KEYCODE down|up", "FRAME button NAME down|up";
+	// Input lines: "FRAME touch down|move|up X Y [FINGER]", "FRAME key KEYCODE down|up", "FRAME button NAME down|up",
+	// "FRAME text WORDS" (typed, then Return);
 	// X and Y are screen pixels from the bottom left, as Unity gives them.
 	public void Load(IEnumerable<string> lines)
 	{
@@ -52,6 +53,12 @@ public class Player
 		Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true), down);
 	}
 
+	// Typed text for the next frame; "\n" ends it as the Return key would.
+	public void Text(string text)
+	{
+		Input.inputString += text;
+	}
+
 	void Apply(string command)
 	{
 		string[] w = command.Split(' ');
@@ -59,6 +66,7 @@ public class Player
 		case "touch": Touch(w[1], float.Parse(w[2]), float.Parse(w[3]), w.Length > 4 ? int.Parse(w[4]) : 0); break;
 		case "key": Key(w[1], w[2] == "down"); break;
 		case "button": Input.SetButton(w[1], w[2] == "down"); break;
+		case "text": Text(command.Substring(5) + "\n"); break;
 		}
 	}
 
