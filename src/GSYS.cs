@@ -40,34 +40,68 @@ public static class GSYS
 	}
 
 	//------------------------------------------------------------------------- タップ移動のルート
+	// The tap route is the target itself (no search); mode 3 asks whether one is set, other modes drop it.
+	static int route_x = -1, route_y = -1, route_old_x = -1, route_old_y = -1;
+
 	public static int route_ctrl_init(int mode)
 	{
-		throw new NotImplementedException();
+		int ret = (route_x != -1) ? 1 : 0;
+		if (mode != 3) {
+			route_x = route_y = -1;
+		}
+		return ret;
 	}
 
+	// 1 when a step of (dx, dy) half cells (KEY_DIR_16) from (x, y) keeps the hero's cell corners on walkable tiles.
 	public static int easy_map_chk(int x, int y, int dx, int dy)
 	{
-		throw new NotImplementedException();
+		gameSystem.GameLib app = Glb.Wk.game_system.gameLibWork;
+		int nx = x + dx * gameSystem.KEY_DIR_16;
+		int ny = y + dy * gameSystem.KEY_DIR_16;
+		if (nx < 0 || ny < 0) {
+			return 0;
+		}
+		for (int i = 0; i < 4; i++) {
+			int cx = (nx + (i & 1) * 59) / 60;
+			int cy = (ny + (i >> 1) * 59) / 60;
+			if (Glb.Wk.game_system.map_hit_get(app, app.plyIdx, cx, cy, 0) >= app.atrWlk[1]) {
+				return 0;
+			}
+		}
+		return 1;
 	}
 
+	// The next point of the route from (x, y): its target, or (-1, -1) when there is none or it is reached.
 	public static Pnt.Point2D next_map_posi_ctrl(int x, int y)
 	{
-		throw new NotImplementedException();
+		if (route_x == -1 || (x == route_x && y == route_y)) {
+			route_x = route_y = -1;
+			return new Pnt.Point2D(-1, -1);
+		}
+		return new Pnt.Point2D(route_x, route_y);
 	}
 
+	// A route from (x, y) to the tapped cell (tx, ty); (-1, -1) when the cell blocks (action 9999).
 	public static Pnt.Point2D next_map_posi_get(int x, int y, int tx, int ty, int action)
 	{
-		throw new NotImplementedException();
+		if (action == 9999) {
+			return new Pnt.Point2D(-1, -1);
+		}
+		route_x = tx;
+		route_y = ty;
+		return new Pnt.Point2D(tx, ty);
 	}
 
 	public static void next_map_old_set(int x, int y)
 	{
-		throw new NotImplementedException();
+		route_old_x = x;
+		route_old_y = y;
 	}
 
+	// The same in half cells.
 	public static void next_map_posi_set_old(int x, int y)
 	{
-		throw new NotImplementedException();
+		next_map_old_set(x * gameSystem.KEY_DIR_16, y * gameSystem.KEY_DIR_16);
 	}
 
 	//------------------------------------------------------------------------- Web画面
