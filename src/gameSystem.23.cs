@@ -664,7 +664,7 @@ public partial class gameSystem {
 	/// トップレイヤーオブジェを作るエリア
 	/// トップレイヤーオブジェを作るエリア
 	/// </summary>
-	private short[][] top_obj_make_area_tbl;
+	private short[][] top_obj_make_area_tbl = { new short[] { 0 }, new short[] { 0 }, new short[] { 0 } };
 	/// <summary>
 	/// 除雪ポイント
 	/// 除雪ポイント

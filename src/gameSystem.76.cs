@@ -89,16 +89,18 @@ public partial class gameSystem
 		}
 	}
 
-	// Encounter areas of a place (kind 5): width*height one-byte monster groups, -1 where none; map_emy_flg is set when
-	// the place has any.
+	// Encounter areas of a place (kind 5; read before the ground, so it has its own size): width, height, then
+	// width*height one-byte monster groups, column by column, -1 where none. map_emy_flg is set when there is any.
 	private void map_emy_tbl_get(GameLib app, int map_no, int pla_no)
 	{
 		int len = map_data_read(app, 5, gctrl_map_idx_get(app, map_no, pla_no), app.any_buff);
+		int w = (len >= 2) ? app.any_buff[0] & 0xff : 0;
+		int h = (len >= 2) ? app.any_buff[1] & 0xff : 0;
 		app.map_emy_flg = 0;
 		for (int x = 0; x < SYS_KEY_BUTTON_ON; x++) {
 			for (int y = 0; y < SYS_KEY_BUTTON_ON; y++) {
-				int i = x * app.map_size_y + y;
-				app.map_emy_data[x][y] = (sbyte)((x < app.map_size_x && y < app.map_size_y && i < len) ? app.any_buff[i] : -1);
+				int i = 2 + x * h + y;
+				app.map_emy_data[x][y] = (sbyte)((x < w && y < h && i < len) ? app.any_buff[i] : -1);
 				if (app.map_emy_data[x][y] >= 0) {
 					app.map_emy_flg = 1;
 				}

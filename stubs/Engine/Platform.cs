@@ -14,7 +14,9 @@ namespace UnityEngine
 		public static string Root { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "appdata");
 		public static string persistentDataPath => Dir("persistent");
 		public static string temporaryCachePath => Dir("cache");
-		public static string dataPath => Dir("data");
+		// The game's data folder; unset, "data" under Root.
+		public static string DataPath { get; set; }
+		public static string dataPath => DataPath ?? Dir("data");
 		public static string streamingAssetsPath => Dir("streaming");
 		static string Dir(string sub) { string d = Path.Combine(Root, sub); Directory.CreateDirectory(d); return d; }
 

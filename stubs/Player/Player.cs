@@ -99,6 +99,7 @@ public class Player
 	{
 		int frames = 60, width = 640, height = 960;
 		string input = null;
+		if (Directory.Exists("data")) Application.DataPath = Path.GetFullPath("data");
 		for (int i = 0; i + 1 < args.Length; i += 2) {
 			switch (args[i]) {
 			case "--frames": frames = int.Parse(args[i + 1]); break;

@@ -1,0 +1,84 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+// The field through its own entry points after Start, on the town map of data/ (map 2, place 0).
+public class FieldTests
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, All).GetValue(o);
+	static void Set(object o, string name, object v) => o.GetType().GetField(name, All).SetValue(o, v);
+	static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, All).Invoke(o, args);
+
+	static string DataFolder()
+	{
+		string d = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(d, "data"))) d = Path.GetDirectoryName(d);
+		return Path.Combine(d, "data");
+	}
+
+	// A started player with the town loaded by coroutine_map_res_read.
+	static (Player player, object app) Town()
+	{
+		UnityEngine.Application.DataPath = DataFolder();
+		Player player = new Player();
+		player.Step();
+		object app = Field<object>(player.Game, "gameLibWork");
+		Call(player.Game, "gctrl_mem_init", app);
+		Call(player.Game, "gctrl_game_init", app);
+		short[] hensu = Field<short[]>(app, "scr_hensu");
+		hensu[299] = 2;
+		hensu[300] = 0;
+		hensu[260] = 999;
+		Set(player.Game, "coroutine_pha", 1);
+		IEnumerator load = (IEnumerator)Call(player.Game, "coroutine_map_res_read", app);
+		try {
+			while (load.MoveNext()) { }
+		} catch (Exception e) {
+			Console.WriteLine("load stopped: " + e);
+		}
+		return (player, app);
+	}
+
+	[Fact]
+	public void TheTownLoadsItsGroundWallsWarpAndEncounterArea()
+	{
+		var (player, app) = Town();
+		gameSystem game = player.Game;
+		Assert.Equal(12, Field<short>(app, "map_size_x"));
+		Assert.Equal(720, Field<int>(app, "scr_max_x"));
+		// Ground 0 walks, the border and the wall at x 6 (y 3..5) block, as does anything off the map.
+		Assert.Equal(0, Call(game, "map_data_get", app, 5, 4));
+		Assert.Equal(1, Call(game, "map_data_get", app, 6, 4));
+		Assert.Equal(1, Call(game, "map_data_get", app, 0, 4));
+		Assert.Equal(1, Call(game, "map_data_get", app, -1, 4));
+		// One warp (cell 10,10) and the 3x3 encounter area of group 0 at x 2..4, y 7..9.
+		Assert.Equal(1, (int)Field<sbyte>(app, "map_worp_cnt"));
+		Assert.Equal(1, (int)Field<short>(app, "map_emy_flg"));
+		Assert.Equal(0, Call(game, "monster_group_get", app, 3, 8));
+		Assert.Equal(-1, Call(game, "monster_group_get", app, 5, 8));
+	}
+
+	[Fact]
+	public void TheViewIsPlacedAroundTheHeroWithinTheMapAndThenFollowsPastHalfACell()
+	{
+		var (player, app) = Town();
+		gameSystem game = player.Game;
+		Set(app, "scr_put_dot_size_x", 300);
+		Set(app, "scr_put_dot_size_y", 300);
+		Set(app, "next_sroll_init", 1);
+		// Placed at once: a hero at (60, 60) would centre the view at -60, held at the map's edge 0.
+		Call(game, "gctrl_scroll_map", app, 60, 60, 0, 0, 300, 300, 0);
+		Assert.Equal(0, Field<int>(app, "scr_now_x"));
+		Assert.Equal(0, Field<int>(app, "scr_x"));
+		// Then it follows: 200 is 50 past the centre (150), 20 past the half cell dead zone.
+		Call(game, "gctrl_scroll_map", app, 200, 150, 0, 0, 300, 300, 0);
+		Assert.Equal(20, Field<int>(app, "scr_now_x"));
+		// At the far edge it stops at 720 - 300.
+		Call(game, "gctrl_scroll_map", app, 700, 150, 0, 0, 300, 300, 1);
+		Assert.Equal(420, Field<int>(app, "scr_now_x"));
+	}
+}
