@@ -6,7 +6,9 @@ using Debug = UnityEngine.Debug;
 
 public partial class gameSystem
 {
-    private int[] soubi_idx_tbl;
+    // Where each equipment slot keeps its item per member: 0 weapon 514 (0x202), 1 armour 522 (0x20a), 3 and 4 the places
+    // GetEquipName and GetCharaItem name (530, 466); slot 2, which no caller names a place for, shares slot 3's.
+    private int[] soubi_idx_tbl = { 514, 522, 530, 530, 466 };
     private int[] soubi_type_tbl2;
     private int[,] skill_icon_idx_tbl;
     private int[,] skill_icon_chg_tbl;

@@ -8,9 +8,18 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
+	// Ends a finished customisation (the result notice closed): the member's weapon list is made anew, as when the member
+	// was chosen, and the cursor kept inside it. The caller's answer (a1) leaves nothing else to do here.
 	private void custom_end(GameLib app, int a1)
 	{
-		throw new NotImplementedException();
+		if (app.selGrp != 2) {
+			wep_list_set(app, app.scr_hensu[0x10d + app.show_chr]);
+		} else {
+			wep_list_set(app, app.show_chr);
+		}
+		if (app.itemIdx >= app.have_item_list_max) {
+			app.itemIdx = Math.Max(0, app.have_item_list_max - 1);
+		}
 	}
 
 	private void daily_stamp_add(GameLib app)
@@ -33,9 +42,10 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
-	private string GetBoardName(int a0, int a1)
+	// A growth plate is named after the member whose board it fills ("<name>の成長盤"); a1 1 is that form.
+	private string GetBoardName(int chr, int a1)
 	{
-		throw new NotImplementedException();
+		return get_chr_name(gameLibWork, chr);
 	}
 
 	private int GetEnergy(GameLib app, int chr)
@@ -49,9 +59,31 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
-	private void item_list_draw2(GameLib app, int a1, int a2, int a3, int a4, int a5, int a6, short[] list, string[] name_tbl, int itemIdxSta, int page_num, int have_item_list_max, int a12, int itemIdx, int idx, int list_mode, int btl_flg, int a17, int a18)
+	// A page of a list: page_num entries from sta, in cols columns; entry n at (x + n % cols * dx, y + n / cols * dy), a
+	// w x h window with its name. Names come from name_tbl by the entry's id (low 12 bits), except in the shop's list
+	// (list_mode 6) whose names are kept in list order. state 0: the list has the focus (the cursor's window pulses and
+	// each entry takes touch key key_sta + 4 + row, as menu_proc reads them), 1: shown without focus, 2: inactive (dim).
+	private void item_list_draw2(GameLib app, int x, int y, int w, int h, int dx, int dy, short[] list, string[] name_tbl, int sta, int page_num, int max, int cols, int csr, int state, int list_mode, int btl_flg, int key_sta, int a18)
 	{
-		throw new NotImplementedException();
+		for (int r = 0; r < page_num && sta + r < max; r++) {
+			int n = sta + r;
+			int wx = x + r % cols * dx;
+			int wy = y + r / cols * dy;
+			int mode = 16;
+			__setColor(app, 0xffffff);
+			if (n == csr && state == 0) {
+				mode |= 16384;
+				__setColor(app, 0xffff00);
+			}
+			window_draw(app, wx, wy, w, h, mode, 0, state == 2 ? 50 : 100);
+			__setColor(app, 0xffffff);
+			setShadowColor(app, 0);
+			string name = list_mode == 6 ? name_tbl[n] : name_tbl[list[n] & 0xfff];
+			drawString_sub(app, name, wx + 16, wy + (h - font_size) / 2, 8);
+			if (state == 0) {
+				sys_key_req(key_sta + 4 + r, wx, wy, w, h, 1, 2);
+			}
+		}
 	}
 
 	private void kakin_chk_ctrl(GameLib app)
@@ -59,9 +91,251 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
+	// The main menu and the stack of its screens (menu_func_tbl, delegate_idx). While the icons gather in after opening
+	// (menu_act_time -7 up to 0) input waits. With a screen on the stack (mnuFlg bit KEY_DIR_2, whose draw handler
+	// cock_wrt calls) the back key (the soft key that opened the menu) runs the screen's return handler, which pops
+	// the screen when it is done, and the cancel sound plays unless that handler asked not (menu_ret_snd_cancel_flg);
+	// otherwise its control handler runs. On the main menu the keys move the cursor over the 12 icons (4 a row, set
+	// at opening), a tap on an icon (touch keys 14 + icon) moves it there and a second tap or the select key opens the
+	// icon's screen unless it is locked; back closes the menu.
 	private void menu_ctrl(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.menu_act_time < 0) {
+			app.menu_act_time++;
+			return;
+		}
+		if (delegate_idx > 0) {
+			app.mnuFlg |= KEY_DIR_2;
+			if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+				menu_ret_snd_cancel_flg = 0;
+				menu_exec(app, 2);
+				if (menu_ret_snd_cancel_flg == 0) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+			} else {
+				menu_exec(app, 0);
+			}
+			if (delegate_idx == 0) {
+				app.mnuFlg &= ~KEY_DIR_2;
+			}
+			return;
+		}
+		if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.mnuFlg = 0;
+			app.scr_hensu[7] = 0;
+			app.sftKeyChg = 2;
+			app.map_rewrite_flg = 1;
+			shared_data.key_spr_not_draw = 0;
+			return;
+		}
+		int open = 0;
+		long icons = tap_key_get(14, 12);
+		if ((app.joyCnt & 1225L) == 0 && (app.joyTrg & icons) != 0) {
+			int ii = get_sc_key_idx(app.joyTrg & icons);
+			if (ii != app.selMnu) {
+				app.selMnu = app.selNum = ii;
+				snd_req_sub(app, KEY_DIR_10, 1);
+			} else {
+				open = 1;
+			}
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || open != 0) {
+			if (main_menu_lock_chk(app, app.selMnu) == 0 || (shared_data.crack_flg != 0 && app.selMnu == 11)) {
+				return;
+			}
+			snd_req_sub(app, KEY_DIR_11, 1);
+			menu_open(app, app.selMnu);
+		} else if (open == 0) {
+			int prev = app.selMnu;
+			app.selMnu = sel_ctrl(app);
+			if (app.selMnu != prev) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+			}
+		}
+	}
+
+	// Opens the screen of main menu icon idx. The icons' order: where the code names one it is kept (8 save, as the
+	// shop's save request opens it; 11 the point shop, locked with crack_flg); the others follow the menu's list:
+	// 0 items, 1 skills, 2 custom weapons (locked until scr_hensu[20] reaches 50), 3 equipment, 4 status, 5 battle
+	// combos, 6 quests, 7 world map, 9 settings, 10 load. Icons whose screen has no handlers in the code open nothing.
+	private void menu_open(GameLib app, int idx)
+	{
+		app.mnuFlg |= KEY_DIR_2;
+		switch (idx) {
+		case 0:
+			menu_item_init(app);
+			break;
+		case 2:
+			menu_custom_init(app);
+			break;
+		case 3:
+			menu_soubi_init(app);
+			break;
+		case 5:
+			menu_bcombo_init(app);
+			add_menu(new Delegate(menu_bcombo_ctrl), new Delegate(menu_bcombo_draw), new Delegate(menu_bcombo_end));
+			break;
+		case 6:
+			menu_memo_init(app);
+			break;
+		case 8:
+			menu_save_init(app);
+			break;
+		case 9:
+			menu_option_init(app);
+			break;
+		}
+		if (delegate_idx == 0) {
+			app.mnuFlg &= ~KEY_DIR_2;
+		}
+	}
+
+	// Back from a screen to the main menu: its cursor, cockpit and title as at opening, and the screen popped.
+	private void menu_back_main(GameLib app)
+	{
+		sel_ctrl_sub_init(app, 2, app.selMnu, 12, 4, 1);
+		app.sub_cock_draw_cancel_flg = 0;
+		app.sftKeyChg = 0;
+		app.menu_title = japan ? "メニュー" : "Menu";
+		kill_menu();
+	}
+
+	// アイテム: the items held (group selGrp 0, 8 a page). Select on an item with an effect amount
+	// (item_effect_no_tbl[item][3]; negative: that percent of the maximum, at least 1) asks on whom (item_use_mode 1,
+	// mnuFlg 0x2000, which cock_wrt draws); select there gives that member the HP, up to the maximum, and spends one.
+	// When the last is spent, the used-up notice (use_item_wait_cnt) waits for a tap or select, then the list is made anew.
+	private void menu_item_init(GameLib app)
+	{
+		app.selGrp = 0;
+		app.itemIdx = 0;
+		app.itemIdxSta = 0;
+		app.item_use_mode = 0;
+		app.use_item_num = -1;
+		app.use_item_wait_cnt = 0;
+		item_reset(app, 8, 1, 0);
+		app.menu_title = japan ? "アイテム" : "Items";
+		add_menu(new Delegate(menu_item_ctrl), new Delegate(menu_item_draw), new Delegate(menu_item_ret));
+	}
+
+	private void menu_item_ctrl(GameLib app)
+	{
+		if (app.use_item_wait_cnt != 0) {
+			if ((app.joyTrg & (_KEY_DIR_SELECT | _KEY_DIR_1)) != 0) {
+				menu_item_ret(app);
+			}
+			return;
+		}
+		if (app.item_use_mode == 0) {
+			if (app.have_item_list_max == 0) {
+				return;
+			}
+			long rows = tap_key_get(18, 8);
+			int open = 0;
+			if ((app.joyCnt & 1225L) == 0 && (app.joyTrg & rows) != 0) {
+				int n = app.itemIdxSta + get_sc_key_idx(app.joyTrg & rows) - 4;
+				if (n != app.itemIdx) {
+					app.itemIdx = n;
+					snd_req_sub(app, KEY_DIR_10, 1);
+				} else {
+					open = 1;
+				}
+			}
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || open != 0) {
+				int item = app.have_item_list[app.itemIdx];
+				if (item_effect_no_tbl[item][3] != 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.use_item_num = (short)item;
+					app.item_use_mode = 1;
+					app.selUse = 0;
+					app.mnuFlg |= 0x2000;
+					sel_ctrl_sub_init(app, 2, 0, app.player_max, 4, 1);
+				}
+			} else if (open == 0) {
+				item_csr_ctrl(app, 8, app.have_item_list_max, 1);
+			}
+			return;
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+			snd_req_sub(app, KEY_DIR_11, 1);
+			int chr = app.scr_hensu[269 + app.selUse];
+			int max = chr_para_get(app, chr, 8);
+			int heal = item_effect_no_tbl[app.use_item_num][3];
+			if (heal < 0) {
+				heal = Math.Max(1, max * -heal / 100);
+			}
+			sint_set2(app, app.scr_hensu, 394 + chr, 1115 + chr, Math.Min(max, chr_para_get(app, chr, 6) + heal));
+			item_add(app, app.use_item_num, -1);
+			if (item_get(app, app.use_item_num) == 0) {
+				app.use_item_wait_cnt = 1;
+			}
+		} else {
+			app.selUse = sel_ctrl(app);
+		}
+	}
+
+	private void menu_item_draw(GameLib app)
+	{
+		draw_menu_back(app);
+		menu_title_draw(app, 88, 218, null);
+		window_draw(app, 12, 276, 616, 546, 1, 0, 100);
+		item_list_draw2(app, 78, 286, 484, 60, 0, 66, app.have_item_list, japan ? item_nam_tbl : e_item_nam_tbl, app.itemIdxSta, 8, app.have_item_list_max, 1, app.itemIdx, app.item_use_mode == 0 ? 0 : 1, 0, 0, 14, 0);
+	}
+
+	// Back: from the used-up notice to the list made anew, from choosing a member to the list, from the list to the menu.
+	private void menu_item_ret(GameLib app)
+	{
+		if (app.use_item_wait_cnt != 0 || app.item_use_mode != 0) {
+			app.use_item_wait_cnt = 0;
+			app.item_use_mode = 0;
+			app.mnuFlg &= ~0x2000;
+			item_reset(app, 8, 1, 0);
+			return;
+		}
+		menu_back_main(app);
+	}
+
+	// カスタム: menu_custom_ctrl's screen, from its first step (selEqu 0: the group tabs, selOptSta 0, then the member).
+	private void menu_custom_init(GameLib app)
+	{
+		app.selEqu = 0;
+		app.selOptSta = 0;
+		app.selGrp = 0;
+		app.selSys = 0;
+		app.selAsk = 0;
+		app.show_chr = 0;
+		sel_ctrl_sub_init(app, 2, 0, app.player_max, 2, 1);
+		app.menu_title = japan ? "カスタム" : "Custom";
+		add_menu(new Delegate(menu_custom_ctrl), new Delegate(menu_custom_draw), new Delegate(menu_custom_ret));
+	}
+
+	private void menu_custom_draw(GameLib app)
+	{
+		draw_menu_back(app);
+		menu_title_draw(app, 88, 218, null);
+		window_draw(app, 12, 276, 616, 546, 1, 0, 100);
+	}
+
+	// Back: a question (selSys) closes first, then each step back to the one before it (selEqu, then from the members
+	// to the group tabs), then the screen.
+	private void menu_custom_ret(GameLib app)
+	{
+		if (app.selSys != 0) {
+			app.selSys = 0;
+		} else if (app.selEqu > 0) {
+			app.selEqu--;
+		} else if (app.selOptSta != 0) {
+			app.selOptSta = 0;
+		} else {
+			menu_back_main(app);
+		}
+	}
+
+	// バトルコンボ: its own return handler, then back to the menu.
+	private void menu_bcombo_end(GameLib app)
+	{
+		menu_bcombo_ret(app);
+		menu_back_main(app);
 	}
 
 	private void menu_koukoku_clear_init(GameLib app)
@@ -69,14 +343,30 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
+	// The quest shown (one a page, have_item_list[itemIdx]) with the lines of its description, and the page window.
 	private void menu_quest_draw(GameLib app)
 	{
-		throw new NotImplementedException();
+		window_draw(app, 12, 276, 616, 546, 1, 0, 100);
+		__setColor(app, 0xffffff);
+		setShadowColor(app, 0);
+		if (app.have_item_list_max > 0) {
+			int q = app.have_item_list[app.itemIdx];
+			string[][] tbl = japan ? quest_setumei_tbl : e_quest_setumei_tbl;
+			if (q < tbl.Length) {
+				for (int i = 0; i < tbl[q].Length; i++) {
+					drawString_sub(app, get_quest_setumei_chg(app, tbl[q][i]), 320, 300 + i * 26, 9);
+				}
+			}
+		}
+		page_window_draw(app, 320, 276 + 558, 24, 40, app.have_item_list_max, app.itemIdxSta, app.menu_pos_add_x, 640, app.show_quest == 0 ? 10 : 5);
 	}
 
+	// Back from the quest list to the tabs: a scroll under way stops and the title is the memo's again.
 	private void menu_quest_ret(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.menu_pos_spd_x = 0;
+		app.menu_pos_add_x = 0;
+		app.menu_title = japan ? "クエスト" : "Quests";
 	}
 
 	private void select_shop_item(GameLib app, int a1)
@@ -84,28 +374,54 @@ public partial class gameSystem
 		throw new NotImplementedException();
 	}
 
-	private int spe_board_chk(GameLib app, int a1)
+	// A member's special board (the flag GetBoardNum(chr) reads) makes that member's plates count triple.
+	private int spe_board_chk(GameLib app, int chr)
 	{
-		throw new NotImplementedException();
+		return GetBoardNum(chr) ? 1 : 0;
 	}
 
+	// The board places in use: non-zero values of the nine boards (scr_hensu 6000, 9 x 2178, as GetBoardDataALL reads).
 	private int GetBoardNum(GameLib app)
 	{
-		throw new NotImplementedException();
+		int n = 0;
+		for (int i = 6000; i < 6000 + 19602; i++) {
+			if (app.scr_hensu[i] != 0) {
+				n++;
+			}
+		}
+		return n;
 	}
 
+	// The Unity-UI screen (equipment) as name_input_ctrl runs it: key mode, the sounds it asks for; when it has
+	// closed itself, back to the main menu.
 	private void menu_uGUIMenu_ctrl(GameLib app)
 	{
-		throw new NotImplementedException();
+		uGUI.uGUIMenu.KeyMode = app.sys_save[KEY_DIR_17] == 0;
+		switch (uGUI.uGUIMenu.SoundID) {
+		case 1:
+		case 3:
+			snd_req_sub(app, KEY_DIR_11, 1);
+			break;
+		case 2:
+			snd_req_sub(app, KEY_DIR_10, 1);
+			break;
+		}
+		uGUI.uGUIMenu.SoundID = 0;
+		if (!uGUI.uGUIMenu.ActiveFlag) {
+			menu_back_main(app);
+		}
 	}
 
+	// The screen draws itself on its canvas; the game's layer has nothing of it.
 	private void menu_uGUIMenu_draw(GameLib app)
 	{
-		throw new NotImplementedException();
 	}
 
+	// Back goes to the screen, which asks its own sound (SoundID 2) and may close.
 	private void menu_uGUIMenu_ret(GameLib app)
 	{
-		throw new NotImplementedException();
+		menu_ret_snd_cancel_flg = 1;
+		uGUI.uGUIMenu.OnBackButton();
+		menu_uGUIMenu_ctrl(app);
 	}
 }

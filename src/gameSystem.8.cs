@@ -4,8 +4,10 @@ public partial class gameSystem
 {
     private short[] takara_sousuu_minus_chk;
     private short[][] quest_narabi_tbl;
-    private int[] soubi_type_tbl;
-    private int[] item_type_tbl;
+    // Equipment slot -> its item kind, and item kind -> its bit in item_dat_tbl[item][0] (kind 3 is the 8 that
+    // item_soubi_sub checks).
+    private int[] soubi_type_tbl = { 0, 1, 2, 3, 4 };
+    private int[] item_type_tbl = { 1, 2, 4, 8, 16 };
     /// <summary>
     /// Counts efe_draw_time down once per call and returns true only on the call where it reaches
     /// 0. A timer already at 0 returns false and changes nothing.

@@ -81,7 +81,8 @@ namespace uGUI
 		public int Num;
 	}
 
-	// One node of a job board: 4 values of scr_hensu
+	// One node of a job board: 4 values of scr_hensu, the first its skill (GetSkillData reads it as one), the second its
+	// cost; the board's last node may hold fewer.
 	public class Node
 	{
 		short[] data;
@@ -93,7 +94,12 @@ namespace uGUI
 
 		public int Value
 		{
-			get { throw new NotImplementedException(); }
+			get { return data[0]; }
+		}
+
+		public int Cost
+		{
+			get { return data.Length > 1 ? data[1] : 0; }
 		}
 	}
 
@@ -107,9 +113,11 @@ namespace uGUI
 			this.nodes = nodes.ToList();
 		}
 
+		public int Cost;		// the board's total: what its nodes cost
+
 		public void SetCost()
 		{
-			throw new NotImplementedException();
+			Cost = nodes.Sum(n => n.Cost);
 		}
 	}
 }

@@ -1,0 +1,190 @@
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+// The main menu and its screens, run by menu_ctrl on player.Game after Start, one call a frame with the frame's keys;
+// then the UI screens' data calls on the same party.
+[Collection("uGUI")]
+public class MenuTests
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+	const long Select = 1024, Back = 256;
+
+	static object Get(object o, string name) => o.GetType().GetField(name, All).GetValue(o);
+	static void Set(object o, string name, object v) => o.GetType().GetField(name, All).SetValue(o, v);
+	static object Call(object o, string name, params object[] args) =>
+		o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
+			&& m.GetParameters().Zip(args, (p, a) => p.ParameterType.IsInstanceOfType(a)).All(b => b)).Invoke(o, args);
+
+	readonly gameSystem game;
+	readonly object app;
+	readonly short[] hensu;
+
+	// A party of members 0 and 3; member 0: HP 40 of 100, attack 10 with no weapon.
+	public MenuTests()
+	{
+		Player player = new Player();
+		player.Step();
+		game = player.Game;
+		app = Get(game, "gameLibWork");
+		hensu = (short[])Get(app, "scr_hensu");
+		hensu[269] = 0;
+		hensu[270] = 3;
+		for (int k = 2; k < 6; k++) hensu[269 + k] = -1;
+		hensu[402] = 100;
+		hensu[394] = 40;
+		hensu[474] = 10;
+		foreach (int slot in new[] { 514, 522, 530, 466 }) { hensu[slot] = -1; hensu[slot + 3] = -1; }	// nothing equipped
+		Set(app, "player_max", (sbyte)2);
+	}
+
+	// The menu as the field's menu key opens it: the icons gather in, the cursor on icon 0.
+	void Open()
+	{
+		Set(app, "mnuFlg", 32);
+		Set(app, "menu_act_time", (sbyte)-7);
+		Set(app, "selMnu", 0);
+		Call(game, "sel_ctrl_sub_init", app, 2, 0, 12, 4, 1);
+	}
+
+	void Frame(long trg = 0, long cnt = 0)
+	{
+		Set(app, "joyTrg", trg);
+		Set(app, "joyCnt", cnt);
+		Call(game, "menu_ctrl", app);
+	}
+
+	int Screens => (int)Get(game, "delegate_idx");
+	int MnuFlg => (int)Get(app, "mnuFlg");
+	int Hp(int chr) => (int)Call(game, "chr_para_get", app, chr, 6);
+
+	[Fact]
+	public void TheMenuWaitsForItsIconsThenOpensAScreenAndBackReturnsToTheMenuAndThenTheField()
+	{
+		Open();
+		for (int i = 0; i < 7; i++) Frame(Select);
+		Assert.Equal(0, Screens);						// the icons were still gathering
+		Frame(0, 64);									// right: icon 1
+		Assert.Equal(1, Get(app, "selMnu"));
+		Frame(1L << 14);								// a tap on icon 0 moves there, a second opens it
+		Assert.Equal(0, Screens);
+		Frame(1L << 14);
+		Assert.Equal(0, Get(app, "selMnu"));
+		Assert.Equal(1, Screens);
+		Assert.Equal(32 | 16, MnuFlg);
+		Frame(Back);
+		Assert.Equal(0, Screens);
+		Assert.Equal(32, MnuFlg);
+		Assert.Equal("Menu", Get(app, "menu_title"));
+
+		// Custom weapons are locked until the story has gone far enough.
+		Set(app, "selMnu", 2);
+		Frame(Select);
+		Assert.Equal(0, Screens);
+		hensu[20] = 50;
+		Frame(Select);
+		Assert.Equal(1, Screens);
+		Frame(0, 64);									// the custom screen's group tabs: right
+		Assert.Equal(1, Get(app, "selGrp"));
+		Frame(Back);
+		Assert.Equal(0, Screens);
+		Set(app, "selMnu", 5);							// battle combos
+		Frame(Select);
+		Assert.Equal(1, Screens);
+		Frame(Back);
+		Assert.Equal(0, Screens);
+
+		Frame(Back);
+		Assert.Equal(0, MnuFlg);
+	}
+
+	[Fact]
+	public void AHealingItemGivesTheChosenMemberHpUpToTheMaximumAndTheLastOneUsedUpEmptiesTheList()
+	{
+		int[][] effect = new int[400][];
+		for (int i = 0; i < effect.Length; i++) effect[i] = new int[4];
+		effect[1][3] = 30;
+		Set(game, "item_effect_no_tbl", effect);
+		Call(game, "item_add", app, 1, 2);
+		Open();
+		for (int i = 0; i < 7; i++) Frame();
+
+		Frame(Select);									// items
+		Assert.Equal((short)1, Get(app, "have_item_list_max"));
+		Frame(Select);									// item 1: on whom?
+		Assert.Equal(0x2000, MnuFlg & 0x2000);
+		Frame(Select);									// member 0
+		Assert.Equal(70, Hp(0));
+		Frame(Select);
+		Assert.Equal(100, Hp(0));						// not past the maximum
+		Assert.Equal(0, (int)Call(game, "item_get", app, 1));
+		Assert.Equal(1, System.Convert.ToInt32(Get(app, "use_item_wait_cnt")));	// the used-up notice
+		Frame(Select);
+		Assert.Equal((short)0, Get(app, "have_item_list_max"));
+		Assert.Equal(0, MnuFlg & 0x2000);
+
+		// A percent item (-50) heals half the maximum; an item with no effect is not used.
+		effect[2][3] = -50;
+		Call(game, "item_add", app, 2, 1);
+		Call(game, "item_add", app, 3, 1);
+		hensu[394] = 10;
+		Frame(Back);
+		Frame(Select);
+		Frame(Select);
+		Frame(Select);
+		Assert.Equal(60, Hp(0));
+		Frame(Select);									// notice
+		Frame(Select);									// item 3
+		Assert.Equal(0, MnuFlg & 0x2000);
+	}
+
+	[Fact]
+	public void TheEquipmentScreenShowsThePartyMemberByMemberWithItsSoundsAndBackClosesItToTheMenu()
+	{
+		Open();
+		for (int i = 0; i < 7; i++) Frame();
+		Set(app, "selMnu", 3);
+		Frame(Select);
+		Assert.True(uGUI.uGUIMenu.ActiveFlag);
+		Assert.Equal(new[] { 0, 3 }, uGUI.uGUIMenu.Chara.Select(c => c.ID));
+
+		Assert.StartsWith(game.GetCharaName(0) + "\n", UnityEngine.GameObject.Find("uGUIMenu(Clone)").GetComponent<UnityEngine.UI.Text>().text);
+
+		uGUI.uGUIMenu.SelectChara(1);
+		Assert.Equal(3, uGUI.uGUIMenu.Chara[uGUI.uGUIMenu.CharaIndex].ID);
+		Frame();
+		Assert.Equal(0, uGUI.uGUIMenu.SoundID);			// the screen's sound was played
+
+		Frame(Back);
+		Assert.False(uGUI.uGUIMenu.ActiveFlag);
+		Assert.Equal(0, Screens);
+	}
+
+	[Fact]
+	public void TheUiDataCallsReadThePartyAndAChangeThroughOneIsSeenByTheOthers()
+	{
+		Assert.Equal(new[] { 0, 1 }, game.GetChara().Select(c => c.ID));		// party places
+		Assert.Equal(40, game.GetCharaStatus(0)[1]);						// HP
+		Assert.Equal(100, game.GetCharaStatus(0)[2]);
+
+		Call(game, "SetEnergy", app, 3, 50);
+		game.SubGP(3, 20);
+		Assert.Equal(30, game.GetGP(3));
+		Assert.Equal(30, game.GetCharaStatus(3)[11]);
+		Assert.Equal(30, Call(game, "GetEnergy", app, 3));
+		game.SubGP(3, 99);
+		Assert.Equal(0, game.GetGP(3));										// never below 0
+
+		// A board of member 1, id 1: nodes of (skill, cost, ...); the whole set of nine boards and the places in use agree.
+		game.SetBoardData(1, 1, new short[] { 7, 5, 0, 0, 9, 3, 0, 0 });
+		uGUI.Board board = game.GetBoardData(1, 1);
+		Assert.Equal(8, board.Cost);
+		Assert.Equal(8, game.GetBoardDataALL().ElementAt(1 + 4 * 1).Cost);
+		Assert.Equal(4, Call(game, "GetBoardNum", app));
+
+		// A member's special-board flag makes its plates special.
+		Assert.Equal(0, Call(game, "spe_board_chk", app, 1));
+		((sbyte[])Get(app, "scr_flg"))[86 + 1] = 1;
+		Assert.Equal(1, Call(game, "spe_board_chk", app, 1));
+	}
+}
