@@ -136,24 +136,40 @@ public static class GSYS
 	}
 
 	//------------------------------------------------------------------------- Web画面
+	// A plain stand-in for the native web view: nothing is shown; the page asked for, its margins
+	// (left, top, right, bottom) and the page scrolled to are kept while it is open.
+	public static string web_view_url;
+	public static int[] web_view_margin = new int[4];
+	public static bool web_view_open;
+	public static int web_view_page;
+
 	public static void webViewReq(string url, int ml, int mt, int mr, int md)
 	{
-		throw new NotImplementedException();
+		web_view_url = url;
+		web_view_margin[0] = ml;
+		web_view_margin[1] = mt;
+		web_view_margin[2] = mr;
+		web_view_margin[3] = md;
+		web_view_open = true;
+		web_view_page = 0;
 	}
 
 	public static void webViewExit()
 	{
-		throw new NotImplementedException();
+		web_view_open = false;
 	}
 
+	// A page up from the top stays at the top.
 	public static void webViewPageUp()
 	{
-		throw new NotImplementedException();
+		if (web_view_open && web_view_page > 0)
+			web_view_page--;
 	}
 
 	public static void webViewPageDown()
 	{
-		throw new NotImplementedException();
+		if (web_view_open)
+			web_view_page++;
 	}
 
 	public static void eulaView()

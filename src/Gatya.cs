@@ -1,5 +1,3 @@
-using System;
-
 namespace Gatya
 {
 	// One result of a gacha run
@@ -16,12 +14,12 @@ namespace Gatya
 		}
 	}
 
-	// Creates the gacha animation object
+	// Creates the gacha animation object, centred on (x, y) at depth z; it draws nothing itself.
 	public static class Object
 	{
 		public static GatyaObject Init(int x, int y, int z)
 		{
-			throw new NotImplementedException();
+			return new GatyaObject();
 		}
 	}
 }

@@ -9,7 +9,7 @@ public partial class gameSystem : MonoBehaviour {
 	// グローバル変数
 	public float[] layer_zoom = new float[10];								// レイヤーごとの拡大率
 	private short[][] map_escape_tbl;						// マップごとの脱出情報テーブル
-	private int[,] stamp_housyuu_tbl;						// スタンプ報酬テーブル（条件数、報酬番号、個数）
+	private int[,] stamp_housyuu_tbl = { { 1, 98, 1 } };						// スタンプ報酬テーブル（条件数、報酬番号、個数）
 
 
 

@@ -3,9 +3,17 @@ using System;
 
 public partial class gameSystem
 {
+	// The stamp rewards ready to take: rows of stamp_housyuu_tbl whose count of stamps (sys_save[193]) is reached and
+	// whose taken bit (scr_hensu 1264, bit row + 1, as stamp_menu_draw reads it) is still clear.
 	private int chk_stamp_item_get(GameLib app)
 	{
-		throw new NotImplementedException();
+		int n = 0;
+		for (int l = 0; l < stamp_housyuu_tbl.GetLength(0); l++) {
+			if (app.sys_save[193] >= stamp_housyuu_tbl[l, 0] && sint_bit_get(app, app.scr_hensu, 1264, 2, l + 1) == 0) {
+				n++;
+			}
+		}
+		return n;
 	}
 
 	// Ends a finished customisation (the result notice closed): the member's weapon list is made anew, as when the member
@@ -22,24 +30,53 @@ public partial class gameSystem
 		}
 	}
 
+	// Today's stamp: one a day, the day kept by reward_daily_chk (the reward's date, sys_save 195 to 198); the count
+	// (sys_save[193]) stops at what it can hold.
 	private void daily_stamp_add(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (reward_daily_chk(app, 1) != 0 && app.sys_save[193] < sbyte.MaxValue) {
+			app.sys_save[193]++;
+		}
 	}
 
-	private void drawButtonKakinPointShop(GameLib app, bool a1, int a2)
+	// The point balance (KDP, kakin_hensu) in a button beside the title: on the right when side is 1, else on the left;
+	// lit (yellow, pulsing) when on. Nothing reads a key of it, so none is set.
+	private void drawButtonKakinPointShop(GameLib app, bool on, int side)
 	{
-		throw new NotImplementedException();
+		int w = 200;
+		int x = side == 1 ? 640 - KEY_DIR_SC_UP - w : KEY_DIR_SC_UP;
+		int mode = 16;
+		__setColor(app, 0xffffff);
+		if (on) {
+			mode |= 0x4000;
+			__setColor(app, 0xffff00);
+		}
+		window_draw(app, x, 206, w, 56, mode, 0, 100);
+		setShadowColor(app, 0);
+		drawString_sub(app, get_str_small_num(app, sint_get(app, app.kakin_hensu, 0), 1) + (japan ? "KDP" : " KHP"), x + w / 2, 206 + (56 - font_size) / 2, 9);
 	}
 
+	// After the shop's screen is popped: its layer (cptDrw bit 26) is off; opened from the field's shortcut
+	// (scut_kakin_flg), the menu closes to the field as menu_ctrl closes it, else the main menu stays.
 	private void exitKakinShop(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.cptDrw &= ~(1 << 26);
+		if (app.scut_kakin_flg != 0) {
+			app.scut_kakin_flg = 0;
+			kill_menu_all();
+			app.mnuFlg = 0;
+			app.scr_hensu[7] = 0;
+			app.sftKeyChg = 2;
+			app.map_rewrite_flg = 1;
+			shared_data.key_spr_not_draw = 0;
+		}
 	}
 
+	// The placing bits of code_str_draw from four switches, in bit order: centred (1), bold (2), outlined (4),
+	// shadowed (8).
 	private int get_put_flg(int a0, int a1, int a2, int a3)
 	{
-		throw new NotImplementedException();
+		return (a0 != 0 ? 1 : 0) | (a1 != 0 ? 2 : 0) | (a2 != 0 ? 4 : 0) | (a3 != 0 ? 8 : 0);
 	}
 
 	// A growth plate is named after the member whose board it fills ("<name>の成長盤"); a1 1 is that form.
@@ -54,9 +91,10 @@ public partial class gameSystem
 		return app.scr_hensu[26403 + chr];
 	}
 
+	// Ads run unless their removal has been bought.
 	private bool isActiveKoukoku(GameLib app)
 	{
-		throw new NotImplementedException();
+		return !ad_disable_chk();
 	}
 
 	// A page of a list: page_num entries from sta, in cols columns; entry n at (x + n % cols * dx, y + n / cols * dy), a
@@ -86,9 +124,22 @@ public partial class gameSystem
 		}
 	}
 
+	// The shop's pending requests, run as its screen is left (menu_kakin_ret): a review asked for (review_flg) opens the
+	// store page; a purchase (kakin_jump_flg, set by kakin_menu_save_init; 3 is the refresh of the points,
+	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
+	// refreshes) and whose answer adds what was paid; the shop stays. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.review_flg != 0) {
+			review_jump_set(app);
+		}
+		if (app.kakin_jump_flg != 0) {
+			kakin_req_flg = app.kakin_jump_flg == 3 ? (int)PriritecPay.PRIRITEC_PHASE_PAY_CHK : (int)PriritecPay.PRIRITEC_PHASE_GAME_RUN;
+			app.kakin_jump_flg = 0;
+			kakin_point_henkou = false;
+			return;
+		}
+		app.kakin_shop_flg = 99;
 	}
 
 	// The main menu and the stack of its screens (menu_func_tbl, delegate_idx). While the icons gather in after opening
@@ -338,9 +389,17 @@ public partial class gameSystem
 		menu_back_main(app);
 	}
 
+	// The field's ad shortcut: the point shop (menu icon 11) on its ad removal page (selSys 1, group 2), drawn by
+	// kakin_menu_draw; back leaves through menu_kakin_ret. The code has no control handler for the shop's pages.
 	private void menu_koukoku_clear_init(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.kakin_shop_flg = 1;
+		app.selSys = 1;
+		app.selGrp = 2;
+		app.selItm = 0;
+		app.selOptSta = 0;
+		app.menu_title = japan ? "ショップ" : "Shop";
+		add_menu(new Delegate(a => { }), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
 	}
 
 	// The quest shown (one a page, have_item_list[itemIdx]) with the lines of its description, and the page window.

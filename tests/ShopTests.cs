@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Shop, daily stamps, share and notices, run on player.Game after Start through the game's own methods; the billing
+// stand-in answers unpaid and the tamper check reports tampering.
+[Collection("uGUI")]
+public class ShopTests : IDisposable
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+	const long Select = 1024, Back = 256;
+
+	static object Get(object o, string name) => o.GetType().GetField(name, All).GetValue(o);
+	static void Set(object o, string name, object v) => o.GetType().GetField(name, All).SetValue(o, v);
+	static object Call(object o, string name, params object[] args) =>
+		o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
+			&& m.GetParameters().Zip(args, (p, a) => p.ParameterType.IsInstanceOfType(a)).All(b => b)).Invoke(o, args);
+
+	readonly Player player = new Player();
+	readonly gameSystem game;
+	readonly object app;
+	readonly sbyte[] sys;
+	readonly bool japan;
+
+	public ShopTests()
+	{
+		player.Step();
+		game = player.Game;
+		app = Get(game, "gameLibWork");
+		sys = (sbyte[])Get(app, "sys_save");
+		japan = (bool)Get(game, "japan");
+	}
+
+	// The language is static: the frames stepped here reach the start-up's language choice.
+	public void Dispose() => Set(game, "japan", japan);
+
+	int Points => (int)Call(game, "sint_get", app, Get(app, "kakin_hensu"), 0);
+
+	[Fact]
+	public void APurchaseOrRefreshEndsUnpaidWithThePointsAsTheyWereAndBackLeavesTheShop()
+	{
+		Call(game, "kakin_point_add", app, 50);
+		foreach (short jump in new short[] { 2, 3 }) {		// a purchase, then a refresh of the points
+			Set(app, "kakin_jump_flg", jump);
+			Call(game, "menu_kakin_ret", app);
+			Assert.Equal(jump == 3 ? 2 : 1, Get(game, "kakin_req_flg"));	// the plug-in is asked for (GAME_RUN / PAY_CHK)
+			Assert.NotEqual((byte)99, Get(app, "kakin_shop_flg"));
+			for (int i = 0; i < 3; i++) player.Step();
+			Assert.Equal(0, Get(game, "kakin_req_flg"));		// over: READY
+			Assert.Equal(50, Points);
+		}
+
+		// With nothing pending, back leaves the shop; from the field's shortcut the menu closes.
+		Set(app, "scut_kakin_flg", (sbyte)1);
+		Set(app, "kakin_shop_flg", (byte)1);
+		Call(game, "menu_kakin_ret", app);
+		Assert.Equal((byte)0, Get(app, "kakin_shop_flg"));
+		Assert.Equal(0, Get(app, "mnuFlg"));
+		Assert.Equal(50, Points);
+	}
+
+	[Fact]
+	public void TheDailyStampIsGivenOnceADayAndItsRewardIsReadyUntilTaken()
+	{
+		Call(game, "daily_stamp_add", app);
+		Call(game, "daily_stamp_add", app);
+		Assert.Equal(1, sys[193]);
+		Assert.Equal(1, Call(game, "chk_stamp_item_get", app));		// the first reward needs one stamp
+		Call(game, "sint_bit_set", app, Get(app, "scr_hensu"), 1264, 2, 1, 1);
+		Assert.Equal(0, Call(game, "chk_stamp_item_get", app));		// taken
+
+		DateTime yesterday = DateTime.Now.AddDays(-1);
+		Call(game, "bdat_set", app, sys, 195, yesterday.Year, 2);
+		sys[197] = (sbyte)yesterday.Month;
+		sys[198] = (sbyte)yesterday.Day;
+		Call(game, "daily_stamp_add", app);
+		Assert.Equal(2, sys[193]);
+	}
+
+	// The share prompt for a damage record (mode 4): Twitter builds the post's URL and gives 5 points; cancel does neither.
+	[Theory]
+	[InlineData(1, true)]
+	[InlineData(0, false)]
+	public void ShareBuildsThePostsUrlAndOpensIt(int choice, bool shared)
+	{
+		Set(game, "japan", false);
+		Application.LastOpenedURL = null;
+		sys[72] = 1;
+		Call(game, "twitter_req", app, 4);
+		for (int i = 0; i < 5; i++) Call(game, "twitter_ctrl", app);
+		Set(game, "twitter_sel_idx", choice);
+		Set(app, "joyTrg", Select);
+		Call(game, "twitter_ctrl", app);
+
+		if (shared) {
+			Assert.Equal("https://twitter.com/intent/tweet?&text="
+				+ WWW.EscapeURL("【Heirs of the Kings】I inflicted 10000000 damage against Maidame Curie in Infinite Homecoming!") + "%0a"
+				+ WWW.EscapeURL("Come play PRIRITEC's incredible FREE fantasy RPG 'Heirs of the Kings'! #PRIRITEC #HeirsOfTheKings ")
+				+ WWW.EscapeURL("http://share.example/j/eg83Z"), Application.LastOpenedURL);
+			Assert.Equal(5, Points);
+		} else {
+			Assert.Null(Application.LastOpenedURL);
+			Assert.Equal(0, Points);
+		}
+	}
+
+	[Fact]
+	public void ANotificationIsQueuedAndShownInTurn()
+	{
+		Call(game, "notify_req", "Quest", "Cleared");
+		Call(game, "notify_req", "Stamp", "Gained");
+		Assert.Equal(2, Get(game, "notify_req_cnt"));
+		Call(game, "notify_ctrl");
+		Assert.Equal("Quest", Get(game, "notify_draw_tit"));
+		Assert.Equal("Cleared", Get(game, "notify_draw_mes"));
+	}
+}
