@@ -192,7 +192,7 @@ public partial class gameSystem
 			}
 		}
 		if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || open != 0) {
-			if (main_menu_lock_chk(app, app.selMnu) == 0 || (shared_data.crack_flg != 0 && app.selMnu == 11)) {
+			if ((shared_data.crack_flg != 0 && app.selMnu == 11) || main_menu_lock_chk(app, app.selMnu) == 0) {
 				return;
 			}
 			snd_req_sub(app, KEY_DIR_11, 1);
