@@ -13,12 +13,12 @@ public enum FIRST_EXEC
 	GET_KAKIN,
 }
 
-// タッチイベント (onTouchEventSub): 0 = down, 1 = move, 2 = up
+// タッチイベント (onTouchEventSub): 0 = down, 1 = up, 2 = move, the codes onTouchEvent sends
 public enum tag_GameEvType
 {
 	T_DOWN,
-	T_MOVE,
 	T_UP,
+	T_MOVE,
 }
 
 // 課金の答え (kakin_ans_flg)

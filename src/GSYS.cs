@@ -91,9 +91,9 @@ public static class GSYS
 		throw new NotImplementedException();
 	}
 
+	// Opens the platform's licence view; no platform view exists here.
 	public static void eulaView()
 	{
-		throw new NotImplementedException();
 	}
 
 	//------------------------------------------------------------------------- サインイン: nobody is signed in

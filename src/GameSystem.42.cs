@@ -6,14 +6,14 @@ public partial class gameSystem
 
 //----------------@gameSystem--------------
 
-	private short[] sys_sav_tbl;
-	private sbyte[] opt_idx_cnt;
-	private sbyte[] opt_dat_idx_nor;
-	private sbyte[] opt_dat_idx_clr;
-	private string[][] menu_sel_ans_str_tbl;
-	private string[][] e_menu_sel_ans_str_tbl;
-	private string[] eula_pp_str;
-	private string[] e_eula_pp_str;
+	private short[] sys_sav_tbl = { 2, KEY_DIR_12, KEY_DIR_11 };
+	private sbyte[] opt_idx_cnt = { 101, 101, 3 };
+	private sbyte[] opt_dat_idx_nor = { 0, 1, 2 };
+	private sbyte[] opt_dat_idx_clr = { 0, 1, 2 };
+	private string[][] menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, new string[] { "はい", "いいえ" } };
+	private string[][] e_menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, new string[] { "Yes", "No" } };
+	private string[] eula_pp_str = { "利用規約" };
+	private string[] e_eula_pp_str = { "EULA" };
 
 	private void menu_load_draw( GameLib app )
 	{

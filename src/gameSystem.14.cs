@@ -13,7 +13,7 @@ public partial class gameSystem
 
 
     public static int party_stat_draw_disable = 0;
-    private static long[] key_idx_flg_tbl;
+    private static long[] key_idx_flg_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 64), i => 1L << i));
     /// <summary>
     /// Draws the skill screen. It shows a tab row (element tabs when m_mode is 1, party portraits
     /// otherwise), the paged skill list, scroll arrows, the auto-heal button, and the auto-heal

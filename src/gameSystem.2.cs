@@ -7,8 +7,8 @@ public partial class gameSystem
     private int[,] num_size_tbl;
     private int[] ptn_top_tbl_s;
     private int[] ptn_col_tbl;
-    private string[] num_str_large;
-    private string[] e_num_str_large;
+    private string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
+    private string[] e_num_str_large = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
 
     private int v2_chr_view_idx_area_get(gameSystem.GameLib app, int chr)
     {

@@ -461,7 +461,7 @@ public partial class gameSystem {
 	public int rireki_enable_flg;
 	public static int route_move;
 	public int save_clip_idx;
-	public int[] sc_key_tbl;
+	public int[] sc_key_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(14, 17), i => 1 << i));
 	public int screen_banner_ofy;
 	public int screen_height;
 	public int screen_ofx;
@@ -529,7 +529,7 @@ public partial class gameSystem {
 	public int trppy_data_ana_ach_fmem;
 	public int trppy_data_ana_ach_hidx;
 	public int twitter_button_flg;
-	public VersionData[] ver_data;
+	public VersionData[] ver_data = new VersionData[USER_KEY_BUTTON_MAX];
 	public float view_scale;
 	public float view_x;
 	public float view_y;

@@ -3,9 +3,41 @@ using System;
 
 public partial class gameSystem
 {
+	// Title entries (tit_str): 0 a new game (the map of field 0, place 0 is loaded by phase 12), 1 continue (the load
+	// list of the save menu, phase 25), 2 the settings (phase KEY_DIR_5); both menus come back to the title through
+	// title_jump. a2 is not read: its one caller passes false.
 	private void changeNextPhasePhaTit(GameLib app, int selNumMemEula, bool a2)
 	{
-		throw new NotImplementedException();
+		app.selSys = selNumMemEula;
+		if (selNumMemEula == 0) {
+			Array.Clear(app.scr_hensu, 0, app.scr_hensu.Length);
+			Array.Clear(app.scr_flg, 0, app.scr_flg.Length);
+			app.startGameTime = currentTimeMillis();
+			game_start(app, 0);
+		}
+		else if (selNumMemEula == 1) {
+			app.title_jump = 1;
+			menu_save_init(app);
+			app.sys_menu_pha = KEY_DIR_7;
+			app.menu_title = japan ? "ロード" : "Load";
+		}
+		else if (selNumMemEula == 2) {
+			app.title_jump = 1;
+			app.bk_gamPha = 6;
+			menu_option_init(app);
+		}
+	}
+
+	// Starts play on the map of scr_hensu[299]/[300]: continue_flg 0 a new game, 1 a loaded one. fldNum -1 makes
+	// coroutine_map_res_read build the map.
+	private void game_start(GameLib app, int cont)
+	{
+		app.continue_flg = (sbyte)cont;
+		app.fldNum = -1;
+		app.title_jump = 0;
+		kill_menu_all();
+		gctrl_game_init(app);
+		app.gamPha = 12;
 	}
 
 	// Reads record idx (the file "savedata<idx>" of setRecord) into buf, at most size bytes. Returns the bytes read, or
@@ -45,9 +77,11 @@ public partial class gameSystem
 		setRecord(app, slot + 1, rec, rec.Length);
 	}
 
+	// The entry that resets every setting asks first; menu_option_ctrl's selSubMnu 1 takes the answer, 0 yes.
 	private void menu_setting_init(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.selSubMnu = 1;
+		app.selAsk = 1;
 	}
 
 	// Asks the platform to back up the save data now; there is no such service here.
@@ -55,9 +89,41 @@ public partial class gameSystem
 	{
 	}
 
+	// The save menu's slots: four rows from menu_idx_start, row k touched as key KEY_DIR_4 + k (menu_proc reads keys
+	// 18 to 21). A slot shows its number and party names from save_item_make, or that it is empty.
 	private void save_all_item_draw(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.menu_csr < app.menu_idx_start) {
+			app.menu_idx_start = app.menu_csr;
+		}
+		else if (app.menu_csr > app.menu_idx_start + 3) {
+			app.menu_idx_start = app.menu_csr - 3;
+		}
+		title_menu_back(app);
+		menu_title_draw(app, 0, 100, app.menu_title);
+		setFont(0, KEY_DIR_10);
+		for (int k = 0; k < 4 && app.menu_idx_start + k < 5; k++) {
+			int i = app.menu_idx_start + k;
+			int y = 180 + k * 150;
+			int frame = KEY_DIR_2;
+			__setColor(app, 0xffffff);
+			if (i == app.menu_csr) {
+				frame |= 16384;
+				__setColor(app, 0xffff00);
+			}
+			draw_win_cur_area(app, 20, y, 600, 130, frame, 0, 100, KEY_DIR_4 + k);
+			drawString_sub(app, (japan ? "データ．" : "Slot ") + get_str_large_num(app, i + 1, 1), 40, y + 16, 0);
+			string names = string.Empty;
+			for (int c = 0; c < 6; c++) {
+				if (app.sav_tmp_dat[i][c] >= 0) {
+					names += app.sav_tmp_dat_name[i][c] + " ";
+				}
+			}
+			if (app.sav_tmp_dat[i][0] < 0) {
+				names = japan ? "データなし" : "No data";
+			}
+			drawString_sub(app, names, 40, y + 66, 0);
+		}
 	}
 
 	// Fills sav_tmp_dat and sav_tmp_dat_name from the five slots for the save menu. Per party place k (0..5): [k] the
@@ -102,43 +168,328 @@ public partial class gameSystem
 		}
 	}
 
+	// sys_save[KEY_DIR_6] turns all sound off (snd_req_sub and bgm_req play nothing then): a BGM still playing stops.
 	private void snd_on_off_chk(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.sys_save[KEY_DIR_6] != 0) {
+			bgm_stop(app);
+		}
 	}
 
+	// The message speed follows its setting, sys_save[KEY_DIR_11] (also kept in scr_flg[140]).
 	private void txt_spd_chg(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.scr_msg_spd = app.sys_save[KEY_DIR_11];
 	}
 
+	// The rows of menu_option_ctrl's page (from selOptSta, three on the first page, four after), row r touched as key
+	// 16 + r; the two volumes as bars at 329, 216 wide, held as keys KEY_DIR_ANA_ALL2/3; the EULA button while no sub
+	// menu is open; the reset question of selSubMnu 1. The rows fit one page, so no page dots are drawn.
 	private void menu_option_draw(GameLib app)
 	{
-		throw new NotImplementedException();
+		sbyte[] optTbl = (app.sys_save[KEY_DIR_5] != 0) ? opt_dat_idx_clr : opt_dat_idx_nor;
+		int rows = (app.selOptSta == 0) ? 3 : 4;
+
+		title_menu_back(app);
+		menu_title_draw(app, 0, 100, app.menu_title);
+		setFont(0, KEY_DIR_10);
+		for (int r = 0; r < rows && app.selOptSta + r < optTbl.Length; r++) {
+			int sel = app.selOptSta + r;
+			int idx = optTbl[sel];
+			int y = 180 + r * 130;
+			int frame = KEY_DIR_2;
+			__setColor(app, 0xffffff);
+			if (sel == app.selOpt) {
+				frame |= 16384;
+				__setColor(app, 0xffff00);
+			}
+			draw_win_cur_area(app, 20 + app.menu_pos_add_x, y, 600, 110, frame, 0, 100, 16 + r);
+			drawString_sub(app, japan ? opt_str[idx] : e_opt_str[idx], 40 + app.menu_pos_add_x, y + 16, 0);
+			if (sel < 2) {
+				vol_gage_draw(app, app.sys_save[sys_sav_tbl[idx]], 100, 329 + app.menu_pos_add_x, y + 70, 216);
+				sys_key_req(KEY_DIR_ANA_ALL2 + sel, 329, y + 50, 216, 56, 1, 2);
+			}
+			else {
+				drawString_sub(app, get_str_large_num(app, app.sys_save[sys_sav_tbl[idx]], 1), 580 + app.menu_pos_add_x, y + 60, 0);
+			}
+		}
+		if (app.selItm == 0 && app.selSubMnu == 0) {
+			drawButtonEula(app);
+		}
+		if (app.selSubMnu == 1) {
+			string[] msg = { japan ? "設定を初期状態に戻しますか？" : "Reset the settings?" };
+			fillRectRGB(0, 0, 640, 960, 0x7f000000, 0, 1);
+			sel_window_draw(app, 10, 280, msg, japan ? menu_sel_ans_str_tbl[7] : e_menu_sel_ans_str_tbl[7], 2, app.selAsk, 14, 1, 0);
+		}
 	}
 
+	// Leaving the settings opened in a game: the menu closes and the text speed and saved settings take effect.
 	private void menu_option_ret(GameLib app)
 	{
-		throw new NotImplementedException();
+		txt_spd_chg(app);
+		app.scr_flg[140] = app.sys_save[KEY_DIR_11];
+		data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
+		kill_menu();
 	}
 
+	// The slots of menu_save_init through menu_proc (five, paged one by one). sys_menu_pha 25 saves the chosen slot
+	// at once; KEY_DIR_7 (load) asks through menu_load_draw (KEY_DIR_8, answers as keys KEY_DIR_4 + i) and a yes loads
+	// the slot into scr_hensu and scr_flg as game_save wrote them and starts play there. SOFT1 leaves through the ret
+	// handler, back to the title when the menu was opened from it.
 	private void menu_save_ctrl(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.sys_menu_pha == KEY_DIR_8) {
+			int decide = 0;
+			if ((app.joyTrg & tap_key_get(KEY_DIR_4, 2)) != 0L) {
+				app.selAsk = get_sc_key_idx(app.joyTrg & tap_key_get(KEY_DIR_4, 2)) - 4;
+				decide = 1;
+			}
+			else if ((app.joyCnt & 192L) != 0L) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selAsk = (app.selAsk + 1) & 1;
+			}
+			if (decide != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0L) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				if (app.selAsk == 0) {
+					int hsize = app.scr_hensu.Length * 2;
+					sbyte[] rec = new sbyte[hsize + app.scr_flg.Length];
+					data_idx_load(app, rec, app.menu_csr + 1, rec.Length);
+					data_move_byte2short(app.scr_hensu, rec, 0, 0, app.scr_hensu.Length);
+					data_move_byte2byte(app.scr_flg, rec, 0, hsize, app.scr_flg.Length);
+					app.startGameTime = currentTimeMillis();
+					app.sys_save[4] = (sbyte)app.menu_csr;
+					data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
+					game_start(app, 1);
+				}
+				else {
+					menu_load_ret(app);
+				}
+			}
+			else if ((app.joyTrg & _KEY_DIR_SOFT1) != 0L) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				menu_load_ret(app);
+			}
+			return;
+		}
+
+		int sel = menu_proc(app, null, 4, 5, 0, 0, 640, 960, -1, -1, -1, 150, 0);
+		menu_flick_ctrl(app, ref app.menu_csr, 1);
+		if (app.menu_flick_jump_idx >= 0 && app.menu_pos_spd_x == 0) {
+			app.menu_csr = app.menu_flick_jump_idx;
+			app.menu_flick_jump_idx = -1;
+		}
+		if (sel >= 0) {
+			if (app.sys_menu_pha == KEY_DIR_7) {
+				if (app.sav_tmp_dat[sel][0] >= 0) {
+					app.selAsk = 1;
+					app.sys_menu_pha = KEY_DIR_8;
+				}
+			}
+			else {
+				game_save(app, now_get_game_time(app), sel);
+				app.sys_save[4] = (sbyte)sel;
+				data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
+				save_item_make(app);
+			}
+		}
+		else if ((app.joyTrg & _KEY_DIR_SOFT1) != 0L) {
+			bool title = app.title_jump != 0;
+			snd_req_sub(app, KEY_DIR_11, 1);
+			if (app.sys_menu_pha == KEY_DIR_7) {
+				menu_load_ret(app);
+			}
+			else {
+				menu_save_ret(app);
+			}
+			if (title) {
+				app.gamPha = 5;
+			}
+		}
 	}
 
 	private void menu_save_draw(GameLib app)
 	{
-		throw new NotImplementedException();
+		if (app.sys_menu_pha == KEY_DIR_7 || app.sys_menu_pha == KEY_DIR_8) {
+			menu_load_draw(app);
+			return;
+		}
+		snd_on_off_chk(app);
+		save_all_item_draw(app);
 	}
 
+	// As menu_load_ret leaves the load list: the selection of the menu below comes back and the save menu closes.
 	private void menu_save_ret(GameLib app)
 	{
-		throw new NotImplementedException();
+		app.selNum = app.bk_selNum;
+		app.selVec = app.bk_selVec;
+		app.selMax = app.bk_selMax;
+		app.selXlen = app.bk_selXlen;
+		app.selLoopMode = app.bk_selLoopMode;
+		app.title_jump = 0;
+		app.sub_cock_draw_cancel_flg = 0;
+		kill_menu();
 	}
 
+	// Title entries (changeNextPhasePhaTit) and the settings rows (sys_sav_tbl): the plainest labels.
+	private string[] tit_str = { "はじめから", "つづきから", "設定" };
+	private string[] e_tit_str = { "New Game", "Continue", "Settings" };
+	private string[] opt_str = { "ＢＧＭ音量", "効果音量", "メッセージ速度" };
+	private string[] e_opt_str = { "BGM Volume", "SE Volume", "Message Speed" };
+
+	// Runs the map load of phase 12, then the field.
+	private System.Collections.IEnumerator map_res_read_go(GameLib app)
+	{
+		yield return coroutine_map_res_read(app);
+		app.gamPha = KEY_DIR_SC_DN;
+	}
+
+	// The title menu (phase 6): a present of tickets first (GatyaTicketPhase, back to 6), then three entries as keys 14
+	// to 16; a key or a second touch on the entry under the cursor chooses it (changeNextPhasePhaTit).
+	private void title_ctrl(GameLib app)
+	{
+		if (app.ticket_num > 0) {
+			GatyaTicketPhase(app);
+			return;
+		}
+		int decide = 0;
+		app.selSys = sel_ctrl(app);
+		if ((app.joyTrg & 114688L) != 0L) {
+			int i = get_sc_key_idx(app.joyTrg & 114688L);
+			if (i == app.selSys) {
+				decide = 1;
+			}
+			else {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selNum = app.selSys = i;
+			}
+		}
+		title_menu_back(app);
+		setFont(0, KEY_DIR_10);
+		for (int i = 0; i < tit_str.Length; i++) {
+			int frame = KEY_DIR_2;
+			__setColor(app, 0xffffff);
+			if (i == app.selSys) {
+				frame |= 16384;
+				__setColor(app, 0xffff00);
+			}
+			draw_win_cur_area(app, 170, 560 + i * 90, 300, KEY_DIR_ANA_ALL3, frame, 0, 100, 14 + i);
+			drawString_sub(app, japan ? tit_str[i] : e_tit_str[i], 320, 560 + i * 90 + 12, 9);
+		}
+		if ((decide != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0L) && app.selSys < tit_str.Length) {
+			snd_req_sub(app, KEY_DIR_11, 1);
+			selNumMemEula = app.selSys;
+			changeNextPhasePhaTit(app, selNumMemEula, false);
+		}
+	}
+
+	// The per-frame dispatcher on gamPha, in one 2D draw frame. Phases:
+	//   0  start-up: the system save (record 0), volumes and message speed, version data, the resident images
+	//      (map_img_set stages FONT, JYOU, HIJYOU, one a frame), then 5
+	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, then 6
+	//   6  the title menu (title_ctrl); GatyaTicketPhase's way back
+	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
+	//   25  the save menu opened from the title (menu_save_init), here as the load list
+	//   11  a warp onto the map of worpMap (map << 2 | place), loaded by 12
+	//   12  the map load (coroutine_map_res_read), then KEY_DIR_SC_DN
+	//   KEY_DIR_SC_DN (13)  the field: run_scr (input, scripts, menus) and paint_scr
+	//   KEY_DIR_26 (40)  the map view of the field (effect 14 from the field), back to bk_gamPha
+	//   32  an encounter's effect has ended; KEY_DIR_MOVE (49) a retry: the battle starts (btl_data_ini)
+	//   KEY_DIR_20 (34)  the battle; on a wiped party the retry, continue or quit choice (q_select)
+	//   KEY_DIR_ASTER (47)  a battle quit in the abyss: back to the field
+	// The back key's end dialog (game_end_flg, 1 asked, 2 opened) covers any phase.
 	private void paint(GameLib app)
 	{
-		throw new NotImplementedException();
+		req_init();
+		// Glyphs are keyed by req_cnt, which req_init restarts: a frame cut short before req_flush leaves none behind.
+		font_str_req_dict.Clear();
+		g2d_req_init(1.0f);
+		if (app.game_end_flg == 1) {
+			app.game_end_flg = 2;
+		}
+		if (app.game_end_flg >= 2) {
+			draw_end_dialog(app);
+		}
+		else {
+			switch (app.gamPha) {
+			case 0:
+				if (map_img_set_cnt == Glb.Def.IMG_MAP_SET_FONT) {
+					data_idx_load(app, app.sys_save, 0, app.sys_save.Length);
+					snd_vol_chg(app);
+					txt_spd_chg(app);
+					version_data_init();
+				}
+				map_img_set(app);
+				map_img_set_cnt++;
+				if (map_img_set_cnt > Glb.Def.IMG_MAP_SET_HIJYOU) {
+					app.gamPha = 5;
+				}
+				break;
+			case 5:
+				kill_menu_all();
+				app.mnuFlg = 0;
+				app.title_jump = 0;
+				app.battle_flg = false;
+				sel_ctrl_init(app, 0, app.selSys, tit_str.Length);
+				selNumMemEula = 6;
+				CheckGatyaTicket(app);
+				app.gamPha = 6;
+				break;
+			case 6:
+				title_ctrl(app);
+				break;
+			case KEY_DIR_5:
+				menu_option_ctrl(app);
+				menu_option_draw(app);
+				break;
+			case 25:
+				menu_save_ctrl(app);
+				menu_save_draw(app);
+				break;
+			case 11:
+				app.scr_hensu[299] = (short)(app.worpMap >> 2);
+				app.scr_hensu[300] = (short)(app.worpMap & 3);
+				app.gamPha = 12;
+				break;
+			case 12:
+				if (coroutine_pha == 0) {
+					coroutine_pha = 1;
+					StartCoroutine(map_res_read_go(app));
+				}
+				draw_now_loading(app, 0, 100);
+				break;
+			case KEY_DIR_SC_DN:
+				run_scr(app);
+				paint_scr(app);
+				break;
+			case KEY_DIR_26:
+				if (app.efe_end_next_pha == -1) {
+					app.efe_end_next_pha = 0;
+					game_map_show_init(app);
+				}
+				paint_scr(app);
+				game_map_show(app);
+				if ((app.joyTrg & (_KEY_DIR_SOFT1 | _KEY_DIR_SELECT)) != 0L) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.gamPha = app.bk_gamPha;
+				}
+				break;
+			case 32:
+			case KEY_DIR_MOVE:
+				btl_data_ini(app);
+				app.gamPha = KEY_DIR_20;
+				break;
+			case KEY_DIR_20:
+				if (app.zenmetu_flg) {
+					q_select(app);
+				}
+				break;
+			case KEY_DIR_ASTER:
+				app.battle_flg = false;
+				app.gamPha = KEY_DIR_SC_DN;
+				break;
+			}
+		}
+		req_flush(1);
+		req_end();
 	}
 }

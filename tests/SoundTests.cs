@@ -31,12 +31,11 @@ public class SoundTests
 		return p;
 	}
 
-	// game_exec checks the jingle after paint, which still throws: the test makes that call after each frame.
+	// game_exec checks the jingle each frame, after paint.
 	static void Run(Player p, int frames)
 	{
 		for (int i = 0; i < frames; i++) {
 			p.Step();
-			Call(p, "jingle_play_chk");
 		}
 	}
 
@@ -95,7 +94,7 @@ public class SoundTests
 		AudioSource bgm = Ch(0), jingle = Ch(3);
 		AudioClip clip = bgm.clip;
 		Call(p, "snd_req_sub", App(p), 30, 3);
-		p.Step();
+		Slb.SndDrv.snd_drv_ctrl();		// the driver's step of a frame starts the jingle
 		jingle.clip.length = 0.5f;		// a blank clip is 0 long
 		Assert.True(jingle.isPlaying);
 		Assert.False(bgm.isPlaying);
@@ -106,7 +105,7 @@ public class SoundTests
 		Assert.Same(clip, bgm.clip);
 
 		Call(p, "snd_req_sub", App(p), 30, 3);
-		p.Step();
+		Slb.SndDrv.snd_drv_ctrl();
 		jingle.clip.length = 0.5f;
 		Call(p, "bgm_req", App(p), 6, 0, 0, 1);
 		Run(p, 1);

@@ -22,7 +22,7 @@ public class StartTests
 		// A finger in the middle of the screen (pixels from the bottom left) lands in the middle of the base area.
 		player.Touch("down", 540, 960);
 		player.Step();
-		Assert.Equal(320, Field<int>(player.Game, "last_key_pos_on_x"));
-		Assert.Equal(480, Field<int>(player.Game, "last_key_pos_on_y"));
+		Assert.Equal(320, Field<int>(player.Game, "call_touch_x"));
+		Assert.Equal(480, Field<int>(player.Game, "call_touch_y"));
 	}
 }

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+// The per-frame dispatcher through the player: start-up, the title menu, the settings opened from it; each test has
+// its own persistent folder, and a restarted player reads what the last one saved.
+public class MainLoopTests : IDisposable
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static object Get(object o, string name) => o.GetType().GetField(name, All).GetValue(o);
+
+	public MainLoopTests()
+	{
+		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "main-" + Guid.NewGuid().ToString("N"));
+	}
+
+	public void Dispose() => Directory.Delete(UnityEngine.Application.Root, true);
+
+	static (Player player, object app) Started()
+	{
+		Player player = new Player();
+		player.Run(10);
+		Assert.Null(player.LastError);
+		return (player, Get(player.Game, "gameLibWork"));
+	}
+
+	// A tap (pixels from the bottom left of the 640x960 screen) at (x, y) of the base area.
+	static void Tap(Player player, int x, int y)
+	{
+		player.Touch("down", x, 960 - y);
+		player.Step();
+		player.Touch("up", x, 960 - y);
+		player.Run(3);
+	}
+
+	[Fact]
+	public void StartUpReachesTheTitleMenuWhoseEntriesATapMovesToAndASecondTapChooses()
+	{
+		var (player, app) = Started();
+		Assert.Equal(6, Get(app, "gamPha"));
+		Assert.Equal(0, Get(app, "mnuFlg"));
+		Assert.Equal(0, Get(app, "selSys"));
+
+		// Entries 170..470 wide, 90 apart from y 560: the first tap on "Settings" moves the cursor there only.
+		Tap(player, 320, 740);
+		Assert.Equal(2, Get(app, "selSys"));
+		Assert.Equal(6, Get(app, "gamPha"));
+		Tap(player, 320, 740);
+		Assert.Equal(19, Get(app, "gamPha"));
+		Assert.Equal((sbyte)1, Get(app, "title_jump"));
+
+		// "Continue" opens the save menu as the load list; a new game goes to the map load.
+		(player, app) = Started();
+		Tap(player, 320, 650);
+		Tap(player, 320, 650);
+		Assert.Equal(25, Get(app, "gamPha"));
+		Assert.Equal(21, Convert.ToInt32(Get(app, "sys_menu_pha")));
+		(player, app) = Started();
+		player.Touch("down", 320, 960 - 586);
+		player.Step();
+		player.Touch("up", 320, 960 - 586);
+		player.Step();
+		Assert.Equal(12, Get(app, "gamPha"));
+	}
+
+	[Fact]
+	public void ASettingChangedInTheSettingsIsSavedAndTakesEffectInARestartedPlayer()
+	{
+		var (player, app) = Started();
+		Tap(player, 320, 740);
+		Tap(player, 320, 740);
+		Assert.Equal(19, Get(app, "gamPha"));
+
+		// Row 2 (message speed) at y 440: a tap selects it, a second one steps it up and saves.
+		Tap(player, 320, 495);
+		Assert.Equal(2, Get(app, "selOpt"));
+		Tap(player, 320, 495);
+		sbyte[] sys = (sbyte[])Get(app, "sys_save");
+		Assert.Equal(1, sys[25]);
+
+		(player, app) = Started();
+		Assert.Equal(1, ((sbyte[])Get(app, "sys_save"))[25]);
+		Assert.Equal(1, Get(app, "scr_msg_spd"));
+	}
+}
