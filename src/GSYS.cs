@@ -172,9 +172,9 @@ public static class GSYS
 			web_view_page++;
 	}
 
+	// Opens the platform's licence view; no platform view exists here.
 	public static void eulaView()
 	{
-		throw new NotImplementedException();
 	}
 
 	//------------------------------------------------------------------------- サインイン: nobody is signed in

@@ -530,7 +530,7 @@ public partial class gameSystem {
 	public int trppy_data_ana_ach_fmem;
 	public int trppy_data_ana_ach_hidx;
 	public int twitter_button_flg;
-	public VersionData[] ver_data = new VersionData[16];
+	public VersionData[] ver_data = new VersionData[USER_KEY_BUTTON_MAX];
 	public float view_scale;
 	public float view_x;
 	public float view_y;

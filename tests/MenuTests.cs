@@ -24,6 +24,7 @@ public class MenuTests
 	public MenuTests()
 	{
 		Player player = new Player();
+		gameSystem.japan = false;						// static: an earlier test's saved settings may have chosen Japanese
 		player.Step();
 		game = player.Game;
 		app = Get(game, "gameLibWork");

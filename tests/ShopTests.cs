@@ -18,7 +18,7 @@ public class ShopTests : IDisposable
 		o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
 			&& m.GetParameters().Zip(args, (p, a) => p.ParameterType.IsInstanceOfType(a)).All(b => b)).Invoke(o, args);
 
-	readonly Player player = new Player();
+	readonly Player player;
 	readonly gameSystem game;
 	readonly object app;
 	readonly sbyte[] sys;
@@ -26,6 +26,8 @@ public class ShopTests : IDisposable
 
 	public ShopTests()
 	{
+		UnityEngine.Application.Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
+		player = new Player();
 		player.Step();
 		game = player.Game;
 		app = Get(game, "gameLibWork");
@@ -34,7 +36,11 @@ public class ShopTests : IDisposable
 	}
 
 	// The language is static: the frames stepped here reach the start-up's language choice.
-	public void Dispose() => Set(game, "japan", japan);
+	public void Dispose()
+	{
+		Set(game, "japan", japan);
+		System.IO.Directory.Delete(UnityEngine.Application.Root, true);
+	}
 
 	int Points => (int)Call(game, "sint_get", app, Get(app, "kakin_hensu"), 0);
 
