@@ -100,7 +100,16 @@ namespace UnityEngine
 		{
 			while (stack.Count > 0) {
 				IEnumerator top = stack.Peek();
-				if (!top.MoveNext()) { stack.Pop(); continue; }
+				bool more;
+				try {
+					more = top.MoveNext();
+				} catch (System.Exception e) {
+					// As in Unity: the exception is logged and only this coroutine stops.
+					Debug.LogError(e);
+					done = true;
+					return;
+				}
+				if (!more) { stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator nested) { stack.Push(nested); continue; }
 				wait = y;
