@@ -8,7 +8,7 @@ public partial class gameSystem : MonoBehaviour {
 
 	// グローバル変数
 	public float[] layer_zoom = new float[10];								// レイヤーごとの拡大率
-	private short[][] map_escape_tbl;						// マップごとの脱出情報テーブル
+	private short[][] map_escape_tbl = { new short[] { 9999 }, new short[] { 9999 }, new short[] { 9999 } };	// マップごとの脱出情報テーブル (9999: no escape point; one row for each map of data/)
 	private int[,] stamp_housyuu_tbl = { { 1, 98, 1 } };						// スタンプ報酬テーブル（条件数、報酬番号、個数）
 
 
