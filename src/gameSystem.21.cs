@@ -8,7 +8,9 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 	int[] drag_start_y = new int[3];
-	int[][] anime_link_tbl;
+	// Linked effects of 5100 + n (effect, wait pairs ending at -1) are game data no file holds: one empty row for each
+	// n the gacha asks for (its rarity 0..22, + 1), so a link request queues nothing.
+	int[][] anime_link_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new int[] { -1 }, 24));
 
 	//シナリオ履歴
 	void msg_rireki_init(GameLib app)

@@ -18,7 +18,8 @@ public partial class gameSystem
 	/// <summary>
 	/// This is indexed 0..90 by sin_get.
 	/// </summary>
-	private int[] sin90_tbl;
+	// sin 0..90 degrees by 1, in 65536ths (the readers divide by 65536: spr_rotate, the flash effect).
+	private int[] sin90_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 91), i => (int)System.Math.Round(System.Math.Sin(i * System.Math.PI / 180) * 65536)));
 
 	// 言語用
 

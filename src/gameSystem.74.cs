@@ -26,9 +26,18 @@ public partial class gameSystem
 		drawString_sub(app, str, 320, y + (56 - font_size) / 2, 9);
 	}
 
-	private void pad_chg_draw(GameLib app, int a1)
+	//･パッド切り替えボタンの描画
+	/*
+		alpha	コクピットの不透明度（cock_scale_num_org）
+		The button shows the pad image (sys_tex_font[2]) at 45% (72 px for the 160 px pad, the size of the
+		cockpit's Map and Save buttons) in the column of the idle button 1 (x 6, or 556 with sys_save[148]),
+		one 78 px key slot above it. No code reads a pad-change key, so none is registered.
+	 */
+	private void pad_chg_draw(GameLib app, int alpha)
 	{
-		throw new NotImplementedException();
+		int x = (app.sys_save[148] != 0) ? 556 : 6;
+		int y = 548 - 78;
+		SprReqSub(shared_data.sys_tex_font[2], x, y, -1, -1, -1, -1, 0, 0, 45, 45, 0, -1, 0, alpha, 100);
 	}
 
 	//･選択カーソルの移動

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -25,5 +26,21 @@ public class PolyTests
 		Assert.Single(efe, n => n == 7);
 		draw.Invoke(game, new object[] { app });
 		Assert.Single(efe, n => n == 7);
+	}
+
+	[Fact]
+	public void SinGetIsTheSineIn65536thsOverTheWholeTurnAndALinkWithNoDataQueuesNothing()
+	{
+		Player player = new Player(640, 960);
+		player.Step();
+		object game = player.Game;
+		object app = Field(game, "gameLibWork");
+		int Sin(int deg) => (int)game.GetType().GetMethod("sin_get", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, new object[] { deg });
+		Assert.Equal(new[] { 0, 32768, 65536, 0, -65536, -32768 }, new[] { 0, 30, 90, 180, 270, -30 }.Select(Sin));
+
+		// The gacha's linked effect 5100 + rarity: no link data, so every slot stays free.
+		game.GetType().GetMethod("DrawInit2D").Invoke(game, new object[] { app });
+		game.GetType().GetMethod("Draw2D").Invoke(game, new object[] { app, 5100 + 23, 320, 480, 0 });
+		Assert.All((int[][])Field(app, "draw_2d_req_efe_tbl"), slot => Assert.Equal(-1, slot[0]));
 	}
 }

@@ -95,4 +95,18 @@ public class WindowTests
 		Assert.Equal(0, Move(64));
 		Assert.Equal(new object[] { 1, 0, 2, 1, 1 }, new[] { "selVec", "selNum", "selMax", "selXlen", "selLoopMode" }.Select(f => Get(app, f)));
 	}
+
+	[Fact]
+	public void ThePadChangeButtonIsThePadImageAtTheCockpitOpacityAboveTheIdleButton()
+	{
+		var (game, app) = StartWithWindowParts();
+		long[,] keys = (long[,])((long[,])game.GetType().GetField("sys_button_key", BindingFlags.Static | BindingFlags.Public).GetValue(null)).Clone();
+		var (rects, cols) = Requests(game, () => Call(game, "pad_chg_draw", app, 40));
+		Assert.Equal(new Rect(6, 470, rects[0].width, rects[0].height), Assert.Single(rects));
+		Assert.Equal(0.4f, cols[0].a, 3);
+		Assert.Equal(keys, game.GetType().GetField("sys_button_key", BindingFlags.Static | BindingFlags.Public).GetValue(null));	// no key: nothing reads one
+
+		((sbyte[])Get(app, "sys_save"))[148] = 1;				// buttons on the right
+		Assert.Equal(556, Requests(game, () => Call(game, "pad_chg_draw", app, 40)).rects[0].x);
+	}
 }
