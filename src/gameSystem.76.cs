@@ -238,9 +238,10 @@ public partial class gameSystem
 		return 0;
 	}
 
+	// Fixed-point product with b on the sine table's scale (65536 = 1), as sin_get and cos_get give it.
 	private short mulFX(GameLib app, int a, int b)
 	{
-		return (short)fix_mul(a, b);
+		return (short)((long)a * b / _KEY_DIR_2);
 	}
 
 	// The facing (0 right, 1 up, 2 left, 3 down) toward (x2, y2); muki when the points are the same.
