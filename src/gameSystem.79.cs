@@ -428,9 +428,180 @@ public partial class gameSystem
 		app.menu_title = japan ? "クエスト" : "Quests";
 	}
 
+	// The town shops, by shop number (scr_hensu[301], or [303] for the sale during a pause) from 1: the shop_mode, then
+	// pairs of item id and price (gold; in mode 4 medals, bit 0x8000 the second kind). Mode 0 sells them to the party,
+	// mode 1 buys them back from it (only those held are listed). Plainest form: one shop of each.
+	private int[][] shop_item_tbl = {
+		new int[] { 0, 0, 10, 1, 30, 2, 100 },
+		new int[] { 1, 0, 5, 1, 15, 2, 50 },
+	};
+
+	// The town shop, each frame while its number (a1) is set. Opening it (the layer 0x1000 of cptDrw off) makes the
+	// list of its row of shop_item_tbl. shop_sel_flg 0: the list (cursor menu_csr, six a page; select or a tap on the
+	// cursor's row asks how many, refused with the cancel sound when none can be had; back closes the shop and clears
+	// its number). 1: how many (shop_buy_num_list[menu_csr], 1 to have_item_list_max, the most the gold (medals) and
+	// the holding limit of 99 (weapons: the free slots) allow, or those held when selling; shop_all_price the total).
+	// 11: the last yes/no (selAsk 1 yes). Then the notice (KEY_DIR_7 bought, KEY_DIR_8 sold, KEY_DIR_10 exchanged) until
+	// a tap, and the list anew.
 	private void select_shop_item(GameLib app, int a1)
 	{
-		throw new NotImplementedException();
+		int[] row = shop_item_tbl[a1 - 1];
+		if ((app.cptDrw & 0x1000) == 0) {
+			app.cptDrw |= 0x1000;
+			app.shop_mode = (sbyte)row[0];
+			app.shop_sell_type = 1;
+			app.shop_sel_flg = 0;
+			app.menu_csr = 0;
+			app.menu_idx_start = 0;
+			app.menu_title = japan ? "ショップ" : "Shop";
+			shop_list_set(app, row);
+			return;
+		}
+		int item = app.shop_item_list[app.menu_csr];
+		int price = app.shop_price_list[app.menu_csr];
+		if (app.shop_sel_flg == 0) {
+			if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.cptDrw &= ~0x1000;
+				if (app.scr_go_pause_mode == 1) {
+					app.scr_hensu[303] = 0;
+				} else {
+					app.scr_hensu[301] = 0;
+				}
+				return;
+			}
+			if (app.mnuMax == 0) {
+				return;
+			}
+			long rows = tap_key_get(18, 6);
+			int open = 0;
+			if ((app.joyTrg & rows) != 0) {
+				int n = app.menu_idx_start + get_sc_key_idx(app.joyTrg & rows) - 4;
+				if (n != app.menu_csr) {
+					app.menu_csr = n;
+					snd_req_sub(app, KEY_DIR_10, 1);
+					return;
+				}
+				open = 1;
+			}
+			if ((app.joyTrg & _KEY_DIR_SELECT) == 0 && open == 0) {
+				int[] csr = { app.menu_csr, app.menu_idx_start };
+				item_csr_move_sub(app, csr, 6, app.mnuMax, 1);
+				if ((app.joyTrg & (1L << KEY_DIR_SC_UP)) != 0 && csr[1] >= 6) {
+					csr[1] -= 6;
+					csr[0] = csr[1];
+				} else if ((app.joyTrg & (1L << KEY_DIR_SC_DN)) != 0 && csr[1] + 6 < app.mnuMax) {
+					csr[1] += 6;
+					csr[0] = csr[1];
+				}
+				if (csr[0] != app.menu_csr) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+				app.menu_csr = csr[0];
+				app.menu_idx_start = csr[1];
+				return;
+			}
+			int max = 0;
+			if (app.shop_mode == 1) {
+				max = get_have_item_num(app, item, 1, 0);
+			} else {
+				int room = 99 - get_have_item_num(app, item, 0, 0);
+				if ((item_dat_tbl[item][0] & 1) != 0) {
+					room = get_now_wep_have_max(app) - get_have_wep_num(app);
+				}
+				for (max = 0; max < Math.Min(room, 99); max++) {
+					if (app.shop_mode == 4 ? medal_compare(app, (price & 0x7fff) * (max + 1), (price & 0x8000) != 0 ? 1 : 0) < 0 : sint_cmp(app, app.scr_hensu, 308, price * (max + 1)) < 0) {
+						break;
+					}
+				}
+			}
+			if (max == 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				return;
+			}
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.have_item_list_max = (short)max;
+			app.shop_buy_num_list[app.menu_csr] = 1;
+			app.shop_sel_flg = 1;
+			sel_ctrl_sub_init(app, 0, 1, 2, 1, 1);
+			app.selMnu = 1;
+		} else if (app.shop_sel_flg < 11) {
+			int num = app.shop_buy_num_list[app.menu_csr];
+			if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selMnu == 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				num = 0;
+				app.shop_sel_flg = 0;
+			} else if ((app.joyTrg & (1L << 15)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.shop_sel_flg = 11;
+				app.selAsk = 1;
+			} else {
+				app.selMnu = sel_ctrl(app);
+				if ((app.joyTrg & _KEY_DIR_2) != 0 || (app.joyCnt & 128L) != 0) {
+					num--;
+				} else if ((app.joyTrg & (1L << KEY_DIR_3)) != 0 || (app.joyCnt & 64L) != 0) {
+					num++;
+				} else if ((app.joyTrg & _KEY_DIR_4) != 0) {
+					num -= 10;
+				} else if ((app.joyTrg & _KEY_DIR_5) != 0) {
+					num += 10;
+				}
+				num = Math.Max(1, Math.Min(app.have_item_list_max, num));
+				if (num != app.shop_buy_num_list[app.menu_csr]) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+			}
+			app.shop_buy_num_list[app.menu_csr] = (short)num;
+			app.shop_all_price = (price & (app.shop_mode == 4 ? 0x7fff : ~0)) * num;
+		} else if (app.shop_sel_flg < KEY_DIR_7) {
+			if ((app.joyTrg & (_KEY_DIR_2 | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.shop_sel_flg = 1;
+			} else if ((app.joyTrg & (_KEY_DIR_1 | _KEY_DIR_SELECT)) != 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.item_chk_cnt = app.shop_buy_num_list[app.menu_csr];
+				if (app.shop_mode == 1) {
+					item_chk(app, item, 0);
+					hen_gold_add(app, app.shop_all_price);
+					app.shop_sel_flg = KEY_DIR_8;
+				} else {
+					item_chk(app, item, 1);
+					if (app.shop_mode == 4) {
+						medal_add(app, -app.shop_all_price, (price & 0x8000) != 0 ? 1 : 0);
+						app.shop_sel_flg = KEY_DIR_10;
+					} else {
+						hen_gold_add(app, -app.shop_all_price);
+						app.shop_sel_flg = KEY_DIR_7;
+					}
+				}
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+		} else if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SELECT | _KEY_DIR_SOFT1)) != 0) {
+			app.shop_sel_flg = 0;
+			shop_list_set(app, row);
+		}
+	}
+
+	// The shop's list from its row: names in menu_one_page_data, none chosen; a buying-back shop lists what is held.
+	// The cursor stays, inside the list.
+	private void shop_list_set(GameLib app, int[] row)
+	{
+		app.mnuMax = 0;
+		app.shop_all_price = 0;
+		for (int i = 1; i < row.Length; i += 2) {
+			if (app.shop_mode == 1 && get_have_item_num(app, row[i], 1, 0) == 0) {
+				continue;
+			}
+			app.shop_item_list[app.mnuMax] = (short)row[i];
+			app.shop_price_list[app.mnuMax] = row[i + 1];
+			app.shop_buy_num_list[app.mnuMax] = 0;
+			app.menu_one_page_data[app.mnuMax++] = japan ? item_nam_tbl[row[i]] : e_item_nam_tbl[row[i]];
+		}
+		app.menu_csr = Math.Max(0, Math.Min(app.menu_csr, app.mnuMax - 1));
+		if (app.menu_idx_start > app.menu_csr) {
+			app.menu_idx_start = app.menu_csr / 6 * 6;
+		}
 	}
 
 	// A member's special board (the flag GetBoardNum(chr) reads) makes that member's plates count triple.

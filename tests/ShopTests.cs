@@ -122,4 +122,63 @@ public class ShopTests : IDisposable
 		Assert.Equal("Quest", Get(game, "notify_draw_tit"));
 		Assert.Equal("Cleared", Get(game, "notify_draw_mes"));
 	}
+
+	int Gold => (int)Call(game, "sint_get", app, Get(app, "scr_hensu"), 308);
+	int Held(int item) => (int)Call(game, "item_get", app, item);
+
+	// One frame of the town shop a1 with the key bits given.
+	void Shop(int a1, long keys)
+	{
+		Set(app, "joyTrg", keys);
+		Set(app, "joyCnt", 0L);
+		Call(game, "select_shop_item", app, a1);
+	}
+
+	// Shop 1 sells items 0 (10 G), 1 and 2 (100 G): two of item 0 for 20 G out of 25; item 2 then costs more than is left.
+	[Fact]
+	public void BuyingTakesTheGoldAndAddsTheItemsAndTooLittleGoldIsRefused()
+	{
+		short[] hensu = (short[])Get(app, "scr_hensu");
+		hensu[301] = 1;
+		Call(game, "hen_gold_add", app, 25 - Gold);
+		int had = Held(0);
+		Shop(1, 0);							// opens: the list
+		Assert.Equal((short)3, Get(app, "mnuMax"));
+		Shop(1, Select);					// how many: one
+		Shop(1, 1L << 17);					// +1: two, the most 25 G buys
+		Shop(1, 1L << 17);
+		Assert.Equal(20, Get(app, "shop_all_price"));
+		Shop(1, Select);					// buy
+		Shop(1, Select);					// yes
+		Assert.Equal(5, Gold);
+		Assert.Equal(had + 2, Held(0));
+		Shop(1, Select);					// the notice closes
+
+		Shop(1, 1L << 20);					// a tap on the third row moves the cursor there
+		Shop(1, Select);					// 100 G with 5: refused
+		Assert.Equal((sbyte)0, Get(app, "shop_sel_flg"));
+		Assert.Equal(5, Gold);
+
+		Shop(1, Back);						// back closes the shop
+		Assert.Equal(0, hensu[301]);
+		Assert.Equal(0, (int)Get(app, "cptDrw") & 0x1000);
+	}
+
+	// Shop 2 buys items 0 (5 G), 1 and 2 back and lists only those held.
+	[Fact]
+	public void SellingGivesTheGoldAndTakesTheItems()
+	{
+		Call(game, "hen_gold_add", app, -Gold);
+		Call(game, "item_add", app, 0, 2 - Held(0));
+		Shop(2, 0);
+		Assert.Equal((short)1, Get(app, "mnuMax"));
+		Shop(2, Select);
+		Shop(2, 1L << 19);					// +10: no more than the two held
+		Shop(2, Select);
+		Shop(2, Select);
+		Assert.Equal(10, Gold);
+		Assert.Equal(0, Held(0));
+		Shop(2, Select);
+		Assert.Equal((short)0, Get(app, "mnuMax"));
+	}
 }
