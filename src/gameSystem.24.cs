@@ -15,7 +15,7 @@ public partial class gameSystem{
 	public const int KEY_DIR_30 = 44;
 	public const int KEY_DIR_ANA_ALL = 50;
 	public const int KEY_ALL_WORK_IDX = 120;
-	private static short cel_move_cnt;
+	private static short cel_move_cnt = 4;
 	/// <summary>
 	/// Heals the party with skills, then clears status bits. use_idx limits which party slot may
 	/// cast (-1 means any slot), but every slot still counts toward the HP still missing. Result 0
@@ -1231,7 +1231,8 @@ public partial class gameSystem{
 	private int twitter_sel_idx;
 	private short[][][] nuru_chk_tbl;
 	private short[] btbg00_ptn;
-	private short[,] world_ride_map_flg_idx_tbl;
+	// The ride flag of each mode (1, 2) for worlds 0 and 1: no table holds them, so none (-1).
+	private short[,] world_ride_map_flg_idx_tbl = { { -1, -1 }, { -1, -1 }, { -1, -1 } };
 	private short[,] world_ride_pos_idx_tbl;
 	private int[][][] prologue_img_tbl;
 	private int[][] mini_map_town_point;

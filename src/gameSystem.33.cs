@@ -12,7 +12,8 @@ public partial class gameSystem {
 	public const int SYS_KEY_BUTTON_MOVE_END = 1024;
 	public const int USER_KEY_BUTTON_MAX = 64;
 	public static int sys_key_req_wait;
-	sbyte[][] move_point_tbl2;
+	// All four corners for each of the four facings: the leading side first (as move_point_tbl), then the trailing one.
+	sbyte[][] move_point_tbl2 = { new sbyte[] { 1, 3, 0, 2 }, new sbyte[] { 0, 1, 2, 3 }, new sbyte[] { 0, 2, 1, 3 }, new sbyte[] { 2, 3, 0, 1 } };
 	sbyte[] ply_act_kyori_tbl;
 	/// <summary>
 	/// Returns 0 when no slide is possible, 1 when a probe group allows one, and 2 when the blocker

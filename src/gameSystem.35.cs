@@ -1,5 +1,9 @@
 public partial class gameSystem {
-    private sbyte[][] move_point_tbl;
+    // The corners tested for each facing (0 right, 1 up, 2 left, 3 down, 4..7 the diagonals up-right, up-left, down-left,
+    // down-right): corner 0 top-left, 1 top-right, 2 bottom-left, 3 bottom-right; the leading side, a diagonal's corner first.
+    private sbyte[][] move_point_tbl = {
+        new sbyte[] { 1, 3 }, new sbyte[] { 0, 1 }, new sbyte[] { 0, 2 }, new sbyte[] { 2, 3 },
+        new sbyte[] { 1, 0, 3 }, new sbyte[] { 0, 1, 2 }, new sbyte[] { 2, 0, 3 }, new sbyte[] { 3, 1, 2 } };
     private short[][] jmp_chk_hosei_tbl;
     private short[][] chr_ver_chk_tbl;
     private int mov_hit_chk(gameSystem.GameLib app, int num, short x, short y, sbyte vec, int mod) {

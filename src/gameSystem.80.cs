@@ -12,6 +12,7 @@ public partial class gameSystem
 		mem_path = Application.persistentDataPath + "/";
 		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
 		app_mem_init(gameLibWork);
+		gctrl_mem_init(gameLibWork);
 		set_screen_size();
 		g2d_init(screen_width, screen_height);
 		req_init();

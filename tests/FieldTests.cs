@@ -81,4 +81,29 @@ public class FieldTests
 		Call(game, "gctrl_scroll_map", app, 700, 150, 0, 0, 300, 300, 1);
 		Assert.Equal(420, Field<int>(app, "scr_now_x"));
 	}
+
+	// A hero of one cell at (4, 4): the leading corners of each facing (move_point_tbl) decide a step; ground lets it
+	// on, the wall at x 6 stops it one pixel into that cell, as does the border at y 0 going up.
+	[Fact]
+	public void AStepIsTestedAtTheLeadingCornersSoTheGroundLetsTheHeroOnAndAWallStopsIt()
+	{
+		var (player, app) = Town();
+		gameSystem game = player.Game;
+		game.GetType().GetMethod("gchr_Chara", All).Invoke(game, new object[] { app, 0, (short)4, (short)4, (sbyte)0, (sbyte)3,
+			(sbyte)0, (sbyte)0, (short)10, (short)1, (short)1, (short)0, (short)0, (sbyte)0, (sbyte)0, (sbyte)0, (short)0, (sbyte)0 });
+		int wall = Field<int[]>(app, "atrWlk")[1];
+		bool Free(int x, int y, int vec)
+		{
+			int hit = (int)Call(game, "mov_hit_chk", app, 0, (short)x, (short)y, (sbyte)vec, 1);
+			return hit < wall && (hit & 8192) == 0;
+		}
+		Assert.Equal((short)240, Field<short[]>(app, "gchr_x")[0]);
+		Assert.True(Free(300, 240, 0));
+		Assert.False(Free(301, 240, 0));
+		Assert.True(Free(240, 60, 1));
+		Assert.False(Free(240, 59, 1));
+		// Down-right: the box's corner cell (6, 5) is wall.
+		Assert.False(Free(301, 241, 7));
+		Assert.True(Free(241, 241, 7));
+	}
 }
