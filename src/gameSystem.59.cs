@@ -9,9 +9,11 @@ public partial class gameSystem {
     Hashtable uni = new Hashtable();
     public string nums;
     byte touch_mode;
-    string[] texture_tbl;
-    string[] e_texture_tbl;
-    string[][] data_in_bundle_tbl;
+    // The images of sys_tex_font by name (index KEY_DIR_4, the start image, with "1"), in their plainest form: blank
+    // resources; no image lies in a data file.
+    string[] texture_tbl = { "tex00", "tex01", "tex02", "tex03", "tex04", "tex05", "tex06", "tex07", "tex08", "tex09", "tex10", "tex11", "tex12", "tex13", "tex14", "tex15", "tex16", "tex17", "tex18" };
+    string[] e_texture_tbl = { "etex00", "etex01", "etex02", "etex03", "etex04", "etex05", "etex06", "etex07", "etex08", "etex09", "etex10", "etex11", "etex12", "etex13", "etex14", "etex15", "etex16", "etex17", "etex18" };
+    string[][] data_in_bundle_tbl = { };
     short[,] sel_btn_pos_tbl;
     public static int[] num_keta_tbl;
     static string[] ask_str;

@@ -382,9 +382,72 @@ public partial class gameSystem
 		}
 	}
 
+	// The start-up's data download (phase 0), its step: 0 the version text, 1 the hash files, 2 the data files.
+	private int start_dl_step;
+
+	// One frame of the start-up's data download; true when it has ended. coroutine_make_flg 5 asks for the step's
+	// coroutine. file_down_get_state hands on from file to file, retries a failure three times and then gives -1,
+	// the final error: the download ends as it stands and the start-up goes on (the title reads the version data
+	// only where present: CheckGatyaTicket grants nothing without it). Steps: the version text "ver.txt" into
+	// ver_data (ver_text_chk); the hash file of each data file (coroutine_data_chk keeps an equal local one, else
+	// takes the server's); then the data files whose MD5 does not match their hash (chk_md5), one by one
+	// (coroutine_data_download).
+	private bool start_data_download(GameLib app)
+	{
+		if (coroutine_make_flg == 5) {
+			coroutine_make_flg = 0;
+			if (start_dl_step == 0) {
+				StartCoroutine(coroutine_ver_download(app));
+			}
+			else if (start_dl_step == 1) {
+				StartCoroutine(coroutine_data_chk(app));
+			}
+			else {
+				StartCoroutine(coroutine_data_download(app));
+			}
+			return false;
+		}
+		int state = file_down_get_state(app);
+		if (state == 1) {
+			return false;
+		}
+		if (state != 2) {
+			return true;
+		}
+		if (start_dl_step == 0) {
+			ver_text_chk(app.download_text);
+			file_down_init(app);
+			data_download_max = data_download_tbl.Length;
+			data_download_end_flg = 0;
+			coroutine_make_flg = 5;
+			start_dl_step = 1;
+			return false;
+		}
+		if (start_dl_step == 1) {
+			string path = (storage_mode == 1) ? sdcard_path : mem_path;
+			int max = 0;
+			for (int i = 0; i < data_download_tbl.Length; i++) {
+				if (!chk_md5(string.Format("{0}{1}{2:d2}.{3}", path, "data", i, download_file_ext_tbl[i]), string.Format("{0}{1}{2:d2}_hs.bin", path, "data", i))) {
+					data_download_tbl[max++] = i;
+				}
+			}
+			file_down_init(app);
+			if (max == 0) {
+				return true;
+			}
+			data_download_max = max;
+			data_download_end_flg = 0;
+			coroutine_make_flg = 5;
+			start_dl_step = 2;
+			return false;
+		}
+		return true;
+	}
+
 	// The per-frame dispatcher on gamPha, in one 2D draw frame. Phases:
-	//   0  start-up: the system save (record 0), volumes and message speed, version data, the resident images
-	//      (map_img_set stages FONT, JYOU, HIJYOU, one a frame), then 5
+	//   0  start-up under the start image (init_start_draw): the system save (record 0), volumes and message speed,
+	//      version data, the resident images (map_img_set stages FONT, JYOU, HIJYOU, one a frame), the data download
+	//      under "now loading" (start_data_download), then the start image is freed and 5
 	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, then 6
 	//   6  the title menu (title_ctrl); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
@@ -417,11 +480,23 @@ public partial class gameSystem
 					snd_vol_chg(app);
 					txt_spd_chg(app);
 					version_data_init();
+					image_set_tbl(KEY_DIR_4);
 				}
-				map_img_set(app);
-				map_img_set_cnt++;
-				if (map_img_set_cnt > Glb.Def.IMG_MAP_SET_HIJYOU) {
-					app.gamPha = 5;
+				init_start_draw();
+				if (map_img_set_cnt <= Glb.Def.IMG_MAP_SET_HIJYOU) {
+					map_img_set(app);
+					map_img_set_cnt++;
+					if (map_img_set_cnt > Glb.Def.IMG_MAP_SET_HIJYOU) {
+						file_down_init(app);
+						file_down_set(app, "ver.txt");
+					}
+				}
+				else {
+					draw_now_loading(app, 0, 100);
+					if (start_data_download(app)) {
+						init_start_end();
+						app.gamPha = 5;
+					}
 				}
 				break;
 			case 5:

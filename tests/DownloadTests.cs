@@ -46,14 +46,20 @@ public class DownloadTests : IDisposable
 		return root;
 	}
 
-	void Start(string folder = null)
+	// A player started up to the title menu (phase 6), through its data download from the stand-in (none: no server).
+	void Start(string folder = null, bool noServer = false)
 	{
 		server?.Dispose();
-		server = new DataServer(folder ?? DataServer.Files);
-		Environment.SetEnvironmentVariable("DATA_SERVER_URL", server.Url);
+		server = noServer ? null : new DataServer(folder ?? DataServer.Files);
+		Environment.SetEnvironmentVariable("DATA_SERVER_URL", server?.Url);
 		player = new Player();
-		player.Step();
 		app = Field<object>(player.Game, "gameLibWork");
+		DateTime until = DateTime.Now.AddSeconds(20);
+		while (Field<int>(app, "gamPha") != 6 && DateTime.Now < until) {
+			player.Step();
+			Thread.Sleep(1);
+		}
+		Assert.Equal(6, Field<int>(app, "gamPha"));
 	}
 
 	// Starts one of the game's coroutines and steps frames until it ends.
@@ -85,15 +91,34 @@ public class DownloadTests : IDisposable
 	bool Md5(int n) => (bool)Call(player.Game, "chk_md5", Local($"data{n:d2}.bin"), Local($"data{n:d2}_hs.bin"));
 
 	[Fact]
-	public void DownloadWritesEachDataFileAndItsHashUnderThePersistentPathAndEachPassesItsMd5Check()
+	public void StartUpDownloadsEachDataFileThatFailsItsMd5CheckWithItsHashUnderThePersistentPathThenShowsTheTitle()
 	{
 		Start();
-		Assert.Equal(2, DownloadAll(0, 1, 2));
 		Assert.Equal(300, Field<int>(player.Game, "data_download_progress"));
 		for (int n = 0; n < 3; n++) {
 			Assert.Equal(File.ReadAllBytes(Path.Combine(DataServer.Files, Dir, $"data{n:d2}.bin")), File.ReadAllBytes(Local($"data{n:d2}.bin")));
 			Assert.True(Md5(n));
 		}
+		// The start image is shown during start-up and freed after it.
+		Assert.Equal(-1, Field<int[]>(Field<object>(player.Game, "shared_data"), "sys_tex_font")[18]);
+
+		// A restart fetches only what fails: a damaged local file again, a good one not.
+		DateTime old = new DateTime(2000, 1, 1);
+		File.SetLastWriteTime(Local("data00.bin"), old);
+		File.WriteAllBytes(Local("data01.bin"), new byte[] { 1, 2, 3 });
+		Start();
+		Assert.Equal(100, Field<int>(player.Game, "data_download_progress"));
+		Assert.True(Md5(1));
+		Assert.Equal(old, File.GetLastWriteTime(Local("data00.bin")));
+	}
+
+	[Fact]
+	public void WithNoDataServerTheStartUpRetriesThreeTimesThenGoesOnToTheTitleWithoutData()
+	{
+		Start(noServer: true);
+		Assert.Equal(4, Field<int>(player.Game, "data_download_retry_cnt"));
+		Assert.False(File.Exists(Local("data00_hs.bin")));
+		Assert.Equal(0, Field<int>(app, "ticket_num"));
 	}
 
 	[Fact]
@@ -119,33 +144,29 @@ public class DownloadTests : IDisposable
 	public void VersionTextGrantsTheEventOnceAndTheHashCheckKeepsAnEqualLocalHashAndReplacesAnotherOne()
 	{
 		byte[] tooLong = new byte[17];
-		Start(Served(("ver.txt", System.Text.Encoding.UTF8.GetBytes("[START]\nEVENT=2\nＤＡＴＥ＝５\n[END]\n")), ("data02_hs.bin", tooLong)));
-		Call(player.Game, "file_down_init", app);
-		Call(player.Game, "file_down_set", app, "ver.txt");
-		Run("coroutine_ver_download");
-		Assert.Equal(2, Call(player.Game, "file_down_get_state", app));
-		Call(player.Game, "version_data_init");
-		Call(player.Game, "ver_text_chk", Field<string>(app, "download_text"));
-		// The event number is compared with the last one granted (sys_save[157]): newer grants DATE tickets once.
-		Assert.True((bool)Call(player.Game, "CheckGatyaTicket", app));
+		string served = Served(("ver.txt", System.Text.Encoding.UTF8.GetBytes("[START]\nEVENT=2\nＤＡＴＥ＝５\n[END]\n")));
+		Start(served);
+		// The event number is compared with the last one granted (sys_save[157]): newer grants DATE tickets once,
+		// at the title after the start-up's version check.
 		Assert.Equal(5, Field<int>(app, "ticket_num"));
 		Assert.Equal(2, Field<sbyte[]>(app, "sys_save")[157]);
 		Assert.False((bool)Call(player.Game, "CheckGatyaTicket", app));
 
-		byte[] served = File.ReadAllBytes(Path.Combine(DataServer.Files, Dir, "data01_hs.bin"));
+		byte[] hash = File.ReadAllBytes(Path.Combine(DataServer.Files, Dir, "data01_hs.bin"));
 		Set(player.Game, "data_download_idx", 1);
-		Run("coroutine_data_chk");
-		Assert.Equal(1, Field<int>(player.Game, "data_download_end_flg"));
-		Assert.Equal(served, File.ReadAllBytes(Local("data01_hs.bin")));
+		Assert.Equal(hash, File.ReadAllBytes(Local("data01_hs.bin")));
 		// An equal local hash is left as it is; a different one is replaced by the server's.
 		DateTime old = new DateTime(2000, 1, 1);
 		File.SetLastWriteTime(Local("data01_hs.bin"), old);
 		Run("coroutine_data_chk");
+		Assert.Equal(1, Field<int>(player.Game, "data_download_end_flg"));
 		Assert.Equal(old, File.GetLastWriteTime(Local("data01_hs.bin")));
 		File.WriteAllBytes(Local("data01_hs.bin"), new byte[16]);
 		Run("coroutine_data_chk");
-		Assert.Equal(served, File.ReadAllBytes(Local("data01_hs.bin")));
+		Assert.Equal(hash, File.ReadAllBytes(Local("data01_hs.bin")));
 		// A check file that is not 16 bytes fails the download.
+		File.WriteAllBytes(Path.Combine(served, Dir, "data02_hs.bin"), tooLong);
+		File.Delete(Local("data02_hs.bin"));
 		Set(player.Game, "data_download_idx", 2);
 		Run("coroutine_data_chk");
 		Assert.Equal(2, Field<int>(player.Game, "data_download_end_flg"));

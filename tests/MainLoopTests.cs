@@ -20,8 +20,10 @@ public class MainLoopTests : IDisposable
 
 	static (Player player, object app) Started()
 	{
+		// With no data server set, the start-up's download fails for good after its retries (a second each).
 		Player player = new Player();
-		player.Run(10);
+		for (int i = 0; i < 60 && !Equals(Get(Get(player.Game, "gameLibWork"), "gamPha"), 6); i++) player.Step();
+		player.Run(3);
 		Assert.Null(player.LastError);
 		return (player, Get(player.Game, "gameLibWork"));
 	}
