@@ -102,10 +102,10 @@ public class Player
 		for (int i = 0; i < frames; i++) Step();
 	}
 
-	// dotnet run --project stubs/Player -- [--frames N] [--size WxH] [--input FILE]
+	// dotnet run --project stubs/Player -- [--frames N] [--size WxH] [--input FILE] [--fps N]
 	public static int Main(string[] args)
 	{
-		int frames = 60, width = 640, height = 960;
+		int frames = 60, width = 640, height = 960, fps = 60;
 		string input = null;
 		if (Directory.Exists("data")) Application.DataPath = Path.GetFullPath("data");
 		for (int i = 0; i + 1 < args.Length; i += 2) {
@@ -113,11 +113,21 @@ public class Player
 			case "--frames": frames = int.Parse(args[i + 1]); break;
 			case "--size": string[] s = args[i + 1].Split('x'); width = int.Parse(s[0]); height = int.Parse(s[1]); break;
 			case "--input": input = args[i + 1]; break;
+			case "--fps": fps = int.Parse(args[i + 1]); break;
 			}
 		}
 		Player player = new Player(width, height);
 		if (input != null) player.Load(File.ReadAllLines(input));
-		player.Run(frames);
+		// Frames are paced as Unity paces them (60 a second by default; 0 runs them as fast as possible), so downloads
+		// and other real-time waits take the frames they would take on a device.
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; i < frames; i++) {
+			player.Step();
+			if (fps > 0) {
+				int ahead = (int)((i + 1) * 1000L / fps - clock.ElapsedMilliseconds);
+				if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+			}
+		}
 		Console.WriteLine("ran " + player.Frame + " frames" + (player.LastError != null ? "; last error: " + player.LastError.GetType().Name + ": " + player.LastError.Message : ""));
 		return 0;
 	}
