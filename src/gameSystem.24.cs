@@ -15,7 +15,7 @@ public partial class gameSystem{
 	public const int KEY_DIR_30 = 44;
 	public const int KEY_DIR_ANA_ALL = 50;
 	public const int KEY_ALL_WORK_IDX = 120;
-	private static short cel_move_cnt;
+	private static short cel_move_cnt = 4;
 	/// <summary>
 	/// Heals the party with skills, then clears status bits. use_idx limits which party slot may
 	/// cast (-1 means any slot), but every slot still counts toward the HP still missing. Result 0

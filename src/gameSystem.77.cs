@@ -199,7 +199,12 @@ public partial class gameSystem
 				app.scr_flg[KEY_DIR_22] = 0;
 				Scr_event_go_chk(app, app.scr_hensu[11]);
 			}
-			else if (req != 3) {
+			else if (req == 3) {
+				// Map entry: the talk blocks are at the map script's label 1, its characters at label 0.
+				app.scr_hensu[KEY_DIR_1] = (short)app.scr_label[1];
+				app.chrMakChk = true;
+			}
+			else {
 				if (app.scr_hensu[3] == 4 || app.scr_hensu[3] == KEY_DIR_8) {
 					app.msg_jmp_lavel = (app.makParCnt > 0) ? app.makParDat[0] : app.scr_hensu[10];
 					app.msg_jmp_map = app.scr_hensu[299];
@@ -210,6 +215,13 @@ public partial class gameSystem
 					scr_end(app);
 				}
 			}
+		}
+		if (app.chrMakChk && app.scr_idx >= 0) {
+			// A flag or variable changed (or the map was entered): the characters of the map's blocks that now
+			// pass appear, those that no longer pass go.
+			app.chrMakChk = false;
+			scr_action_chk(app, app.scr_idx, tbl_make_base[1], 1);
+			char_make_ctrl(app);
 		}
 		if (app.scr_hensu[276] != 0 || app.rireki_disp_flg != 0) {
 			return;

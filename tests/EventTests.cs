@@ -143,4 +143,51 @@ public class EventTests : IDisposable
 		Assert.False(uGUI.uGUIMenu.ActiveFlag);
 		Assert.Equal(0, Hensu[276]);
 	}
+
+	// Through the player: a new game from the title, a warp onto the town (map 2), whose script (data/emstr_003) makes
+	// the hero and the NPC on entry; speaking to the NPC (the check the field's talk makes) shows its message.
+	[Fact]
+	public void TheTownNpcsMessageWaitsForATapThenGoesToTheHistoryAndItsPortraitClears()
+	{
+		string d = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(d, "data")) || !Directory.Exists(Path.Combine(d, "src"))) d = Path.GetDirectoryName(d);
+		UnityEngine.Application.DataPath = Path.Combine(d, "data");
+		try {
+			gameSystem.japan = false;	// static: an earlier test may have chosen Japanese (mstr_*, not shipped)
+			Player p = new Player();
+			p.Run(10);
+			p.Touch("down", 320, 960 - 586); p.Step(); p.Touch("up", 320, 960 - 586);
+			p.Run(30);
+			object a = Field<object>(p.Game, "gameLibWork");
+			Call(p.Game, "gctrl_mem_init", a);	// the new game's path leaves the map arrays to the field (not yet wired)
+			Set(a, "worpMap", 8);
+			Set(a, "gamPha", 11);
+			for (int i = 0; i < 200 && Field<short>(a, "eveChrCnt") == 0; i++) p.Step();
+			Assert.Equal(13, Field<int>(a, "gamPha"));
+			Assert.Equal((short)180, Field<short[]>(a, "gchr_x")[1]);	// the NPC at cell (3, 3)
+			Assert.Equal((short)180, Field<short[]>(a, "gchr_y")[1]);
+
+			Assert.True((bool)Call(p.Game, "Scr_event_go_chk", a, (short)1));
+			p.Run(3);
+			Assert.Equal("Welcome to the town.", Field<string[]>(a, "scr_msg")[0]);
+			Assert.Equal(0, Field<short>(a, "name_win_cod"));
+			Assert.NotEqual(0, Field<int[]>(a, "bupNum").Sum());
+			p.Run(60);
+			Assert.Equal(1, Field<int>(a, "scr_msg_wait"));	// it waits however long
+
+			// A tap on the field does not reach joyTrg yet (sys_move_key_to_select_set is never set), so the select
+			// key's trigger is given as run_scr hands it to scr_go: the first shows the whole page, the second closes it.
+			// The frame's draw (paint_scr) is cut short by the field's run_scr today, so the page is drawn here once.
+			for (int i = 0; i < 2; i++) {
+				Set(a, "joyTrg", 1024L);
+				Call(p.Game, "scr_go", a, 0);
+				Call(p.Game, "scr_msg_draw", a);
+			}
+			Assert.Equal(0, Field<int>(a, "scr_msg_wait"));
+			Assert.Equal(0, Field<int[]>(a, "bupNum").Sum());
+			Assert.Contains("Welcome to the town.", Field<string[]>(a, "scr_keep_msg"));
+		} finally {
+			UnityEngine.Application.DataPath = null;
+		}
+	}
 }
