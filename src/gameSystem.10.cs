@@ -27,9 +27,11 @@ public partial class gameSystem
 
 	private string[] e_seisoku_point_name;
 
-	private string[][] menu_sel_str_tbl;
+	// The question lines of the choice windows, by the rows their readers name (up to 75); plainest form: no rows are held,
+	// so sel_window_draw shows the choices alone (a null question draws no window).
+	private string[][] menu_sel_str_tbl = new string[76][];
 
-	private string[][] e_menu_sel_str_tbl;
+	private string[][] e_menu_sel_str_tbl = new string[76][];
 
 
 

@@ -9,7 +9,8 @@ public partial class gameSystem {
     /// <summary>
     /// Status masks counted by st_icon_draw_num_get when mode is not 0.
     /// </summary>
-    private int[] stat_darw_list;
+    // The status bits whose icons the status rows show (parallel to stat_darw_icon_tbl2); plainest form: none.
+    private int[] stat_darw_list = { };
 
     private void mini_map_write_new(GameLib app, int mode, int sx_base, int sy_base, int sizex, int sizey, ref int map_px, int map_py, int ofx, int ofy, int pos = -1)
     {

@@ -9,7 +9,8 @@ public partial class gameSystem
     // Where each equipment slot keeps its item per member: 0 weapon 514 (0x202), 1 armour 522 (0x20a), 3 and 4 the places
     // GetEquipName and GetCharaItem name (530, 466); slot 2, which no caller names a place for, shares slot 3's.
     private int[] soubi_idx_tbl = { 514, 522, 530, 530, 466 };
-    private int[] soubi_type_tbl2;
+    // Best equipment's slot n (as soubi_list_set_sub lists it) -> the slot item_soubi puts the winner in: the same one.
+    private int[] soubi_type_tbl2 = { 0, 1, 2, 3, 4 };
     private int[,] skill_icon_idx_tbl;
     private int[,] skill_icon_chg_tbl;
 

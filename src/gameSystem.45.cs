@@ -769,14 +769,14 @@ public partial class gameSystem
 		soubi_list_set (app, chr, 0);
 
 		if (japan) {
-			// Each list entry packs a 5-bit slot number in bits 12 to 16 and a 12-bit item id
-			// below. For example 0x3032 gives num 3 and ID 50, and ID is rebuilt with the same
-			// packing.
+			// Each list entry is a place in the owned-weapon store (as soubi_list_set fills it):
+			// its low byte + 100 is the item, and the ID handed back is the equip id that
+			// item_soubi_sub and saikyou_soubi_set use: the store's high byte << 16 | item.
 			return app.have_item_list.Take(app.have_item_list_max).Select (index => new {
-				num = ((index & (31<<12))>>12),
-				ID = index & 0xfff
+				num = (int)index,
+				ID = (app.scr_hensu[1740 + index] & 255) + 100
 			}).Select(x => new uGUI.WeaponData() {
-				ID = (((x.num & 31) << 12) | (short)x.ID),
+				ID = ((app.scr_hensu[1740 + x.num] >> 8 & 255) << 16) | x.ID,
 				title = GetWeaponName(app, x.ID, (int)x.num),
 				text = get_quest_setumei_chg (app, item_setumei_tbl [(x.ID) * 2])
 				+ "\n" + get_quest_setumei_chg (app, item_setumei_tbl [(x.ID) * 2 + 1]),
@@ -785,10 +785,10 @@ public partial class gameSystem
 			});
 		}
 		return app.have_item_list.Take(app.have_item_list_max).Select (index => new {
-			num = ((index & (31<<12))>>12),
-			ID = index & 0xfff
+			num = (int)index,
+			ID = (app.scr_hensu[1740 + index] & 255) + 100
 		}).Select(x => new uGUI.WeaponData() {
-			ID = (((x.num & 31) << 12) | (short)x.ID),
+			ID = ((app.scr_hensu[1740 + x.num] >> 8 & 255) << 16) | x.ID,
 			title = GetWeaponName(app, x.ID, (int)x.num),
 			text = get_quest_setumei_chg (app, e_item_setumei_tbl [(x.ID) * 2])
 			+ "\n" + get_quest_setumei_chg (app, e_item_setumei_tbl [(x.ID) * 2 + 1]),

@@ -254,7 +254,9 @@ public partial class gameSystem {
 	public float field_of_view;
 	public sbyte[] file_cash_buff;
 	public int first_exec_flg;
-	public int[] fld_menu_idx_tbl;
+	// The main menu's icon patterns, by icon (0 items ... 11 the point shop): the twelve cuts of the menu sheet just before
+	// its neighbours that menu_main_draw and the cockpit name (554 the menu button, 562 the review button); plainest form.
+	public int[] fld_menu_idx_tbl = { 542, 543, 544, 545, 546, 547, 548, 549, 550, 551, 552, 553 };
 	public int flick_end_flg;
 	public int font_render_flg;
 	public int font_size;

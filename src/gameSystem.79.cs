@@ -16,6 +16,30 @@ public partial class gameSystem
 		return n;
 	}
 
+	// item_dat_tbl holds the first rows only; its readers go up to the last item group's bound (item_base_tbl: items
+	// 0..99, weapons 100..219, armour 220..399, 400..480, 481..499): the rows past the given ones are zeros (no kind, no
+	// wearer); no item's data is made up.
+	private static int[][] item_dat_rows(int n, int[][] given)
+	{
+		int[][] rows = new int[n][];
+		for (int i = 0; i < n; i++) {
+			rows[i] = i < given.Length ? given[i] : new int[4];
+		}
+		return rows;
+	}
+
+	// soubi_item_narabi_chg_tbl (the item at list place 100 + n) holds its first places only; its readers go through places
+	// 100..499 (item_base_tbl's groups): the places past the given ones keep their own item, as get_soubi_item_narabi_idx
+	// leaves a number the table does not hold.
+	private static int[] narabi_rows(int n, int[] given)
+	{
+		int[] rows = new int[n];
+		for (int i = 0; i < n; i++) {
+			rows[i] = i < given.Length ? given[i] : 100 + i;
+		}
+		return rows;
+	}
+
 	// Ends a finished customisation (the result notice closed): the member's weapon list is made anew, as when the member
 	// was chosen, and the cursor kept inside it. The caller's answer (a1) leaves nothing else to do here.
 	private void custom_end(GameLib app, int a1)
@@ -209,7 +233,8 @@ public partial class gameSystem
 	// Opens the screen of main menu icon idx. The icons' order: where the code names one it is kept (8 save, as the
 	// shop's save request opens it; 11 the point shop, locked with crack_flg); the others follow the menu's list:
 	// 0 items, 1 skills, 2 custom weapons (locked until scr_hensu[20] reaches 50), 3 equipment, 4 status, 5 battle
-	// combos, 6 quests, 7 world map, 9 settings, 10 load. Icons whose screen has no handlers in the code open nothing.
+	// combos, 6 quests, 7 world map, 9 settings, 10 load (menu_load_ret returns to icon 10). Icons whose screen has no
+	// handlers in the code open nothing (1 skills and 4 status have drawing only, no control or return handler).
 	private void menu_open(GameLib app, int idx)
 	{
 		app.mnuFlg |= KEY_DIR_2;
@@ -235,6 +260,11 @@ public partial class gameSystem
 			break;
 		case 9:
 			menu_option_init(app);
+			break;
+		case 10:
+			menu_save_init(app);						// the save menu's load list, as the title opens it
+			app.sys_menu_pha = KEY_DIR_7;
+			app.menu_title = japan ? "ロード" : "Load";
 			break;
 		}
 		if (delegate_idx == 0) {

@@ -47,7 +47,7 @@ public partial class gameSystem
 		new int[] {2, 40},		// 37 GS能力変化無効
 	};
 
-	int[][] item_dat_tbl = new int[][] {
+	int[][] item_dat_tbl = item_dat_rows(500, new int[][] {
 		new int[] {10, 0, 0, 15},					// 同一キャラのみ装備可能武器
 		new int[] {10, 150, 0, 15},					// レアリティ固定
 		new int[] {100, 500, 0, 15},				// 売却不可
@@ -69,7 +69,7 @@ public partial class gameSystem
 		new int[] {1, 100, 0, 23},					// カニ
 		new int[] {100, 1000, 15740, 15},			// かけぐるみ
 		new int[] {1, 10, 0, 15},
-	};
+	});
 
 	sbyte[][] wep_fast_kouka_tbl = new sbyte[][] {
 		 new sbyte[] {0},					// 装備品

@@ -95,8 +95,52 @@ public class MenuTests
 		Frame(Back);
 		Assert.Equal(0, Screens);
 
+		// Save (8) and load (10) open the save menu's list and its load list; back returns to the menu's icon.
+		Set(app, "selMnu", 8);
+		Frame(Select);
+		Assert.Equal((byte)25, System.Convert.ToByte(Get(app, "sys_menu_pha")));
+		Frame(Back);
+		Assert.Equal(0, Screens);
+		Set(app, "selMnu", 10);
+		Frame(Select);
+		Assert.Equal("Load", Get(app, "menu_title"));
+		Frame(Back);
+		Assert.Equal(0, Screens);
+		Assert.Equal(10, Get(app, "selMnu"));
+
 		Frame(Back);
 		Assert.Equal(0, MnuFlg);
+	}
+
+	[Fact]
+	public void TheMenuDrawsItsTwelveIconsAsTheFieldsCockpitAsksIt()
+	{
+		Open();
+		Frame();
+		Assert.Equal(32, (int)Call(game, "cock_wrt", app, MnuFlg));	// the menu layer is reported drawn
+	}
+
+	// Weapons 105 and 109 (attack 12 and 50) in the owned-weapon store: one equipped by the UI call raises the attack,
+	// best equipment takes the stronger.
+	[Fact]
+	public void EquippingAWeaponRaisesTheAttackAndBestEquipmentTakesTheStrongest()
+	{
+		int[][] dat = (int[][])Get(game, "item_dat_tbl");
+		dat[105] = new[] { 1, 0, 0, 15 };
+		dat[109] = new[] { 1, 0, 0, 15 };
+		for (int i = 0; i < 150; i++) hensu[1740 + i] = -1;	// an empty store, as a new game has it
+		Call(game, "add_have_wep_item", app, 105, 1, new short[0]);
+		Call(game, "add_have_wep_item", app, 109, 1, new short[0]);
+		int atk = (int)Call(game, "chr_para_get", app, 0, 0);
+		Call(game, "soubi_list_set", app, 0, 0);
+		short pos = ((short[])Get(app, "have_item_list"))[0];
+		int weapon = (((short[])Get(app, "scr_hensu"))[1740 + pos] & 255) + 100;
+		game.SetEquip(0, weapon, 0);
+		Assert.Equal(weapon, hensu[514]);
+		Assert.Equal(atk + (weapon == 105 ? 12 : 50), (int)Call(game, "chr_para_get", app, 0, 0));
+		game.AutoEquip(0);
+		Assert.Equal(109, hensu[514]);
+		Assert.Equal(atk + 50, (int)Call(game, "chr_para_get", app, 0, 0));
 	}
 
 	[Fact]
