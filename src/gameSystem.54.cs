@@ -6,9 +6,9 @@ public partial class gameSystem
     
     private int[] btl_one_skill_tbl;
     
-    private byte[] buturi_dam_bairitu;
+    private byte[] buturi_dam_bairitu = { 100, 100, 100, 100, 100, 100, 100, 100 };
     
-    private byte[] mahou_dam_bairitu;
+    private byte[] mahou_dam_bairitu = { 100, 100, 100, 100, 100, 100, 100, 100 };
     
     private void revival_set(GameLib app, int idx, int dat)
     {

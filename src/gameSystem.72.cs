@@ -232,7 +232,7 @@ public partial class gameSystem {
 	public string[] e_gatya_help;
 	public string[] e_kakinShopMessageTable;
 	public string[][] e_notify_achievement_tbl;
-	public string[] e_retry_str;
+	public string[] e_retry_str = { "Continue", "Retry", "Back to Title" };
 	public sbyte[] efe_buff_data_act_mode = new sbyte[200];
 	public short[] efe_buff_data_efe_file_no = new short[200];
 	public short[] efe_buff_data_mk_wait = new short[200];
@@ -452,7 +452,7 @@ public partial class gameSystem {
 	public float req_efe_speed;
 	public int[] req_mtl = new int[5000];
 	public long reset_gpad_key;
-	public string[] retry_str;
+	public string[] retry_str = { "コンティニュー", "リトライ", "タイトルへ" };
 	public bool reward_daily_bonus_err;
 	public int reward_req_stat;
 	public int reward_req_time;

@@ -475,12 +475,20 @@ public partial class gameSystem
 				break;
 			case 32:
 			case KEY_DIR_MOVE:
+				// A new battle keeps the data that a retry restores (btl_retry_data_init); a retry does not.
+				if (app.gamPha == 32) {
+					btl_retry_data_init(app);
+				}
+				btl_start(app);
 				btl_data_ini(app);
 				app.gamPha = KEY_DIR_20;
 				break;
 			case KEY_DIR_20:
 				if (app.zenmetu_flg) {
-					q_select(app);
+					btl_zenmetu_ctrl(app);
+				}
+				else {
+					btl_main(app);
 				}
 				break;
 			case KEY_DIR_ASTER:

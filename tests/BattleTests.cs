@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using Xunit;
 
@@ -106,5 +108,131 @@ public class BattleTests
 		int sp_max = (int)Call(game, "chr_para_get", app, 0, 9);
 		Call(game, "add_chr_sp", app, 0, 1000);
 		Assert.Equal(sp_max, Call(game, "get_chr_sp", app, 0));
+	}
+
+	// The battle through paint: a new game from the title reaches the field, where an encounter's effect ends in
+	// phase 32 with the party (one member, char 0) and monster group 0.
+	static string DataFolder()
+	{
+		string d = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(d, "data"))) d = Path.GetDirectoryName(d);
+		return Path.Combine(d, "data");
+	}
+
+	// One frame of paint with the keys that the input code would have set (joyTrg).
+	static void Paint(Player player, long trg = 0)
+	{
+		player.Game.gameLibWork.joyTrg = trg;
+		Call(player.Game, "paint", player.Game.gameLibWork);
+		Assert.Null(player.LastError);
+	}
+
+	const long Select = 1024, Key14 = 1 << 14, Key15 = 1 << 15;
+
+	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl)
+	{
+		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
+		UnityEngine.Application.DataPath = DataFolder();
+		Player player = new Player();
+		player.Run(10);
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		player.Touch("down", 320, 960 - 586);
+		player.Step();
+		player.Touch("up", 320, 960 - 586);
+		for (int i = 0; i < 200 && app.gamPha != 13; i++)
+			player.Step();
+		Assert.Equal(13, app.gamPha);
+		short[] h = app.scr_hensu;
+		h[269] = 0;
+		h[270] = h[271] = h[272] = -1;
+		h[394] = h[402] = (short)hp;
+		h[1115] = h[1123] = 0;
+		h[474] = (short)str;
+		h[490] = (short)def;
+		h[498] = (short)agl;
+		h[317] = 0;
+		app.gamPha = 32;
+		Paint(player);
+		Assert.Equal(34, app.gamPha);
+		return (player, app);
+	}
+
+	// Steps until the damage pops of the turn are over (btl_pha leaves 32).
+	static void Pops(Player player, gameSystem.GameLib app)
+	{
+		for (int i = 0; i < 200 && (app.btl_pha == 32 || app.dam_req_idx_max != 0); i++)
+			Paint(player);
+	}
+
+	[Fact]
+	public void AnEncounterIsFoughtWithTheAttackCommandAndWonWithItsRewardsBackToTheField()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+		Assert.Equal(1, app.btl_ply_max);
+		Assert.Equal(2, app.btl_chr_max);
+		int emy_hp = app.btl_chr_hp[1];
+		int gold = (int)Call(game, "sint_get", app, app.scr_hensu, 308);
+
+		// The member is faster and acts first; a tap on "Attack" (key 14, the row under the cursor) strikes the monster,
+		// whose HP drops by the damage rule once the pop is shown.
+		Assert.Equal(0, app.btl_act_que_tbl[0]);
+		int dam = (int)Call(game, "btl_damage_get", app, 0, 1, 0, 0);
+		Paint(player, Key14);
+		Assert.Equal(32, app.btl_pha);
+		Assert.Equal(emy_hp, app.btl_chr_hp[1]);
+		Pops(player, app);
+		Assert.Equal(emy_hp - dam, app.btl_chr_hp[1]);
+
+		// The monster's turn: it strikes back by itself.
+		int back = (int)Call(game, "btl_damage_get", app, 1, 0, 0, 0);
+		Paint(player);
+		Assert.Equal(1, app.btl_act_que_tbl[0]);
+		Paint(player);
+		Pops(player, app);
+		Assert.Equal(100 - back, app.btl_chr_hp[0]);
+
+		// The second blow beats it: experience and gold of the monster table, the gold paid in; SELECT on the result
+		// returns to the field with the member's HP kept.
+		Paint(player);
+		Assert.Equal(0, app.btl_act_que_tbl[0]);
+		Paint(player, Key14);
+		Pops(player, app);
+		Assert.Equal(0, app.btl_chr_hp[1]);
+		Assert.Equal(7, app.btl_pha);
+		Assert.Equal(10, app.btl_get_exp);
+		Assert.Equal(8, app.btl_get_gold);
+		Assert.Equal(gold + 8, Call(game, "sint_get", app, app.scr_hensu, 308));
+		Paint(player, Select);
+		Assert.Equal(13, app.gamPha);
+		Assert.False(app.battle_flg);
+		Assert.Equal(100 - back, Call(game, "chr_para_get", app, 0, 6));
+		Assert.Null(player.LastError);
+	}
+
+	[Fact]
+	public void AWipedPartyIsOfferedTheRetryWhichRestoresItAndStartsTheBattleAgain()
+	{
+		var (player, app) = Encounter(5, 1, 0, 1);
+
+		// The slower member is struck down first: the wipe brings the retry, continue or quit choice.
+		Assert.Equal(1, app.btl_act_que_tbl[0]);
+		Paint(player);
+		Pops(player, app);
+		Assert.Equal(0, app.btl_chr_hp[0]);
+		Assert.True(app.zenmetu_flg);
+
+		// "Retry" (key 15) chosen by two taps; after the fade the party is as it was and the battle restarts.
+		Paint(player, Key15);
+		Paint(player, Key15);
+		for (int i = 0; i < 100 && app.gamPha == 34; i++)
+			Paint(player);
+		Assert.Equal(49, app.gamPha);
+		Paint(player);
+		Assert.False(app.zenmetu_flg);
+		Assert.Equal(34, app.gamPha);
+		Assert.Equal(5, app.btl_chr_hp[0]);
+		Assert.Equal(30, app.btl_chr_hp[1]);
+		Assert.Null(player.LastError);
 	}
 }
