@@ -17,13 +17,14 @@ public partial class gameSystem
 		return true;
 	}
 
-	// The cockpit over the field: the layers that cptDrw requests; the half-fade wait counts up to 30.
+	// The cockpit over the field: the layers that cptDrw requests and the open menu's layers (mnuFlg, which cock_wrt
+	// reads from the same flags: 32 the main menu, 16 its screens, ...); the half-fade wait counts up to 30.
 	private void cock_disp(GameLib app)
 	{
 		if (app.cock_half_wait < 30) {
 			app.cock_half_wait++;
 		}
-		cock_wrt(app, app.cptDrw);
+		cock_wrt(app, app.cptDrw | app.mnuFlg);
 	}
 
 	private void cock_half_wait_init(GameLib app)
