@@ -134,8 +134,10 @@ public class BattleTests
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Application.DataPath = DataFolder();
 		Player player = new Player();
-		player.Run(10);
 		gameSystem.GameLib app = player.Game.gameLibWork;
+		for (int i = 0; i < 100 && app.gamPha != 6; i++)
+			player.Step();
+		player.Run(3);
 		player.Touch("down", 320, 960 - 586);
 		player.Step();
 		player.Touch("up", 320, 960 - 586);
