@@ -12,10 +12,12 @@ public partial class gameSystem {
     string[] texture_tbl;
     string[] e_texture_tbl;
     string[][] data_in_bundle_tbl;
-    short[,] sel_btn_pos_tbl;
+    // The end dialog's yes/no buttons (row 0: y below 256, width, step): plainest form, centred at x 172 under the question.
+    short[,] sel_btn_pos_tbl = { { 80, 296, 80 } };
     public static int[] num_keta_tbl;
-    static string[] ask_str;
-    static string[] e_ask_str;
+    // Yes/no labels, no first: the end dialog's confirming button 0 shows index 1.
+    static string[] ask_str = { "いいえ", "はい" };
+    static string[] e_ask_str = { "No", "Yes" };
 
     /// <summary>
     /// Draws a sprite tinted by a packed RGB value. Positions are doubled first when

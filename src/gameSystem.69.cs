@@ -1086,6 +1086,16 @@ public partial class gameSystem
 		new short[]{ 50,0,3,0,3,0 },
 		new short[]{ 40,0,3,0,3,0 },
 
+		// Release: for each code that presses a button above (its first row), the same button and type let go on key up.
+		new short[]{ 9,1,9,1,0,1 }, new short[]{ 4,1,0,1,1,0 }, new short[]{ 5,1,1,1,1,0 }, new short[]{ 6,1,2,1,1,0 },
+		new short[]{ 7,1,3,1,1,0 }, new short[]{ 8,1,4,1,1,0 }, new short[]{ 10,1,6,1,1,0 }, new short[]{ 11,1,7,1,1,0 },
+		new short[]{ 16,1,8,1,1,0 }, new short[]{ 17,1,9,1,1,0 }, new short[]{ 18,1,10,1,1,0 }, new short[]{ 19,1,11,1,1,0 },
+		new short[]{ 20,1,8,1,3,0 }, new short[]{ 21,1,8,1,3,0 }, new short[]{ 22,1,10,1,3,0 }, new short[]{ 23,1,10,1,3,0 },
+		new short[]{ 28,1,4,1,3,0 }, new short[]{ 31,1,5,1,3,0 }, new short[]{ 29,1,6,1,3,0 }, new short[]{ 30,1,7,1,3,0 },
+		new short[]{ 32,1,0,1,0,0 }, new short[]{ 33,1,3,1,3,0 }, new short[]{ 34,1,0,1,3,0 }, new short[]{ 35,1,1,1,3,0 },
+		new short[]{ 36,1,6,1,3,0 }, new short[]{ 37,1,7,1,3,0 }, new short[]{ 38,1,4,1,3,0 }, new short[]{ 39,1,2,1,3,0 },
+		new short[]{ 40,1,3,1,3,0 },
+
 		new short[]{ -1,-1,0,0,0,0 }, // Last
 	};
 } // end of the class

@@ -114,7 +114,8 @@ public partial class gameSystem {
 	public int backKeyPadFlg;
 	public long backKeyTrg;
 	public int back_draw_cnt;
-	public int back_enable_flg;
+	// The back key may start the quit dialog (onKeyEventBack); nothing turns it off, so it is on, as the end dialog of paint expects.
+	public int back_enable_flg = ENABLE;
 	public int battle_auto_cancel;
 	public int battle_auto_trg;
 	public int battle_auto_wait;
@@ -294,9 +295,12 @@ public partial class gameSystem {
 	public sbyte[] icade_joy_act_chk = new sbyte[KEY_DIR_SC_UP];
 	public sbyte[] icade_joy_data_idx = new sbyte[KEY_DIR_SC_UP];
 	public long icade_joy_mem;
-	// Pad button to key bits (column: action type) is game data that no file has; its plainest form: the 11 rows that
-	// icade_joy_data_idx selects (0-3 directions, 4 + save slots 102..108) each answer 0, no key.
-	public int[][] icade_joy_tbl = { new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1], new int[1] };
+	// Pad/iCade button to key bits, by the row icade_joy_data_idx selects (column: action type requested - 1). Rows 0-3:
+	// buttons 0-3, the cursor's up, right, down, left (icade_setState) as direction bits; rows 4-6: save slots 102-104,
+	// always read: decide (SELECT, the slot icade_setState confirms with), back (-2) and menu (-3), the two signals that
+	// icade_joy_data_get turns into onKeyEventBack/onKeyEventMenu; rows 7-10: slots 105-108, keys only on a request:
+	// only 108 is requested (type 0, by the field's touch key 1), giving that key's bit; 105-107 are never requested.
+	public int[][] icade_joy_tbl = { new int[] { 1 }, new int[] { 64 }, new int[] { 8 }, new int[] { 128 }, new int[] { 1024 }, new int[] { -2 }, new int[] { -3 }, new int[1], new int[1], new int[1], new int[] { 2 } };
 	public int icade_not_flip_flg;
 	public string[] icade_opt_btn_str;
 	public int icade_opt_chg_btn;

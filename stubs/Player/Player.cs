@@ -102,7 +102,8 @@ public class Player
 		for (int i = 0; i < frames; i++) Step();
 	}
 
-	// dotnet run --project stubs/Player -- [--frames N] [--size WxH] [--input FILE]
+	// dotnet run --project stubs/Player -- [--frames N] [--size WxH] [--input FILE] [--platform NAME]
+	// NAME is a UnityEngine.RuntimePlatform (Android by default: pad buttons; WindowsPlayer: the keyboard).
 	public static int Main(string[] args)
 	{
 		int frames = 60, width = 640, height = 960;
@@ -113,6 +114,7 @@ public class Player
 			case "--frames": frames = int.Parse(args[i + 1]); break;
 			case "--size": string[] s = args[i + 1].Split('x'); width = int.Parse(s[0]); height = int.Parse(s[1]); break;
 			case "--input": input = args[i + 1]; break;
+			case "--platform": Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true); break;
 			}
 		}
 		Player player = new Player(width, height);

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Keys, pad buttons, the back key and a drag through the player at the title. The platform picks the route: one with
+// no pad prefix (WindowsPlayer) reads the keyboard, Android reads pad buttons named "Android" + ama_key[n]; iCade keys
+// (icade_key_code_tbl) answer in both.
+public class InputTests : IDisposable
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static object Get(object o, string name) => o.GetType().GetField(name, All).GetValue(o);
+	static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, All).Invoke(o, args);
+	static long Ana() => (long)typeof(gameSystem).GetField("chk_real_ana_key", All).GetValue(null);
+
+	public InputTests()
+	{
+		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "input-" + Guid.NewGuid().ToString("N"));
+	}
+
+	public void Dispose()
+	{
+		UnityEngine.Application.platform = RuntimePlatform.Android;
+		Directory.Delete(UnityEngine.Application.Root, true);
+	}
+
+	static (Player player, object app) Title(RuntimePlatform platform)
+	{
+		UnityEngine.Application.platform = platform;
+		Player player = new Player();
+		player.Run(10);
+		return (player, Get(player.Game, "gameLibWork"));
+	}
+
+	// Holds a key ("key NAME") or a pad button (its full name) for one frame and answers joy and joyTrg of that frame.
+	static (long joy, long trg) Press(Player player, object app, string key = null, string button = null)
+	{
+		if (key != null) player.Key(key, true); else Input.SetButton(button, true);
+		player.Step();
+		(long, long) r = ((long)Get(app, "joy"), (long)Get(app, "joyTrg"));
+		if (key != null) player.Key(key, false); else Input.SetButton(button, false);
+		player.Step();
+		return r;
+	}
+
+	[Fact]
+	public void TheKeyboardRouteGivesDirectionBitsAndTheDecideKeyStartsANewGame()
+	{
+		var (player, app) = Title(RuntimePlatform.WindowsPlayer);
+		// An arrow key is the field's direction input (64 right); iCade keys Y and J are the cursor's up and left.
+		player.Key("RightArrow", true);
+		player.Step();
+		Assert.Equal(64L, Ana());
+		player.Key("RightArrow", false);
+		Assert.Equal((1L, 1L), Press(player, app, key: "Y"));
+		Assert.Equal(0L, Get(app, "joy"));
+		Assert.Equal((128L, 128L), Press(player, app, key: "J"));
+		// Pad buttons are not read on this route.
+		Assert.Equal((0L, 0L), Press(player, app, button: "AndroidR1"));
+		// K is button 9, the decide slot (sys_save[102]): SELECT, and the title's first entry starts a new game.
+		Assert.Equal(1024L, Press(player, app, key: "K").trg);
+		Assert.Equal(12, Get(app, "gamPha"));
+	}
+
+	[Fact]
+	public void ThePadRouteReadsPrefixedButtonsNotTheArrowKeys()
+	{
+		var (player, app) = Title(RuntimePlatform.Android);
+		player.Key("RightArrow", true);
+		player.Step();
+		Assert.Equal(0L, Ana());
+		player.Key("RightArrow", false);
+		// R1 (ama_key[9]) is iCade code 32, button 0: up, held while pressed and let go on release.
+		Assert.Equal((1L, 1L), Press(player, app, button: "AndroidR1"));
+		Assert.Equal(0L, Get(app, "joy"));
+	}
+
+	[Fact]
+	public void TheBackKeyOpensTheQuitDialog()
+	{
+		var (player, app) = Title(RuntimePlatform.Android);
+		Assert.Equal(0, Convert.ToInt32(Get(app, "game_end_flg")));
+		Press(player, app, key: "Escape");
+		Assert.True(Convert.ToInt32(Get(app, "game_end_flg")) >= 2);
+		Assert.Null(player.LastError);
+	}
+
+	// A drag as a screen reads it: each frame the touches reach onTouchEvent, then the screen sets drag area 0 (the
+	// whole screen) and polls drag_ctrl. A quick left drag of 300 pixels is a strong left flick (13) on release; a slow
+	// one is a drag only (1 while held, nothing on release); both report the distance moved.
+	[Theory]
+	[InlineData(30, 13)]
+	[InlineData(10, 0)]
+	public void ADragAcrossTheScreenIsAFlickWhenQuick(int step, int code)
+	{
+		var (player, app) = Title(RuntimePlatform.Android);
+		gameSystem game = player.Game;
+		int Frame(string action, int x, out int dx)
+		{
+			if (action != null) player.Touch(action, x, 660);
+			Call(game, "onTouchEvent");
+			Call(game, "drag_area_set", 0, 0, 0, 640, 960, 0, 0, 0, 0, 0, 0, 0, 0);
+			object[] a = { 0, 0, 0, 0, 0, 0, true, 15, 6 };
+			int r = (int)Call(game, "drag_ctrl", a);
+			dx = (int)a[1];
+			return r;
+		}
+		int moved;
+		for (int i = 0; i < 6; i++) Frame(null, 0, out _);
+		int x = 600;
+		Frame("down", x, out _);
+		while (x > 300) {
+			x -= step;
+			Assert.Equal(1, Frame("move", x, out moved));
+		}
+		Assert.Equal(code, Frame("up", x, out moved));
+		Assert.Equal(-300, moved);
+	}
+}
