@@ -14,10 +14,12 @@ public partial class gameSystem {
     string[] texture_tbl = { "tex00", "tex01", "tex02", "tex03", "tex04", "tex05", "tex06", "tex07", "tex08", "tex09", "tex10", "tex11", "tex12", "tex13", "tex14", "tex15", "tex16", "tex17", "tex18" };
     string[] e_texture_tbl = { "etex00", "etex01", "etex02", "etex03", "etex04", "etex05", "etex06", "etex07", "etex08", "etex09", "etex10", "etex11", "etex12", "etex13", "etex14", "etex15", "etex16", "etex17", "etex18" };
     string[][] data_in_bundle_tbl = { };
-    short[,] sel_btn_pos_tbl;
+    // The end dialog's yes/no buttons (row 0: y below 256, width, step): plainest form, centred at x 172 under the question.
+    short[,] sel_btn_pos_tbl = { { 80, 296, 80 } };
     public static int[] num_keta_tbl;
-    static string[] ask_str;
-    static string[] e_ask_str;
+    // Yes/no labels, no first: the end dialog's confirming button 0 shows index 1.
+    static string[] ask_str = { "いいえ", "はい" };
+    static string[] e_ask_str = { "No", "Yes" };
 
     /// <summary>
     /// Draws a sprite tinted by a packed RGB value. Positions are doubled first when

@@ -102,7 +102,8 @@ public class Player
 		for (int i = 0; i < frames; i++) Step();
 	}
 
-	// dotnet run --project stubs/Player -- [--frames N] [--size WxH] [--input FILE] [--fps N]
+	// dotnet run --project stubs/Player -- [--frames N] [--size WxH] [--input FILE] [--fps N] [--platform NAME]
+	// NAME is a UnityEngine.RuntimePlatform (Android by default: pad buttons; WindowsPlayer: the keyboard).
 	public static int Main(string[] args)
 	{
 		int frames = 60, width = 640, height = 960, fps = 60;
@@ -114,6 +115,7 @@ public class Player
 			case "--size": string[] s = args[i + 1].Split('x'); width = int.Parse(s[0]); height = int.Parse(s[1]); break;
 			case "--input": input = args[i + 1]; break;
 			case "--fps": fps = int.Parse(args[i + 1]); break;
+			case "--platform": Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true); break;
 			}
 		}
 		Player player = new Player(width, height);
