@@ -479,6 +479,7 @@ public partial class gameSystem
 					data_idx_load(app, app.sys_save, 0, app.sys_save.Length);
 					snd_vol_chg(app);
 					txt_spd_chg(app);
+					icade_joy_data_work_set();		// the saved button assignment
 					version_data_init();
 					image_set_tbl(KEY_DIR_4);
 				}
