@@ -8,7 +8,7 @@ public partial class gameSystem
 	private short[][] map_monster_group_tbl = { new short[] { 0 } };		// モンスターグループテーブル
 	private short[][] map_floor_tbl;				// フロア数管理テーブル
 	private sbyte[][] encount_hosuu_tbl = { new sbyte[] { 0, 0 }, new sbyte[] { 0, 0 }, new sbyte[] { 20, 10 } };			// 地下迷宮の設定
-	private short[,] world_ptn_enc_tbl;				// しゅくさい のせかいちずの設定
+	private short[,] world_ptn_enc_tbl = new short[0, 3];				// しゅくさい のせかいちずの設定
 	private static int all_kaifuku_chk;
 	private static int last_encount_idx;			// 前回の戦闘ID
 	private static readonly string[] quest_map_str;

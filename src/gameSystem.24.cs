@@ -1229,7 +1229,8 @@ public partial class gameSystem{
 	private int twitter_req_stat;
 	private int twitter_req_time;
 	private int twitter_sel_idx;
-	private short[][][] nuru_chk_tbl;
+	// Slides around corners by facing 0..7: no table holds them, so each probe is the hero's own cell and the scan ends.
+	private short[][][] nuru_chk_tbl = { new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } } };
 	private short[] btbg00_ptn;
 	// The ride flag of each mode (1, 2) for worlds 0 and 1: no table holds them, so none (-1).
 	private short[,] world_ride_map_flg_idx_tbl = { { -1, -1 }, { -1, -1 }, { -1, -1 } };

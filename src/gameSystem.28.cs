@@ -29,7 +29,7 @@ public partial class gameSystem {
 			new short[]{602,600,652,651,652,650,653},
 			new short[]{650,655,655,655,656,656,546}}
 	};
-	private sbyte[] map_pla_cnt_tbl = { 1, 1, 2 };
+	private sbyte[] map_pla_cnt_tbl = { 2, 1, 1 };
 	private short[] worp_data_get_tbl = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
 	private int[] ueki_syuukaku_time = new int[]{ 6,6,6,6,6,6,12,12,12,12,24 };
 	private static int final_gage_len = 0;		/* ネットワークデータダウンロード表示 */

@@ -108,7 +108,7 @@ public partial class gameSystem {
 	public sbyte[][] analytics_option_mem = new sbyte[1][];
 	public string[][] analytics_send_str;
 	public int[][] anime_link_tbl2 = { new int[] { 0, 0, -1 } };
-	public int[][] ashiato_pt_tbl;
+	public int[][] ashiato_pt_tbl = { new int[] { -1 } };
 	public long backKeyChk;
 	public static int backKeyOnFlg;
 	public int backKeyPadFlg;

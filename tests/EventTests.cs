@@ -144,7 +144,7 @@ public class EventTests : IDisposable
 		Assert.Equal(0, Hensu[276]);
 	}
 
-	// Through the player: a new game from the title, a warp onto the town (map 2), whose script (data/emstr_003) makes
+	// Through the player: a new game from the title, which starts in the town (map 0), whose script (data/emstr_001) makes
 	// the hero and the NPC on entry; speaking to the NPC (the check the field's talk makes) shows its message.
 	[Fact]
 	public void TheTownNpcsMessageWaitsForATapThenGoesToTheHistoryAndItsPortraitClears()
@@ -155,13 +155,10 @@ public class EventTests : IDisposable
 		try {
 			gameSystem.japan = false;	// static: an earlier test may have chosen Japanese (mstr_*, not shipped)
 			Player p = new Player();
-			p.Run(10);
-			p.Touch("down", 320, 960 - 586); p.Step(); p.Touch("up", 320, 960 - 586);
-			p.Run(30);
 			object a = Field<object>(p.Game, "gameLibWork");
-			Call(p.Game, "gctrl_mem_init", a);	// the new game's path leaves the map arrays to the field (not yet wired)
-			Set(a, "worpMap", 8);
-			Set(a, "gamPha", 11);
+			for (int i = 0; i < 100 && Field<int>(a, "gamPha") != 6; i++) p.Step();
+			p.Run(3);
+			p.Touch("down", 320, 960 - 586); p.Step(); p.Touch("up", 320, 960 - 586);
 			for (int i = 0; i < 200 && Field<short>(a, "eveChrCnt") == 0; i++) p.Step();
 			Assert.Equal(13, Field<int>(a, "gamPha"));
 			Assert.Equal((short)180, Field<short[]>(a, "gchr_x")[1]);	// the NPC at cell (3, 3)

@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using Xunit;
 
-// The field through its own entry points after Start, on the town map of data/ (map 2, place 0).
+// The field through its own entry points after Start, on the town map of data/ (map 0, place 0, where a new game starts).
 public class FieldTests
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -30,9 +30,10 @@ public class FieldTests
 		Call(player.Game, "gctrl_mem_init", app);
 		Call(player.Game, "gctrl_game_init", app);
 		short[] hensu = Field<short[]>(app, "scr_hensu");
-		hensu[299] = 2;
+		hensu[299] = 0;
 		hensu[300] = 0;
 		hensu[260] = 999;
+		Set(app, "fldNum", (sbyte)-1);	// as game_start leaves it, so the map is built
 		Set(player.Game, "coroutine_pha", 1);
 		IEnumerator load = (IEnumerator)Call(player.Game, "coroutine_map_res_read", app);
 		try {
@@ -105,5 +106,47 @@ public class FieldTests
 		// Down-right: the box's corner cell (6, 5) is wall.
 		Assert.False(Free(301, 241, 7));
 		Assert.True(Free(241, 241, 7));
+	}
+
+	// Through the player on the keyboard route: a new game starts on map 0, the town, whose script makes the hero at
+	// cell (3, 5); holding the right arrow walks it a whole cell at a time until the wall at x 6 stops it at cell 5.
+	[Fact]
+	public void ANewGameStartsInTheTownWhereHoldingAnArrowWalksTheHeroUpToAWall()
+	{
+		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "field-" + Guid.NewGuid().ToString("N"));
+		UnityEngine.Application.DataPath = DataFolder();
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		try {
+			gameSystem.japan = false;
+			Player player = new Player();
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			for (int i = 0; i < 100 && app.gamPha != 6; i++)
+				player.Step();
+			player.Run(3);
+			player.Touch("down", 320, 960 - 586);
+			player.Step();
+			player.Touch("up", 320, 960 - 586);
+			for (int i = 0; i < 200 && (app.gamPha != 13 || app.eveChrCnt == 0); i++)
+				player.Step();
+			Assert.Equal(13, app.gamPha);
+			int hero = app.plyIdx;
+			Assert.Equal((180, 300), (app.gchr_x[hero], app.gchr_y[hero]));
+			// 15 pixels a frame (cel_move_cnt 4): cell 4 after 4 frames, cell 5 after 8, then the wall holds it.
+			player.Key("RightArrow", true);
+			int most = 0;
+			for (int i = 0; i < 30; i++) {
+				player.Step();
+				if (i == 3) Assert.Equal(240, app.gchr_x[hero]);
+				if (i == 7) Assert.Equal(300, app.gchr_x[hero]);
+				most = Math.Max(most, app.gchr_x[hero]);
+				Assert.Equal(300, app.gchr_y[hero]);
+			}
+			player.Key("RightArrow", false);
+			Assert.Equal(300, most);
+		} finally {
+			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+			UnityEngine.Application.DataPath = null;
+			Directory.Delete(UnityEngine.Application.Root, true);
+		}
 	}
 }
