@@ -1237,7 +1237,8 @@ public partial class gameSystem{
 	private short[,] world_ride_pos_idx_tbl;
 	private int[][][] prologue_img_tbl;
 	private int[][] mini_map_town_point;
-	private short[][][] nuru_chk_tbl_base;
+	// The slide table restored when the speed-up effect ends: the same as nuru_chk_tbl (no table holds it).
+	private short[][][] nuru_chk_tbl_base = { new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } } };
 	private byte[] wep_tex_chg_tbl;
 	private byte[] amr_tex_chg_tbl;
 	private byte[] ace_tex_chg_tbl;

@@ -8,8 +8,10 @@ public partial class gameSystem {
 
 	
 
-	private short[][] chr_ptn_tbl;
-	private short[][] chr_ptn_idx_tbl;
+	// Frames by facing 0..3 x 4 (blank art: pattern 0); rows reach image_ptn (0, or 46 for image 1) + KEY_DIR_2.
+	private short[][] chr_ptn_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 46 + KEY_DIR_2 + 1), i => new short[16]));
+	// Per image number (image_ptn's 200): [0] the chr_ptn_tbl row, [1] the image drawn; all row 0 of image 0.
+	private short[][] chr_ptn_idx_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 200), i => new short[2]));
 
 	private int[,] hukidasi_ptn_tbl;
 
