@@ -175,6 +175,8 @@ public class BattleTests
 		Assert.Equal(2, app.btl_chr_max);
 		int emy_hp = app.btl_chr_hp[1];
 		int gold = (int)Call(game, "sint_get", app, app.scr_hensu, 308);
+		int lv = app.scr_hensu[738], str = (int)Call(game, "chr_para_get", app, 0, 2);
+		Call(game, "sint_set", app, app.scr_hensu, 746, 4);
 
 		// The member is faster and acts first; a tap on "Attack" (key 14, the row under the cursor) strikes the monster,
 		// whose HP drops by the damage rule once the pop is shown.
@@ -205,6 +207,16 @@ public class BattleTests
 		Assert.Equal(10, app.btl_get_exp);
 		Assert.Equal(8, app.btl_get_gold);
 		Assert.Equal(gold + 8, Call(game, "sint_get", app, app.scr_hensu, 308));
+		// The 10 experience pass the 4 left to the next level (746): level 738 rises, bonus_status_up's growths are
+		// added, the count starts over (20 - 6), and the level-up plays before SELECT closes the result.
+		Assert.Equal(lv + 1, app.scr_hensu[738]);
+		Assert.Equal(14, Call(game, "sint_get", app, app.scr_hensu, 746));
+		Assert.Equal(str + 1, Call(game, "chr_para_get", app, 0, 2));
+		Assert.Equal(1, Call(game, "party_lvup_ani_end_chk", app, -1));
+		Paint(player, Select);
+		Assert.Equal(34, app.gamPha);
+		for (int i = 0; i < 100 && (int)Call(game, "party_lvup_ani_end_chk", app, -1) != 0; i++)
+			Paint(player);
 		Paint(player, Select);
 		Assert.Equal(13, app.gamPha);
 		Assert.False(app.battle_flg);
