@@ -149,4 +149,25 @@ public class FieldTests
 			Directory.Delete(UnityEngine.Application.Root, true);
 		}
 	}
+
+	// The town's treasure box (tbox_data's map 0 record, item 0) stands at cell (1, 5) as a chest; checking it takes
+	// Scr_event_go_chk's box branch, which hands the record's index and item to the box event (code KEY_DIR_SC_DN).
+	[Fact]
+	public void TheTownsBoxStandsAtItsCellAndCheckingItHandsItsRecordAndItemToTheBoxEvent()
+	{
+		var (player, app) = Town();
+		gameSystem game = player.Game;
+		gameSystem.GameLib lib = game.gameLibWork;
+		int box = lib.eveChrCnt;
+		Call(game, "tbox_chr_make", lib);
+		Assert.Equal(box + 1, lib.eveChrCnt);
+		Assert.Equal(8, lib.gchr_char_type[box]);
+		Assert.Equal((60, 300), (lib.gchr_x[box], lib.gchr_y[box]));
+		lib.scr_hensu[11] = (short)lib.plyIdx;
+		Assert.True((bool)Call(game, "Scr_event_go_chk", lib, (short)box));
+		Assert.Equal(13, lib.scr_hensu[3]);
+		Assert.Equal(box, lib.eve_chr_num);
+		Assert.Equal(9, lib.makParDat[0]);	// the tenth record of tbox_data
+		Assert.Equal(0, lib.makParDat[1]);
+	}
 }
