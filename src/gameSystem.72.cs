@@ -557,8 +557,9 @@ public partial class gameSystem {
 	public int xplay_flg;
 	public int zoom_down_flg;
 	public int zoom_normal_flg;
-	public int zoom_tx;
-	public int zoom_ty;
+	// -1: no zoom tap waiting (gameSystem.6.cs resets them to it; touch_pos_chg_key tests it).
+	public int zoom_tx = -1;
+	public int zoom_ty = -1;
 	public int zoom_up_down_flg_old;
 	public int zoom_up_flg;
 

@@ -143,6 +143,7 @@ public class FieldTests
 			}
 			player.Key("RightArrow", false);
 			Assert.Equal(300, most);
+			Assert.Equal(300, app.gchr_x[hero]);		// held at the wall, not walked back
 		} finally {
 			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
 			UnityEngine.Application.DataPath = null;
