@@ -1,6 +1,6 @@
 public partial class gameSystem
 {
-    private sbyte[][] map_flo_max_tbl;
+    private sbyte[][] map_flo_max_tbl = { new sbyte[] { 0, 0 } };
     private short[][] flo_thk_tbl;
     /// <summary>
     /// Works out where character num lands when oya throws it masu tiles in oya's facing direction.

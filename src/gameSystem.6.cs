@@ -7,12 +7,12 @@ public partial class gameSystem {
 
     // フィールド関連
 
-    short[] sys00_ptn;
-    short[] sys01_ptn;
-    short[] sys05_ptn;
-    short[] sys06_ptn;
-    short[] sys07_ptn;
-    short[] sys08_ptn;
+    short[] sys00_ptn = blank_ptn(379);
+    short[] sys01_ptn = blank_ptn(33);
+    short[] sys05_ptn = blank_ptn(1);
+    short[] sys06_ptn = blank_ptn(24);
+    short[] sys07_ptn = blank_ptn(121);
+    short[] sys08_ptn = blank_ptn(50);
 
     short[] kumo00_ptn;
     short[] kumo01_ptn;

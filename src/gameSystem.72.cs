@@ -485,8 +485,8 @@ public partial class gameSystem {
 	public int st_select_key;
 	public int storage_mode;
 	public int[] sub_download_file_tbl = { 1, 1, 1 };
-	public short[] sys03_ptn;
-	public short[] sys04_ptn;
+	public short[] sys03_ptn = blank_ptn(3);
+	public short[] sys04_ptn = blank_ptn(7);
 	public int sys_ana_touch_set_chk;
 	public int[,] sys_buton_old_posi = new int[TOUCH_CTRL_MAX, 3];
 	public int sys_height;

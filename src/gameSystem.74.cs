@@ -3,6 +3,17 @@ using System;
 
 public partial class gameSystem
 {
+	// The cut table of a sprite sheet that ships no art (the sheet loads as a blank placeholder): n patterns, each a
+	// 16x16 cut at the origin, so that sizes read from it are never 0.
+	static short[] blank_ptn(int n)
+	{
+		short[] tbl = new short[n * 4];
+		for (int i = 0; i < n; i++) {
+			tbl[i * 4 + 2] = tbl[i * 4 + 3] = 16;
+		}
+		return tbl;
+	}
+
 	private void __setColor(GameLib app, int col)
 	{
 		// The colour is kept in now_col, so it can be read back and restored after a coloured draw.

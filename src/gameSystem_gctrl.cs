@@ -996,7 +996,7 @@ public partial class gameSystem
                                 gameLib.menu_btl_flg = 0;
                                 gameLib.menu_open_flg = 0;
                                 gameLib.menu_spe_job_flg = 0;
-                                gameLib.menu_act_time = -7;
+                                gameLib.menu_act_time = -6;
                                 gameLib.sub_cock_draw_cancel_flg = 0;
                                 if (gameSystem.japan)
                                 {

@@ -97,6 +97,23 @@ public class WindowTests
 	}
 
 	[Fact]
+	public void APagedListMarksOneDotAPageAndHighlightsThePageOfTheCursor()
+	{
+		Player player = new Player(1080, 1920);
+		player.Step();
+		object game = player.Game, app = Get(game, "gameLibWork");
+		Set(game, "data_in_bundle_tbl", new string[0][]);
+		Set(game, "map_img_set_cnt", 1);				// the resident sprites, as the map load reads them
+		Call(game, "map_img_set", app);
+
+		// 10 items 4 a page, the cursor on item 5: "5 / 10", then 3 dots 40 apart around x 320, page 1 lit after its dot.
+		var (rects, _) = Requests(game, () => Call(game, "page_window_draw", app, 320, 834, 24, 40, 10, 4, 0, 640, 4));
+		Rect[] dots = rects.Skip(rects.Length - 4).ToArray();
+		Assert.Equal(new[] { 268f, 308f, 308f, 348f }, dots.Select(r => r.x));
+		Assert.All(dots, r => Assert.Equal(838f, r.y));
+	}
+
+	[Fact]
 	public void ThePadChangeButtonIsThePadImageAtTheCockpitOpacityAboveTheIdleButton()
 	{
 		var (game, app) = StartWithWindowParts();
