@@ -206,6 +206,10 @@ public partial class gameSystem
 			draw_win_cur_area(app, 20 + app.menu_pos_add_x, y, 600, 110, frame, 0, 100, 16 + r);
 			drawString_sub(app, japan ? opt_str[idx] : e_opt_str[idx], 40 + app.menu_pos_add_x, y + 16, 0);
 			if (sel < 2) {
+				// The row's key ends above its bar: on overlap the lower key number would take the bar's touches.
+				app.sys_key_req_hosei_flg = 0;
+				sys_key_req(16 + r, 20 + app.menu_pos_add_x, y, 600, 49, 1, 2);
+				app.sys_key_req_hosei_flg = 1;
 				vol_gage_draw(app, app.sys_save[sys_sav_tbl[idx]], 100, 329 + app.menu_pos_add_x, y + 70, 216);
 				sys_key_req(KEY_DIR_ANA_ALL2 + sel, 329, y + 50, 216, 56, 1, 2);
 			}
@@ -448,7 +452,7 @@ public partial class gameSystem
 	//   0  start-up under the start image (init_start_draw): the system save (record 0), volumes and message speed,
 	//      version data, the resident images (map_img_set stages FONT, JYOU, HIJYOU, one a frame), the data download
 	//      under "now loading" (start_data_download), then the start image is freed and 5
-	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, then 6
+	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, BGM 0, then 6
 	//   6  the title menu (title_ctrl); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
 	//   25  the save menu opened from the title (menu_save_init), here as the load list
@@ -508,6 +512,7 @@ public partial class gameSystem
 				sel_ctrl_init(app, 0, app.selSys, tit_str.Length);
 				selNumMemEula = 6;
 				CheckGatyaTicket(app);
+				bgm_req(app, 0, 0, 0, 1);		// the title's BGM: shared_data.bgm_no's start value, which the settings' return asks for again
 				app.gamPha = 6;
 				break;
 			case 6:

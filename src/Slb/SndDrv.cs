@@ -90,7 +90,8 @@ namespace Slb
 		}
 
 		// wait in frames; a new request replaces one still waiting. mode is taken as given: its callers show
-		// no meaning for it.
+		// no meaning for it (its one other value, 1 for the airship's BGM in map_bgm_req_set, is never reached:
+		// that method's one caller runs after landing, with air_ship_ofy 0).
 		public static void bgm_req(int no, int mode, int wait, int loop_flg)
 		{
 			req.RemoveAll(r => r.ch == AudioTable.CH_BGM);

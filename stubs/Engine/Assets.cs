@@ -151,7 +151,7 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		// Seconds; a blank placeholder is 0 long.
+		// Seconds; a blank placeholder is 0 long, a .wav file as long as its header says.
 		public float length { get; set; }
 	}
 
@@ -244,6 +244,10 @@ namespace UnityEngine
 				o = tex;
 			} else if (type == typeof(Material)) {
 				o = new Material(null);
+			} else if (type == typeof(AudioClip) && file != null && Path.GetExtension(file).Equals(".wav", StringComparison.OrdinalIgnoreCase)) {
+				// The plain 44-byte header: bytes a second at 28, the data's bytes at 40.
+				byte[] b = File.ReadAllBytes(file);
+				o = new AudioClip { length = (float)BitConverter.ToInt32(b, 40) / BitConverter.ToInt32(b, 28) };
 			} else {
 				o = (Object)Activator.CreateInstance(type, true);
 			}
