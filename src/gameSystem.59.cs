@@ -412,7 +412,26 @@ public partial class gameSystem {
         }
         return str;
     }
-    void key_make(GameLib app) { }
+    // joyCnt: the held keys (joy) as the cursors read them, repeated as the pad's button repeats its SELECT
+    // (joyCntPad, joyCntPadCnt): on the press, then every 5 frames from the 7th while held; joyCnt_cnt counts, and
+    // starts again once no key is held.
+    void key_make(GameLib app) {
+        app.joyCnt = 0;
+        if (app.joy == 0) {
+            app.joyCnt_cnt = 0;
+            return;
+        }
+        if (app.joyCnt_cnt > 0) {
+            app.joyCnt_cnt--;
+        }
+        if (app.joyCnt_cnt == 0) {
+            app.joyCnt = app.joy;
+            app.joyCnt_cnt = 10;
+        } else if (app.joyCnt_cnt < 5) {
+            app.joyCnt_cnt += 5;
+            app.joyCnt = app.joy;
+        }
+    }
     void drawString(string str, int x, int y, int pri, int buff_mode) {
         if (this.draw_pos_bai_flg != 0) {
             x *= 2;

@@ -1094,7 +1094,7 @@ public partial class gameSystem
 		new short[]{ 28,1,4,1,3,0 }, new short[]{ 31,1,5,1,3,0 }, new short[]{ 29,1,6,1,3,0 }, new short[]{ 30,1,7,1,3,0 },
 		new short[]{ 32,1,0,1,0,0 }, new short[]{ 33,1,3,1,3,0 }, new short[]{ 34,1,0,1,3,0 }, new short[]{ 35,1,1,1,3,0 },
 		new short[]{ 36,1,6,1,3,0 }, new short[]{ 37,1,7,1,3,0 }, new short[]{ 38,1,4,1,3,0 }, new short[]{ 39,1,2,1,3,0 },
-		new short[]{ 40,1,3,1,3,0 },
+		new short[]{ 40,1,3,1,3,0 }, new short[]{ 27,1,10,1,0,1 },
 
 		new short[]{ -1,-1,0,0,0,0 }, // Last
 	};

@@ -476,7 +476,7 @@ public partial class gameSystem {
 	public int screen_rotate;
 	public int screen_width;
 	public string sdcard_path;
-	public int search_fixpi;
+	public int search_fixpi = 12867;		// the half turn of _atan2 (pi in 4096ths), which search_deg4096 spreads over 2048 steps
 	public int selNumMemEula;
 	public int sensor_data_in;
 	public int show_interstitial_end_flg;

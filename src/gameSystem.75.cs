@@ -448,7 +448,8 @@ public partial class gameSystem
 	//   0  start-up under the start image (init_start_draw): the system save (record 0), volumes and message speed,
 	//      version data, the resident images (map_img_set stages FONT, JYOU, HIJYOU, one a frame), the data download
 	//      under "now loading" (start_data_download), then the start image is freed and 5
-	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, then 6
+	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, then 6;
+	//      KEY_DIR_3 (17), where the iCade setting (icade_config_ctrl) leaves to, comes back to the title the same way
 	//   6  the title menu (title_ctrl); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
 	//   25  the save menu opened from the title (menu_save_init), here as the load list
@@ -459,9 +460,11 @@ public partial class gameSystem
 	//   32  an encounter's effect has ended; KEY_DIR_MOVE (49) a retry: the battle starts (btl_data_ini)
 	//   KEY_DIR_20 (34)  the battle; on a wiped party the retry, continue or quit choice (q_select)
 	//   KEY_DIR_ASTER (47)  a battle quit in the abyss: back to the field
-	// The back key's end dialog (game_end_flg, 1 asked, 2 opened) covers any phase.
+	// The back key's end dialog (game_end_flg, 1 asked, 2 opened) covers any phase. The frame's held keys with their
+	// repeat (joyCnt) are made first (key_make).
 	private void paint(GameLib app)
 	{
+		key_make(app);
 		req_init();
 		// Glyphs are keyed by req_cnt, which req_init restarts: a frame cut short before req_flush leaves none behind.
 		font_str_req_dict.Clear();
@@ -501,6 +504,7 @@ public partial class gameSystem
 				}
 				break;
 			case 5:
+			case KEY_DIR_3:
 				kill_menu_all();
 				app.mnuFlg = 0;
 				app.title_jump = 0;

@@ -77,6 +77,45 @@ public class InputTests : IDisposable
 		Assert.Equal(0L, Get(app, "joy"));
 	}
 
+	// A held key reaches the cursors (joyCnt) on the press, then every 5 frames from the 7th: U (down) held at the title
+	// steps its cursor on frames 1, 7, 12 and 17, round the three entries; let go and pressed again, it steps at once.
+	[Fact]
+	public void AHeldKeyRepeatsTheTitleCursorAndAFreshPressStepsAtOnce()
+	{
+		var (player, app) = Title(RuntimePlatform.WindowsPlayer);
+		for (int i = 0; i < 60 && !Equals(Get(app, "gamPha"), 6); i++) player.Step();
+		player.Key("U", true);
+		var sel = new System.Collections.Generic.List<int>();
+		for (int i = 0; i < 17; i++) {
+			player.Step();
+			sel.Add((int)Get(app, "selSys"));
+		}
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2, 0, 0, 0, 0, 0, 1 }, sel);
+		player.Key("U", false);
+		player.Step();
+		Assert.Equal(0L, Get(app, "joyCnt"));
+		player.Key("U", true);
+		player.Step();
+		Assert.Equal(2, Get(app, "selSys"));
+	}
+
+	// The stick as the player's input file feeds it: pushed left it is the left direction (128) and, a frame later (the
+	// key events read the last frame's stick), presses iCade button 10 (code 27); centred again, the button lets go.
+	[Fact]
+	public void TheStickFromTheInputFileGivesItsDirectionAndItsButtonLetsGoWhenCentred()
+	{
+		UnityEngine.Application.platform = RuntimePlatform.Android;
+		Player player = new Player();
+		player.Load(new[] { "12 axis AndroidLeftStickX -1", "14 axis AndroidLeftStickX 0" });
+		player.Run(14);
+		Assert.Equal(128L, Ana());
+		bool[] held = (bool[])Get(player.Game, "icade_button_selected");
+		Assert.True(held[10]);
+		player.Run(3);
+		Assert.Equal(0L, Ana());
+		Assert.False(held[10]);
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{

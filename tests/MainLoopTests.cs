@@ -44,6 +44,11 @@ public class MainLoopTests : IDisposable
 		Assert.Equal(6, Get(app, "gamPha"));
 		Assert.Equal(0, Get(app, "mnuFlg"));
 		Assert.Equal(0, Get(app, "selSys"));
+		// Phase 17, where the iCade setting leaves to, is the title again.
+		app.GetType().GetField("gamPha").SetValue(app, 17);
+		player.Step();
+		Assert.Equal(6, Get(app, "gamPha"));
+		player.Run(3);
 
 		// Entries 170..470 wide, 90 apart from y 560: the first tap on "Settings" moves the cursor there only.
 		Tap(player, 320, 740);

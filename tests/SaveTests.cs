@@ -23,7 +23,11 @@ public class SaveTests : IDisposable
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N"));
 	}
 
-	public void Dispose() => Directory.Delete(UnityEngine.Application.Root, true);
+	public void Dispose()
+	{
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+		Directory.Delete(UnityEngine.Application.Root, true);
+	}
 
 	[Fact]
 	public void SystemSaveAndPointsComeBackAfterARestartAndNothingLoadsBeforeTheFirstSave()
@@ -73,5 +77,49 @@ public class SaveTests : IDisposable
 		// Slot 0 was never saved: no party.
 		Assert.Equal(-1, dat[0][0]);
 		Assert.Equal(-1, Call(game, "data_idx_load", app, Field<sbyte[]>(app, "any_buff"), 1, 256));
+	}
+
+	// A slot saved in one player is loaded from the next one's title with the keyboard (U down, H right, K decide):
+	// Continue opens the load list, right pages to slot 2, decide asks, right moves the answer to yes, and decide
+	// loads it: play starts again on the map load with the slot's party and the slot kept as the last one used.
+	[Fact]
+	public void ASlotSavedInOnePlayerLoadsFromTheTitleOfTheNext()
+	{
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		var (game, app) = Restart();
+		short[] hensu = Field<short[]>(app, "scr_hensu");
+		hensu[269] = 0;
+		hensu[270] = 5;
+		for (int k = 2; k < 6; k++) hensu[269 + k] = -1;
+		hensu[738] = 9;
+		Call(game, "game_save", app, 3723000L, 1);
+
+		Player player = new Player();
+		app = Field<object>(player.Game, "gameLibWork");
+		for (int i = 0; i < 60 && !Equals(Field<int>(app, "gamPha"), 6); i++) player.Step();
+		player.Run(3);
+		void Press(string key)
+		{
+			player.Key(key, true);
+			player.Step();
+			player.Key(key, false);
+			player.Step();
+		}
+		Press("U");
+		Press("K");
+		Assert.Equal(25, Field<int>(app, "gamPha"));
+		Press("H");
+		player.Run(10);
+		Press("K");
+		Assert.Equal(22, Convert.ToInt32(Field<object>(app, "sys_menu_pha")));
+		Press("H");
+		Press("K");
+		Assert.Null(player.LastError);
+		Assert.Equal(12, Field<int>(app, "gamPha"));
+		Assert.Equal(1, Convert.ToInt32(Field<object>(app, "continue_flg")));
+		hensu = Field<short[]>(app, "scr_hensu");
+		Assert.Equal(new short[] { 0, 5, -1 }, hensu[269..272]);
+		Assert.Equal(9, hensu[738]);
+		Assert.Equal(1, Field<sbyte[]>(app, "sys_save")[4]);
 	}
 }

@@ -27,7 +27,7 @@ public class Player
 	}
 
 	// Input lines: "FRAME touch down|move|up X Y [FINGER]", "FRAME key KEYCODE down|up", "FRAME button NAME down|up",
-	// "FRAME text WORDS" (typed, then Return);
+	// "FRAME text WORDS" (typed, then Return), "FRAME axis NAME VALUE" (a pad axis, held at VALUE, -1 to 1);
 	// X and Y are screen pixels from the bottom left, as Unity gives them.
 	public void Load(IEnumerable<string> lines)
 	{
@@ -66,6 +66,7 @@ public class Player
 		case "touch": Touch(w[1], float.Parse(w[2]), float.Parse(w[3]), w.Length > 4 ? int.Parse(w[4]) : 0); break;
 		case "key": Key(w[1], w[2] == "down"); break;
 		case "button": Input.SetButton(w[1], w[2] == "down"); break;
+		case "axis": Input.SetAxis(w[1], float.Parse(w[2])); break;
 		case "text": Text(command.Substring(5) + "\n"); break;
 		}
 	}
