@@ -11,8 +11,10 @@ public partial class gameSystem
     private int[] soubi_idx_tbl = { 514, 522, 530, 530, 466 };
     // Best equipment's slot n (as soubi_list_set_sub lists it) -> the slot item_soubi puts the winner in: the same one.
     private int[] soubi_type_tbl2 = { 0, 1, 2, 3, 4 };
-    private int[,] skill_icon_idx_tbl;
-    private int[,] skill_icon_chg_tbl;
+    // Skill icons by skill range (icon, first, end) and their swaps by the skill's second field (icon, 4 swaps); plainest
+    // form: no rows, so no skill shows an icon.
+    private int[,] skill_icon_idx_tbl = new int[0, 3];
+    private int[,] skill_icon_chg_tbl = new int[0, 5];
 
 
     public static int party_stat_draw_disable = 0;

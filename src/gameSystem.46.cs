@@ -16,21 +16,21 @@ public partial class gameSystem
 	float[,]        btl_cam_dat = null;
 	short[] skl_iryoku_tbl = null;
 	short[] mag_iryoku_tbl = null;
-    private static readonly string[] skill_name_tbl = {
+    private static readonly string[] skill_name_tbl = name_rows(190, new string[] {
 		"ノーマル攻撃",
 		"ノーマル防御",
 		"策を練る",
 		"にげる",
 		"おどる",
-    };
+    });
     //20161010 add 
-    private static readonly string[] e_skill_name_tbl = {
+    private static readonly string[] e_skill_name_tbl = name_rows(190, new string[] {
 		"Normal Attack",
 		"Normal Defence",
 		"Strategy",
 		"Escape",
 		"Dance",
-    };
+    });
     private static readonly string[] skill_setumei_tbl = {
 		"スキル説明1行目",
 		"スキル説明2行目",
@@ -59,7 +59,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Indexed by item id. The English table below must keep the same order and length.
 	/// </summary>
-	static string[] item_nam_tbl =  {
+	static string[] item_nam_tbl =  name_rows(500, new string[] {
 		"赤カプセル",
 		"白カプセル",
 		"銀色カプセル",
@@ -89,8 +89,8 @@ public partial class gameSystem
 		"ターンの卵",
 		"隕石",
         "やりなおしの種",  //18/02/03 redo seed	//add 2014/05/09
-	};
-	static string[] e_item_nam_tbl =  {
+	});
+	static string[] e_item_nam_tbl =  name_rows(500, new string[] {
   		"Red-Capsule",
   		"White-Capsule",
   		"Silver-Capsule",
@@ -120,7 +120,7 @@ public partial class gameSystem
   		"CurryEgg",
   		"Meteor",
         "RedoSeed",  //18/02/03 redo seed	//add 2014/05/09
-    };
+    });
    //20130730 add(start)
     void skill_data_draw(GameLib app , int xw, int yw, int show_chr, int skill_no, int rgb_col)
     {

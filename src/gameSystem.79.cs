@@ -40,6 +40,29 @@ public partial class gameSystem
 		return rows;
 	}
 
+	// The name and description tables hold their first rows only; their readers go up to the last item (499; two
+	// description lines an item) and skill (189, as use_skill_list_set's lists): the rows past the given ones are empty
+	// text; no name is made up.
+	private static string[] name_rows(int n, string[] given)
+	{
+		string[] rows = new string[n];
+		for (int i = 0; i < n; i++) {
+			rows[i] = i < given.Length ? given[i] : "";
+		}
+		return rows;
+	}
+
+	// The answers of the choice windows, by the rows their readers name (up to 75): each a yes and a no, as the one row
+	// given (7) holds; every reader asks two answers.
+	private static string[][] ans_rows(int n, string[] yes_no)
+	{
+		string[][] rows = new string[n][];
+		for (int i = 0; i < n; i++) {
+			rows[i] = yes_no;
+		}
+		return rows;
+	}
+
 	// Ends a finished customisation (the result notice closed): the member's weapon list is made anew, as when the member
 	// was chosen, and the cursor kept inside it. The caller's answer (a1) leaves nothing else to do here.
 	private void custom_end(GameLib app, int a1)
@@ -123,8 +146,10 @@ public partial class gameSystem
 
 	// A page of a list: page_num entries from sta, in cols columns; entry n at (x + n % cols * dx, y + n / cols * dy), a
 	// w x h window with its name. Names come from name_tbl by the entry's id (low 12 bits), except in the shop's list
-	// (list_mode 6) whose names are kept in list order. state 0: the list has the focus (the cursor's window pulses and
-	// each entry takes touch key key_sta + 4 + row, as menu_proc reads them), 1: shown without focus, 2: inactive (dim).
+	// (list_mode 6) whose names are kept in list order; a skill list (name_tbl a skill name table, as chr_skill_draw
+	// hands it) shows each entry as skill_data_draw draws it for the member shown: icon, name and level, MP, description.
+	// state 0: the list has the focus (the cursor's window pulses and each entry takes touch key key_sta + 4 + row, as
+	// menu_proc reads them), 1: shown without focus, 2: inactive (dim).
 	private void item_list_draw2(GameLib app, int x, int y, int w, int h, int dx, int dy, short[] list, string[] name_tbl, int sta, int page_num, int max, int cols, int csr, int state, int list_mode, int btl_flg, int key_sta, int a18)
 	{
 		for (int r = 0; r < page_num && sta + r < max; r++) {
@@ -140,8 +165,12 @@ public partial class gameSystem
 			window_draw(app, wx, wy, w, h, mode, 0, state == 2 ? 50 : 100);
 			__setColor(app, 0xffffff);
 			setShadowColor(app, 0);
-			string name = list_mode == 6 ? name_tbl[n] : name_tbl[list[n] & 0xfff];
-			drawString_sub(app, name, wx + 16, wy + (h - font_size) / 2, 8);
+			if (name_tbl == skill_name_tbl || name_tbl == e_skill_name_tbl) {
+				skill_data_draw(app, wx, wy, app.show_chr, list[n] & 0xfff, state == 2 ? 50 : 100);
+			} else {
+				string name = list_mode == 6 ? name_tbl[n] : name_tbl[list[n] & 0xfff];
+				drawString_sub(app, name, wx + 16, wy + (h - font_size) / 2, 8);
+			}
 			if (state == 0) {
 				sys_key_req(key_sta + 4 + r, wx, wy, w, h, 1, 2);
 			}
@@ -234,7 +263,7 @@ public partial class gameSystem
 	// shop's save request opens it; 11 the point shop, locked with crack_flg); the others follow the menu's list:
 	// 0 items, 1 skills, 2 custom weapons (locked until scr_hensu[20] reaches 50), 3 equipment, 4 status, 5 battle
 	// combos, 6 quests, 7 world map, 9 settings, 10 load (menu_load_ret returns to icon 10). Icons whose screen has no
-	// handlers in the code open nothing (1 skills and 4 status have drawing only, no control or return handler).
+	// handlers in the code open nothing (7 the world map, 11 the point shop from here).
 	private void menu_open(GameLib app, int idx)
 	{
 		app.mnuFlg |= KEY_DIR_2;
@@ -242,11 +271,17 @@ public partial class gameSystem
 		case 0:
 			menu_item_init(app);
 			break;
+		case 1:
+			menu_skill_init(app);
+			break;
 		case 2:
 			menu_custom_init(app);
 			break;
 		case 3:
 			menu_soubi_init(app);
+			break;
+		case 4:
+			menu_status_init(app);
 			break;
 		case 5:
 			menu_bcombo_init(app);
@@ -374,6 +409,93 @@ public partial class gameSystem
 			return;
 		}
 		menu_back_main(app);
+	}
+
+	// スキル: chr_skill_draw's field screen (m_mode 0): the learned skills (use_skill_list_set mode 2) of the member shown
+	// (show_chr, a party place), five a page with the list focused (selSys 1); a tap on another member's portrait
+	// (touch key 28 + place) shows that member's. The auto-heal button (key 34) asks (heal_auto_pha 1, yes key 35, no
+	// key 36, select on the cursor selAsk); yes heals the party with its skills (hp_auto_heal) and the result waits for a
+	// tap or select. hp_auto_heal's answers 0-8 are the drawn notices 2-9: 0 healed and 4 (the casters ran out) both
+	// "HP restored", then 1 none hurt, 2 no heal skill, 3 none can cast, 5 HP and states, 6 states, 7 no cure skill,
+	// 8 none can cure.
+	private static readonly int[] heal_auto_pha_tbl = { 2, 3, 4, 5, 2, 6, 7, 8, 9 };
+
+	private void menu_skill_init(GameLib app)
+	{
+		app.show_chr = 0;
+		app.selSys = 1;
+		app.heal_auto_pha = 0;
+		menu_skill_list_set(app);
+		app.menu_title = japan ? "スキル" : "Skills";
+		add_menu(new Delegate(menu_skill_ctrl), new Delegate(a => chr_skill_draw(a, 0)), new Delegate(menu_skill_ret));
+	}
+
+	private void menu_skill_list_set(GameLib app)
+	{
+		use_skill_list_set(app, 0, app.scr_hensu[269 + app.show_chr], 2);
+		app.itemIdx = 0;
+		app.itemIdxSta = 0;
+	}
+
+	private void menu_skill_ctrl(GameLib app)
+	{
+		if (app.heal_auto_pha == 1) {
+			if ((app.joyTrg & key_idx_flg_tbl[35]) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.heal_auto_pha = (byte)heal_auto_pha_tbl[hp_auto_heal(app)];
+			} else if ((app.joyTrg & (key_idx_flg_tbl[36] | _KEY_DIR_SELECT)) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.heal_auto_pha = 0;
+			} else if ((app.joyTrg & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+			return;
+		}
+		if (app.heal_auto_pha != 0) {
+			if ((app.joyTrg & (key_idx_flg_tbl[35] | _KEY_DIR_SELECT)) != 0) {
+				app.heal_auto_pha = 0;
+				menu_skill_list_set(app);
+			}
+			return;
+		}
+		for (int i = 0; i < player_num_get(app); i++) {
+			if (i != app.show_chr && (app.joyTrg & key_idx_flg_tbl[28 + i]) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.show_chr = (sbyte)i;
+				menu_skill_list_set(app);
+				return;
+			}
+		}
+		if ((app.joyTrg & key_idx_flg_tbl[34]) != 0) {
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.heal_auto_pha = 1;
+			app.selAsk = 0;
+			return;
+		}
+		item_csr_ctrl(app, 5, app.have_item_list_max, 1);
+	}
+
+	// Back: the auto-heal question or notice closes first, then the screen.
+	private void menu_skill_ret(GameLib app)
+	{
+		if (app.heal_auto_pha != 0) {
+			app.heal_auto_pha = 0;
+			menu_skill_list_set(app);
+			return;
+		}
+		menu_back_main(app);
+	}
+
+	// ステータス: the Unity-UI screen on its status page, as menu_soubi_init opens the equipment page: one member of the
+	// party at a time (its tabs), the values GetCharaStatus gives; back closes it to the menu.
+	private void menu_status_init(GameLib app)
+	{
+		menu_flick_init(app);
+		uGUI.uGUIObject.Create<uGUI.uGUIMenu>(PrefabData.uGUIMenu);
+		uGUI.uGUIMenu.Chara = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, player_num_get(app)), x => new uGUI.CharaStatus(app.scr_hensu[269 + x])));
+		uGUI.uGUIMenu.KeyMode = app.sys_save[KEY_DIR_17] == 0;
+		uGUI.uGUIMenu.ChangeMenu(uGUI.MenuID.Status);
+		add_menu(new Delegate(menu_uGUIMenu_ctrl), new Delegate(menu_uGUIMenu_draw), new Delegate(menu_uGUIMenu_ret));
 	}
 
 	// カスタム: menu_custom_ctrl's screen, from its first step (selEqu 0: the group tabs, selOptSta 0, then the member).

@@ -16,6 +16,7 @@ public class MenuTests
 		o.GetType().GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length
 			&& m.GetParameters().Zip(args, (p, a) => p.ParameterType.IsInstanceOfType(a)).All(b => b)).Invoke(o, args);
 
+	readonly Player player;
 	readonly gameSystem game;
 	readonly object app;
 	readonly short[] hensu;
@@ -23,7 +24,7 @@ public class MenuTests
 	// A party of members 0 and 3; member 0: HP 40 of 100, attack 10 with no weapon.
 	public MenuTests()
 	{
-		Player player = new Player();
+		player = new Player();
 		gameSystem.japan = false;						// static: an earlier test's saved settings may have chosen Japanese
 		player.Step();
 		game = player.Game;
@@ -56,6 +57,17 @@ public class MenuTests
 	}
 
 	int Screens => (int)Get(game, "delegate_idx");
+
+	// The text the open menu draws in a frame (the glyphs queued).
+	string Drawn()
+	{
+		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(game, "font_str_req_dict");
+		reqs.Clear();
+		Call(game, "cock_wrt", app, MnuFlg);
+		string s = string.Concat(reqs.Keys.Cast<int>().OrderBy(k => k).Select(k => (string)Get(reqs[k], "str")));
+		reqs.Clear();
+		return s;
+	}
 	int MnuFlg => (int)Get(app, "mnuFlg");
 	int Hp(int chr) => (int)Call(game, "chr_para_get", app, chr, 6);
 
@@ -110,6 +122,109 @@ public class MenuTests
 
 		Frame(Back);
 		Assert.Equal(0, MnuFlg);
+	}
+
+	// Through the player: a new game reaches the town; the menu key opens the menu there (mnuFlg 32, the icons
+	// gathering), and once they stand a tap on icon 0 opens its screen.
+	[Fact]
+	public void OnTheFieldTheMenuKeyOpensTheMenuAndATapOnAnIconOpensItsScreen()
+	{
+		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + System.Guid.NewGuid().ToString("N"));
+		string data = System.AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "data"))) data = System.IO.Path.GetDirectoryName(data);
+		UnityEngine.Application.Root = root;
+		UnityEngine.Application.DataPath = System.IO.Path.Combine(data, "data");
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		try {
+			Player player = new Player();
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			for (int i = 0; i < 100 && lib.gamPha != 6; i++) player.Step();
+			player.Run(3);
+			player.Touch("down", 320, 960 - 586);
+			player.Step();
+			player.Touch("up", 320, 960 - 586);
+			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+			for (int k = 0; k < 6; k++) lib.scr_hensu[269 + k] = (short)(k == 0 ? 0 : -1);	// the hero alone: no script here joins the party
+			player.Run(5);
+			void Press(string key)
+			{
+				player.Key(key, true);
+				player.Step();
+				player.Key(key, false);
+				player.Step();
+			}
+			Assert.Equal(0, lib.mnuFlg);
+			Press("Menu");
+			Assert.Equal(32, lib.mnuFlg);
+			player.Run(6);
+			player.Touch("down", 103, 960 - 380);			// icon 0 (at 54, 330 on the screen), the cursor's: a tap opens it
+			player.Step();
+			player.Touch("up", 103, 960 - 380);
+			player.Run(2);
+			Assert.Equal(1, (int)Get(player.Game, "delegate_idx"));
+			Assert.Equal("Items", lib.menu_title);
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+			UnityEngine.Application.DataPath = null;
+			System.IO.Directory.Delete(root, true);
+		}
+	}
+
+	// Skills (icon 1), drawn once start-up has loaded the menu's art: member 0 knows skills 1 and 3, member 3 skill 2;
+	// the list shows the member's skills, a portrait tap (key 28 + place) the other member's. The auto-heal button
+	// (key 34) asks; yes with member 0 hurt and no heal skill known tells so (notice 4) until select.
+	[Fact]
+	public void TheSkillScreenListsEachMembersSkillsAndItsAutoHealAnswersWhenNoneHeals()
+	{
+		for (int i = 0; i < 100 && (int)Get(app, "gamPha") != 6; i++) player.Step();
+		for (int k = 0; k < 32; k++) { hensu[3229 + k] = 0; hensu[3229 + 96 + k] = 0; }
+		hensu[3229] = 1 << 1 | 1 << 3;							// skill i is bit i
+		hensu[3229 + 96] = 1 << 2;
+		Open();
+		for (int i = 0; i < 7; i++) Frame();
+		Set(app, "selMnu", 1);
+		Frame(Select);
+		Assert.Equal(1, Screens);
+		short[] List() => ((short[])Get(app, "have_item_list")).Take((short)Get(app, "have_item_list_max")).ToArray();
+		Assert.Equal(new short[] { 1, 3 }, List());
+		string shown = Drawn();								// each entry as skill_data_draw draws it: name, MP, description
+		Assert.Contains("Normal Defence", shown);
+		Assert.Contains("MP used", shown);
+		Assert.Contains("Escape description 1 line", shown);
+
+		Frame(1L << 29);										// member place 1
+		Assert.Equal((sbyte)1, Get(app, "show_chr"));
+		Assert.Equal(new short[] { 2 }, List());
+
+		Frame(1L << 34);
+		Assert.Equal((byte)1, Get(app, "heal_auto_pha"));
+		Assert.Contains("Yes", Drawn());						// the question's answers (row 5)
+		Frame(Select);
+		Assert.Equal((byte)4, Get(app, "heal_auto_pha"));
+		Assert.Equal(40, Hp(0));
+		Frame(Select);
+		Assert.Equal((byte)0, Get(app, "heal_auto_pha"));
+		Frame(Back);
+		Assert.Equal(0, Screens);
+	}
+
+	[Fact]
+	public void TheStatusScreenShowsEachMembersValuesAndBackClosesItToTheMenu()
+	{
+		Open();
+		for (int i = 0; i < 7; i++) Frame();
+		Set(app, "selMnu", 4);
+		Frame(Select);
+		Assert.Equal(uGUI.MenuID.Status, uGUI.uGUIMenu.Menu);
+		UnityEngine.UI.Text text = UnityEngine.GameObject.Find("uGUIMenu(Clone)").GetComponent<UnityEngine.UI.Text>();
+		Assert.Equal(game.GetCharaName(0) + "\n" + string.Join(" ", game.GetCharaStatus(0)), text.text);
+		Assert.Contains(" 40 100 ", text.text);					// HP of its maximum
+		uGUI.uGUIMenu.SelectChara(1);
+		Assert.StartsWith(game.GetCharaName(3) + "\n", text.text);
+		Frame(Back);
+		Assert.False(uGUI.uGUIMenu.ActiveFlag);
+		Assert.Equal(0, Screens);
 	}
 
 	[Fact]
