@@ -44,7 +44,7 @@ public class MenuTests
 	void Open()
 	{
 		Set(app, "mnuFlg", 32);
-		Set(app, "menu_act_time", (sbyte)-7);
+		Set(app, "menu_act_time", (sbyte)-6);
 		Set(app, "selMnu", 0);
 		Call(game, "sel_ctrl_sub_init", app, 2, 0, 12, 4, 1);
 	}
@@ -75,7 +75,7 @@ public class MenuTests
 	public void TheMenuWaitsForItsIconsThenOpensAScreenAndBackReturnsToTheMenuAndThenTheField()
 	{
 		Open();
-		for (int i = 0; i < 7; i++) Frame(Select);
+		for (int i = 0; i < 6; i++) Frame(Select);
 		Assert.Equal(0, Screens);						// the icons were still gathering
 		Frame(0, 64);									// right: icon 1
 		Assert.Equal(1, Get(app, "selMnu"));
@@ -171,8 +171,9 @@ public class MenuTests
 		}
 	}
 
-	// Skills (icon 1), drawn once start-up has loaded the menu's art: member 0 knows skills 1 and 3, member 3 skill 2;
-	// the list shows the member's skills, a portrait tap (key 28 + place) the other member's. The auto-heal button
+	// Skills (icon 1), drawn once start-up has loaded the menu's art: member 0 knows skills 1 and 3, member 3 skills 2 and
+	// 7 (past the five names given: an empty name); the list shows the member's skills, a portrait tap (key 28 + place)
+	// the other member's. The auto-heal button
 	// (key 34) asks; yes with member 0 hurt and no heal skill known tells so (notice 4) until select.
 	[Fact]
 	public void TheSkillScreenListsEachMembersSkillsAndItsAutoHealAnswersWhenNoneHeals()
@@ -180,9 +181,9 @@ public class MenuTests
 		for (int i = 0; i < 100 && (int)Get(app, "gamPha") != 6; i++) player.Step();
 		for (int k = 0; k < 32; k++) { hensu[3229 + k] = 0; hensu[3229 + 96 + k] = 0; }
 		hensu[3229] = 1 << 1 | 1 << 3;							// skill i is bit i
-		hensu[3229 + 96] = 1 << 2;
+		hensu[3229 + 96] = 1 << 2 | 1 << 7;
 		Open();
-		for (int i = 0; i < 7; i++) Frame();
+		for (int i = 0; i < 6; i++) Frame();
 		Set(app, "selMnu", 1);
 		Frame(Select);
 		Assert.Equal(1, Screens);
@@ -195,7 +196,8 @@ public class MenuTests
 
 		Frame(1L << 29);										// member place 1
 		Assert.Equal((sbyte)1, Get(app, "show_chr"));
-		Assert.Equal(new short[] { 2 }, List());
+		Assert.Equal(new short[] { 2, 7 }, List());
+		Assert.Contains("Strategy", Drawn());
 
 		Frame(1L << 34);
 		Assert.Equal((byte)1, Get(app, "heal_auto_pha"));
@@ -213,7 +215,7 @@ public class MenuTests
 	public void TheStatusScreenShowsEachMembersValuesAndBackClosesItToTheMenu()
 	{
 		Open();
-		for (int i = 0; i < 7; i++) Frame();
+		for (int i = 0; i < 6; i++) Frame();
 		Set(app, "selMnu", 4);
 		Frame(Select);
 		Assert.Equal(uGUI.MenuID.Status, uGUI.uGUIMenu.Menu);
@@ -267,7 +269,7 @@ public class MenuTests
 		Set(game, "item_effect_no_tbl", effect);
 		Call(game, "item_add", app, 1, 2);
 		Open();
-		for (int i = 0; i < 7; i++) Frame();
+		for (int i = 0; i < 6; i++) Frame();
 
 		Frame(Select);									// items
 		Assert.Equal((short)1, Get(app, "have_item_list_max"));
@@ -302,7 +304,7 @@ public class MenuTests
 	public void TheEquipmentScreenShowsThePartyMemberByMemberWithItsSoundsAndBackClosesItToTheMenu()
 	{
 		Open();
-		for (int i = 0; i < 7; i++) Frame();
+		for (int i = 0; i < 6; i++) Frame();
 		Set(app, "selMnu", 3);
 		Frame(Select);
 		Assert.True(uGUI.uGUIMenu.ActiveFlag);
