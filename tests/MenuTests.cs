@@ -146,15 +146,11 @@ public class MenuTests
 			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
 			for (int k = 0; k < 6; k++) lib.scr_hensu[269 + k] = (short)(k == 0 ? 0 : -1);	// the hero alone: no script here joins the party
 			player.Run(5);
-			void Press(string key)
-			{
-				player.Key(key, true);
-				player.Step();
-				player.Key(key, false);
-				player.Step();
-			}
 			Assert.Equal(0, lib.mnuFlg);
-			Press("Menu");
+			player.Key("Menu", true);
+			player.Step();
+			player.Key("Menu", false);
+			player.Step();
 			Assert.Equal(32, lib.mnuFlg);
 			player.Run(6);
 			player.Touch("down", 103, 960 - 380);			// icon 0 (at 54, 330 on the screen), the cursor's: a tap opens it
