@@ -17,7 +17,8 @@ public partial class gameSystem
 		private int[] sta_dowm_tim_flg_tbl;
 		private int[] sta_ijyou_flg_tbl;
 		private int[] sta_ijyou_tim_flg_tbl;
-		private int[][] item_effect_no_tbl;
+		// Items with an effect (no file holds the table): item 0 heals 30 HP (column 3) of one member (column 1, kind 0).
+		private int[][] item_effect_no_tbl = { new int[] { 0, 0, 0, 30 } };
 		private int[][] item_heal_hmp_add_tbl;
 
 		/// <summary>

@@ -12,6 +12,7 @@ public partial class gameSystem
 		if (selNumMemEula == 0) {
 			Array.Clear(app.scr_hensu, 0, app.scr_hensu.Length);
 			Array.Clear(app.scr_flg, 0, app.scr_flg.Length);
+			lv_exp_init(app);
 			app.startGameTime = currentTimeMillis();
 			game_start(app, 0);
 		}

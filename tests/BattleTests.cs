@@ -110,8 +110,8 @@ public class BattleTests
 		Assert.Equal(sp_max, Call(game, "get_chr_sp", app, 0));
 	}
 
-	// The battle through paint: a new game from the title reaches the field, where an encounter's effect ends in
-	// phase 32 with the party (one member, char 0) and monster group 0.
+	// The battle through the player: a new game from the title reaches the field, where an encounter's effect ends in
+	// phase 32 with the party (one member, char 0) and monster group 0; then taps as a user gives them.
 	static string DataFolder()
 	{
 		string d = AppContext.BaseDirectory;
@@ -119,15 +119,32 @@ public class BattleTests
 		return Path.Combine(d, "data");
 	}
 
-	// One frame of paint with the keys that the input code would have set (joyTrg).
-	static void Paint(Player player, long trg = 0)
+	// A tap at (x, y) from the top left of the 640x960 screen on what the last frame showed.
+	static void Tap(Player player, int x, int y)
 	{
-		player.Game.gameLibWork.joyTrg = trg;
-		Call(player.Game, "paint", player.Game.gameLibWork);
+		player.Step();
+		player.Touch("down", x, 960 - y);
+		player.Step();
+		player.Touch("up", x, 960 - y);
+		player.Step();
 		Assert.Null(player.LastError);
 	}
 
-	const long Select = 1024, Key14 = 1 << 14, Key15 = 1 << 15;
+	// Where the battle's keys are: command i of the row, row i of the skill or item list, the line of fighter idx.
+	static void Command(Player player, int i) => Tap(player, 92 + i * 152, 800);
+	static void Row(Player player, int i) => Tap(player, 320, 632 + i * 40);
+	static void Fighter(Player player, gameSystem.GameLib app, int idx) =>
+		Tap(player, 480, idx < app.btl_ply_max ? 475 + idx * 50 : 215 + (idx - app.btl_ply_max) * 50);
+
+	// Steps until the battle waits in phase pha (and one frame more, so its keys are up).
+	static void Until(Player player, gameSystem.GameLib app, int pha)
+	{
+		for (int i = 0; i < 300 && !(app.gamPha == 34 && app.btl_pha == pha && !app.zenmetu_flg); i++)
+			player.Step();
+		Assert.Equal(pha, app.btl_pha);
+		player.Step();
+		Assert.Null(player.LastError);
+	}
 
 	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl)
 	{
@@ -138,9 +155,7 @@ public class BattleTests
 		for (int i = 0; i < 100 && app.gamPha != 6; i++)
 			player.Step();
 		player.Run(3);
-		player.Touch("down", 320, 960 - 586);
-		player.Step();
-		player.Touch("up", 320, 960 - 586);
+		Tap(player, 320, 586);
 		for (int i = 0; i < 200 && app.gamPha != 13; i++)
 			player.Step();
 		Assert.Equal(13, app.gamPha);
@@ -154,7 +169,7 @@ public class BattleTests
 		h[498] = (short)agl;
 		h[317] = 0;
 		app.gamPha = 32;
-		Paint(player);
+		player.Step();
 		Assert.Equal(34, app.gamPha);
 		return (player, app);
 	}
@@ -163,7 +178,8 @@ public class BattleTests
 	static void Pops(Player player, gameSystem.GameLib app)
 	{
 		for (int i = 0; i < 200 && (app.btl_pha == 32 || app.dam_req_idx_max != 0); i++)
-			Paint(player);
+			player.Step();
+		Assert.Null(player.LastError);
 	}
 
 	[Fact]
@@ -176,52 +192,57 @@ public class BattleTests
 		int emy_hp = app.btl_chr_hp[1];
 		int gold = (int)Call(game, "sint_get", app, app.scr_hensu, 308);
 		int lv = app.scr_hensu[738], str = (int)Call(game, "chr_para_get", app, 0, 2);
+		// A new game starts each count to the next level at lv_next_exp_tbl's first step.
+		Assert.Equal(20, Call(game, "sint_get", app, app.scr_hensu, 746));
 		Call(game, "sint_set", app, app.scr_hensu, 746, 4);
 
-		// The member is faster and acts first; a tap on "Attack" (key 14, the row under the cursor) strikes the monster,
-		// whose HP drops by the damage rule once the pop is shown.
+		// The member is faster and acts first; a tap on "Attack" (under the cursor) goes to the choice of a monster, and
+		// a tap on the monster strikes it: its HP drops by the damage rule once the pop is shown.
+		Until(player, app, 2);
 		Assert.Equal(0, app.btl_act_que_tbl[0]);
 		int dam = (int)Call(game, "btl_damage_get", app, 0, 1, 0, 0);
-		Paint(player, Key14);
-		Assert.Equal(32, app.btl_pha);
+		Command(player, 0);
+		Assert.Equal(7, app.btl_pha);
+		Assert.Equal(0, app.selUse);
+		Fighter(player, app, 1);
 		Assert.Equal(emy_hp, app.btl_chr_hp[1]);
 		Pops(player, app);
 		Assert.Equal(emy_hp - dam, app.btl_chr_hp[1]);
 
 		// The monster's turn: it strikes back by itself.
 		int back = (int)Call(game, "btl_damage_get", app, 1, 0, 0, 0);
-		Paint(player);
+		for (int i = 0; i < 10 && app.btl_pha != 32; i++)
+			player.Step();
 		Assert.Equal(1, app.btl_act_que_tbl[0]);
-		Paint(player);
 		Pops(player, app);
 		Assert.Equal(100 - back, app.btl_chr_hp[0]);
 
-		// The second blow beats it: experience and gold of the monster table, the gold paid in; SELECT on the result
-		// returns to the field with the member's HP kept.
-		Paint(player);
-		Assert.Equal(0, app.btl_act_que_tbl[0]);
-		Paint(player, Key14);
+		// The second blow beats it: experience and gold of the monster table, the gold paid in.
+		Until(player, app, 2);
+		Command(player, 0);
+		Fighter(player, app, 1);
 		Pops(player, app);
 		Assert.Equal(0, app.btl_chr_hp[1]);
-		Assert.Equal(7, app.btl_pha);
+		Assert.Equal(8, app.btl_pha);
 		Assert.Equal(10, app.btl_get_exp);
 		Assert.Equal(8, app.btl_get_gold);
 		Assert.Equal(gold + 8, Call(game, "sint_get", app, app.scr_hensu, 308));
 		// The 10 experience pass the 4 left to the next level (746): level 738 rises, bonus_status_up's growths are
-		// added, the count starts over (20 - 6), and the level-up plays before SELECT closes the result.
+		// added, the count starts over (20 - 6), and the level-up plays before a tap closes the result, back to the
+		// field with the member's HP kept.
 		Assert.Equal(lv + 1, app.scr_hensu[738]);
 		Assert.Equal(14, Call(game, "sint_get", app, app.scr_hensu, 746));
 		Assert.Equal(str + 1, Call(game, "chr_para_get", app, 0, 2));
 		Assert.Equal(1, Call(game, "party_lvup_ani_end_chk", app, -1));
-		Paint(player, Select);
+		Tap(player, 320, 340);
 		Assert.Equal(34, app.gamPha);
 		for (int i = 0; i < 100 && (int)Call(game, "party_lvup_ani_end_chk", app, -1) != 0; i++)
-			Paint(player);
-		Paint(player, Select);
+			player.Step();
+		player.Step();
+		Tap(player, 320, 340);
 		Assert.Equal(13, app.gamPha);
 		Assert.False(app.battle_flg);
 		Assert.Equal(100 - back, Call(game, "chr_para_get", app, 0, 6));
-		Assert.Null(player.LastError);
 	}
 
 	[Fact]
@@ -230,23 +251,83 @@ public class BattleTests
 		var (player, app) = Encounter(5, 1, 0, 1);
 
 		// The slower member is struck down first: the wipe brings the retry, continue or quit choice.
-		Assert.Equal(1, app.btl_act_que_tbl[0]);
-		Paint(player);
-		Pops(player, app);
+		for (int i = 0; i < 300 && !app.zenmetu_flg; i++)
+			player.Step();
 		Assert.Equal(0, app.btl_chr_hp[0]);
-		Assert.True(app.zenmetu_flg);
+		player.Step();
 
-		// "Retry" (key 15) chosen by two taps; after the fade the party is as it was and the battle restarts.
-		Paint(player, Key15);
-		Paint(player, Key15);
+		// "Retry" chosen by two taps (the first moves the cursor); after the fade the party is as it was and the
+		// battle starts again.
+		Tap(player, 320, 447);
+		Assert.Equal(1, app.selAsk);
+		Assert.Equal(0, app.q_active2);
+		Tap(player, 320, 447);
 		for (int i = 0; i < 100 && app.gamPha == 34; i++)
-			Paint(player);
+			player.Step();
 		Assert.Equal(49, app.gamPha);
-		Paint(player);
+		player.Step();
 		Assert.False(app.zenmetu_flg);
 		Assert.Equal(34, app.gamPha);
 		Assert.Equal(5, app.btl_chr_hp[0]);
 		Assert.Equal(30, app.btl_chr_hp[1]);
 		Assert.Null(player.LastError);
+	}
+
+	[Fact]
+	public void ASkillFromTheListSpendsItsSpAndStrikesByItsPower()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+		// The member knows skill 4 (10 SP, power 12) and has 15 of 15 SP.
+		app.scr_hensu[3229] |= 1 << 4;
+		app.btl_chr_sp_write[0] = app.btl_chr_sp_max[0] = 15;
+		int emy_hp = app.btl_chr_hp[1];
+
+		// "Skill" takes two taps (the first moves the cursor), then the list; the skill's row under the cursor leads
+		// to the monster, whose tap uses the skill.
+		Until(player, app, 2);
+		Command(player, 1);
+		Command(player, 1);
+		Assert.Equal(3, app.btl_pha);
+		Assert.Equal(1, app.have_item_list_max);
+		Assert.Equal(4, app.have_item_list[0]);
+		Row(player, 0);
+		Assert.Equal(7, app.btl_pha);
+		Assert.Equal(4, app.skillIdxSta);
+		int dam = (int)Call(game, "btl_damage_get", app, 0, 1, 0, 12);
+		Assert.True(dam > (int)Call(game, "btl_damage_get", app, 0, 1, 0, 0));
+		Fighter(player, app, 1);
+		Assert.Equal(5, app.btl_chr_sp_write[0]);
+		Pops(player, app);
+		Assert.Equal(emy_hp - dam, app.btl_chr_hp[1]);
+
+		// Next turn the 5 SP left do not pay for it: its row stays in the list.
+		Until(player, app, 2);
+		Command(player, 1);
+		Command(player, 1);
+		Row(player, 0);
+		Assert.Equal(3, app.btl_pha);
+	}
+
+	[Fact]
+	public void AnItemHealsTheChosenMemberAndIsSpent()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+		Call(game, "item_add", app, 0, 2);
+		app.btl_chr_hp[0] = 50;
+
+		// "Item", then the red capsule, then the member's line: 30 HP back and one capsule spent.
+		Until(player, app, 2);
+		Command(player, 2);
+		Command(player, 2);
+		Assert.Equal(3, app.btl_pha);
+		Assert.Equal(0, app.have_item_list[0]);
+		Row(player, 0);
+		Assert.Equal(6, app.btl_pha);
+		Fighter(player, app, 0);
+		Pops(player, app);
+		Assert.Equal(80, app.btl_chr_hp[0]);
+		Assert.Equal(1, Call(game, "item_get", app, 0));
 	}
 }
