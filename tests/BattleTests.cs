@@ -110,6 +110,63 @@ public class BattleTests
 		Assert.Equal(sp_max, Call(game, "get_chr_sp", app, 0));
 	}
 
+	[Fact]
+	public void ASkillGivesItsEffectsReflectedMagicComesBackAndLinkedMembersFollowABlow()
+	{
+		// Skill 16 (10 SP, power 12, effect 15) on the monster: the damage rule raised by its power in percent, and
+		// effect 15 lands through kyoutuu_stat_set.
+		var (game, app) = Fight(1);
+		app.btl_chr_sp_write[0] = 15;
+		app.skillIdxSta = 16;
+		app.btl_com_dat = 9;
+		int dam = (int)Call(game, "btl_damage_get", app, 0, 1, 0, 12);
+		Call(game, "btl_skill_action", app, 1);
+		Assert.Equal(5, app.btl_chr_sp_write[0]);
+		Assert.Equal(-dam, app.req_dam_tbl_num[0]);
+		Assert.Equal(1, app.req_dam_tbl[0][0]);
+		Assert.NotEqual(0, app.btl_chr_stat[1] & (1 << 15));
+		Assert.Equal(32, app.btl_pha);
+
+		// Magic (skill 110, command 2, power 19) on a monster that reflects (stat 0x400) strikes the user instead
+		// (ref_dam_set); the monster shows only its effect's pop.
+		(game, app) = Fight(1);
+		app.btl_chr_sp_write[0] = 30;
+		app.btl_chr_stat[1] |= 0x400;
+		app.skillIdxSta = 110;
+		app.btl_com_dat = 2;
+		dam = (int)Call(game, "btl_damage_get", app, 0, 1, 1, 19);
+		Call(game, "btl_skill_action", app, 1);
+		int on_user = 0, on_monster = 0;
+		for (int i = 0; i < app.dam_req_idx_max; i++) {
+			if (app.req_dam_tbl[i][0] == 0)
+				on_user += app.req_dam_tbl_num[i];
+			else
+				on_monster += app.req_dam_tbl_num[i];
+		}
+		Assert.Equal(-dam, on_user);
+		Assert.Equal(0, on_monster);
+
+		// A second member in the linked state (flg2 bit 19) follows the first one's blow on the same monster with
+		// renkei_dam_set's three quarters.
+		(game, app) = Fight(1);
+		app.btl_ply_max = 2;
+		app.btl_chr_max = 3;
+		app.scr_hensu[270] = 1;
+		app.btl_chr_hp[2] = app.btl_chr_hp_max[2] = 100;
+		app.btl_chr_str[1] = 40;
+		app.btl_chr_flg2[1] |= 1 << 19;
+		Call(game, "btl_attack_dat_set", app);
+		app.Attack_Target = 2;
+		Call(game, "btl_action", app);
+		Assert.Equal(2, app.dam_req_idx_max);
+		Assert.Equal(2, app.req_dam_tbl[1][0]);
+		Assert.Equal(-(40 - 40 / 4), app.req_dam_tbl_num[1]);
+		app.btl_chr_flg2[1] = 0;
+		app.dam_req_idx_max = 0;
+		Call(game, "btl_action", app);
+		Assert.Equal(1, app.dam_req_idx_max);
+	}
+
 	// The battle through the player: a new game from the title reaches the field, where an encounter's effect ends in
 	// phase 32 with the party (one member, char 0) and monster group 0; then taps as a user gives them.
 	static string DataFolder()
