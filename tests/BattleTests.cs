@@ -387,4 +387,26 @@ public class BattleTests
 		Assert.Equal(80, app.btl_chr_hp[0]);
 		Assert.Equal(1, Call(game, "item_get", app, 0));
 	}
+
+	[Fact]
+	public void AStatusGivenInBattleWearsOffAtTheEndOfItsCount()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+
+		// Effect 15 on the monster lasts one of its turns (a monster's count of kyoutuu_stat_set); it stays through
+		// the member's turn and is gone once the monster has acted.
+		Until(player, app, 2);
+		Call(game, "kyoutuu_stat_set", app, 1, 15, 0, 100, 0, 0);
+		Assert.NotEqual(0, app.btl_chr_stat[1] & (1 << 15));
+		Command(player, 0);
+		Fighter(player, app, 1);
+		Pops(player, app);
+		player.Step();
+		Assert.Equal(1, app.btl_act_que_tbl[0]);
+		Assert.NotEqual(0, app.btl_chr_stat[1] & (1 << 15));
+		Pops(player, app);
+		Until(player, app, 2);
+		Assert.Equal(0, app.btl_chr_stat[1] & (1 << 15));
+	}
 }
