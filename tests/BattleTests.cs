@@ -409,4 +409,24 @@ public class BattleTests
 		Until(player, app, 2);
 		Assert.Equal(0, app.btl_chr_stat[1] & (1 << 15));
 	}
+
+	[Fact]
+	public void TheAutoBattleStrikesByItselfAndAFighterWhoCannotDieKeepsOneHp()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+		int dam = (int)Call(game, "btl_damage_get", app, 0, 1, 0, 0);
+		Assert.True(dam * 2 >= app.btl_chr_hp[1]);
+
+		// In auto battle the member attacks with no command; the script's ND (btl_chr_no_death) keeps the monster at
+		// 1 HP through two blows that would beat it, so the battle goes on.
+		app.btl_auto_flg = app.btl_auto_flg_keep = true;
+		app.btl_chr_no_death = 1 << 1;
+		for (int i = 0; i < 600 && app.btl_chr_turn[0] < 3; i++)
+			player.Step();
+		Assert.Null(player.LastError);
+		Assert.Equal(1, app.btl_chr_hp[1]);
+		Assert.Equal(34, app.gamPha);
+		Assert.NotEqual(8, app.btl_pha);
+	}
 }
