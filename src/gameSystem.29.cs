@@ -2,7 +2,8 @@ using UnityEngine;
 
 public partial class gameSystem {
 	private int gchr_rinsetu_idx;
-	private int[] mark_alpha_tbl;
+	// The tap target marker's transparency, one entry per 4 ticks (gctrl_v2_ctrl_draw); no file holds it: the marker stays solid.
+	private int[] mark_alpha_tbl = new int[10];
 	private static int mini_map_write_flg_cnt;
 
 	void mini_map_write(GameLib app, int x ,int y , int szx , int szy){

@@ -1,6 +1,7 @@
 public partial class gameSystem
 {
-    private sbyte[][] map_flo_max_tbl;
+    // Moving floors kept per map and place (sp_chr_save); no file holds them: none, a row per map of map_pla_cnt_tbl.
+    private sbyte[][] map_flo_max_tbl = { new sbyte[2], new sbyte[1], new sbyte[1] };
     private short[][] flo_thk_tbl;
     /// <summary>
     /// Works out where character num lands when oya throws it masu tiles in oya's facing direction.

@@ -407,6 +407,7 @@ public partial class gameSystem {
         // スクリプト実行
         //
         scr_go(app, 0);
+        map_jmp_chk(app);
 
         // With no event characters only the script runs; nothing moves this frame.
         if (app.eveChrCnt == 0) {

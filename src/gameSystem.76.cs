@@ -271,4 +271,40 @@ public partial class gameSystem
 	{
 		return sub_dis_get2(app, x1, y1, x2, y2);
 	}
+
+	// The box event (code KEY_DIR_SC_DN, which Scr_event_go_chk gives a box): box eve_chr_num opens as gchr_Chara
+	// shows an opened one (tbx_open_set's open image and flag bit 29, which Scr_event_go_chk refuses from then on),
+	// its bit among the map's boxes is set (tbox_open, read back whenever the map is made) and its item
+	// (makParDat[1]) is added once.
+	private void tbox_get(GameLib app)
+	{
+		int num = app.eve_chr_num;
+		tbox_open(app, app.scr_hensu[299], num - app.tboxIdx);
+		tbx_open_set(app, num);
+		mini_map_point_set(app, app.gchr_x[num], app.gchr_y[num], app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], -1);
+		item_add(app, app.makParDat[1], 1);
+	}
+
+	// The warp character's event: the map warp the hero stands on (worp_hit_idx; map warps follow the makWorpCnt
+	// script warps) asks for the warp scene as msg_jmp_chk does for a jump to another map: the landing point and
+	// facing that worp_hit_para_set left in makParDat, and the map of the warp's target byte (map_worp[8]: map << 2
+	// | place, as worpMap holds it).
+	private void worp_jmp_set(GameLib app)
+	{
+		app.scr_hensu[6] = 6;
+		app.worpPosX = app.makParDat[0];
+		app.worpPosY = app.makParDat[1];
+		app.worpMuki = (sbyte)app.makParDat[2];
+		app.worpMap = app.map_worp[app.worp_hit_idx - app.makWorpCnt][8];
+		app.worpFlg = 2;
+	}
+
+	// scr_hensu[6] 6 makes the next scene the warp scene (次シーンをワープシーンに): once the event is over, phase 11
+	// loads worpMap; the load clears the request (scr_init, or directly on a map without a name).
+	private void map_jmp_chk(GameLib app)
+	{
+		if (app.scr_hensu[6] == 6 && app.scr_hensu[3] == 0 && app.scr_msg_idx == -1 && app.scr_msg_wait == 0) {
+			app.gamPha = 11;
+		}
+	}
 }

@@ -186,7 +186,8 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Runs the script: an event asked for in scr_hensu[0] (code in scr_hensu[3]; 4 and KEY_DIR_8 show the message
-	/// labelled by the block's first parameter, else by the character spoken to), the jumps msg_jmp_chk takes, then the
+	/// labelled by the block's first parameter, else by the character spoken to; KEY_DIR_SC_DN opens the box spoken to,
+	/// the warp character's event warps), the jumps msg_jmp_chk takes, then the
 	/// message one page at a time, each page waiting for a tap.
 	/// </summary>
 	private void scr_go(GameLib app, int a1)
@@ -212,6 +213,12 @@ public partial class gameSystem
 					app.msg_jmp_flg = 2;
 				}
 				else {
+					if (app.scr_hensu[3] == KEY_DIR_SC_DN) {
+						tbox_get(app);
+					}
+					else if (app.eve_chr_num == app.worp_chr_idx) {
+						worp_jmp_set(app);
+					}
 					scr_end(app);
 				}
 			}

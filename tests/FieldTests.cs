@@ -171,4 +171,130 @@ public class FieldTests
 		Assert.Equal(9, lib.makParDat[0]);	// the tenth record of tbox_data
 		Assert.Equal(0, lib.makParDat[1]);
 	}
+
+	// A new game through the player on the given data, walked to the field (the town, map 0 place 0, hero at (3, 5)).
+	static Player NewGame(string data)
+	{
+		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "field-" + Guid.NewGuid().ToString("N"));
+		UnityEngine.Application.DataPath = data;
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		gameSystem.japan = false;
+		Player player = new Player();
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		for (int i = 0; i < 100 && app.gamPha != 6; i++)
+			player.Step();
+		player.Run(3);
+		player.Touch("down", 320, 960 - 586);
+		player.Step();
+		player.Touch("up", 320, 960 - 586);
+		for (int i = 0; i < 200 && (app.gamPha != 13 || app.eveChrCnt == 0); i++)
+			player.Step();
+		return player;
+	}
+
+	static void EndGame()
+	{
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+		UnityEngine.Application.DataPath = null;
+		Directory.Delete(UnityEngine.Application.Root, true);
+	}
+
+	// Holds an arrow until the hero has gone the cells and stands on a cell (or the field is left).
+	static void Walk(Player player, string arrow, int cells)
+	{
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		int hero = app.plyIdx, x = app.gchr_x[hero], y = app.gchr_y[hero];
+		player.Key(arrow, true);
+		for (int i = 0; i < 100 && app.gamPha == 13; i++) {
+			player.Step();
+			if (Math.Abs(app.gchr_x[hero] - x) + Math.Abs(app.gchr_y[hero] - y) >= cells * 60 && app.gchr_x[hero] % 60 == 0 && app.gchr_y[hero] % 60 == 0)
+				break;
+		}
+		player.Key(arrow, false);
+		player.Run(2);
+	}
+
+	// The town's warp (map4_000: cell 10,10, landing 2,2 facing down, target byte map 0 place 1) is taken through the
+	// warp character, a character of type 13 in the map's script; the shipped town script has none yet, so a copy of
+	// data/ gets one (after the NPC) and its talk block (event 2 for character 2). Walking onto the warp makes the
+	// warp scene: phase 11 loads place 1 (map0_001, 10 cells wide) with the hero one cell past the landing point.
+	[Fact]
+	public void SteppingOnTheTownsWarpLoadsItsSecondPlaceWithTheHeroAtTheLandingPoint()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "field-data-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		foreach (string f in Directory.GetFiles(DataFolder()))
+			File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+		var script = new System.Collections.Generic.List<byte>(File.ReadAllBytes(Path.Combine(data, "emstr_001")));
+		int chars = 0;
+		while (script[chars] == 0xff)
+			chars += 16;
+		script.InsertRange(script.IndexOf(0xfe, chars + 4), new byte[] { 0xff, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0xed, (byte)(chars / 16) });
+		script.InsertRange(chars, new byte[] { 0xff, 0, 0, 0xd0, 0, 0, 0, 1, 1, 0, 0, 0, 0, 0, 0, 0 });
+		File.WriteAllBytes(Path.Combine(data, "emstr_001"), script.ToArray());
+		try {
+			Player player = NewGame(data);
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			Walk(player, "DownArrow", 1);
+			Walk(player, "RightArrow", 7);
+			Walk(player, "DownArrow", 4);
+			Assert.Equal(1, app.scr_hensu[300]);
+			for (int i = 0; i < 100 && app.gamPha != 13; i++)
+				player.Step();
+			Assert.Equal(13, app.gamPha);
+			player.Run(2);
+			Assert.Equal((0, 1, 10), (app.scr_hensu[299], app.scr_hensu[300], (int)app.map_size_x));
+			Assert.Equal((120, 180), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+		} finally {
+			EndGame();
+			Directory.Delete(data, true);
+		}
+	}
+
+	// A tap on the box (cell 1, 5) walks the hero beside it and speaks to it (ply_next_talk_id): the box opens, its
+	// item (0) is added and its bit among the map's boxes set; a second tap finds it open and adds nothing.
+	[Fact]
+	public void ATapOnTheTownsBoxWalksTheHeroToItAndOpensItForItsItemOnce()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			int box = app.tboxIdx;
+			for (int n = 0; n < 2; n++) {
+				float x = 90 - app.scr_x, y = 330 - app.scr_y;
+				player.Touch("down", x, 960 - y);
+				player.Step();
+				player.Touch("up", x, 960 - y);
+				player.Run(30);
+				Assert.Equal((120, 300), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+				Assert.Equal(1, Call(player.Game, "item_get", app, 0));
+				Assert.NotEqual(0, app.gchr_flg[box] & 0x20000000);
+				Assert.Equal(1, Call(player.Game, "tbox_open_chk", app, 0, 0));
+			}
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Walking in the encounter area (map5_000: x 2..4, y 7..9) counts scr_hensu[1106] down by 8 a quarter cell; the
+	// quarter step that finds it spent starts the battle (the encounter effect, then phase 32 and the battle, 34).
+	[Fact]
+	public void WalkingInTheEncounterAreaStartsABattleOnceItsStepCountRunsOut()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			Walk(player, "DownArrow", 2);
+			int cells = app.scr_hensu[1106] / 32 + 1;
+			for (int i = 1; i <= cells; i++) {
+				Assert.Equal(13, app.gamPha);
+				Walk(player, (i & 1) != 0 ? "DownArrow" : "UpArrow", 1);
+			}
+			for (int i = 0; i < 100 && app.gamPha != 34; i++)
+				player.Step();
+			Assert.Equal(34, app.gamPha);
+		} finally {
+			EndGame();
+		}
+	}
 }
