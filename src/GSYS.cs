@@ -71,14 +71,17 @@ public static class GSYS
 	}
 
 	//------------------------------------------------------------------------- タップ移動のルート
-	// The tap route is the target itself (no search); mode 3 asks whether one is set, other modes drop it.
-	static int route_x = -1, route_y = -1, route_old_x = -1, route_old_y = -1;
+	// The tap route: the corners of a shortest walk over the map's cells, in pixels; route_idx the next one to go to.
+	// Mode 3 asks whether one is set; other modes drop it.
+	static System.Collections.Generic.List<Pnt.Point2D> route = new System.Collections.Generic.List<Pnt.Point2D>();
+	static int route_idx, route_old_x = -1, route_old_y = -1;
 
 	public static int route_ctrl_init(int mode)
 	{
-		int ret = (route_x != -1) ? 1 : 0;
+		int ret = (route_idx < route.Count) ? 1 : 0;
 		if (mode != 3) {
-			route_x = route_y = -1;
+			route.Clear();
+			route_idx = 0;
 		}
 		return ret;
 	}
@@ -102,25 +105,68 @@ public static class GSYS
 		return 1;
 	}
 
-	// The next point of the route from (x, y): its target, or (-1, -1) when there is none or it is reached.
+	// The next point of the route from (x, y): the next corner once (x, y) stands on one, or (-1, -1) when there is
+	// none or the last is reached.
 	public static Pnt.Point2D next_map_posi_ctrl(int x, int y)
 	{
-		if (route_x == -1 || (x == route_x && y == route_y)) {
-			route_x = route_y = -1;
+		if (route_idx < route.Count && x == route[route_idx].x && y == route[route_idx].y) {
+			route_idx++;
+		}
+		if (route_idx >= route.Count) {
+			route_ctrl_init(0);
 			return new Pnt.Point2D(-1, -1);
 		}
-		return new Pnt.Point2D(route_x, route_y);
+		return route[route_idx];
 	}
 
-	// A route from (x, y) to the tapped cell (tx, ty); (-1, -1) when the cell blocks (action 9999).
+	// A route from (x, y) to the tapped cell (tx, ty), searched breadth first over the cells the hero may walk on
+	// (map_hit_get under atrWlk[1]); the tapped cell itself is always taken, so a walk toward a character or a wall
+	// ends beside it. Its first corner, or (-1, -1) when the cell blocks (action 9999) or no walk reaches it.
 	public static Pnt.Point2D next_map_posi_get(int x, int y, int tx, int ty, int action)
 	{
-		if (action == 9999) {
+		route_ctrl_init(0);
+		gameSystem game = Glb.Wk.game_system;
+		gameSystem.GameLib app = game.gameLibWork;
+		int w = app.map_size_x, h = app.map_size_y;
+		int sx = x / 60, sy = y / 60, gx = tx / 60, gy = ty / 60;
+		if (action == 9999 || gx < 0 || gy < 0 || gx >= w || gy >= h || sx < 0 || sy < 0 || sx >= w || sy >= h) {
 			return new Pnt.Point2D(-1, -1);
 		}
-		route_x = tx;
-		route_y = ty;
-		return new Pnt.Point2D(tx, ty);
+		int[] from = new int[w * h];
+		for (int i = 0; i < from.Length; i++) {
+			from[i] = -1;
+		}
+		var open = new System.Collections.Generic.Queue<int>();
+		from[sx * h + sy] = sx * h + sy;
+		open.Enqueue(sx * h + sy);
+		while (open.Count > 0 && from[gx * h + gy] == -1) {
+			int c = open.Dequeue();
+			for (int d = 0; d < 4; d++) {
+				int nx = c / h + (d == 0 ? 1 : d == 2 ? -1 : 0);
+				int ny = c % h + (d == 1 ? -1 : d == 3 ? 1 : 0);
+				if (nx < 0 || ny < 0 || nx >= w || ny >= h || from[nx * h + ny] != -1) {
+					continue;
+				}
+				if ((nx != gx || ny != gy) && game.map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1]) {
+					continue;
+				}
+				from[nx * h + ny] = c;
+				open.Enqueue(nx * h + ny);
+			}
+		}
+		if (from[gx * h + gy] == -1) {
+			return new Pnt.Point2D(-1, -1);
+		}
+		// Back from the goal, keeping the cells where the walk turns, and the goal.
+		for (int c = gx * h + gy, dir = -1; c != sx * h + sy; c = from[c]) {
+			int p = from[c];
+			int cd = (p / h != c / h) ? 0 : 1;
+			if (cd != dir) {
+				route.Insert(0, new Pnt.Point2D(c / h * 60, c % h * 60));
+				dir = cd;
+			}
+		}
+		return (route.Count > 0) ? route[0] : new Pnt.Point2D(tx, ty);
 	}
 
 	public static void next_map_old_set(int x, int y)

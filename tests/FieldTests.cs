@@ -297,4 +297,28 @@ public class FieldTests
 			EndGame();
 		}
 	}
+
+	// A tap route is searched over the walkable cells (GSYS.next_map_posi_get): a tap on cell (8, 4) behind the wall at
+	// x 6 (y 3..5) walks the hero from (3, 5) round its lower end, where a straight walk would stop at the wall.
+	[Fact]
+	public void ATapBehindTheWallWalksTheHeroRoundItToTheTappedCell()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			float x = 8 * 60 + 30 - app.scr_x, y = 4 * 60 + 30 - app.scr_y;
+			player.Touch("down", x, 960 - y);
+			player.Step();
+			player.Touch("up", x, 960 - y);
+			bool below = false;
+			for (int i = 0; i < 60; i++) {
+				player.Step();
+				below |= app.gchr_y[app.plyIdx] == 360;
+			}
+			Assert.True(below);
+			Assert.Equal((480, 240), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+		} finally {
+			EndGame();
+		}
+	}
 }
