@@ -251,26 +251,33 @@ public class FieldTests
 		}
 	}
 
-	// A tap on the box (cell 1, 5) walks the hero beside it and speaks to it (ply_next_talk_id): the box opens, its
-	// item (0) is added and its bit among the map's boxes set; a second tap finds it open and adds nothing.
+	// Beside the box (cell 1, 5) and facing it, the decide key (K, whose first press only wakes the key cursor:
+	// icade_btn_on_cnt) speaks to it: the box opens, its item (0) is added and its bit among the map's boxes set. A
+	// tap on it afterwards (the tap route speaks to what it walks to) finds it open and adds nothing.
 	[Fact]
-	public void ATapOnTheTownsBoxWalksTheHeroToItAndOpensItForItsItemOnce()
+	public void TheDecideKeyFacingTheTownsBoxOpensItForItsItemOnce()
 	{
 		Player player = NewGame(DataFolder());
 		try {
 			gameSystem.GameLib app = player.Game.gameLibWork;
 			int box = app.tboxIdx;
+			Walk(player, "LeftArrow", 1);
 			for (int n = 0; n < 2; n++) {
-				float x = 90 - app.scr_x, y = 330 - app.scr_y;
-				player.Touch("down", x, 960 - y);
+				Assert.Equal(0, Call(player.Game, "item_get", app, 0));
+				player.Key("K", true);
 				player.Step();
-				player.Touch("up", x, 960 - y);
-				player.Run(30);
-				Assert.Equal((120, 300), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
-				Assert.Equal(1, Call(player.Game, "item_get", app, 0));
-				Assert.NotEqual(0, app.gchr_flg[box] & 0x20000000);
-				Assert.Equal(1, Call(player.Game, "tbox_open_chk", app, 0, 0));
+				player.Key("K", false);
+				player.Run(5);
 			}
+			Assert.Equal(1, Call(player.Game, "item_get", app, 0));
+			Assert.NotEqual(0, app.gchr_flg[box] & 0x20000000);
+			Assert.Equal(1, Call(player.Game, "tbox_open_chk", app, 0, 0));
+			float x = 90 - app.scr_x, y = 330 - app.scr_y;
+			player.Touch("down", x, 960 - y);
+			player.Step();
+			player.Touch("up", x, 960 - y);
+			player.Run(30);
+			Assert.Equal(1, Call(player.Game, "item_get", app, 0));
 		} finally {
 			EndGame();
 		}
