@@ -129,7 +129,7 @@ public static class GSYS
 		gameSystem.GameLib app = game.gameLibWork;
 		int w = app.map_size_x, h = app.map_size_y;
 		int sx = x / 60, sy = y / 60, gx = tx / 60, gy = ty / 60;
-		if (action == 9999 || gx < 0 || gy < 0 || gx >= w || gy >= h || sx < 0 || sy < 0 || sx >= w || sy >= h) {
+		if (action == 9999 || tx < 0 || ty < 0 || gx >= w || gy >= h || x < 0 || y < 0 || sx >= w || sy >= h) {
 			return new Pnt.Point2D(-1, -1);
 		}
 		int[] from = new int[w * h];
