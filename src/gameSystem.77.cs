@@ -154,6 +154,7 @@ public partial class gameSystem
 		}
 		if (app.scr_hensu[276] == 1) {
 			app.scr_hensu[276] = 0;
+			app.cptDrw &= ~(1 << 16);	// the name input's layer, which name_input_ctrl raised each frame
 		}
 		if (app.scr_hensu[276] != 0) {
 			return 1;
@@ -164,9 +165,15 @@ public partial class gameSystem
 		return 0;
 	}
 
+	// The window up: bit 1 makes game_exec ask for the select key over the whole screen, so a tap goes on
+	// (rireki_draw takes it down under the history); a choice leaves the taps to its answers, as Scr_lock_chk
+	// leaves the window's keys for yes/no.
 	private void msg_window_draw(GameLib app, int a1, int a2, int a3)
 	{
 		window_draw(app, a1, a2, 640 - a1 * 2, 300, 8, a3, 100);
+		if (app.scr_msg_wait != 2) {
+			shared_data.sys_window_flg |= 1;
+		}
 	}
 
 	// Flag a1 becomes a2; chapter flags 6-9 set or clear only the bit of the chapter in scr_flg[10].
@@ -227,10 +234,19 @@ public partial class gameSystem
 			return;
 		}
 		if (app.scr_msg_wait != 0) {
+			bool go = (app.joyTrg & _KEY_DIR_SELECT) != 0;
 			if (app.scr_msg_wait == 2) {
 				sel_ctrl(app);
+				// The answers are keys 14 on (scr_msg_draw): as in q_select, a tap on the answer under the cursor
+				// takes it, a tap on another moves the cursor there.
+				long tap = app.joyTrg & tap_key_get(14, scr_sel_ans.Count);
+				if (tap != 0) {
+					int i = get_tap_key_idx(tap, 14, scr_sel_ans.Count);
+					go = i == app.selNum;
+					app.selNum = i;
+				}
 			}
-			if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+			if (go) {
 				if (app.scr_msg_put_cnt < app.scr_msg_cnt_max) {
 					app.scr_msg_put_cnt = app.scr_msg_cnt_max;
 					return;
@@ -255,10 +271,11 @@ public partial class gameSystem
 		}
 	}
 
-	// The event is over: the field moves again.
+	// The event is over: the field moves again, without the message's layers.
 	private void scr_end(GameLib app)
 	{
 		scr_msg_clr(app);
+		app.cptDrw &= ~(8 | SYS_KEY_BUTTON_MOVE_END);
 		bup_set(app, 0, 3);
 		app.scr_msg_idx = -1;
 		app.scr_hensu[3] = 0;
@@ -310,6 +327,7 @@ public partial class gameSystem
 				break;
 			}
 			if (k == 'E') {
+				sys_msg_key_wait_req = 1;	// as msg_game_set's \E: the closing tap is let go before keys count again
 				app.scr_msg_idx_mem = idx + 2;
 				app.scr_msg_idx = -1;
 				break;
@@ -372,6 +390,7 @@ public partial class gameSystem
 		}
 		app.scr_msg_put_cnt = 0;
 		app.scr_msg_wait = 1;
+		app.cptDrw |= 8 | SYS_KEY_BUTTON_MOVE_END;	// the cockpit's window and text layers
 		if (sel_line >= 0) {
 			app.scr_msg_wait = 2;
 			sel_ctrl_init(app, 0, 0, scr_sel_ans.Count);
@@ -394,7 +413,7 @@ public partial class gameSystem
 	}
 
 	// The page's lines up to the typed count, one character at a time so code_string_draw keeps each once in the
-	// history; then the choice's answers.
+	// history; then the choice's answers, answer i touched as key 14 + i.
 	private void scr_msg_draw(GameLib app)
 	{
 		for (int i = 0; i < 11; i++) {
@@ -414,7 +433,7 @@ public partial class gameSystem
 			}
 		}
 		if (app.scr_msg_wait == 2 && app.scr_msg_put_cnt >= app.scr_msg_cnt_max) {
-			sel_window_draw(app, 40, y + (app.scr_msg_line + 1) * app.fontHeight - 400, null, scr_sel_ans.ToArray(), scr_sel_ans.Count, app.selNum, -1, 0, 0);
+			sel_window_draw(app, 40, y + (app.scr_msg_line + 1) * app.fontHeight - 400, null, scr_sel_ans.ToArray(), scr_sel_ans.Count, app.selNum, 14, 0, 0);
 		}
 	}
 
