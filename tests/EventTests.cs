@@ -6,7 +6,8 @@ using Xunit;
 
 // The town's NPC through the player: a new game from the title starts in the town (map 0), whose script (data/emstr_001)
 // makes the hero and the NPC (character 2; 1 is the second party member's place) and lists the NPC's talk blocks; its
-// messages are data/emstr_000. A tap on the NPC walks the hero to it and talks; taps on the message go on.
+// messages are data/emstr_000. A tap on the NPC walks the hero to it and talks; taps on the message go on. The player
+// reads the keyboard (WindowsPlayer) for the one key a test presses.
 public class EventTests : IDisposable
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -21,6 +22,7 @@ public class EventTests : IDisposable
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "event-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Application.DataPath = Path.Combine(d, "data");
 		gameSystem.japan = false;	// static: an earlier test may have chosen Japanese (mstr_*, not shipped)
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
 		player = new Player();
 		app = player.Game.gameLibWork;
 		Until(() => app.gamPha == 6, 100);
@@ -32,6 +34,7 @@ public class EventTests : IDisposable
 	public void Dispose()
 	{
 		UnityEngine.Application.DataPath = null;
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
 		Directory.Delete(UnityEngine.Application.Root, true);
 	}
 
@@ -92,6 +95,17 @@ public class EventTests : IDisposable
 		Assert.Equal("Will you come?", app.scr_msg[0]);
 		Assert.Single(app.scr_keep_msg, "Welcome to the town.");	// drawn every frame, kept once
 		Assert.NotEqual(0, app.bupNum.Sum());
+
+		// The select button (L on the keyboard) opens the history over the message, listing the pages gone by, each
+		// under its speaker's name (scr_keep_name_idx marks it).
+		player.Key("L", true);
+		player.Step();
+		player.Key("L", false);
+		Assert.Equal(1, app.rireki_disp_flg);
+		Assert.Equal(0, app.itemIdxSta);
+		Assert.Equal(new[] { "Engineer", "Welcome to the town." }, app.scr_keep_msg.Take(app.scr_keep_msg_idx));
+		Assert.Equal(1, app.scr_keep_name_idx[0]);
+		Assert.True((bool)typeof(gameSystem).GetMethod("isHideMessageWindow", All).Invoke(player.Game, new object[] { app }));
 	}
 
 	// No: the first tap on it moves the cursor, the second takes it; its page ends the talk: the portrait goes, the field
