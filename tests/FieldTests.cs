@@ -215,23 +215,12 @@ public class FieldTests
 	}
 
 	// The town's warp (map4_000: cell 10,10, landing 2,2 facing down, target byte map 0 place 1) is taken through the
-	// warp character, a character of type 13 in the map's script; the shipped town script has none yet, so a copy of
-	// data/ gets one (after the NPC) and its talk block (event 2 for character 2). Walking onto the warp makes the
+	// warp character (character 3 of the town's script, type 13) and its talk block. Walking onto the warp makes the
 	// warp scene: phase 11 loads place 1 (map0_001, 10 cells wide) with the hero one cell past the landing point.
 	[Fact]
 	public void SteppingOnTheTownsWarpLoadsItsSecondPlaceWithTheHeroAtTheLandingPoint()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "field-data-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		foreach (string f in Directory.GetFiles(DataFolder()))
-			File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
-		var script = new System.Collections.Generic.List<byte>(File.ReadAllBytes(Path.Combine(data, "emstr_001")));
-		int chars = 0;
-		while (script[chars] == 0xff)
-			chars += 16;
-		script.InsertRange(script.IndexOf(0xfe, chars + 4), new byte[] { 0xff, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0xed, (byte)(chars / 16) });
-		script.InsertRange(chars, new byte[] { 0xff, 0, 0, 0xd0, 0, 0, 0, 1, 1, 0, 0, 0, 0, 0, 0, 0 });
-		File.WriteAllBytes(Path.Combine(data, "emstr_001"), script.ToArray());
+		string data = DataFolder();
 		try {
 			Player player = NewGame(data);
 			gameSystem.GameLib app = player.Game.gameLibWork;
@@ -247,7 +236,6 @@ public class FieldTests
 			Assert.Equal((120, 180), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
 		} finally {
 			EndGame();
-			Directory.Delete(data, true);
 		}
 	}
 
