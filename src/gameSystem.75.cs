@@ -13,6 +13,16 @@ public partial class gameSystem
 			Array.Clear(app.scr_hensu, 0, app.scr_hensu.Length);
 			Array.Clear(app.scr_flg, 0, app.scr_flg.Length);
 			lv_exp_init(app);
+			// No file holds an opening that forms the party: a new game starts with the hero alone (places 1 to 5
+			// empty), 10 in each of the hero's base values (stat_add_set's order), its HP and SP full.
+			for (int i = 1; i < 6; i++) {
+				app.scr_hensu[269 + i] = -1;
+			}
+			for (int i = 0; i < 6; i++) {
+				stat_add_set(app, 0, i, 10, 0);
+			}
+			sint_set2(app, app.scr_hensu, 394, 873 + 242, chr_para_get(app, 0, 8));
+			app.scr_hensu[410] = (short)chr_para_get(app, 0, 9);
 			app.startGameTime = currentTimeMillis();
 			game_start(app, 0);
 		}

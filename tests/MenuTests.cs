@@ -144,7 +144,7 @@ public class MenuTests
 			player.Step();
 			player.Touch("up", 320, 960 - 586);
 			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
-			for (int k = 0; k < 6; k++) lib.scr_hensu[269 + k] = (short)(k == 0 ? 0 : -1);	// the hero alone: no script here joins the party
+			Assert.Equal(new short[] { 0, -1, -1, -1, -1, -1 }, lib.scr_hensu.Skip(269).Take(6));	// a new game: the hero alone
 			player.Run(5);
 			Assert.Equal(0, lib.mnuFlg);
 			player.Key("Menu", true);
