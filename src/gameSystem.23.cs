@@ -670,11 +670,15 @@ public partial class gameSystem {
 	/// 除雪ポイント
 	/// </summary>
 	private short[,] world_snow_area_tbl;
-	private short[] gatya_price_tbl;
-	private short[] gatya_10_price_tbl;
-	private short[][] gatya_atk_tbl;
-	private short[][][] gatya_op_tbl;
-	private short[][] gatya_op_num_tbl;
-	private short[][] gatya_op_lv_tbl;
+	// The gacha's tables by rank (0 the lottery tickets' draw, selOpt + 1 the KDP draws), in their plainest form: one
+	// rank for the tickets and one for KDP, one rarity each (gatya_rare_tbl), with no extra strength and no options.
+	// Prices: tickets 1 a run and gatya_10_price_tbl[0] (10) for the eleven runs, as the buttons read; KDP 100 a run
+	// and ten times that for eleven ([3] and [2] the seed draw's).
+	private short[] gatya_price_tbl = { 100, 100, 100, 100 };
+	private short[] gatya_10_price_tbl = { 10, 1000, 1000 };
+	private short[][] gatya_atk_tbl = { new short[] { 0 }, new short[] { 0 } };
+	private short[][][] gatya_op_tbl = { new short[][] { new short[0], new short[0], new short[0] }, new short[][] { new short[0], new short[0], new short[0] } };
+	private short[][] gatya_op_num_tbl = { new short[] { 0 }, new short[] { 0 } };
+	private short[][] gatya_op_lv_tbl = { new short[] { 1 }, new short[] { 1 } };
 	private int[,] spe_item_list;
 }

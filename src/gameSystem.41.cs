@@ -19,7 +19,9 @@ public partial class gameSystem
 	private int[] stat_bup_start_tbl = { 985, 1038, 1091, 1144, 1197 };
 	private int[] stat_hyoujyou_start_tbl = { 0, 1250, 1305, 1360, 1455 };
 
-	private short[][][] gatya_rare_tbl = { null, null, null, new short[][]
+	// Rows 0-2 (rarity, option kind, option level of the weapon draw, by rank; the option kinds are gatya_op_tbl's
+	// three lists) in their plainest form: one rarity, every option of the first kind, level gatya_op_lv_tbl[0].
+	private short[][][] gatya_rare_tbl = { new short[][] { new short[] { 100 }, new short[] { 100 } }, new short[][] { new short[] { 100, 0, 0 }, new short[] { 100, 0, 0 } }, new short[][] { new short[] { 100 }, new short[] { 100 } }, new short[][]
 									   {new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1, 1, 1, 2, 61, 10, 1},
 										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1, 1, 1, 61, 1, 10, 1},
 										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
@@ -48,59 +50,12 @@ public partial class gameSystem
 										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1},
 										new short[]{18, 18, 8, 6, 6, 6, 12, 10, 2, 1, 2, 2, 2, 1, 1, 1, 1}} };
 	/// <summary>
-	/// Indexed [mode][0][row]. get_have_equ_max reads a row only when gatya_rare_tbl[3][mode] has a
-	/// positive weight at the same index.
+	/// Indexed [rank][weapon kind][rarity][n]: the weapons (items 100..219) a draw of that rank and rarity gives.
+	/// get_have_equ_max reads a row only when gatya_rare_tbl[3][rank] has a positive weight at the same index.
+	/// The table held numbers no weapon has (8145, 401, 51, ...): its plainest form, one weapon (item 100) for each
+	/// rank of gatya_rare_tbl.
 	/// </summary>
-	private short[][][][] gatya_item_tbl = new short[][][][]
-									   {new short[][][]{new short[][]{
-										new short[]{8145, 8206, 8266}, new short[]{8147, 8207, 8268},
-										new short[]{8205}, new short[]{8265},
-										new short[]{8265}, new short[]{8205},
-										new short[]{8146, 8208, 8267}, new short[]{8148, 8209, 8269},
-										new short[]{401, 402, 403, 404}, new short[]{4351, 4302, 4361, 4312, 4371, 4322, 4381, 4332, 4391, 4342}, 
-										new short[]{405, 406, 407, 408}, new short[]{410, 411, 412, 413}, 
-										new short[]{414, 415, 416, 417}, new short[]{418, 419, 420, 421}, 
-										new short[]{422, 423, 424, 425}, new short[]{370, 371, 372, 373}, 
-										new short[]{366, 367, 368, 369}, new short[]{4146, 4158}, 
-										new short[]{4166, 4168}, new short[]{233 ,234}, 
-										new short[]{4376}}, 
-										new short[][]{new short[]{8112, 8220, 8269, 8326}},
-										new short[][]{new short[]{264, 265, 266, 267}, new short[]{242, 243, 244, 245, 314, 315, 316,
-										317, 322, 323, 324, 325}, new short[]{286, 287, 288, 289, 290, 291, 292, 293, 294, 295, 296}, 
-										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 296, 4273, 4274},
-										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 4273, 296},
-										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 4273, 291, 296}, 
-										new short[]{286, 287, 288, 289, 290, 296}, new short[]{242, 243, 244, 291, 322, 323}, 
-										new short[]{266, 296}, new short[]{244}, new short[]{284, 285}, new short[]{}, new short[]{},
-										new short[]{}, new short[]{2651, 2654, 2661, 2664, 2671, 2674, 2681, 2684, 2691, 2694}, new short[]{},
-										new short[]{4374}}},
-										
-										new short[][][]{new short[][]{
-										new short[]{8145, 8206, 8266}, new short[]{8147, 8207, 8268},
-										new short[]{8205}, new short[]{8265},
-										new short[]{8265}, new short[]{8205},
-										new short[]{8146, 8208, 8267}, new short[]{8148, 8209, 8269},
-										new short[]{401, 402, 403, 404}, new short[]{4351, 4302, 4361, 4312, 4371, 4322, 4381, 4332, 4391, 4342}, 
-										new short[]{405, 406, 407, 408}, new short[]{410, 411, 412, 413}, 
-										new short[]{414, 415, 416, 417}, new short[]{418, 419, 420, 421}, 
-										new short[]{422, 423, 424, 425}, new short[]{370, 371, 372, 373}, 
-										new short[]{366, 367, 368, 369}, new short[]{4146, 4158}, 
-										new short[]{4166, 4168}, new short[]{233, 234}, 
-										new short[]{4376}, new short[]{4600}, new short[]{4601}, new short[]{4602}, 
-										new short[]{4603}, new short[]{4604}, new short[]{4605}, new short[]{4606}, 
-										new short[]{4607}, new short[]{4608}, new short[]{4614}, new short[]{508}, 
-										new short[]{506}, new short[]{4182}, new short[]{4193, 4194}, new short[]{4147, 4149, 4151, 4153, 4148, 4150, 4152, 4154} },
-						
-										new short[][]{new short[]{8220, 8278, 8327, 8384}},
-										new short[][]{new short[]{264, 265, 266, 267}, new short[]{242, 243, 244, 245, 314, 315, 316,
-										317, 322, 323, 324, 325}, new short[]{286, 287, 288, 289, 290, 291, 292, 293, 294, 295, 296}, 
-										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 296, 4273, 4274},
-										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 291, 4273, 296},
-										new short[]{51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 64, 65, 66, 67, 69, 70, 71, 72, 74, 75, 76, 77, 79, 80, 81, 82, 4273, 291, 296}, 
-										new short[]{286, 287, 288, 289, 290, 296}, new short[]{242, 243, 244, 291, 322, 323}, 
-										new short[]{266, 296}, new short[]{244}, new short[]{284, 285}, new short[]{}, new short[]{},
-										new short[]{}, new short[]{2651, 2654, 2661, 2664, 2671, 2674, 2681, 2684, 2691, 2694},
-										new short[]{4374}, new short[]{4614}, new short[]{508}, new short[]{506}}}};
+	private short[][][][] gatya_item_tbl = { new short[][][] { new short[][] { new short[] { 100 } } }, new short[][][] { new short[][] { new short[] { 100 } } } };
 
 	/// <summary>
 	/// Each innermost array is a flat list of (item, count) pairs.

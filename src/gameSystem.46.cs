@@ -59,7 +59,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Indexed by item id. The English table below must keep the same order and length.
 	/// </summary>
-	static string[] item_nam_tbl =  {
+	static string[] item_nam_tbl = item_nam_rows(500, new string[] {
 		"赤カプセル",
 		"白カプセル",
 		"銀色カプセル",
@@ -89,8 +89,8 @@ public partial class gameSystem
 		"ターンの卵",
 		"隕石",
         "やりなおしの種",  //18/02/03 redo seed	//add 2014/05/09
-	};
-	static string[] e_item_nam_tbl =  {
+	});
+	static string[] e_item_nam_tbl = item_nam_rows(500, new string[] {
   		"Red-Capsule",
   		"White-Capsule",
   		"Silver-Capsule",
@@ -120,7 +120,7 @@ public partial class gameSystem
   		"CurryEgg",
   		"Meteor",
         "RedoSeed",  //18/02/03 redo seed	//add 2014/05/09
-    };
+    });
    //20130730 add(start)
     void skill_data_draw(GameLib app , int xw, int yw, int show_chr, int skill_no, int rgb_col)
     {

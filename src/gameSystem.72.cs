@@ -106,7 +106,7 @@ public partial class gameSystem {
 	public int[] analytics_item_req_val = new int[83];
 	public int[][] analytics_item_send_idx_tbl = { new int[] { -1, 0 } };
 	public sbyte[][] analytics_option_mem = new sbyte[1][];
-	public string[][] analytics_send_str;
+	public string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new string[] { "", "", "" }, 83));	// category, action, label of each of the 83 events; no file holds them: blank
 	public int[][] anime_link_tbl2 = { new int[] { 0, 0, -1 } };
 	public int[][] ashiato_pt_tbl = { new int[] { -1 } };
 	public long backKeyChk;
@@ -274,7 +274,7 @@ public partial class gameSystem {
 	public static long game_synch_timer;
 	public static long game_synch_timer_old;
 	public string[] gatya_ace_help;
-	public int[,] gatya_category_tbl;
+	public int[,] gatya_category_tbl = { { 0, 1, 2 }, { 0, 1, 2 } };		// row 1: the lottery's three pages' categories (0 weapons, 1 seeds, 2 tickets); row 0 is read by nothing
 	public string[] gatya_free_help;
 	public string[] gatya_help;
 	public int gc_authenticateLocalPlayer_result;

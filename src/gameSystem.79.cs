@@ -28,6 +28,17 @@ public partial class gameSystem
 		return rows;
 	}
 
+	// item_nam_tbl / e_item_nam_tbl hold the first items' names only; their readers go up to item 499 (the lottery
+	// ticket 479 among them): the names past the given ones are empty; no name is made up.
+	private static string[] item_nam_rows(int n, string[] given)
+	{
+		string[] rows = new string[n];
+		for (int i = 0; i < n; i++) {
+			rows[i] = i < given.Length ? given[i] : "";
+		}
+		return rows;
+	}
+
 	// soubi_item_narabi_chg_tbl (the item at list place 100 + n) holds its first places only; its readers go through places
 	// 100..499 (item_base_tbl's groups): the places past the given ones keep their own item, as get_soubi_item_narabi_idx
 	// leaves a number the table does not hold.
@@ -266,6 +277,9 @@ public partial class gameSystem
 			app.sys_menu_pha = KEY_DIR_7;
 			app.menu_title = japan ? "ロード" : "Load";
 			break;
+		case 11:
+			menu_kakin_init(app);
+			break;
 		}
 		if (delegate_idx == 0) {
 			app.mnuFlg &= ~KEY_DIR_2;
@@ -429,7 +443,245 @@ public partial class gameSystem
 		app.selItm = 0;
 		app.selOptSta = 0;
 		app.menu_title = japan ? "ショップ" : "Shop";
-		add_menu(new Delegate(a => { }), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
+		add_menu(new Delegate(kakin_menu_ctrl), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
+	}
+
+	// The point shop (main menu icon 11, which menu_ctrl keeps locked while the tamper check reports tampering): its
+	// top page (selSys 0), drawn by kakin_menu_draw, with the rows kakin_sel_ctrl_init counts; back leaves through
+	// menu_kakin_ret.
+	private void menu_kakin_init(GameLib app)
+	{
+		app.kakin_shop_flg = 1;
+		app.selSys = 0;
+		app.selGrp = 0;
+		app.selItm = 0;
+		app.selOptSta = 0;
+		kakin_sel_ctrl_init(app, 0);
+		app.menu_title = japan ? "ショップ" : "Shop";
+		add_menu(new Delegate(kakin_menu_ctrl), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
+	}
+
+	// The point shop's pages, as kakin_menu_draw shows them. selSys 0: the notice until its OK (touch key 14 or select)
+	// marks it read (sys_save[KEY_DIR_ASTER]), then the rows (cursor selGrp; a tap moves it, a second tap or select
+	// opens the row's group on selSys 1; row 2 is greyed from 15000 KDP held). Group 1 the lottery (kakin_gatya_ctrl);
+	// groups 2 and 3 buy (ad removal, KDP) or refresh the points: their yes (selAsk 0, key 14) asks for the save screen
+	// first (kakin_menu_save_init, mode = the group, 3 the refresh), back from which (kakin_shop_flg 2) the page is
+	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 0 (items for KDP):
+	// from its notice to the choice, whose "finish" goes back to the rows.
+	private void kakin_menu_ctrl(GameLib app)
+	{
+		long trg = app.joyTrg;
+		if (app.kakin_shop_flg == 2) {
+			app.kakin_shop_flg = 1;
+			app.selSys = app.selOpt;
+			app.selGrp = app.selUse;
+			app.selAsk = app.selSubMnu;
+			menu_kakin_ret(app);
+			return;
+		}
+		if (app.selSys == 0) {
+			if (app.sys_save[KEY_DIR_ASTER] == 0) {
+				if ((trg & (_KEY_DIR_SELECT | (1L << 14))) != 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.sys_save[KEY_DIR_ASTER] = 1;
+				}
+				return;
+			}
+			long rows = tap_key_get(14, app.selMax);
+			if ((trg & rows) != 0) {
+				int n = get_sc_key_idx(trg & rows);
+				if (n != app.selGrp) {
+					app.selGrp = app.selNum = n;
+					snd_req_sub(app, KEY_DIR_10, 1);
+					return;
+				}
+			} else if ((trg & _KEY_DIR_SELECT) == 0) {
+				int prev = app.selGrp;
+				app.selGrp = sel_ctrl(app);
+				if (app.selGrp != prev) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+				return;
+			}
+			if (app.selGrp == 2 && sint_get(app, app.kakin_hensu, 0) >= 15000) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				return;
+			}
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.selSys = 1;
+			app.selItm = 0;
+			app.selAsk = 0;
+			if (app.selGrp == 1) {
+				kakin_gatya_page_set(app, 0);
+			}
+			return;
+		}
+		switch (app.selGrp) {
+		case 0:
+			if (app.selItm == 0) {
+				if ((trg & (_KEY_DIR_SELECT | (1L << 14))) != 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.selItm = 1;
+				}
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 1) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.selSys = 0;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+			break;
+		case 1:
+			kakin_gatya_ctrl(app);
+			break;
+		case 2:
+		case 3:
+			if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				kakin_menu_save_init(app, (short)app.selGrp);
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selSys = 0;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+			break;
+		}
+	}
+
+	// The lottery's page itemIdxSta (gatya_category_tbl row 1 gives its category): category 2 draws on lottery tickets
+	// (kakin_gatya_flg 1), 0 weapons and 1 seeds (kakin_gatya_mode) on KDP, the cheapest grade (selOpt 0, weapon kind
+	// selOdr 0).
+	private void kakin_gatya_page_set(GameLib app, int page)
+	{
+		int cat = gatya_category_tbl[1, page];
+		app.itemIdxSta = page;
+		app.kakin_gatya_flg = (byte)(cat == 2 ? 1 : 2);
+		app.kakin_gatya_mode = (byte)(cat == 1 ? 1 : 0);
+		app.selOpt = 0;
+		app.selOdr = 0;
+		app.selCurSubPos = 0;
+	}
+
+	// Whether the run asked for (gatya_renzoku_flg: eleven) can be paid, in the order the confirmation reads it:
+	// lottery tickets (item 479: one, or gatya_10_price_tbl[0] for eleven) when kakin_gatya_flg is 1; a single run
+	// free (gatya_event_flg) or on a premium ticket; else KDP (weapons gatya_price_tbl[selOpt] / gatya_10_price_tbl[1],
+	// seeds gatya_price_tbl[3] / gatya_10_price_tbl[2]).
+	private bool kakin_gatya_pay_chk(GameLib app)
+	{
+		bool ten = app.gatya_renzoku_flg != 0;
+		if (app.kakin_gatya_flg == 1) {
+			return get_have_item_num(app, 479, 0, 0) >= (ten ? gatya_10_price_tbl[0] : 1);
+		}
+		if (!ten && (app.gatya_event_flg != 0 || GetTicket(app) > 0)) {
+			return true;
+		}
+		int price = app.kakin_gatya_mode == 0 ? (ten ? gatya_10_price_tbl[1] : gatya_price_tbl[app.selOpt]) : (ten ? gatya_10_price_tbl[2] : gatya_price_tbl[3]);
+		return sint_get(app, app.kakin_hensu, 0) >= price;
+	}
+
+	// A run that can be paid: refused with the cancel sound when it cannot; the full-inventory notice (selItm 6) when
+	// what it may give would pass the holding limit (get_have_equ_max / get_have_seed_max); else gatya_play (mode 1:
+	// on tickets, a single run spending one) and the run's screen (selItm 5, genCnt 0).
+	private void kakin_gatya_run(GameLib app)
+	{
+		if (!kakin_gatya_pay_chk(app)) {
+			snd_req_sub(app, KEY_DIR_10, 1);
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_11, 1);
+		int rank = app.kakin_gatya_flg == 1 ? 0 : app.selOpt + 1;
+		int runs = app.gatya_renzoku_flg != 0 ? gacha_renzoku_max_get(app) : 1;
+		if ((app.kakin_gatya_mode == 0 ? get_have_equ_max(app, rank, runs) : get_have_seed_max(app, rank, runs)) != 0) {
+			app.selItm = 6;
+			return;
+		}
+		int idx;
+		app.item_chk_cnt = 1;
+		gatya_play(app, (byte)(app.kakin_gatya_flg == 1 ? 1 : 0), out idx, false);
+		app.selItm = 5;
+		app.genCnt = 0;
+		app.gatya_skip_flg = 0;
+	}
+
+	// The lottery (selGrp 1). selItm 0, the category pages: the arrows (or left/right) turn the page unless the free
+	// first run is on; touch keys KEY_DIR_2 shows the details (selItm 3); 14 + i (or select on the button selCurSubPos,
+	// up/down) asks for one run (i 0) or eleven (i 1, not on the free run): selItm 1 on tickets, 9 on KDP, answer
+	// selEqu (1 yes; touch keys 15 yes, 16 no; left/right). selItm 5, the run: genCnt 0 its animation until skipped
+	// (select, back or the Skip button, touch key 18; eleven runs' object ends it itself), 1 the results until a tap,
+	// then the prompt to run again (selPos, keys as the confirmation). Details and the full-inventory notice close on
+	// a tap.
+	private void kakin_gatya_ctrl(GameLib app)
+	{
+		long trg = app.joyTrg;
+		switch (app.selItm) {
+		case 0:
+			if (app.gatya_event_flg == 0 && ((trg & (_KEY_DIR_SC_UP | _KEY_DIR_SC_DN)) != 0 || (app.joyCnt & 192L) != 0)) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				kakin_gatya_page_set(app, (app.itemIdxSta + ((trg & _KEY_DIR_SC_UP) != 0 || (app.joyCnt & 128L) != 0 ? 2 : 1)) % 3);
+			} else if ((trg & _KEY_DIR_2) != 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.selItm = 3;
+			} else if ((trg & ((1L << 14) | (1L << 15) | _KEY_DIR_SELECT)) != 0) {
+				app.gatya_renzoku_flg = (sbyte)((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selCurSubPos == 1 ? 1 : 0);
+				if (app.gatya_renzoku_flg != 0 && app.gatya_event_flg != 0) {
+					return;
+				}
+				if (!kakin_gatya_pay_chk(app)) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+					return;
+				}
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.selItm = app.kakin_gatya_flg == 1 ? 1 : 9;
+				app.genFlg = (sbyte)(app.kakin_gatya_flg == 1 ? 1 : 0);
+				app.selEqu = 1;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selCurSubPos ^= 1;
+			}
+			break;
+		case 1:
+		case 9:
+			if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selEqu == 1) {
+				app.genFlg = 0;
+				kakin_gatya_run(app);
+				if (app.selItm != 5 && app.selItm != 6) {
+					app.selItm = 0;
+				}
+			} else if ((trg & (1L << 16)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.genFlg = 0;
+				app.selItm = 0;
+			} else if ((app.joyCnt & 192L) != 0) {
+				app.selEqu ^= 1;
+			}
+			break;
+		case 5:
+			if (app.genCnt == 0) {
+				if (GatyaObject == null && (trg & (1280L | _KEY_DIR_4)) != 0) {
+					app.genCnt = 1;
+				}
+			} else if (app.genCnt == 1) {
+				if ((trg & ((1L << 14) | _KEY_DIR_SELECT)) != 0) {
+					app.genCnt = 2;
+					app.selPos = 1;
+				}
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selPos == 1) {
+				kakin_gatya_run(app);
+			} else if ((trg & (1L << 16)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selItm = 0;
+				app.genCnt = 0;
+			} else if ((app.joyCnt & 192L) != 0) {
+				app.selPos ^= 1;
+			}
+			break;
+		case 3:
+		case 6:
+			if ((trg & ((1L << 14) | _KEY_DIR_SELECT)) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selItm = 0;
+			}
+			break;
+		}
 	}
 
 	// The quest shown (one a page, have_item_list[itemIdx]) with the lines of its description, and the page window.

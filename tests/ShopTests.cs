@@ -181,4 +181,61 @@ public class ShopTests : IDisposable
 		Shop(2, Select);
 		Assert.Equal((short)0, Get(app, "mnuMax"));
 	}
+
+	const long Tap14 = 1L << 14, Tap15 = 1L << 15, Tap16 = 1L << 16, Left = 1L << 12;
+
+	// One frame of the main menu (menu_ctrl runs the control of the screen on top) with the key bits given.
+	void Menu(long keys)
+	{
+		Set(app, "joyTrg", keys);
+		Set(app, "joyCnt", 0L);
+		Call(game, "menu_ctrl", app);
+	}
+
+	// The tamper check's stand-in reports tampering: the point shop's icon (11) opens nothing.
+	[Fact]
+	public void ThePointShopIconStaysLockedWhileTheTamperCheckReportsTampering()
+	{
+		Set(app, "menu_act_time", (sbyte)0);
+		Set(app, "selMnu", 11);
+		Menu(Select);
+		Assert.Equal(0, Get(game, "delegate_idx"));
+		Assert.Equal((byte)0, Get(app, "kakin_shop_flg"));
+	}
+
+	// The lottery's ticket page (the third) draws on lottery tickets (item 479): refused without one; with one, the run
+	// gives the weapon of its table (item 100) and spends the ticket; its results close to the prompt to run again.
+	[Fact]
+	public void ALotteryRunWithATicketDrawsFromItsTableAndSpendsItAndWithoutOneIsRefused()
+	{
+		Call(game, "wep_work_init", app);		// no weapon held (no new game calls it yet)
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap15);						// row 1, the lottery: the cursor, then open
+		Menu(Tap15);
+		Menu(Left);							// back a page: the tickets' page
+		Assert.Equal((byte)1, Get(app, "kakin_gatya_flg"));
+		Call(game, "item_add", app, 479, -Held(479));
+		int weapons = (int)Call(game, "get_have_wep_num", app, 100, 0);
+
+		Menu(Tap14);						// one run: no ticket, refused
+		Assert.Equal(0, Get(app, "selItm"));
+
+		Call(game, "item_add", app, 479, 1);
+		Menu(Tap14);						// one run: asked
+		Assert.Equal(1, Get(app, "selItm"));
+		Menu(Tap15);						// yes
+		Assert.Equal(5, Get(app, "selItm"));
+		Assert.Equal(0, Held(479));
+		Assert.Equal(weapons + 1, Call(game, "get_have_wep_num", app, 100, 0));
+
+		Menu(Select);						// the animation skipped
+		Menu(Tap14);						// the results closed: run again?
+		Assert.Equal(2, Get(app, "genCnt"));
+		Menu(Tap15);						// yes, with no ticket: refused
+		Assert.Equal(weapons + 1, Call(game, "get_have_wep_num", app, 100, 0));
+		Menu(Tap16);						// no: the page again
+		Assert.Equal(0, Get(app, "selItm"));
+	}
 }
