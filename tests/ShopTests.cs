@@ -112,6 +112,41 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// The share of where the party is (mode 0) gives three lottery tickets (item 479) once a calendar day (daily_chk's
+	// date, sys_save 73 to 76). No file holds the map names: the test gives the town's.
+	[Fact]
+	public void SharingWhereThePartyIsGivesThreeLotteryTicketsOnceADay()
+	{
+		object names = Get(game, "e_map_str");
+		Set(game, "japan", false);
+		Set(game, "e_map_str", new[] { "Town" });
+		try {
+			sys[72] = 1;
+			Call(game, "item_add", app, 479, -Held(479));
+			void Share()
+			{
+				Call(game, "twitter_req", app, 0);
+				for (int i = 0; i < 5; i++) Call(game, "twitter_ctrl", app);
+				Set(game, "twitter_sel_idx", 1);
+				Set(app, "joyTrg", Select);
+				Call(game, "twitter_ctrl", app);
+			}
+			Share();
+			Assert.Equal(3, Held(479));
+			Share();
+			Assert.Equal(3, Held(479));
+
+			DateTime yesterday = DateTime.Now.AddDays(-1);
+			Call(game, "bdat_set", app, sys, 73, yesterday.Year, 2);
+			sys[75] = (sbyte)yesterday.Month;
+			sys[76] = (sbyte)yesterday.Day;
+			Share();
+			Assert.Equal(6, Held(479));
+		} finally {
+			Set(game, "e_map_str", names);
+		}
+	}
+
 	[Fact]
 	public void ANotificationIsQueuedAndShownInTurn()
 	{
