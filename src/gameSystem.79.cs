@@ -711,8 +711,9 @@ public partial class gameSystem
 	}
 
 	// The town shops, by shop number (scr_hensu[301], or [303] for the sale during a pause) from 1: the shop_mode, then
-	// pairs of item id and price (gold; in mode 4 medals, bit 0x8000 the second kind). Mode 0 sells them to the party,
-	// mode 1 buys them back from it (only those held are listed). Plainest form: one shop of each.
+	// pairs of item id and price (gold; in modes 4 and 7 medals, bit 0x8000 the second kind). Mode 0 sells them to the
+	// party (2 strengthens, 3 creates: the same, one at a time), 4 exchanges them for medals, 1 buys them back from it
+	// (only those held are listed), 7 exchanges them back for medals. Plainest form: one shop of modes 0 and 1.
 	private int[][] shop_item_tbl = {
 		new int[] { 0, 0, 10, 1, 30, 2, 100 },
 		new int[] { 1, 0, 5, 1, 15, 2, 50 },
@@ -722,16 +723,20 @@ public partial class gameSystem
 	// list of its row of shop_item_tbl. shop_sel_flg 0: the list (cursor menu_csr, six a page; select or a tap on the
 	// cursor's row asks how many, refused with the cancel sound when none can be had; back closes the shop and clears
 	// its number). 1: how many (shop_buy_num_list[menu_csr], 1 to have_item_list_max, the most the gold (medals) and
-	// the holding limit of 99 (weapons: the free slots) allow, or those held when selling; shop_all_price the total).
-	// 11: the last yes/no (selAsk 1 yes). Then the notice (KEY_DIR_7 bought, KEY_DIR_8 sold, KEY_DIR_10 exchanged) until
-	// a tap, and the list anew.
+	// the holding limit of 99 (weapons: the free slots) allow, or those held when selling, one in modes 2 and 3;
+	// shop_all_price the total). 11: the last yes/no (selAsk 1 yes). Then the notice (KEY_DIR_7 bought, KEY_DIR_8 sold,
+	// KEY_DIR_10 exchanged) until a tap, and the list anew.
+	// A shop taking weapons back (mode 1 or 7 whose row starts with a weapon, items 100..219) lists each weapon held
+	// (shop_sell_type 0, five a page): select or a second tap marks or unmarks one (shop_buy_num_list 1, its price
+	// added to shop_all_price), the total button (touch key KEY_DIR_11) asks "really?" (shop_sel_flg 1, selAsk 1 yes:
+	// touch key 15, no: 14), and yes lets every marked weapon go for the total.
 	private void select_shop_item(GameLib app, int a1)
 	{
 		int[] row = shop_item_tbl[a1 - 1];
 		if ((app.cptDrw & 0x1000) == 0) {
 			app.cptDrw |= 0x1000;
 			app.shop_mode = (sbyte)row[0];
-			app.shop_sell_type = 1;
+			app.shop_sell_type = (sbyte)((row[0] == 1 || row[0] == 7) && row[1] >= 100 && row[1] < 220 ? 0 : 1);
 			app.shop_sel_flg = 0;
 			app.menu_csr = 0;
 			app.menu_idx_start = 0;
@@ -755,7 +760,16 @@ public partial class gameSystem
 			if (app.mnuMax == 0) {
 				return;
 			}
-			long rows = tap_key_get(18, 6);
+			int page = app.shop_sell_type == 0 ? 5 : 6;
+			if (app.shop_sell_type == 0 && (app.joyTrg & (1L << KEY_DIR_11)) != 0) {
+				if (app.shop_all_price > 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.shop_sel_flg = 1;
+					app.selAsk = 1;
+				}
+				return;
+			}
+			long rows = tap_key_get(18, page);
 			int open = 0;
 			if ((app.joyTrg & rows) != 0) {
 				int n = app.menu_idx_start + get_sc_key_idx(app.joyTrg & rows) - 4;
@@ -768,12 +782,12 @@ public partial class gameSystem
 			}
 			if ((app.joyTrg & _KEY_DIR_SELECT) == 0 && open == 0) {
 				int[] csr = { app.menu_csr, app.menu_idx_start };
-				item_csr_move_sub(app, csr, 6, app.mnuMax, 1);
-				if ((app.joyTrg & (1L << KEY_DIR_SC_UP)) != 0 && csr[1] >= 6) {
-					csr[1] -= 6;
+				item_csr_move_sub(app, csr, page, app.mnuMax, 1);
+				if ((app.joyTrg & (1L << KEY_DIR_SC_UP)) != 0 && csr[1] >= page) {
+					csr[1] -= page;
 					csr[0] = csr[1];
-				} else if ((app.joyTrg & (1L << KEY_DIR_SC_DN)) != 0 && csr[1] + 6 < app.mnuMax) {
-					csr[1] += 6;
+				} else if ((app.joyTrg & (1L << KEY_DIR_SC_DN)) != 0 && csr[1] + page < app.mnuMax) {
+					csr[1] += page;
 					csr[0] = csr[1];
 				}
 				if (csr[0] != app.menu_csr) {
@@ -783,8 +797,14 @@ public partial class gameSystem
 				app.menu_idx_start = csr[1];
 				return;
 			}
+			if (app.shop_sell_type == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.shop_buy_num_list[app.menu_csr] ^= 1;
+				app.shop_all_price += (app.shop_mode == 7 ? price & 0x7fff : price) * (app.shop_buy_num_list[app.menu_csr] != 0 ? 1 : -1);
+				return;
+			}
 			int max = 0;
-			if (app.shop_mode == 1) {
+			if (app.shop_mode == 1 || app.shop_mode == 7) {
 				max = get_have_item_num(app, item, 1, 0);
 			} else {
 				int room = 99 - get_have_item_num(app, item, 0, 0);
@@ -795,6 +815,9 @@ public partial class gameSystem
 					if (app.shop_mode == 4 ? medal_compare(app, (price & 0x7fff) * (max + 1), (price & 0x8000) != 0 ? 1 : 0) < 0 : sint_cmp(app, app.scr_hensu, 308, price * (max + 1)) < 0) {
 						break;
 					}
+				}
+				if (app.shop_mode == 2 || app.shop_mode == 3) {
+					max = Math.Min(max, 1);
 				}
 			}
 			if (max == 0) {
@@ -807,6 +830,30 @@ public partial class gameSystem
 			app.shop_sel_flg = 1;
 			sel_ctrl_sub_init(app, 0, 1, 2, 1, 1);
 			app.selMnu = 1;
+		} else if (app.shop_sel_flg < KEY_DIR_7 && app.shop_sell_type == 0) {
+			if ((app.joyTrg & (1L << 15)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 1) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				for (int r = 0; r < app.mnuMax; r++) {
+					if (app.shop_buy_num_list[r] != 0) {
+						del_have_wep_item_list(app, app.have_item_list[r], 0);
+						if (app.shop_mode == 7) {
+							medal_add(app, app.shop_price_list[r] & 0x7fff, (app.shop_price_list[r] & 0x8000) != 0 ? 1 : 0);
+						}
+					}
+				}
+				del_have_wep_item_list(app, 0, 1);
+				if (app.shop_mode == 7) {
+					app.shop_sel_flg = KEY_DIR_10;
+				} else {
+					hen_gold_add(app, app.shop_all_price);
+					app.shop_sel_flg = KEY_DIR_8;
+				}
+			} else if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SOFT1 | _KEY_DIR_SELECT)) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.shop_sel_flg = 0;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
 		} else if (app.shop_sel_flg < 11) {
 			int num = app.shop_buy_num_list[app.menu_csr];
 			if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selMnu == 0) {
@@ -834,7 +881,7 @@ public partial class gameSystem
 				}
 			}
 			app.shop_buy_num_list[app.menu_csr] = (short)num;
-			app.shop_all_price = (price & (app.shop_mode == 4 ? 0x7fff : ~0)) * num;
+			app.shop_all_price = (price & (app.shop_mode == 4 || app.shop_mode == 7 ? 0x7fff : ~0)) * num;
 		} else if (app.shop_sel_flg < KEY_DIR_7) {
 			if ((app.joyTrg & (_KEY_DIR_2 | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
@@ -842,10 +889,15 @@ public partial class gameSystem
 			} else if ((app.joyTrg & (_KEY_DIR_1 | _KEY_DIR_SELECT)) != 0) {
 				snd_req_sub(app, KEY_DIR_11, 1);
 				app.item_chk_cnt = app.shop_buy_num_list[app.menu_csr];
-				if (app.shop_mode == 1) {
+				if (app.shop_mode == 1 || app.shop_mode == 7) {
 					item_chk(app, item, 0);
-					hen_gold_add(app, app.shop_all_price);
-					app.shop_sel_flg = KEY_DIR_8;
+					if (app.shop_mode == 7) {
+						medal_add(app, app.shop_all_price, (price & 0x8000) != 0 ? 1 : 0);
+						app.shop_sel_flg = KEY_DIR_10;
+					} else {
+						hen_gold_add(app, app.shop_all_price);
+						app.shop_sel_flg = KEY_DIR_8;
+					}
 				} else {
 					item_chk(app, item, 1);
 					if (app.shop_mode == 4) {
@@ -865,25 +917,42 @@ public partial class gameSystem
 		}
 	}
 
-	// The shop's list from its row: names in menu_one_page_data, none chosen; a buying-back shop lists what is held.
-	// The cursor stays, inside the list.
+	// The shop's list from its row: names in menu_one_page_data, none chosen; a buying-back shop lists what is held,
+	// a weapon by weapon (shop_sell_type 0: have_item_list[n] the place in the weapons held, scr_hensu 1740 + place,
+	// whose low byte is the item - 100). The cursor stays, inside the list.
 	private void shop_list_set(GameLib app, int[] row)
 	{
 		app.mnuMax = 0;
 		app.shop_all_price = 0;
-		for (int i = 1; i < row.Length; i += 2) {
-			if (app.shop_mode == 1 && get_have_item_num(app, row[i], 1, 0) == 0) {
-				continue;
+		if (app.shop_sell_type == 0) {
+			for (int w = 0; w < 150 && app.scr_hensu[1740 + w] != -1; w++) {
+				for (int i = 1; i < row.Length; i += 2) {
+					if (row[i] == (app.scr_hensu[1740 + w] & 0xff) + 100) {
+						app.have_item_list[app.mnuMax] = (short)w;
+						shop_list_add(app, row[i], row[i + 1]);
+					}
+				}
 			}
-			app.shop_item_list[app.mnuMax] = (short)row[i];
-			app.shop_price_list[app.mnuMax] = row[i + 1];
-			app.shop_buy_num_list[app.mnuMax] = 0;
-			app.menu_one_page_data[app.mnuMax++] = japan ? item_nam_tbl[row[i]] : e_item_nam_tbl[row[i]];
+		} else {
+			for (int i = 1; i < row.Length; i += 2) {
+				if (app.shop_mode != 1 && app.shop_mode != 7 || get_have_item_num(app, row[i], 1, 0) != 0) {
+					shop_list_add(app, row[i], row[i + 1]);
+				}
+			}
 		}
+		int page = app.shop_sell_type == 0 ? 5 : 6;
 		app.menu_csr = Math.Max(0, Math.Min(app.menu_csr, app.mnuMax - 1));
 		if (app.menu_idx_start > app.menu_csr) {
-			app.menu_idx_start = app.menu_csr / 6 * 6;
+			app.menu_idx_start = app.menu_csr / page * page;
 		}
+	}
+
+	private void shop_list_add(GameLib app, int item, int price)
+	{
+		app.shop_item_list[app.mnuMax] = (short)item;
+		app.shop_price_list[app.mnuMax] = price;
+		app.shop_buy_num_list[app.mnuMax] = 0;
+		app.menu_one_page_data[app.mnuMax++] = japan ? item_nam_tbl[item] : e_item_nam_tbl[item];
 	}
 
 	// A member's special board (the flag GetBoardNum(chr) reads) makes that member's plates count triple.

@@ -273,4 +273,54 @@ public class ShopTests : IDisposable
 		Menu(Tap16);						// no: the page again
 		Assert.Equal(0, Get(app, "selItm"));
 	}
+
+	int Medals => (int)Call(game, "sint_get2", app, Get(app, "scr_hensu"), 255, 1249);
+
+	// A shop taking weapons back (its row starts with weapon 100, 40 G) lists each weapon held: the total button does
+	// nothing until one is marked; marked, it asks, and yes lets the marked weapon go for its price.
+	[Fact]
+	public void SellingWeaponsMarksThemOneByOneAndTheTotalButtonLetsTheMarkedGo()
+	{
+		Set(game, "shop_item_tbl", new[] { new[] { 1, 100, 40 } });
+		Call(game, "wep_work_init", app);
+		for (int i = 0; i < 2; i++) Call(game, "add_have_wep_item", app, 100, 2, new short[] { 0, -1, -1 });
+		Call(game, "hen_gold_add", app, -Gold);
+		Shop(1, 0);
+		Assert.Equal((sbyte)0, Get(app, "shop_sell_type"));
+		Assert.Equal((short)2, Get(app, "mnuMax"));
+		Shop(1, 1L << 25);					// the total button, nothing marked
+		Assert.Equal((sbyte)0, Get(app, "shop_sel_flg"));
+		Shop(1, Select);					// the first weapon marked
+		Assert.Equal(40, Get(app, "shop_all_price"));
+		Shop(1, 1L << 25);					// really?
+		Shop(1, Tap15);						// yes
+		Assert.Equal(40, Gold);
+		Assert.Equal(1, Call(game, "get_have_wep_num", app, 100, 0));
+		Shop(1, Select);					// the notice closes: the one left
+		Assert.Equal((short)1, Get(app, "mnuMax"));
+	}
+
+	// Mode 7 takes items back for medals (item 0, 3 each); mode 2 (strengthen) gives one at a time for gold.
+	[Fact]
+	public void ExchangingGivesMedalsForTheItemsAndStrengtheningTakesOneAtATime()
+	{
+		Set(game, "shop_item_tbl", new[] { new[] { 7, 0, 3 }, new[] { 2, 0, 10 } });
+		Call(game, "medal_add", app, -Medals, 0);
+		Call(game, "item_add", app, 0, 2 - Held(0));
+		Shop(1, 0);
+		Shop(1, Select);
+		Shop(1, 1L << 17);					// +1: both
+		Shop(1, Select);
+		Shop(1, Select);
+		Assert.Equal(6, Medals);
+		Assert.Equal(0, Held(0));
+		Assert.Equal((sbyte)24, Get(app, "shop_sel_flg"));	// the exchanged notice (KEY_DIR_10)
+		Shop(1, Select);
+		Shop(1, Back);
+
+		Call(game, "hen_gold_add", app, 100 - Gold);
+		Shop(2, 0);
+		Shop(2, Select);
+		Assert.Equal((short)1, Get(app, "have_item_list_max"));
+	}
 }
