@@ -10,8 +10,8 @@ public partial class gameSystem
 	private sbyte[] opt_idx_cnt = { 101, 101, 3 };
 	private sbyte[] opt_dat_idx_nor = { 0, 1, 2 };
 	private sbyte[] opt_dat_idx_clr = { 0, 1, 2 };
-	private string[][] menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, new string[] { "はい", "いいえ" } };
-	private string[][] e_menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, new string[] { "Yes", "No" } };
+	private string[][] menu_sel_ans_str_tbl = ans_rows(76, new string[] { "はい", "いいえ" });
+	private string[][] e_menu_sel_ans_str_tbl = ans_rows(76, new string[] { "Yes", "No" });
 	private string[] eula_pp_str = { "利用規約" };
 	private string[] e_eula_pp_str = { "EULA" };
 

@@ -503,8 +503,9 @@ public partial class gameSystem
 	private static string [] map_str;
 	private static string [] e_map_str;
 
-	private string[]	gatya_rare_str_tbl;
-	private string[]	e_gatya_rare_str_tbl;
+	// The rarities' names (0 up to the KDP draws' rarity 4; the shares read 3 and 4): no file holds them, blank.
+	private string[]	gatya_rare_str_tbl = { "", "", "", "", "" };
+	private string[]	e_gatya_rare_str_tbl = { "", "", "", "", "" };
 
 	/// <summary>
 	/// Returns 1 when no date is stored, or when the date in sys_save 73 to 76 is an earlier

@@ -13,8 +13,8 @@ public partial class gameSystem : MonoBehaviour {
 
 
 
-	private static string[] item_setumei_tbl;				// 説明名称用テーブル
-	private static string[] e_item_setumei_tbl;				// 説明名称用テーブル（英語）
+	private static string[] item_setumei_tbl = name_rows(1000, new string[0]);				// 説明名称用テーブル
+	private static string[] e_item_setumei_tbl = name_rows(1000, new string[0]);				// 説明名称用テーブル（英語）
 
 	//スタンプボーナスのメニュー
 	private void stamp_menu_draw(GameLib app){

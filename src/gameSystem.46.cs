@@ -59,7 +59,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Indexed by item id. The English table below must keep the same order and length.
 	/// </summary>
-	static string[] item_nam_tbl = item_nam_rows(500, new string[] {
+	static string[] item_nam_tbl =  name_rows(500, new string[] {
 		"赤カプセル",
 		"白カプセル",
 		"銀色カプセル",
@@ -90,7 +90,7 @@ public partial class gameSystem
 		"隕石",
         "やりなおしの種",  //18/02/03 redo seed	//add 2014/05/09
 	});
-	static string[] e_item_nam_tbl = item_nam_rows(500, new string[] {
+	static string[] e_item_nam_tbl =  name_rows(500, new string[] {
   		"Red-Capsule",
   		"White-Capsule",
   		"Silver-Capsule",

@@ -228,10 +228,10 @@ public partial class gameSystem {
 	public int draw_pos_bai_flg;
 	public Dictionary<int, string> dynamic_font_tex_dict;
 	public string[] e_add_para_name;
-	public string[] e_gatya_ace_help;
-	public string[] e_gatya_free_help;
-	public string[] e_gatya_help;
-	public string[] e_kakinShopMessageTable;
+	public string[] e_gatya_ace_help = new string[0];		// the lottery page's help lines; no file holds them
+	public string[] e_gatya_free_help = new string[0];		// the lottery page's help lines; no file holds them
+	public string[] e_gatya_help = new string[0];		// the lottery page's help lines; no file holds them
+	public string[] e_kakinShopMessageTable = { "", "", "" };	// the point shop's notice, three entries; no file holds them
 	public string[][] e_notify_achievement_tbl;
 	public string[] e_retry_str = { "Continue", "Retry", "Back to Title" };
 	public sbyte[] efe_buff_data_act_mode = new sbyte[200];
@@ -273,10 +273,10 @@ public partial class gameSystem {
 	public static long game_q_save_wait;
 	public static long game_synch_timer;
 	public static long game_synch_timer_old;
-	public string[] gatya_ace_help;
+	public string[] gatya_ace_help = new string[0];		// the lottery page's help lines; no file holds them
 	public int[,] gatya_category_tbl = { { 0, 1, 2 }, { 0, 1, 2 } };		// row 1: the lottery's three pages' categories (0 weapons, 1 seeds, 2 tickets); row 0 is read by nothing
-	public string[] gatya_free_help;
-	public string[] gatya_help;
+	public string[] gatya_free_help = new string[0];		// the lottery page's help lines; no file holds them
+	public string[] gatya_help = new string[0];		// the lottery page's help lines; no file holds them
 	public int gc_authenticateLocalPlayer_result;
 	public int gc_signin_chk_flg;
 	public GameObject gcam;
@@ -325,10 +325,10 @@ public partial class gameSystem {
 	public int ios_save_scut_flg;
 	public bool isJoyLock;
 	public int itemNumTbxTblMax;
-	public string[] kakinShopMessageTable;
+	public string[] kakinShopMessageTable = { "", "", "" };	// the point shop's notice, three entries; no file holds them
 	public int kakin_ans_flg;
 	public int kakin_cancel_flg;
-	public int[,] kakin_item_para;
+	public int[,] kakin_item_para = { { 0, 10, 0, 1, 99 } };	// the point shop's goods (kakin_shop_row): -, price in KDP, item, set, held beyond a set
 	public bool kakin_point_henkou;
 	public int kakin_req_flg;
 	public int keyButtonEula;

@@ -28,17 +28,6 @@ public partial class gameSystem
 		return rows;
 	}
 
-	// item_nam_tbl / e_item_nam_tbl hold the first items' names only; their readers go up to item 499 (the lottery
-	// ticket 479 among them): the names past the given ones are empty; no name is made up.
-	private static string[] item_nam_rows(int n, string[] given)
-	{
-		string[] rows = new string[n];
-		for (int i = 0; i < n; i++) {
-			rows[i] = i < given.Length ? given[i] : "";
-		}
-		return rows;
-	}
-
 	// soubi_item_narabi_chg_tbl (the item at list place 100 + n) holds its first places only; its readers go through places
 	// 100..499 (item_base_tbl's groups): the places past the given ones keep their own item, as get_soubi_item_narabi_idx
 	// leaves a number the table does not hold.
@@ -47,6 +36,29 @@ public partial class gameSystem
 		int[] rows = new int[n];
 		for (int i = 0; i < n; i++) {
 			rows[i] = i < given.Length ? given[i] : 100 + i;
+		}
+		return rows;
+	}
+
+	// The name and description tables hold their first rows only; their readers go up to the last item (499; two
+	// description lines an item) and skill (189, as use_skill_list_set's lists): the rows past the given ones are empty
+	// text; no name is made up.
+	private static string[] name_rows(int n, string[] given)
+	{
+		string[] rows = new string[n];
+		for (int i = 0; i < n; i++) {
+			rows[i] = i < given.Length ? given[i] : "";
+		}
+		return rows;
+	}
+
+	// The answers of the choice windows, by the rows their readers name (up to 75): each a yes and a no, as the one row
+	// given (7) holds; every reader asks two answers.
+	private static string[][] ans_rows(int n, string[] yes_no)
+	{
+		string[][] rows = new string[n][];
+		for (int i = 0; i < n; i++) {
+			rows[i] = yes_no;
 		}
 		return rows;
 	}
@@ -162,9 +174,15 @@ public partial class gameSystem
 	// The shop's pending requests, run as its screen is left (menu_kakin_ret): a review asked for (review_flg) opens the
 	// store page; a purchase (kakin_jump_flg, set by kakin_menu_save_init; 3 is the refresh of the points,
 	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
-	// refreshes) and whose answer adds what was paid; the shop stays. With nothing pending the shop ends (99).
+	// refreshes) and whose answer adds what was paid; the shop stays. The goods' list (kakin_shop_flg 3) closes back to
+	// its page. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
+		if (app.kakin_shop_flg == 3) {
+			app.cptDrw &= ~0x1000;
+			app.kakin_shop_flg = 1;
+			return;
+		}
 		if (app.review_flg != 0) {
 			review_jump_set(app);
 		}
@@ -467,7 +485,8 @@ public partial class gameSystem
 	// groups 2 and 3 buy (ad removal, KDP) or refresh the points: their yes (selAsk 0, key 14) asks for the save screen
 	// first (kakin_menu_save_init, mode = the group, 3 the refresh), back from which (kakin_shop_flg 2) the page is
 	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 0 (items for KDP):
-	// from its notice to the choice, whose "finish" goes back to the rows.
+	// from its notice to the choice (selAsk, touch keys 14 and 15): "purchase" opens the goods' list (kakin_shop_flg 3,
+	// the town shop's control on kakin_shop_row, mode 8), "finish" goes back to the rows.
 	private void kakin_menu_ctrl(GameLib app)
 	{
 		long trg = app.joyTrg;
@@ -518,12 +537,18 @@ public partial class gameSystem
 		}
 		switch (app.selGrp) {
 		case 0:
-			if (app.selItm == 0) {
+			if (app.kakin_shop_flg == 3) {
+				shop_item_ctrl(app, kakin_shop_row());
+			} else if (app.selItm == 0) {
 				if ((trg & (_KEY_DIR_SELECT | (1L << 14))) != 0) {
 					snd_req_sub(app, KEY_DIR_11, 1);
 					app.selItm = 1;
 				}
-			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 1) {
+			} else if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.kakin_shop_flg = 3;
+				shop_item_ctrl(app, kakin_shop_row());
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
 				snd_req_sub(app, KEY_DIR_11, 1);
 				app.selSys = 0;
 			} else if ((app.joyCnt & 9L) != 0) {
@@ -581,7 +606,8 @@ public partial class gameSystem
 
 	// A run that can be paid: refused with the cancel sound when it cannot; the full-inventory notice (selItm 6) when
 	// what it may give would pass the holding limit (get_have_equ_max / get_have_seed_max); else gatya_play (mode 1:
-	// on tickets, a single run spending one) and the run's screen (selItm 5, genCnt 0).
+	// on tickets, a single run spending one; its rarity kept in gatya_rare and the weapon's place in selUse for the
+	// result) and the run's screen (selItm 5, genCnt 0).
 	private void kakin_gatya_run(GameLib app)
 	{
 		if (!kakin_gatya_pay_chk(app)) {
@@ -597,7 +623,8 @@ public partial class gameSystem
 		}
 		int idx;
 		app.item_chk_cnt = 1;
-		gatya_play(app, (byte)(app.kakin_gatya_flg == 1 ? 1 : 0), out idx, false);
+		app.gatya_rare = gatya_play(app, (byte)(app.kakin_gatya_flg == 1 ? 1 : 0), out idx, false);
+		app.selUse = idx;
 		app.selItm = 5;
 		app.genCnt = 0;
 		app.gatya_skip_flg = 0;
@@ -732,7 +759,25 @@ public partial class gameSystem
 	// touch key 15, no: 14), and yes lets every marked weapon go for the total.
 	private void select_shop_item(GameLib app, int a1)
 	{
-		int[] row = shop_item_tbl[a1 - 1];
+		shop_item_ctrl(app, shop_item_tbl[a1 - 1]);
+	}
+
+	// The point shop's goods (kakin_item_para rows: 1 the price in KDP, 2 the item, 3 how many make a set, 4 how many
+	// more than a set may be held (the most held: 3 + 4 - 1); column 0 is read by nothing) as a shop row of mode 8,
+	// whose how-many counts sets. Plainest form: one row, item 0 one at a time for 10 KDP, up to 99 held.
+	private int[] kakin_shop_row()
+	{
+		int[] row = new int[1 + kakin_item_para.GetLength(0) * 2];
+		row[0] = 8;
+		for (int i = 0; i < kakin_item_para.GetLength(0); i++) {
+			row[1 + i * 2] = kakin_item_para[i, 2];
+			row[2 + i * 2] = kakin_item_para[i, 1];
+		}
+		return row;
+	}
+
+	private void shop_item_ctrl(GameLib app, int[] row)
+	{
 		if ((app.cptDrw & 0x1000) == 0) {
 			app.cptDrw |= 0x1000;
 			app.shop_mode = (sbyte)row[0];
@@ -750,7 +795,9 @@ public partial class gameSystem
 			if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
 				app.cptDrw &= ~0x1000;
-				if (app.scr_go_pause_mode == 1) {
+				if (app.shop_mode == 8) {
+					app.kakin_shop_flg = 1;
+				} else if (app.scr_go_pause_mode == 1) {
 					app.scr_hensu[303] = 0;
 				} else {
 					app.scr_hensu[301] = 0;
@@ -806,6 +853,12 @@ public partial class gameSystem
 			int max = 0;
 			if (app.shop_mode == 1 || app.shop_mode == 7) {
 				max = get_have_item_num(app, item, 1, 0);
+			} else if (app.shop_mode == 8) {
+				int unit = kakin_item_para[app.menu_csr, 3];
+				int room = (unit + kakin_item_para[app.menu_csr, 4] - 1 - get_have_item_num(app, item, 0, 1)) / unit;
+				while (max < room && sint_get(app, app.kakin_hensu, 0) >= price * (max + 1)) {
+					max++;
+				}
 			} else {
 				int room = 99 - get_have_item_num(app, item, 0, 0);
 				if ((item_dat_tbl[item][0] & 1) != 0) {
@@ -826,7 +879,7 @@ public partial class gameSystem
 			}
 			snd_req_sub(app, KEY_DIR_11, 1);
 			app.have_item_list_max = (short)max;
-			app.shop_buy_num_list[app.menu_csr] = 1;
+			app.shop_buy_num_list[app.menu_csr] = (short)(app.shop_mode == 8 ? kakin_item_para[app.menu_csr, 3] : 1);
 			app.shop_sel_flg = 1;
 			sel_ctrl_sub_init(app, 0, 1, 2, 1, 1);
 			app.selMnu = 1;
@@ -855,7 +908,8 @@ public partial class gameSystem
 				app.selAsk ^= 1;
 			}
 		} else if (app.shop_sel_flg < 11) {
-			int num = app.shop_buy_num_list[app.menu_csr];
+			int unit = app.shop_mode == 8 ? kakin_item_para[app.menu_csr, 3] : 1;
+			int num = app.shop_buy_num_list[app.menu_csr] / unit;
 			if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selMnu == 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
 				num = 0;
@@ -876,11 +930,11 @@ public partial class gameSystem
 					num += 10;
 				}
 				num = Math.Max(1, Math.Min(app.have_item_list_max, num));
-				if (num != app.shop_buy_num_list[app.menu_csr]) {
+				if (num * unit != app.shop_buy_num_list[app.menu_csr]) {
 					snd_req_sub(app, KEY_DIR_10, 1);
 				}
 			}
-			app.shop_buy_num_list[app.menu_csr] = (short)num;
+			app.shop_buy_num_list[app.menu_csr] = (short)(num * unit);
 			app.shop_all_price = (price & (app.shop_mode == 4 || app.shop_mode == 7 ? 0x7fff : ~0)) * num;
 		} else if (app.shop_sel_flg < KEY_DIR_7) {
 			if ((app.joyTrg & (_KEY_DIR_2 | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
@@ -903,6 +957,10 @@ public partial class gameSystem
 					if (app.shop_mode == 4) {
 						medal_add(app, -app.shop_all_price, (price & 0x8000) != 0 ? 1 : 0);
 						app.shop_sel_flg = KEY_DIR_10;
+					} else if (app.shop_mode == 8) {
+						kakin_point_add(app, -app.shop_all_price);
+						analytics_item_req(item, app.shop_buy_num_list[app.menu_csr], kakin_item_para[app.menu_csr, 3]);
+						app.shop_sel_flg = KEY_DIR_14;
 					} else {
 						hen_gold_add(app, -app.shop_all_price);
 						app.shop_sel_flg = KEY_DIR_7;

@@ -323,4 +323,37 @@ public class ShopTests : IDisposable
 		Shop(2, Select);
 		Assert.Equal((short)1, Get(app, "have_item_list_max"));
 	}
+
+	// The point shop's goods (item 0 for 10 KDP): two bought with 25 KDP leave 5, too few for a third; back closes the
+	// list to the shop's page.
+	[Fact]
+	public void ThePointShopSellsItsGoodsForKdpAndBackClosesTheListToItsPage()
+	{
+		Call(game, "kakin_point_add", app, 25 - Points);
+		int had = Held(0);
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap14);						// row 0, the items
+		Menu(Tap14);						// its notice: on to the choice
+		Menu(Tap14);						// purchase: the list
+		Assert.Equal((sbyte)8, Get(app, "shop_mode"));
+		Menu(Select);						// how many: one
+		Menu(1L << 17);						// +1: two, the most 25 KDP buy
+		Menu(1L << 17);
+		Assert.Equal(20, Get(app, "shop_all_price"));
+		Menu(Select);						// buy
+		Menu(Select);						// yes
+		Assert.Equal(5, Points);
+		Assert.Equal(had + 2, Held(0));
+		Menu(Select);						// the notice closes
+		Menu(Select);						// 10 KDP with 5: refused
+		Assert.Equal((sbyte)0, Get(app, "shop_sel_flg"));
+
+		Menu(Back);							// the list closes; the shop stays
+		Assert.Equal((byte)1, Get(app, "kakin_shop_flg"));
+		Assert.Equal(0, (int)Get(app, "cptDrw") & 0x1000);
+		Assert.Equal(1, Get(game, "delegate_idx"));
+		Assert.Equal(5, Points);
+	}
 }
