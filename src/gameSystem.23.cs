@@ -680,5 +680,6 @@ public partial class gameSystem {
 	private short[][][] gatya_op_tbl = { new short[][] { new short[0], new short[0], new short[0] }, new short[][] { new short[0], new short[0], new short[0] } };
 	private short[][] gatya_op_num_tbl = { new short[] { 0 }, new short[] { 0 } };
 	private short[][] gatya_op_lv_tbl = { new short[] { 1 }, new short[] { 1 } };
-	private int[,] spe_item_list;
+	// The special items (item, the scr_hensu flag it sets, the board and bit it marks): no file holds them, none.
+	private int[,] spe_item_list = new int[0, 4];
 }

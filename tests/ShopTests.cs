@@ -238,6 +238,55 @@ public class ShopTests : IDisposable
 		Assert.Equal((byte)0, Get(app, "kakin_shop_flg"));
 	}
 
+	// The lottery's second page draws seeds on KDP (gatya_price_tbl[3], 100): the prize of its table (one of item 0)
+	// for 100 of the 150 KDP held; a second run is then refused.
+	[Fact]
+	public void ASeedRunOnKdpGivesItsPrizeAndTakesItsPrice()
+	{
+		Call(game, "kakin_point_add", app, 150 - Points);
+		int had = Held(0);
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap15);						// row 1, the lottery
+		Menu(Tap15);
+		Set(app, "joyCnt", 64L);			// right: the second page
+		Set(app, "joyTrg", 0L);
+		Call(game, "menu_ctrl", app);
+		Assert.Equal((byte)1, Get(app, "kakin_gatya_mode"));
+		Menu(Tap14);						// one run: asked (9, on KDP)
+		Assert.Equal(9, Get(app, "selItm"));
+		Menu(Tap15);						// yes
+		Assert.Equal(had + 1, Held(0));
+		Assert.Equal(50, Points);
+		Menu(Select);						// the results, then run again?
+		Menu(Tap14);
+		Menu(Tap15);						// 50 KDP: refused
+		Assert.Equal(50, Points);
+	}
+
+	// The purchase page (row 2): yes asks for the save screen first; back from it, the page comes back and asks the
+	// billing plug-in, which answers unpaid: the points stay.
+	[Fact]
+	public void APurchaseFromItsPageGoesThroughTheSaveScreenToTheBillingAndEndsUnpaid()
+	{
+		Call(game, "kakin_point_add", app, 50 - Points);
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap16);						// row 2: the cursor, then open
+		Menu(Tap16);
+		Menu(Tap14);						// purchase
+		Assert.Equal(2, Get(game, "delegate_idx"));		// the save screen over the shop
+		Menu(Back);							// back from the save screen
+		Menu(0);
+		Assert.Equal(1, Get(game, "kakin_req_flg"));	// the plug-in asked for (GAME_RUN)
+		Assert.Equal((2, 1), ((int)Get(app, "selGrp"), (int)Get(app, "selSys")));
+		for (int i = 0; i < 3; i++) player.Step();
+		Assert.Equal(0, Get(game, "kakin_req_flg"));
+		Assert.Equal(50, Points);
+	}
+
 	// The lottery's ticket page (the third) draws on lottery tickets (item 479): refused without one; with one, the run
 	// gives the weapon of its table (item 100) and spends the ticket; its results close to the prompt to run again.
 	[Fact]
