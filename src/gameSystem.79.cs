@@ -175,7 +175,8 @@ public partial class gameSystem
 	// store page; a purchase (kakin_jump_flg, set by kakin_menu_save_init; 3 is the refresh of the points,
 	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
 	// refreshes) and whose answer adds what was paid; the shop stays. The goods' list (kakin_shop_flg 3) closes back to
-	// its page. With nothing pending the shop ends (99).
+	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go), unless the field's ad
+	// shortcut opened it. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
 		if (app.kakin_shop_flg == 3) {
@@ -190,6 +191,14 @@ public partial class gameSystem
 			kakin_req_flg = app.kakin_jump_flg == 3 ? (int)PriritecPay.PRIRITEC_PHASE_PAY_CHK : (int)PriritecPay.PRIRITEC_PHASE_GAME_RUN;
 			app.kakin_jump_flg = 0;
 			kakin_point_henkou = false;
+			return;
+		}
+		if (app.selSys != 0 && app.scut_kakin_flg == 0) {
+			if (GatyaObject != null) {
+				GatyaObject.Destroy();
+				GatyaObject = null;
+			}
+			app.selSys = 0;
 			return;
 		}
 		app.kakin_shop_flg = 99;
@@ -634,7 +643,7 @@ public partial class gameSystem
 	// first run is on; touch keys KEY_DIR_2 shows the details (selItm 3); 14 + i (or select on the button selCurSubPos,
 	// up/down) asks for one run (i 0) or eleven (i 1, not on the free run): selItm 1 on tickets, 9 on KDP, answer
 	// selEqu (1 yes; touch keys 15 yes, 16 no; left/right). selItm 5, the run: genCnt 0 its animation until skipped
-	// (select, back or the Skip button, touch key 18; eleven runs' object ends it itself), 1 the results until a tap,
+	// (select or the Skip button, touch key 18; eleven runs' object ends it itself), 1 the results until a tap,
 	// then the prompt to run again (selPos, keys as the confirmation). Details and the full-inventory notice close on
 	// a tap.
 	private void kakin_gatya_ctrl(GameLib app)
@@ -683,7 +692,7 @@ public partial class gameSystem
 			break;
 		case 5:
 			if (app.genCnt == 0) {
-				if (GatyaObject == null && (trg & (1280L | _KEY_DIR_4)) != 0) {
+				if (GatyaObject == null && (trg & (_KEY_DIR_SELECT | _KEY_DIR_4)) != 0) {
 					app.genCnt = 1;
 				}
 			} else if (app.genCnt == 1) {

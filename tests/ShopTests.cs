@@ -288,7 +288,8 @@ public class ShopTests : IDisposable
 	}
 
 	// The lottery's ticket page (the third) draws on lottery tickets (item 479): refused without one; with one, the run
-	// gives the weapon of its table (item 100) and spends the ticket; its results close to the prompt to run again.
+	// gives the weapon of its table (item 100) and spends the ticket; its results close to the prompt to run again;
+	// back steps out to the rows, then out of the shop.
 	[Fact]
 	public void ALotteryRunWithATicketDrawsFromItsTableAndSpendsItAndWithoutOneIsRefused()
 	{
@@ -321,6 +322,11 @@ public class ShopTests : IDisposable
 		Assert.Equal(weapons + 1, Call(game, "get_have_wep_num", app, 100, 0));
 		Menu(Tap16);						// no: the page again
 		Assert.Equal(0, Get(app, "selItm"));
+
+		Menu(Back);							// back: the rows, then out of the shop
+		Assert.Equal((0, 1), ((int)Get(app, "selSys"), (int)Get(game, "delegate_idx")));
+		Menu(Back);
+		Assert.Equal(0, Get(game, "delegate_idx"));
 	}
 
 	int Medals => (int)Call(game, "sint_get2", app, Get(app, "scr_hensu"), 255, 1249);
