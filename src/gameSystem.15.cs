@@ -312,6 +312,11 @@ public partial class gameSystem : MonoBehaviour
         {
                 stamp_menu_draw(app);
         }
+        // The share prompt over the menu (menu_ctrl runs it).
+        if (twitter_req_stat != 0)
+        {
+                twitter_draw(app);
+        }
         //追記18
         if (app.menu_spe_job_flg != 0)
         {

@@ -210,11 +210,16 @@ public partial class gameSystem
 	// the screen when it is done, and the cancel sound plays unless that handler asked not (menu_ret_snd_cancel_flg);
 	// otherwise its control handler runs. On the main menu the keys move the cursor over the 12 icons (4 a row, set
 	// at opening), a tap on an icon (touch keys 14 + icon) moves it there and a second tap or the select key opens the
-	// icon's screen unless it is locked; back closes the menu.
+	// icon's screen unless it is locked; back closes the menu. The Share button (touch key KEY_DIR_20, shown while
+	// sys_save[72] is set) asks the share prompt (twitter_req mode 0), which then takes the input until it closes.
 	private void menu_ctrl(GameLib app)
 	{
 		if (app.menu_act_time < 0) {
 			app.menu_act_time++;
+			return;
+		}
+		if (twitter_req_stat != 0) {
+			twitter_ctrl(app);
 			return;
 		}
 		if (delegate_idx > 0) {
@@ -240,6 +245,11 @@ public partial class gameSystem
 			app.sftKeyChg = 2;
 			app.map_rewrite_flg = 1;
 			shared_data.key_spr_not_draw = 0;
+			return;
+		}
+		if ((app.joyTrg & _KEY_DIR_20) != 0) {
+			snd_req_sub(app, KEY_DIR_11, 1);
+			twitter_req(app, 0);
 			return;
 		}
 		int open = 0;

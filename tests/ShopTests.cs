@@ -112,8 +112,9 @@ public class ShopTests : IDisposable
 		}
 	}
 
-	// The share of where the party is (mode 0) gives three lottery tickets (item 479) once a calendar day (daily_chk's
-	// date, sys_save 73 to 76). No file holds the map names: the test gives the town's.
+	// The main menu's Share button asks the share of where the party is (mode 0), which gives three lottery tickets
+	// (item 479) once a calendar day (daily_chk's date, sys_save 73 to 76). No file holds the map names: the test gives
+	// the town's.
 	[Fact]
 	public void SharingWhereThePartyIsGivesThreeLotteryTicketsOnceADay()
 	{
@@ -123,13 +124,12 @@ public class ShopTests : IDisposable
 		try {
 			sys[72] = 1;
 			Call(game, "item_add", app, 479, -Held(479));
+			Set(app, "menu_act_time", (sbyte)0);
 			void Share()
 			{
-				Call(game, "twitter_req", app, 0);
-				for (int i = 0; i < 5; i++) Call(game, "twitter_ctrl", app);
-				Set(game, "twitter_sel_idx", 1);
-				Set(app, "joyTrg", Select);
-				Call(game, "twitter_ctrl", app);
+				Menu(1L << 34);				// the main menu's Share button
+				for (int i = 0; i < 5; i++) Menu(0);
+				Menu(Tap15);				// Twitter
 			}
 			Share();
 			Assert.Equal(3, Held(479));
