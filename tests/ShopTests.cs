@@ -238,6 +238,24 @@ public class ShopTests : IDisposable
 		Assert.Equal((byte)0, Get(app, "kakin_shop_flg"));
 	}
 
+	// Eleven runs on the ticket page take gatya_10_price_tbl[0] (10) tickets and give eleven weapons of the table.
+	[Fact]
+	public void ElevenLotteryRunsTakeTenTicketsAndGiveElevenWeapons()
+	{
+		Call(game, "wep_work_init", app);
+		Call(game, "item_add", app, 479, 10 - Held(479));
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap15);						// row 1, the lottery
+		Menu(Tap15);
+		Menu(Left);							// the tickets' page
+		Menu(Tap15);						// eleven runs: asked
+		Menu(Tap15);						// yes
+		Assert.Equal(0, Held(479));
+		Assert.Equal(11, Call(game, "get_have_wep_num", app, 100, 0));
+	}
+
 	// The lottery's second page draws seeds on KDP (gatya_price_tbl[3], 100): the prize of its table (one of item 0)
 	// for 100 of the 150 KDP held; a second run is then refused.
 	[Fact]
@@ -338,7 +356,8 @@ public class ShopTests : IDisposable
 	{
 		Set(game, "shop_item_tbl", new[] { new[] { 1, 100, 40 } });
 		Call(game, "wep_work_init", app);
-		for (int i = 0; i < 2; i++) Call(game, "add_have_wep_item", app, 100, 2, new short[] { 0, -1, -1 });
+		Set(app, "item_chk_cnt", 2);
+		Call(game, "item_chk", app, 100, 1);
 		Call(game, "hen_gold_add", app, -Gold);
 		Shop(1, 0);
 		Assert.Equal((sbyte)0, Get(app, "shop_sell_type"));
