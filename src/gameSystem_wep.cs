@@ -161,8 +161,8 @@ public partial class gameSystem
 						}
 						short[] addpara = new short[sp_data];
 						Array.Copy(para, 0, addpara, 0, para.Length);
-						// The last of the pairs that fit after the shift: their count less one.
-						for (i = (para.Length - (cnt * 2 + 1)) / 2 - 1; i >= 0; i--) {
+						// From the last of para's pairs that still fit (four in all) behind the cnt fast effects.
+						for (i = Math.Min((para.Length - 1) / 2, 4 - cnt) - 1; i >= 0; i--) {
 							if (i == 3) continue;
 							addpara[ ( (i * 2) + 1) + (cnt*2)] = para[(i*2) + 1];
 							addpara[ ( (i * 2) + 1) + (cnt*2) + 1] = para[(i*2) + 1 + 1];
