@@ -471,7 +471,7 @@ public partial class gameSystem
 	}
 
 	// The field's ad shortcut: the point shop (menu icon 11) on its ad removal page (selSys 1, group 2), drawn by
-	// kakin_menu_draw; back leaves through menu_kakin_ret. The code has no control handler for the shop's pages.
+	// kakin_menu_draw and run by kakin_menu_ctrl; back leaves through menu_kakin_ret.
 	private void menu_koukoku_clear_init(GameLib app)
 	{
 		app.kakin_shop_flg = 1;
