@@ -180,9 +180,16 @@ public partial class gameSystem
 	// The shop's pending requests, run as its screen is left (menu_kakin_ret): a review asked for (review_flg) opens the
 	// store page; a purchase (kakin_jump_flg, set by kakin_menu_save_init; 3 is the refresh of the points,
 	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
-	// refreshes) and whose answer adds what was paid; the shop stays. With nothing pending the shop ends (99).
+	// refreshes) and whose answer adds what was paid; the shop stays. The goods' list (kakin_shop_flg 3) closes back to
+	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go), unless the field's ad
+	// shortcut opened it. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
+		if (app.kakin_shop_flg == 3) {
+			app.cptDrw &= ~0x1000;
+			app.kakin_shop_flg = 1;
+			return;
+		}
 		if (app.review_flg != 0) {
 			review_jump_set(app);
 		}
@@ -190,6 +197,14 @@ public partial class gameSystem
 			kakin_req_flg = app.kakin_jump_flg == 3 ? (int)PriritecPay.PRIRITEC_PHASE_PAY_CHK : (int)PriritecPay.PRIRITEC_PHASE_GAME_RUN;
 			app.kakin_jump_flg = 0;
 			kakin_point_henkou = false;
+			return;
+		}
+		if (app.selSys != 0 && app.scut_kakin_flg == 0) {
+			if (GatyaObject != null) {
+				GatyaObject.Destroy();
+				GatyaObject = null;
+			}
+			app.selSys = 0;
 			return;
 		}
 		app.kakin_shop_flg = 99;
@@ -201,11 +216,16 @@ public partial class gameSystem
 	// the screen when it is done, and the cancel sound plays unless that handler asked not (menu_ret_snd_cancel_flg);
 	// otherwise its control handler runs. On the main menu the keys move the cursor over the 12 icons (4 a row, set
 	// at opening), a tap on an icon (touch keys 14 + icon) moves it there and a second tap or the select key opens the
-	// icon's screen unless it is locked; back closes the menu.
+	// icon's screen unless it is locked; back closes the menu. The Share button (touch key KEY_DIR_20, shown while
+	// sys_save[72] is set) asks the share prompt (twitter_req mode 0), which then takes the input until it closes.
 	private void menu_ctrl(GameLib app)
 	{
 		if (app.menu_act_time < 0) {
 			app.menu_act_time++;
+			return;
+		}
+		if (twitter_req_stat != 0) {
+			twitter_ctrl(app);
 			return;
 		}
 		if (delegate_idx > 0) {
@@ -231,6 +251,11 @@ public partial class gameSystem
 			app.sftKeyChg = 2;
 			app.map_rewrite_flg = 1;
 			shared_data.key_spr_not_draw = 0;
+			return;
+		}
+		if ((app.joyTrg & _KEY_DIR_20) != 0) {
+			snd_req_sub(app, KEY_DIR_11, 1);
+			twitter_req(app, 0);
 			return;
 		}
 		int open = 0;
@@ -300,6 +325,9 @@ public partial class gameSystem
 			menu_save_init(app);						// the save menu's load list, as the title opens it
 			app.sys_menu_pha = KEY_DIR_7;
 			app.menu_title = japan ? "ロード" : "Load";
+			break;
+		case 11:
+			menu_kakin_init(app);
 			break;
 		}
 		if (delegate_idx == 0) {
@@ -542,7 +570,7 @@ public partial class gameSystem
 	}
 
 	// The field's ad shortcut: the point shop (menu icon 11) on its ad removal page (selSys 1, group 2), drawn by
-	// kakin_menu_draw; back leaves through menu_kakin_ret. The code has no control handler for the shop's pages.
+	// kakin_menu_draw and run by kakin_menu_ctrl; back leaves through menu_kakin_ret.
 	private void menu_koukoku_clear_init(GameLib app)
 	{
 		app.kakin_shop_flg = 1;
@@ -551,7 +579,254 @@ public partial class gameSystem
 		app.selItm = 0;
 		app.selOptSta = 0;
 		app.menu_title = japan ? "ショップ" : "Shop";
-		add_menu(new Delegate(a => { }), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
+		add_menu(new Delegate(kakin_menu_ctrl), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
+	}
+
+	// The point shop (main menu icon 11, which menu_ctrl keeps locked while the tamper check reports tampering): its
+	// top page (selSys 0), drawn by kakin_menu_draw, with the rows kakin_sel_ctrl_init counts; back leaves through
+	// menu_kakin_ret.
+	private void menu_kakin_init(GameLib app)
+	{
+		app.kakin_shop_flg = 1;
+		app.selSys = 0;
+		app.selGrp = 0;
+		app.selItm = 0;
+		app.selOptSta = 0;
+		kakin_sel_ctrl_init(app, 0);
+		app.menu_title = japan ? "ショップ" : "Shop";
+		add_menu(new Delegate(kakin_menu_ctrl), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
+	}
+
+	// The point shop's pages, as kakin_menu_draw shows them. selSys 0: the notice until its OK (touch key 14 or select)
+	// marks it read (sys_save[KEY_DIR_ASTER]), then the rows (cursor selGrp; a tap moves it, a second tap or select
+	// opens the row's group on selSys 1; row 2 is greyed from 15000 KDP held). Group 1 the lottery (kakin_gatya_ctrl);
+	// groups 2 and 3 buy (ad removal, KDP) or refresh the points: their yes (selAsk 0, key 14) asks for the save screen
+	// first (kakin_menu_save_init, mode = the group, 3 the refresh), back from which (kakin_shop_flg 2) the page is
+	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 0 (items for KDP):
+	// from its notice to the choice (selAsk, touch keys 14 and 15): "purchase" opens the goods' list (kakin_shop_flg 3,
+	// the town shop's control on kakin_shop_row, mode 8), "finish" goes back to the rows.
+	private void kakin_menu_ctrl(GameLib app)
+	{
+		long trg = app.joyTrg;
+		if (app.kakin_shop_flg == 2) {
+			app.kakin_shop_flg = 1;
+			app.selSys = app.selOpt;
+			app.selGrp = app.selUse;
+			app.selAsk = app.selSubMnu;
+			menu_kakin_ret(app);
+			return;
+		}
+		if (app.selSys == 0) {
+			if (app.sys_save[KEY_DIR_ASTER] == 0) {
+				if ((trg & (_KEY_DIR_SELECT | (1L << 14))) != 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.sys_save[KEY_DIR_ASTER] = 1;
+				}
+				return;
+			}
+			long rows = tap_key_get(14, app.selMax);
+			if ((trg & rows) != 0) {
+				int n = get_sc_key_idx(trg & rows);
+				if (n != app.selGrp) {
+					app.selGrp = app.selNum = n;
+					snd_req_sub(app, KEY_DIR_10, 1);
+					return;
+				}
+			} else if ((trg & _KEY_DIR_SELECT) == 0) {
+				int prev = app.selGrp;
+				app.selGrp = sel_ctrl(app);
+				if (app.selGrp != prev) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+				return;
+			}
+			if (app.selGrp == 2 && sint_get(app, app.kakin_hensu, 0) >= 15000) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				return;
+			}
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.selSys = 1;
+			app.selItm = 0;
+			app.selAsk = 0;
+			if (app.selGrp == 1) {
+				kakin_gatya_page_set(app, 0);
+			}
+			return;
+		}
+		switch (app.selGrp) {
+		case 0:
+			if (app.kakin_shop_flg == 3) {
+				shop_item_ctrl(app, kakin_shop_row());
+			} else if (app.selItm == 0) {
+				if ((trg & (_KEY_DIR_SELECT | (1L << 14))) != 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.selItm = 1;
+				}
+			} else if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.kakin_shop_flg = 3;
+				shop_item_ctrl(app, kakin_shop_row());
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.selSys = 0;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+			break;
+		case 1:
+			kakin_gatya_ctrl(app);
+			break;
+		case 2:
+		case 3:
+			if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				kakin_menu_save_init(app, (short)app.selGrp);
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selSys = 0;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+			break;
+		}
+	}
+
+	// The lottery's page itemIdxSta (gatya_category_tbl row 1 gives its category): category 2 draws on lottery tickets
+	// (kakin_gatya_flg 1), 0 weapons and 1 seeds (kakin_gatya_mode) on KDP, the cheapest grade (selOpt 0, weapon kind
+	// selOdr 0).
+	private void kakin_gatya_page_set(GameLib app, int page)
+	{
+		int cat = gatya_category_tbl[1, page];
+		app.itemIdxSta = page;
+		app.kakin_gatya_flg = (byte)(cat == 2 ? 1 : 2);
+		app.kakin_gatya_mode = (byte)(cat == 1 ? 1 : 0);
+		app.selOpt = 0;
+		app.selOdr = 0;
+		app.selCurSubPos = 0;
+	}
+
+	// Whether the run asked for (gatya_renzoku_flg: eleven) can be paid, in the order the confirmation reads it:
+	// lottery tickets (item 479: one, or gatya_10_price_tbl[0] for eleven) when kakin_gatya_flg is 1; a single run
+	// free (gatya_event_flg) or on a premium ticket; else KDP (weapons gatya_price_tbl[selOpt] / gatya_10_price_tbl[1],
+	// seeds gatya_price_tbl[3] / gatya_10_price_tbl[2]).
+	private bool kakin_gatya_pay_chk(GameLib app)
+	{
+		bool ten = app.gatya_renzoku_flg != 0;
+		if (app.kakin_gatya_flg == 1) {
+			return get_have_item_num(app, 479, 0, 0) >= (ten ? gatya_10_price_tbl[0] : 1);
+		}
+		if (!ten && (app.gatya_event_flg != 0 || GetTicket(app) > 0)) {
+			return true;
+		}
+		int price = app.kakin_gatya_mode == 0 ? (ten ? gatya_10_price_tbl[1] : gatya_price_tbl[app.selOpt]) : (ten ? gatya_10_price_tbl[2] : gatya_price_tbl[3]);
+		return sint_get(app, app.kakin_hensu, 0) >= price;
+	}
+
+	// A run that can be paid: refused with the cancel sound when it cannot; the full-inventory notice (selItm 6) when
+	// what it may give would pass the holding limit (get_have_equ_max / get_have_seed_max); else gatya_play (mode 1:
+	// on tickets, a single run spending one; its rarity kept in gatya_rare and the weapon's place in selUse for the
+	// result) and the run's screen (selItm 5, genCnt 0).
+	private void kakin_gatya_run(GameLib app)
+	{
+		if (!kakin_gatya_pay_chk(app)) {
+			snd_req_sub(app, KEY_DIR_10, 1);
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_11, 1);
+		int rank = app.kakin_gatya_flg == 1 ? 0 : app.selOpt + 1;
+		int runs = app.gatya_renzoku_flg != 0 ? gacha_renzoku_max_get(app) : 1;
+		if ((app.kakin_gatya_mode == 0 ? get_have_equ_max(app, rank, runs) : get_have_seed_max(app, rank, runs)) != 0) {
+			app.selItm = 6;
+			return;
+		}
+		int idx;
+		app.item_chk_cnt = 1;
+		app.gatya_rare = gatya_play(app, (byte)(app.kakin_gatya_flg == 1 ? 1 : 0), out idx, false);
+		app.selUse = idx;
+		app.selItm = 5;
+		app.genCnt = 0;
+		app.gatya_skip_flg = 0;
+	}
+
+	// The lottery (selGrp 1). selItm 0, the category pages: the arrows (or left/right) turn the page unless the free
+	// first run is on; touch keys KEY_DIR_2 shows the details (selItm 3); 14 + i (or select on the button selCurSubPos,
+	// up/down) asks for one run (i 0) or eleven (i 1, not on the free run): selItm 1 on tickets, 9 on KDP, answer
+	// selEqu (1 yes; touch keys 15 yes, 16 no; left/right). selItm 5, the run: genCnt 0 its animation until skipped
+	// (select or the Skip button, touch key 18; eleven runs' object ends it itself), 1 the results until a tap,
+	// then the prompt to run again (selPos, keys as the confirmation). Details and the full-inventory notice close on
+	// a tap.
+	private void kakin_gatya_ctrl(GameLib app)
+	{
+		long trg = app.joyTrg;
+		switch (app.selItm) {
+		case 0:
+			if (app.gatya_event_flg == 0 && ((trg & (_KEY_DIR_SC_UP | _KEY_DIR_SC_DN)) != 0 || (app.joyCnt & 192L) != 0)) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				kakin_gatya_page_set(app, (app.itemIdxSta + ((trg & _KEY_DIR_SC_UP) != 0 || (app.joyCnt & 128L) != 0 ? 2 : 1)) % 3);
+			} else if ((trg & _KEY_DIR_2) != 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.selItm = 3;
+			} else if ((trg & ((1L << 14) | (1L << 15) | _KEY_DIR_SELECT)) != 0) {
+				app.gatya_renzoku_flg = (sbyte)((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selCurSubPos == 1 ? 1 : 0);
+				if (app.gatya_renzoku_flg != 0 && app.gatya_event_flg != 0) {
+					return;
+				}
+				if (!kakin_gatya_pay_chk(app)) {
+					snd_req_sub(app, KEY_DIR_10, 1);
+					return;
+				}
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.selItm = app.kakin_gatya_flg == 1 ? 1 : 9;
+				app.genFlg = (sbyte)(app.kakin_gatya_flg == 1 ? 1 : 0);
+				app.selEqu = 1;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selCurSubPos ^= 1;
+			}
+			break;
+		case 1:
+		case 9:
+			if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selEqu == 1) {
+				app.genFlg = 0;
+				kakin_gatya_run(app);
+				if (app.selItm != 5 && app.selItm != 6) {
+					app.selItm = 0;
+				}
+			} else if ((trg & (1L << 16)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.genFlg = 0;
+				app.selItm = 0;
+			} else if ((app.joyCnt & 192L) != 0) {
+				app.selEqu ^= 1;
+			}
+			break;
+		case 5:
+			if (app.genCnt == 0) {
+				if (GatyaObject == null && (trg & (_KEY_DIR_SELECT | _KEY_DIR_4)) != 0) {
+					app.genCnt = 1;
+				}
+			} else if (app.genCnt == 1) {
+				if ((trg & ((1L << 14) | _KEY_DIR_SELECT)) != 0) {
+					app.genCnt = 2;
+					app.selPos = 1;
+				}
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selPos == 1) {
+				kakin_gatya_run(app);
+			} else if ((trg & (1L << 16)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selItm = 0;
+				app.genCnt = 0;
+			} else if ((app.joyCnt & 192L) != 0) {
+				app.selPos ^= 1;
+			}
+			break;
+		case 3:
+		case 6:
+			if ((trg & ((1L << 14) | _KEY_DIR_SELECT)) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selItm = 0;
+			}
+			break;
+		}
 	}
 
 	// The quest shown (one a page, have_item_list[itemIdx]) with the lines of its description, and the page window.
@@ -581,8 +856,9 @@ public partial class gameSystem
 	}
 
 	// The town shops, by shop number (scr_hensu[301], or [303] for the sale during a pause) from 1: the shop_mode, then
-	// pairs of item id and price (gold; in mode 4 medals, bit 0x8000 the second kind). Mode 0 sells them to the party,
-	// mode 1 buys them back from it (only those held are listed). Plainest form: one shop of each.
+	// pairs of item id and price (gold; in modes 4 and 7 medals, bit 0x8000 the second kind). Mode 0 sells them to the
+	// party (2 strengthens, 3 creates: the same, one at a time), 4 exchanges them for medals, 1 buys them back from it
+	// (only those held are listed), 7 exchanges them back for medals. Plainest form: one shop of modes 0 and 1.
 	private int[][] shop_item_tbl = {
 		new int[] { 0, 0, 10, 1, 30, 2, 100 },
 		new int[] { 1, 0, 5, 1, 15, 2, 50 },
@@ -592,16 +868,38 @@ public partial class gameSystem
 	// list of its row of shop_item_tbl. shop_sel_flg 0: the list (cursor menu_csr, six a page; select or a tap on the
 	// cursor's row asks how many, refused with the cancel sound when none can be had; back closes the shop and clears
 	// its number). 1: how many (shop_buy_num_list[menu_csr], 1 to have_item_list_max, the most the gold (medals) and
-	// the holding limit of 99 (weapons: the free slots) allow, or those held when selling; shop_all_price the total).
-	// 11: the last yes/no (selAsk 1 yes). Then the notice (KEY_DIR_7 bought, KEY_DIR_8 sold, KEY_DIR_10 exchanged) until
-	// a tap, and the list anew.
+	// the holding limit of 99 (weapons: the free slots) allow, or those held when selling, one in modes 2 and 3;
+	// shop_all_price the total). 11: the last yes/no (selAsk 1 yes). Then the notice (KEY_DIR_7 bought, KEY_DIR_8 sold,
+	// KEY_DIR_10 exchanged) until a tap, and the list anew.
+	// A shop taking weapons back (mode 1 or 7 whose row starts with a weapon, items 100..219) lists each weapon held
+	// (shop_sell_type 0, five a page): select or a second tap marks or unmarks one (shop_buy_num_list 1, its price
+	// added to shop_all_price), the total button (touch key KEY_DIR_11) asks "really?" (shop_sel_flg 1, selAsk 1 yes:
+	// touch key 15, no: 14), and yes lets every marked weapon go for the total.
 	private void select_shop_item(GameLib app, int a1)
 	{
-		int[] row = shop_item_tbl[a1 - 1];
+		shop_item_ctrl(app, shop_item_tbl[a1 - 1]);
+	}
+
+	// The point shop's goods (kakin_item_para rows: 1 the price in KDP, 2 the item, 3 how many make a set, 4 how many
+	// more than a set may be held (the most held: 3 + 4 - 1); column 0 is read by nothing) as a shop row of mode 8,
+	// whose how-many counts sets. Plainest form: one row, item 0 one at a time for 10 KDP, up to 99 held.
+	private int[] kakin_shop_row()
+	{
+		int[] row = new int[1 + kakin_item_para.GetLength(0) * 2];
+		row[0] = 8;
+		for (int i = 0; i < kakin_item_para.GetLength(0); i++) {
+			row[1 + i * 2] = kakin_item_para[i, 2];
+			row[2 + i * 2] = kakin_item_para[i, 1];
+		}
+		return row;
+	}
+
+	private void shop_item_ctrl(GameLib app, int[] row)
+	{
 		if ((app.cptDrw & 0x1000) == 0) {
 			app.cptDrw |= 0x1000;
 			app.shop_mode = (sbyte)row[0];
-			app.shop_sell_type = 1;
+			app.shop_sell_type = (sbyte)((row[0] == 1 || row[0] == 7) && row[1] >= 100 && row[1] < 220 ? 0 : 1);
 			app.shop_sel_flg = 0;
 			app.menu_csr = 0;
 			app.menu_idx_start = 0;
@@ -615,7 +913,9 @@ public partial class gameSystem
 			if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
 				app.cptDrw &= ~0x1000;
-				if (app.scr_go_pause_mode == 1) {
+				if (app.shop_mode == 8) {
+					app.kakin_shop_flg = 1;
+				} else if (app.scr_go_pause_mode == 1) {
 					app.scr_hensu[303] = 0;
 				} else {
 					app.scr_hensu[301] = 0;
@@ -625,7 +925,16 @@ public partial class gameSystem
 			if (app.mnuMax == 0) {
 				return;
 			}
-			long rows = tap_key_get(18, 6);
+			int page = app.shop_sell_type == 0 ? 5 : 6;
+			if (app.shop_sell_type == 0 && (app.joyTrg & (1L << KEY_DIR_11)) != 0) {
+				if (app.shop_all_price > 0) {
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.shop_sel_flg = 1;
+					app.selAsk = 1;
+				}
+				return;
+			}
+			long rows = tap_key_get(18, page);
 			int open = 0;
 			if ((app.joyTrg & rows) != 0) {
 				int n = app.menu_idx_start + get_sc_key_idx(app.joyTrg & rows) - 4;
@@ -638,12 +947,12 @@ public partial class gameSystem
 			}
 			if ((app.joyTrg & _KEY_DIR_SELECT) == 0 && open == 0) {
 				int[] csr = { app.menu_csr, app.menu_idx_start };
-				item_csr_move_sub(app, csr, 6, app.mnuMax, 1);
-				if ((app.joyTrg & (1L << KEY_DIR_SC_UP)) != 0 && csr[1] >= 6) {
-					csr[1] -= 6;
+				item_csr_move_sub(app, csr, page, app.mnuMax, 1);
+				if ((app.joyTrg & (1L << KEY_DIR_SC_UP)) != 0 && csr[1] >= page) {
+					csr[1] -= page;
 					csr[0] = csr[1];
-				} else if ((app.joyTrg & (1L << KEY_DIR_SC_DN)) != 0 && csr[1] + 6 < app.mnuMax) {
-					csr[1] += 6;
+				} else if ((app.joyTrg & (1L << KEY_DIR_SC_DN)) != 0 && csr[1] + page < app.mnuMax) {
+					csr[1] += page;
 					csr[0] = csr[1];
 				}
 				if (csr[0] != app.menu_csr) {
@@ -653,9 +962,21 @@ public partial class gameSystem
 				app.menu_idx_start = csr[1];
 				return;
 			}
+			if (app.shop_sell_type == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.shop_buy_num_list[app.menu_csr] ^= 1;
+				app.shop_all_price += (app.shop_mode == 7 ? price & 0x7fff : price) * (app.shop_buy_num_list[app.menu_csr] != 0 ? 1 : -1);
+				return;
+			}
 			int max = 0;
-			if (app.shop_mode == 1) {
+			if (app.shop_mode == 1 || app.shop_mode == 7) {
 				max = get_have_item_num(app, item, 1, 0);
+			} else if (app.shop_mode == 8) {
+				int unit = kakin_item_para[app.menu_csr, 3];
+				int room = (unit + kakin_item_para[app.menu_csr, 4] - 1 - get_have_item_num(app, item, 0, 1)) / unit;
+				while (max < room && sint_get(app, app.kakin_hensu, 0) >= price * (max + 1)) {
+					max++;
+				}
 			} else {
 				int room = 99 - get_have_item_num(app, item, 0, 0);
 				if ((item_dat_tbl[item][0] & 1) != 0) {
@@ -666,6 +987,9 @@ public partial class gameSystem
 						break;
 					}
 				}
+				if (app.shop_mode == 2 || app.shop_mode == 3) {
+					max = Math.Min(max, 1);
+				}
 			}
 			if (max == 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
@@ -673,12 +997,37 @@ public partial class gameSystem
 			}
 			snd_req_sub(app, KEY_DIR_11, 1);
 			app.have_item_list_max = (short)max;
-			app.shop_buy_num_list[app.menu_csr] = 1;
+			app.shop_buy_num_list[app.menu_csr] = (short)(app.shop_mode == 8 ? kakin_item_para[app.menu_csr, 3] : 1);
 			app.shop_sel_flg = 1;
 			sel_ctrl_sub_init(app, 0, 1, 2, 1, 1);
 			app.selMnu = 1;
+		} else if (app.shop_sel_flg < KEY_DIR_7 && app.shop_sell_type == 0) {
+			if ((app.joyTrg & (1L << 15)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 1) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				for (int r = 0; r < app.mnuMax; r++) {
+					if (app.shop_buy_num_list[r] != 0) {
+						del_have_wep_item_list(app, app.have_item_list[r], 0);
+						if (app.shop_mode == 7) {
+							medal_add(app, app.shop_price_list[r] & 0x7fff, (app.shop_price_list[r] & 0x8000) != 0 ? 1 : 0);
+						}
+					}
+				}
+				del_have_wep_item_list(app, 0, 1);
+				if (app.shop_mode == 7) {
+					app.shop_sel_flg = KEY_DIR_10;
+				} else {
+					hen_gold_add(app, app.shop_all_price);
+					app.shop_sel_flg = KEY_DIR_8;
+				}
+			} else if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SOFT1 | _KEY_DIR_SELECT)) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.shop_sel_flg = 0;
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
 		} else if (app.shop_sel_flg < 11) {
-			int num = app.shop_buy_num_list[app.menu_csr];
+			int unit = app.shop_mode == 8 ? kakin_item_para[app.menu_csr, 3] : 1;
+			int num = app.shop_buy_num_list[app.menu_csr] / unit;
 			if ((app.joyTrg & ((1L << 14) | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selMnu == 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
 				num = 0;
@@ -699,12 +1048,12 @@ public partial class gameSystem
 					num += 10;
 				}
 				num = Math.Max(1, Math.Min(app.have_item_list_max, num));
-				if (num != app.shop_buy_num_list[app.menu_csr]) {
+				if (num * unit != app.shop_buy_num_list[app.menu_csr]) {
 					snd_req_sub(app, KEY_DIR_10, 1);
 				}
 			}
-			app.shop_buy_num_list[app.menu_csr] = (short)num;
-			app.shop_all_price = (price & (app.shop_mode == 4 ? 0x7fff : ~0)) * num;
+			app.shop_buy_num_list[app.menu_csr] = (short)(num * unit);
+			app.shop_all_price = (price & (app.shop_mode == 4 || app.shop_mode == 7 ? 0x7fff : ~0)) * num;
 		} else if (app.shop_sel_flg < KEY_DIR_7) {
 			if ((app.joyTrg & (_KEY_DIR_2 | _KEY_DIR_SOFT1)) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
@@ -712,15 +1061,24 @@ public partial class gameSystem
 			} else if ((app.joyTrg & (_KEY_DIR_1 | _KEY_DIR_SELECT)) != 0) {
 				snd_req_sub(app, KEY_DIR_11, 1);
 				app.item_chk_cnt = app.shop_buy_num_list[app.menu_csr];
-				if (app.shop_mode == 1) {
+				if (app.shop_mode == 1 || app.shop_mode == 7) {
 					item_chk(app, item, 0);
-					hen_gold_add(app, app.shop_all_price);
-					app.shop_sel_flg = KEY_DIR_8;
+					if (app.shop_mode == 7) {
+						medal_add(app, app.shop_all_price, (price & 0x8000) != 0 ? 1 : 0);
+						app.shop_sel_flg = KEY_DIR_10;
+					} else {
+						hen_gold_add(app, app.shop_all_price);
+						app.shop_sel_flg = KEY_DIR_8;
+					}
 				} else {
 					item_chk(app, item, 1);
 					if (app.shop_mode == 4) {
 						medal_add(app, -app.shop_all_price, (price & 0x8000) != 0 ? 1 : 0);
 						app.shop_sel_flg = KEY_DIR_10;
+					} else if (app.shop_mode == 8) {
+						kakin_point_add(app, -app.shop_all_price);
+						analytics_item_req(item, app.shop_buy_num_list[app.menu_csr], kakin_item_para[app.menu_csr, 3]);
+						app.shop_sel_flg = KEY_DIR_14;
 					} else {
 						hen_gold_add(app, -app.shop_all_price);
 						app.shop_sel_flg = KEY_DIR_7;
@@ -735,25 +1093,42 @@ public partial class gameSystem
 		}
 	}
 
-	// The shop's list from its row: names in menu_one_page_data, none chosen; a buying-back shop lists what is held.
-	// The cursor stays, inside the list.
+	// The shop's list from its row: names in menu_one_page_data, none chosen; a buying-back shop lists what is held,
+	// a weapon by weapon (shop_sell_type 0: have_item_list[n] the place in the weapons held, scr_hensu 1740 + place,
+	// whose low byte is the item - 100). The cursor stays, inside the list.
 	private void shop_list_set(GameLib app, int[] row)
 	{
 		app.mnuMax = 0;
 		app.shop_all_price = 0;
-		for (int i = 1; i < row.Length; i += 2) {
-			if (app.shop_mode == 1 && get_have_item_num(app, row[i], 1, 0) == 0) {
-				continue;
+		if (app.shop_sell_type == 0) {
+			for (int w = 0; w < 150 && app.scr_hensu[1740 + w] != -1; w++) {
+				for (int i = 1; i < row.Length; i += 2) {
+					if (row[i] == (app.scr_hensu[1740 + w] & 0xff) + 100) {
+						app.have_item_list[app.mnuMax] = (short)w;
+						shop_list_add(app, row[i], row[i + 1]);
+					}
+				}
 			}
-			app.shop_item_list[app.mnuMax] = (short)row[i];
-			app.shop_price_list[app.mnuMax] = row[i + 1];
-			app.shop_buy_num_list[app.mnuMax] = 0;
-			app.menu_one_page_data[app.mnuMax++] = japan ? item_nam_tbl[row[i]] : e_item_nam_tbl[row[i]];
+		} else {
+			for (int i = 1; i < row.Length; i += 2) {
+				if (app.shop_mode != 1 && app.shop_mode != 7 || get_have_item_num(app, row[i], 1, 0) != 0) {
+					shop_list_add(app, row[i], row[i + 1]);
+				}
+			}
 		}
+		int page = app.shop_sell_type == 0 ? 5 : 6;
 		app.menu_csr = Math.Max(0, Math.Min(app.menu_csr, app.mnuMax - 1));
 		if (app.menu_idx_start > app.menu_csr) {
-			app.menu_idx_start = app.menu_csr / 6 * 6;
+			app.menu_idx_start = app.menu_csr / page * page;
 		}
+	}
+
+	private void shop_list_add(GameLib app, int item, int price)
+	{
+		app.shop_item_list[app.mnuMax] = (short)item;
+		app.shop_price_list[app.mnuMax] = price;
+		app.shop_buy_num_list[app.mnuMax] = 0;
+		app.menu_one_page_data[app.mnuMax++] = japan ? item_nam_tbl[item] : e_item_nam_tbl[item];
 	}
 
 	// A member's special board (the flag GetBoardNum(chr) reads) makes that member's plates count triple.

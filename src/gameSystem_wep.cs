@@ -161,7 +161,8 @@ public partial class gameSystem
 						}
 						short[] addpara = new short[sp_data];
 						Array.Copy(para, 0, addpara, 0, para.Length);
-						for (i = (para.Length - (cnt * 2 + 1)) / 2; i >= 0; i--) {
+						// From the last of para's pairs that still fit (four in all) behind the cnt fast effects.
+						for (i = Math.Min((para.Length - 1) / 2, 4 - cnt) - 1; i >= 0; i--) {
 							if (i == 3) continue;
 							addpara[ ( (i * 2) + 1) + (cnt*2)] = para[(i*2) + 1];
 							addpara[ ( (i * 2) + 1) + (cnt*2) + 1] = para[(i*2) + 1 + 1];

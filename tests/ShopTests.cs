@@ -112,6 +112,41 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// The main menu's Share button asks the share of where the party is (mode 0), which gives three lottery tickets
+	// (item 479) once a calendar day (daily_chk's date, sys_save 73 to 76). No file holds the map names: the test gives
+	// the town's.
+	[Fact]
+	public void SharingWhereThePartyIsGivesThreeLotteryTicketsOnceADay()
+	{
+		object names = Get(game, "e_map_str");
+		Set(game, "japan", false);
+		Set(game, "e_map_str", new[] { "Town" });
+		try {
+			sys[72] = 1;
+			Call(game, "item_add", app, 479, -Held(479));
+			Set(app, "menu_act_time", (sbyte)0);
+			void Share()
+			{
+				Menu(1L << 34);				// the main menu's Share button
+				for (int i = 0; i < 5; i++) Menu(0);
+				Menu(Tap15);				// Twitter
+			}
+			Share();
+			Assert.Equal(3, Held(479));
+			Share();
+			Assert.Equal(3, Held(479));
+
+			DateTime yesterday = DateTime.Now.AddDays(-1);
+			Call(game, "bdat_set", app, sys, 73, yesterday.Year, 2);
+			sys[75] = (sbyte)yesterday.Month;
+			sys[76] = (sbyte)yesterday.Day;
+			Share();
+			Assert.Equal(6, Held(479));
+		} finally {
+			Set(game, "e_map_str", names);
+		}
+	}
+
 	[Fact]
 	public void ANotificationIsQueuedAndShownInTurn()
 	{
@@ -180,5 +215,219 @@ public class ShopTests : IDisposable
 		Assert.Equal(0, Held(0));
 		Shop(2, Select);
 		Assert.Equal((short)0, Get(app, "mnuMax"));
+	}
+
+	const long Tap14 = 1L << 14, Tap15 = 1L << 15, Tap16 = 1L << 16, Left = 1L << 12;
+
+	// One frame of the main menu (menu_ctrl runs the control of the screen on top) with the key bits given.
+	void Menu(long keys)
+	{
+		Set(app, "joyTrg", keys);
+		Set(app, "joyCnt", 0L);
+		Call(game, "menu_ctrl", app);
+	}
+
+	// The tamper check's stand-in reports tampering: the point shop's icon (11) opens nothing.
+	[Fact]
+	public void ThePointShopIconStaysLockedWhileTheTamperCheckReportsTampering()
+	{
+		Set(app, "menu_act_time", (sbyte)0);
+		Set(app, "selMnu", 11);
+		Menu(Select);
+		Assert.Equal(0, Get(game, "delegate_idx"));
+		Assert.Equal((byte)0, Get(app, "kakin_shop_flg"));
+	}
+
+	// Eleven runs on the ticket page take gatya_10_price_tbl[0] (10) tickets and give eleven weapons of the table.
+	[Fact]
+	public void ElevenLotteryRunsTakeTenTicketsAndGiveElevenWeapons()
+	{
+		Call(game, "wep_work_init", app);
+		Call(game, "item_add", app, 479, 10 - Held(479));
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap15);						// row 1, the lottery
+		Menu(Tap15);
+		Menu(Left);							// the tickets' page
+		Menu(Tap15);						// eleven runs: asked
+		Menu(Tap15);						// yes
+		Assert.Equal(0, Held(479));
+		Assert.Equal(11, Call(game, "get_have_wep_num", app, 100, 0));
+	}
+
+	// The lottery's second page draws seeds on KDP (gatya_price_tbl[3], 100): the prize of its table (one of item 0)
+	// for 100 of the 150 KDP held; a second run is then refused.
+	[Fact]
+	public void ASeedRunOnKdpGivesItsPrizeAndTakesItsPrice()
+	{
+		Call(game, "kakin_point_add", app, 150 - Points);
+		int had = Held(0);
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap15);						// row 1, the lottery
+		Menu(Tap15);
+		Set(app, "joyCnt", 64L);			// right: the second page
+		Set(app, "joyTrg", 0L);
+		Call(game, "menu_ctrl", app);
+		Assert.Equal((byte)1, Get(app, "kakin_gatya_mode"));
+		Menu(Tap14);						// one run: asked (9, on KDP)
+		Assert.Equal(9, Get(app, "selItm"));
+		Menu(Tap15);						// yes
+		Assert.Equal(had + 1, Held(0));
+		Assert.Equal(50, Points);
+		Menu(Select);						// the results, then run again?
+		Menu(Tap14);
+		Menu(Tap15);						// 50 KDP: refused
+		Assert.Equal(50, Points);
+	}
+
+	// The purchase page (row 2): yes asks for the save screen first; back from it, the page comes back and asks the
+	// billing plug-in, which answers unpaid: the points stay.
+	[Fact]
+	public void APurchaseFromItsPageGoesThroughTheSaveScreenToTheBillingAndEndsUnpaid()
+	{
+		Call(game, "kakin_point_add", app, 50 - Points);
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap16);						// row 2: the cursor, then open
+		Menu(Tap16);
+		Menu(Tap14);						// purchase
+		Assert.Equal(2, Get(game, "delegate_idx"));		// the save screen over the shop
+		Menu(Back);							// back from the save screen
+		Menu(0);
+		Assert.Equal(1, Get(game, "kakin_req_flg"));	// the plug-in asked for (GAME_RUN)
+		Assert.Equal((2, 1), ((int)Get(app, "selGrp"), (int)Get(app, "selSys")));
+		for (int i = 0; i < 3; i++) player.Step();
+		Assert.Equal(0, Get(game, "kakin_req_flg"));
+		Assert.Equal(50, Points);
+	}
+
+	// The lottery's ticket page (the third) draws on lottery tickets (item 479): refused without one; with one, the run
+	// gives the weapon of its table (item 100) and spends the ticket; its results close to the prompt to run again;
+	// back steps out to the rows, then out of the shop.
+	[Fact]
+	public void ALotteryRunWithATicketDrawsFromItsTableAndSpendsItAndWithoutOneIsRefused()
+	{
+		Call(game, "wep_work_init", app);		// no weapon held (no new game calls it yet)
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap15);						// row 1, the lottery: the cursor, then open
+		Menu(Tap15);
+		Menu(Left);							// back a page: the tickets' page
+		Assert.Equal((byte)1, Get(app, "kakin_gatya_flg"));
+		Call(game, "item_add", app, 479, -Held(479));
+		int weapons = (int)Call(game, "get_have_wep_num", app, 100, 0);
+
+		Menu(Tap14);						// one run: no ticket, refused
+		Assert.Equal(0, Get(app, "selItm"));
+
+		Call(game, "item_add", app, 479, 1);
+		Menu(Tap14);						// one run: asked
+		Assert.Equal(1, Get(app, "selItm"));
+		Menu(Tap15);						// yes
+		Assert.Equal(5, Get(app, "selItm"));
+		Assert.Equal(0, Held(479));
+		Assert.Equal(weapons + 1, Call(game, "get_have_wep_num", app, 100, 0));
+
+		Menu(Select);						// the animation skipped
+		Menu(Tap14);						// the results closed: run again?
+		Assert.Equal(2, Get(app, "genCnt"));
+		Menu(Tap15);						// yes, with no ticket: refused
+		Assert.Equal(weapons + 1, Call(game, "get_have_wep_num", app, 100, 0));
+		Menu(Tap16);						// no: the page again
+		Assert.Equal(0, Get(app, "selItm"));
+
+		Menu(Back);							// back: the rows, then out of the shop
+		Assert.Equal((0, 1), ((int)Get(app, "selSys"), (int)Get(game, "delegate_idx")));
+		Menu(Back);
+		Assert.Equal(0, Get(game, "delegate_idx"));
+	}
+
+	int Medals => (int)Call(game, "sint_get2", app, Get(app, "scr_hensu"), 255, 1249);
+
+	// A shop taking weapons back (its row starts with weapon 100, 40 G) lists each weapon held: the total button does
+	// nothing until one is marked; marked, it asks, and yes lets the marked weapon go for its price.
+	[Fact]
+	public void SellingWeaponsMarksThemOneByOneAndTheTotalButtonLetsTheMarkedGo()
+	{
+		Set(game, "shop_item_tbl", new[] { new[] { 1, 100, 40 } });
+		Call(game, "wep_work_init", app);
+		Set(app, "item_chk_cnt", 2);
+		Call(game, "item_chk", app, 100, 1);
+		Call(game, "hen_gold_add", app, -Gold);
+		Shop(1, 0);
+		Assert.Equal((sbyte)0, Get(app, "shop_sell_type"));
+		Assert.Equal((short)2, Get(app, "mnuMax"));
+		Shop(1, 1L << 25);					// the total button, nothing marked
+		Assert.Equal((sbyte)0, Get(app, "shop_sel_flg"));
+		Shop(1, Select);					// the first weapon marked
+		Assert.Equal(40, Get(app, "shop_all_price"));
+		Shop(1, 1L << 25);					// really?
+		Shop(1, Tap15);						// yes
+		Assert.Equal(40, Gold);
+		Assert.Equal(1, Call(game, "get_have_wep_num", app, 100, 0));
+		Shop(1, Select);					// the notice closes: the one left
+		Assert.Equal((short)1, Get(app, "mnuMax"));
+	}
+
+	// Mode 7 takes items back for medals (item 0, 3 each); mode 2 (strengthen) gives one at a time for gold.
+	[Fact]
+	public void ExchangingGivesMedalsForTheItemsAndStrengtheningTakesOneAtATime()
+	{
+		Set(game, "shop_item_tbl", new[] { new[] { 7, 0, 3 }, new[] { 2, 0, 10 } });
+		Call(game, "medal_add", app, -Medals, 0);
+		Call(game, "item_add", app, 0, 2 - Held(0));
+		Shop(1, 0);
+		Shop(1, Select);
+		Shop(1, 1L << 17);					// +1: both
+		Shop(1, Select);
+		Shop(1, Select);
+		Assert.Equal(6, Medals);
+		Assert.Equal(0, Held(0));
+		Assert.Equal((sbyte)24, Get(app, "shop_sel_flg"));	// the exchanged notice (KEY_DIR_10)
+		Shop(1, Select);
+		Shop(1, Back);
+
+		Call(game, "hen_gold_add", app, 100 - Gold);
+		Shop(2, 0);
+		Shop(2, Select);
+		Assert.Equal((short)1, Get(app, "have_item_list_max"));
+	}
+
+	// The point shop's goods (item 0 for 10 KDP): two bought with 25 KDP leave 5, too few for a third; back closes the
+	// list to the shop's page.
+	[Fact]
+	public void ThePointShopSellsItsGoodsForKdpAndBackClosesTheListToItsPage()
+	{
+		Call(game, "kakin_point_add", app, 25 - Points);
+		int had = Held(0);
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Menu(Tap14);						// row 0, the items
+		Menu(Tap14);						// its notice: on to the choice
+		Menu(Tap14);						// purchase: the list
+		Assert.Equal((sbyte)8, Get(app, "shop_mode"));
+		Menu(Select);						// how many: one
+		Menu(1L << 17);						// +1: two, the most 25 KDP buy
+		Menu(1L << 17);
+		Assert.Equal(20, Get(app, "shop_all_price"));
+		Menu(Select);						// buy
+		Menu(Select);						// yes
+		Assert.Equal(5, Points);
+		Assert.Equal(had + 2, Held(0));
+		Menu(Select);						// the notice closes
+		Menu(Select);						// 10 KDP with 5: refused
+		Assert.Equal((sbyte)0, Get(app, "shop_sel_flg"));
+
+		Menu(Back);							// the list closes; the shop stays
+		Assert.Equal((byte)1, Get(app, "kakin_shop_flg"));
+		Assert.Equal(0, (int)Get(app, "cptDrw") & 0x1000);
+		Assert.Equal(1, Get(game, "delegate_idx"));
+		Assert.Equal(5, Points);
 	}
 }
