@@ -13,6 +13,7 @@ public partial class gameSystem
 			Array.Clear(app.scr_hensu, 0, app.scr_hensu.Length);
 			Array.Clear(app.scr_flg, 0, app.scr_flg.Length);
 			lv_exp_init(app);
+			wep_work_init(app);
 			// No file holds an opening that forms the party: a new game starts with the hero alone (places 1 to 5
 			// empty), 10 in each of the hero's base values (stat_add_set's order), its HP and SP full.
 			for (int i = 1; i < 6; i++) {

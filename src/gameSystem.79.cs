@@ -288,7 +288,7 @@ public partial class gameSystem
 	// shop's save request opens it; 11 the point shop, locked with crack_flg); the others follow the menu's list:
 	// 0 items, 1 skills, 2 custom weapons (locked until scr_hensu[20] reaches 50), 3 equipment, 4 status, 5 battle
 	// combos, 6 quests, 7 world map, 9 settings, 10 load (menu_load_ret returns to icon 10). Icons whose screen has no
-	// handlers in the code open nothing (7 the world map, 11 the point shop from here).
+	// handlers in the code open nothing (7 the world map).
 	private void menu_open(GameLib app, int idx)
 	{
 		app.mnuFlg |= KEY_DIR_2;

@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class gameSystem
 {
     private short[] takara_sousuu_minus_chk;
-    private short[][] quest_narabi_tbl;
+    private short[][] quest_narabi_tbl = { new short[] { 0 }, new short[] { 0 } };	// no file holds the quests: quest 0 in each list (set_quest_list reads entry 0)
     // Equipment slot -> its item kind, and item kind -> its bit in item_dat_tbl[item][0] (kind 3 is the 8 that
     // item_soubi_sub checks).
     private int[] soubi_type_tbl = { 0, 1, 2, 3, 4 };
