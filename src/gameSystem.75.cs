@@ -272,6 +272,9 @@ public partial class gameSystem
 					data_idx_load(app, rec, app.menu_csr + 1, rec.Length);
 					data_move_byte2short(app.scr_hensu, rec, 0, 0, app.scr_hensu.Length);
 					data_move_byte2byte(app.scr_flg, rec, 0, hsize, app.scr_flg.Length);
+					for (int chr = 0; chr < 4; chr++) {
+						name_str_set(app, chr);		// the party's names, kept in the loaded flags (name_data_set)
+					}
 					app.startGameTime = currentTimeMillis();
 					app.sys_save[4] = (sbyte)app.menu_csr;
 					data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);

@@ -81,7 +81,7 @@ public class SaveTests : IDisposable
 
 	// A slot saved in one player is loaded from the next one's title with the keyboard (U down, H right, K decide):
 	// Continue opens the load list, right pages to slot 2, decide asks, right moves the answer to yes, and decide
-	// loads it: play starts again on the map load with the slot's party and the slot kept as the last one used.
+	// loads it: play starts again on the map load with the slot's party and names and the slot kept as the last one used.
 	[Fact]
 	public void ASlotSavedInOnePlayerLoadsFromTheTitleOfTheNext()
 	{
@@ -92,6 +92,7 @@ public class SaveTests : IDisposable
 		hensu[270] = 5;
 		for (int k = 2; k < 6; k++) hensu[269 + k] = -1;
 		hensu[738] = 9;
+		Call(game, "name_data_set", app, "Kane", 0);				// as the name input keeps the hero's name
 		Call(game, "game_save", app, 3723000L, 1);
 
 		Player player = new Player();
@@ -120,6 +121,7 @@ public class SaveTests : IDisposable
 		hensu = Field<short[]>(app, "scr_hensu");
 		Assert.Equal(new short[] { 0, 5, -1 }, hensu[269..272]);
 		Assert.Equal(9, hensu[738]);
+		Assert.Equal("Kane", Field<string[]>(app, "ply_name_tbl")[0]);
 		Assert.Equal(1, Field<sbyte[]>(app, "sys_save")[4]);
 	}
 }
