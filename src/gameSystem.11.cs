@@ -6,13 +6,13 @@ public partial class gameSystem
 	// 状態
 	private short[][] map_mon_png_tbl = { new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };				// フィールドモンスター一覧テーブル
 	private short[][] map_monster_group_tbl = { new short[] { 0 } };		// モンスターグループテーブル
-	private short[][] map_floor_tbl;				// フロア数管理テーブル
+	private short[][] map_floor_tbl = { new short[] { 0 }, new short[] { 0 }, new short[] { 0 } };	// フロア数管理テーブル (by map name: no map of data/ has floors)
 	private sbyte[][] encount_hosuu_tbl = { new sbyte[] { 0, 0 }, new sbyte[] { 0, 0 }, new sbyte[] { 20, 10 } };			// 地下迷宮の設定
 	private short[,] world_ptn_enc_tbl = new short[0, 3];				// しゅくさい のせかいちずの設定
 	private static int all_kaifuku_chk;
 	private static int last_encount_idx;			// 前回の戦闘ID
-	private static readonly string[] quest_map_str;
-	private static readonly string[] e_quest_map_str;
+	private static readonly string[] quest_map_str = { "町", "", "町" };	// the names map_name_draw shows, as map_str
+	private static readonly string[] e_quest_map_str = { "Town", "", "Town" };
 	
 	private void encounter_init(GameLib app)
 	{

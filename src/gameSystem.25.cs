@@ -500,8 +500,10 @@ public partial class gameSystem
 	/// <summary>
 	/// Static, so it sets text and button layout for every instance.
 	/// </summary>
-	private static string [] map_str;
-	private static string [] e_map_str;
+	// The map names by scr_hensu[260] (as map_escape_tbl, one for each name of data/): 0 the town, where a new game
+	// starts, 2 the town's second place, entered by its script warp; 1 names map 1, which does not ship.
+	private static string [] map_str = { "町", "", "町" };
+	private static string [] e_map_str = { "Town", "", "Town" };
 
 	// The rarities' names (0 up to the KDP draws' rarity 4; the shares read 3 and 4): no file holds them, blank.
 	private string[]	gatya_rare_str_tbl = { "", "", "", "", "" };

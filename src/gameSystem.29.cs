@@ -278,6 +278,8 @@ private void gctrl_v2_ctrl_draw(GameLib app)
     if(app.map_floor_num_flo != 0) {
         map_floor_num_draw(app);
     }
+	// The name of a map entered (map_name_chk at its load) comes in, stays and goes over the field.
+	map_name_ctrl(app);
 
 
 

@@ -260,7 +260,7 @@ public partial class gameSystem
 		public int[] makFlgIdx = new int[200];
 		public int[] makMstIdx = new int[200];
 		public int[] makObjIdx = new int[200];
-		public int[] makParDat = new int[3];
+		public int[] makParDat = new int[5];	// a fall's jump writes five (worp_pos_para_set), a script warp four (worp_para)
 		public int[] makWorpIdx = new int[KEY_ALL_WORK_IDX];
 		public sbyte[][] map_atr_cnt = new sbyte[256][];
 		public sbyte[][] map_dat_height = new sbyte[256][];

@@ -285,17 +285,31 @@ public partial class gameSystem
 		item_add(app, app.makParDat[1], 1);
 	}
 
-	// The warp character's event: the map warp the hero stands on (worp_hit_idx; map warps follow the makWorpCnt
-	// script warps) asks for the warp scene as msg_jmp_chk does for a jump to another map: the landing point and
-	// facing that worp_hit_para_set left in makParDat, and the map of the warp's target byte (map_worp[8]: map << 2
-	// | place, as worpMap holds it).
+	// The warp character's event: the warp the hero stands on (worp_hit_idx) asks for the warp scene as msg_jmp_chk
+	// does for a jump to another map: the landing point and facing that worp_hit_para_set left in makParDat, and the
+	// map (map << 2 | place, as worpMap holds it). worp_make_ctrl puts the script's warps first and the map's after
+	// them: a map warp's map is its target byte (map_worp[8]); a script warp's is its fourth parameter, and one of
+	// three parameters (-49 in the fourth) stays on its own map and place.
 	private void worp_jmp_set(GameLib app)
 	{
+		int map_idx = app.worp_hit_idx - (app.worp_chr_cnt - app.map_worp_cnt);
 		app.scr_hensu[6] = 6;
 		app.worpPosX = app.makParDat[0];
 		app.worpPosY = app.makParDat[1];
 		app.worpMuki = (sbyte)app.makParDat[2];
-		app.worpMap = app.map_worp[app.worp_hit_idx - app.makWorpCnt][8];
+		if (map_idx >= 0) {
+			app.worpMap = app.map_worp[map_idx][8];
+		} else {
+			app.worpMap = (app.makParCnt > 3) ? app.makParDat[3] : app.scr_hensu[299] << 2 | app.scr_hensu[300];
+		}
+		// A warp walked onto (gctrl_worp_hit_chk) left its map name in worp_name_bk: taken, it names the map as
+		// worp_hit_para_set names a warp's (and map name 2 the stage).
+		if (app.worp_name_bk >= 0) {
+			app.scr_hensu[260] = app.worp_name_bk;
+			if (app.scr_hensu[260] == 2) {
+				app.scr_hensu[1114] = app.scr_hensu[260];
+			}
+		}
 		app.worpFlg = 2;
 	}
 

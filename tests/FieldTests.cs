@@ -316,4 +316,35 @@ public class FieldTests
 			EndGame();
 		}
 	}
+	// The town's script warp (emstr_001's 0xe4 block: cell 5,2; landing 4,4 facing down; fourth parameter 1, map 0
+	// place 1; map name 2) copies its four parameters and takes the jump to the map of the fourth; walked onto, its
+	// name (worp_name_bk) names the map entered, whose banner (map_name_ctrl) comes in to x 480, stays, goes.
+	[Fact]
+	public void TheTownsScriptWarpTakesItsFourthParameterMapAndTheMapsNameComesInStaysAndGoes()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			Walk(player, "RightArrow", 2);
+			Walk(player, "UpArrow", 3);
+			Assert.Equal((4, 1), (app.makParCnt, app.worpMap));
+			for (int i = 0; i < 100 && app.gamPha != 13; i++)
+				player.Step();
+			player.Run(2);
+			Assert.Equal((0, 1, 10), (app.scr_hensu[299], app.scr_hensu[300], (int)app.map_size_x));
+			Assert.Equal((240, 240), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+			Assert.Equal((2, 2, 1), (app.scr_hensu[260], app.map_name_idx, app.map_name_pha));
+			int[] seen = new int[4];
+			for (int i = 0; i < 80; i++) {
+				player.Step();
+				seen[app.map_name_pha]++;
+				if (app.map_name_pha == 2) Assert.Equal(480, app.map_name_x);
+			}
+			Assert.True(seen[1] > 0 && seen[2] > 0 && seen[3] > 0);
+			Assert.Equal(0, app.map_name_pha);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
 }
