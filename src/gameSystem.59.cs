@@ -464,6 +464,12 @@ public partial class gameSystem {
         for (i = 0; i < KEY_DIR_4; i++) {
             this.image_set_tbl(i);
         }
+        // The sizes of these images as get_sys_image_size reads them (width, height of each): no file holds them.
+        image_file_size = new int[KEY_DIR_4 * 2];
+        for (i = 0; i < KEY_DIR_4; i++) {
+            image_file_size[i * 2] = Iget_image_width(this.shared_data.sys_tex_font[i]);
+            image_file_size[i * 2 + 1] = Iget_image_height(this.shared_data.sys_tex_font[i]);
+        }
     }
     /// <summary>
     /// Each slot is set to -1 after deletion so it reads as free, and a resource unload is

@@ -1038,6 +1038,18 @@ public partial class gameSystem {
         gameLibWork.menu_return[ 0 ] = ( sbyte )( gameLibWork.menu_return[ 1 ] =  0  );
         gameLibWork.menu_end[ 0 ] = ( sbyte )( gameLibWork.menu_end[ 1 ] =  0  );
         int key_ctrl;
+        // The labels the screens ask for (sftKeyChg, sftKeyChg2) become soft_label when they change; sftKeyNum and
+        // sftKeyNum2 keep the ones set, so a screen that cleared a label sets sftKeyNum 0 to have it set again.
+        if( gameLibWork.sftKeyChg != gameLibWork.sftKeyNum )
+            {
+            _setSoftLabel( gameLibWork, 0, sftKeyTbl[ gameLibWork.sftKeyChg ] );
+            gameLibWork.sftKeyNum = gameLibWork.sftKeyChg;
+            }
+        if( gameLibWork.sftKeyChg2 != gameLibWork.sftKeyNum2 )
+            {
+            _setSoftLabel( gameLibWork, 1, sftKeyTbl[ gameLibWork.sftKeyChg2 ] );
+            gameLibWork.sftKeyNum2 = gameLibWork.sftKeyChg2;
+            }
         // Soft-key labels decide what onKeyEventBack does: return labels set menu_return and end
         // labels set menu_end. Slot 0 also accepts "やめる" as a return label; slot 1 does not.
         if( gameLibWork.soft_label[ 0 ] != null )

@@ -20,6 +20,7 @@ public partial class gameSystem
 		g3d_init();
 		font_init();
 		game_sys_init();
+		app_image_load();		// the system images (keys, pad) that the field's keys draw and size from
 		// The pad/iCade button assignment (sys_save 102..108): defaults while unset, then the lookup the key path reads.
 		if (icade_btn_data_init_chk()) icade_btn_data_init();
 		icade_joy_data_work_set();

@@ -116,6 +116,44 @@ public class InputTests : IDisposable
 		Assert.False(held[10]);
 	}
 
+	// On the field the on-screen keys are laid out each frame once no window is up (sys_window_flg bit 32, up from
+	// start-up, is let go each frame): facing the town's NPC (character 2) the select button stands, and a tap on it
+	// speaks.
+	[Fact]
+	public void FacingTheNpcTheFieldShowsTheSelectButtonAndATapOnItSpeaks()
+	{
+		string d = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(d, "data"))) d = Path.GetDirectoryName(d);
+		UnityEngine.Application.DataPath = Path.Combine(d, "data");
+		gameSystem.japan = false;
+		try {
+			var (player, app) = Title(RuntimePlatform.WindowsPlayer);
+			gameSystem.GameLib lib = (gameSystem.GameLib)app;
+			for (int i = 0; i < 100 && lib.gamPha != 6; i++) player.Step();
+			player.Run(3);
+			player.Touch("down", 320, 960 - 586);
+			player.Step();
+			player.Touch("up", 320, 960 - 586);
+			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+			player.Key("UpArrow", true);								// from (3, 5) to (3, 4), below the NPC at (3, 3)
+			for (int i = 0; i < 40 && lib.gchr_y[lib.plyIdx] > 240; i++) player.Step();
+			player.Key("UpArrow", false);
+			player.Run(3);
+			long[,] key = (long[,])typeof(gameSystem).GetField("sys_button_key", All).GetValue(null);
+			Assert.NotEqual(-1L, key[10, 0]);
+			Assert.Equal(0, lib.scr_msg_wait);
+			float x = key[10, 0] + key[10, 2] / 2, y = 960 - (key[10, 1] + key[10, 3] / 2);
+			player.Touch("down", x, y);
+			player.Step();
+			player.Touch("up", x, y);
+			player.Run(5);
+			Assert.NotEqual(0, lib.scr_msg_wait);
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.DataPath = null;
+		}
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{

@@ -72,6 +72,23 @@ public class MainLoopTests : IDisposable
 		Assert.Equal(12, Get(app, "gamPha"));
 	}
 
+	// The settings show the return label (sftKeyChg 3): the back key returns to the title there, where at the title
+	// itself it asks to quit.
+	[Fact]
+	public void TheBackKeyLeavesTheSettingsForTheTitle()
+	{
+		var (player, app) = Started();
+		Tap(player, 320, 740);
+		Tap(player, 320, 740);
+		Assert.Equal(19, Get(app, "gamPha"));
+		player.Key("Escape", true);
+		player.Step();
+		player.Key("Escape", false);
+		player.Run(2);
+		Assert.Equal(6, Get(app, "gamPha"));
+		Assert.Equal(0, Convert.ToInt32(Get(app, "game_end_flg")));
+	}
+
 	[Fact]
 	public void ASettingChangedInTheSettingsIsSavedAndTakesEffectInARestartedPlayer()
 	{

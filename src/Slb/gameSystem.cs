@@ -300,6 +300,10 @@ using UnityEngine;
                             japan = false;
                         }
                     }
+                    // The soft-key labels of this language (sftKeyTbl, indexed by sftKeyChg/sftKeyChg2): no file holds
+                    // them; index 3, set by every screen that returns on SOFT1, is the return label key_ctrl reads.
+                    sftKeyTbl = new string[KEY_DIR_28];
+                    sftKeyTbl[3] = japan ? "戻る" : "BACK";
                 }
 
 
@@ -464,9 +468,9 @@ using UnityEngine;
                     shared_data.menuKeyChk = _KEY_DIR_SOFT1;
                 }
 
-                // -914 equals ~913, so those flag bits are cleared at the end of every frame. To
-                // keep them, they must be raised again each frame.
-                shared_data.sys_window_flg = ( shared_data.sys_window_flg & -914 );
+                // -946 equals ~945 (bits 1, 16, 32, 128, 256, 512), so those flag bits are cleared at the end of every
+                // frame. To keep them, they must be raised again each frame (bit 32, a window up, as the history raises it).
+                shared_data.sys_window_flg = ( shared_data.sys_window_flg & -946 );
                 // syswindow_key_on_wait counts frames. While it is above zero, the key condition
                 // above stays true.
                 if ( shared_data.syswindow_key_on_wait > 0 ) {
