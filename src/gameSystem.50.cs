@@ -13,8 +13,10 @@ public partial class gameSystem
 		private int[] sup_chk_para_tbl;
 		private int[] sort_mode_tbl;
 		private int[] chk_flg_tbl;
-		private int[] sta_dowm_flg_tbl;
-		private int[] sta_dowm_tim_flg_tbl;
+		// Skill effects 4 to 7 (skill_kouka_tag_chk): the lowered-stat bit that kyoutuu_stat_set gives for each
+		// (para_chg_dat_set's modes 4-7: speed, strength, defence, mind) and the counter it starts.
+		private int[] sta_dowm_flg_tbl = { 16, 32, 64, 128 };
+		private int[] sta_dowm_tim_flg_tbl = { 10, 8, 9, 11 };
 		// Skill effects 8 to 18 (skill_kouka_tag_chk): the status bit that kyoutuu_stat_set gives for each and the
 		// counter it starts (-1: effect 14, which it does not give).
 		private int[] sta_ijyou_flg_tbl = { 1 << 8, 1 << 9, 1 << 10, 1 << 11, 1 << 12, 1 << 13, 1 << 14, 1 << 15, 1 << 16, 1 << 17, 1 << 18 };

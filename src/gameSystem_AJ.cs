@@ -909,7 +909,9 @@ public partial class gameSystem
     /*========================================================================*/
     /*	スクリプトからの変数値等取得(無い場合は0を返す)							*/
     /*========================================================================*/
-    private short[] amr_def_tbl = new short[128];	// 防具の防御力配列
+    // By armour id - 220 over the armour group's ids 220..399 (item_base_tbl) that its readers take; no file holds
+    // the values (0).
+    private short[] amr_def_tbl = new short[180];	// 防具の防御力配列
 
     private int hensu_chk_data_get(GameLib app, int hensu_no, int num)
     {

@@ -203,7 +203,7 @@ public class BattleTests
 		Assert.Null(player.LastError);
 	}
 
-	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl)
+	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl, int bgm = -1)
 	{
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Application.DataPath = DataFolder();
@@ -225,6 +225,8 @@ public class BattleTests
 		h[490] = (short)def;
 		h[498] = (short)agl;
 		h[317] = 0;
+		if (bgm >= 0)
+			Call(player.Game, "bgm_req", app, bgm, 0, 0, 1);		// the field's music
 		app.gamPha = 32;
 		player.Step();
 		Assert.Equal(34, app.gamPha);
@@ -408,6 +410,61 @@ public class BattleTests
 		Pops(player, app);
 		Until(player, app, 2);
 		Assert.Equal(0, app.btl_chr_stat[1] & (1 << 15));
+	}
+
+	[Fact]
+	public void ALoweringSkillLowersTheMonsterUntilItWearsOffAndTheAutoBattleLooksPastIt()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+		// The member knows skill 6 (22 SP, power 12, effects 4 and 5: the speed and the strength lowered).
+		app.scr_hensu[3229] |= 1 << 6;
+		app.btl_chr_sp_write[0] = app.btl_chr_sp_max[0] = 30;
+
+		// The auto battle's check (skill_kouka_tag_chk) finds the monster open to it (0), and once it has landed no
+		// monster left to take it (1).
+		Until(player, app, 2);
+		Assert.Equal(0, Call(game, "skill_kouka_tag_chk", app, 6, 1, 0));
+		Command(player, 1);
+		Command(player, 1);
+		Row(player, 0);
+		Fighter(player, app, 1);
+		Assert.Equal(16 | 32, app.btl_chr_stat[1] & (16 | 32));
+		Assert.Equal(-12, app.btl_chr_add_agl[1]);
+		Assert.Equal(-12, app.btl_chr_add_str[1]);
+		Assert.Equal(1, Call(game, "skill_kouka_tag_chk", app, 6, 1, 0));
+
+		// The member guards while the monster acts: by its third turn both have worn off, and the stats are back.
+		for (int t = 0; t < 4 && (app.btl_chr_stat[1] & (16 | 32)) != 0; t++) {
+			Until(player, app, 2);
+			Command(player, 3);
+			if (app.btl_pha == 2)
+				Command(player, 3);
+		}
+		Assert.Equal(0, app.btl_chr_stat[1] & (16 | 32));
+		Assert.Equal(0, app.btl_chr_add_agl[1]);
+		Assert.Equal(0, app.btl_chr_add_str[1]);
+		Assert.True(app.btl_chr_hp[1] > 0);
+	}
+
+	[Fact]
+	public void AContinueAfterAWipeResumesTheMusicTheBattleStartedWith()
+	{
+		// The field plays music 5 as the battle starts; the member falls, and continue (under the cursor) is paid for
+		// with the 50 points it asks.
+		var (player, app) = Encounter(5, 1, 0, 1, 5);
+		gameSystem game = player.Game;
+		for (int i = 0; i < 300 && !app.zenmetu_flg; i++)
+			player.Step();
+		player.Step();
+		Call(game, "sint_set", app, app.kakin_hensu, 0, 50);
+		Tap(player, 320, 365);
+		for (int i = 0; i < 100 && app.zenmetu_flg; i++)
+			player.Step();
+		Assert.False(app.zenmetu_flg);
+		object shared = game.GetType().GetField("shared_data", All).GetValue(game);
+		Assert.Equal(5, shared.GetType().GetField("bgm_no").GetValue(shared));
+		Assert.Null(player.LastError);
 	}
 
 	[Fact]

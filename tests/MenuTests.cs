@@ -207,6 +207,41 @@ public class MenuTests
 		Assert.Equal(0, Screens);
 	}
 
+	// The auto-heal with member 0 alone, hurt (HP 40 of 100), knowing heal skill 42 (22 SP, power 2) with 30 SP: one
+	// cast heals the power times the caster's mind (1500) / 100 = 30 HP; the 8 SP left pay for no more (notice 2, HP
+	// restored).
+	[Fact]
+	public void TheAutoHealOfAMemberWhoKnowsAHealSkillHealsByItsPowerAndTheCastersMind()
+	{
+		for (int i = 0; i < 100 && (int)Get(app, "gamPha") != 6; i++) player.Step();
+		hensu[270] = -1;
+		Set(app, "player_max", (sbyte)1);
+		for (int k = 0; k < 32; k++) hensu[3229 + k] = 0;
+		hensu[3229 + 2] = 1 << 10;							// skill 42
+		hensu[498] = 1500;
+		hensu[586] = hensu[960] = 0;
+		hensu[410] = hensu[418] = 30;
+		Open();
+		for (int i = 0; i < 6; i++) Frame();
+		Set(app, "selMnu", 1);
+		Frame(Select);
+		Frame(1L << 34);
+		Frame(Select);
+		Assert.Equal((byte)2, Get(app, "heal_auto_pha"));
+		Assert.Equal(70, Hp(0));
+		Assert.Equal((short)8, hensu[410]);
+	}
+
+	// Armour ids run to 399 (item_base_tbl's armour group): a member wearing the last one has its defence (no file
+	// holds one: 0) in the status the UI shows.
+	[Fact]
+	public void TheStatusOfAMemberWearingTheArmourGroupsLastIdHoldsItsDefence()
+	{
+		int def = game.GetCharaStatus(0)[6];
+		hensu[522] = 399;
+		Assert.Equal(def, game.GetCharaStatus(0)[6]);
+	}
+
 	[Fact]
 	public void TheStatusScreenShowsEachMembersValuesAndBackClosesItToTheMenu()
 	{
