@@ -3,20 +3,26 @@ using UnityEngine;
 public partial class gameSystem
 {
 
-	private string[][] quest_setumei_tbl;
+	// The quests' description lines (world_map_show's hint, menu_quest_draw); plainest form: quest 0 (quest_narabi_tbl's
+	// one quest) with no lines.
+	private string[][] quest_setumei_tbl = { new string[0] };
 
-	private string[][] e_quest_setumei_tbl;
+	private string[][] e_quest_setumei_tbl = { new string[0] };
 
-	private short[] worldmap_ptn;
+	// The world map sheet's cut (pattern 618, the map world_map_show draws): its art does not ship, one blank cut.
+	private short[] worldmap_ptn = blank_ptn(1);
 
 	private int[][] map_jump_btn_pos;
 
-	private int[] world_map_img_tbl;
+	// The world map's image by world (set_NNN): set_011, the one the world's field loads under the same pattern 618; one
+	// world (get_now_world gives 0).
+	private int[] world_map_img_tbl = { 11 };
 
 	private short[,] seisoku_point_tbl;
 
 
-	private int[][] world_point_tbl;
+	// The places marked on the world map (x, y, mark, named, world); plainest form: none, as no file holds their places.
+	private int[][] world_point_tbl = new int[0][];
 
 	private int[] point_col_tb;
 

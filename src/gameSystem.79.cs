@@ -287,8 +287,9 @@ public partial class gameSystem
 	// Opens the screen of main menu icon idx. The icons' order: where the code names one it is kept (8 save, as the
 	// shop's save request opens it; 11 the point shop, locked with crack_flg); the others follow the menu's list:
 	// 0 items, 1 skills, 2 custom weapons (locked until scr_hensu[20] reaches 50), 3 equipment, 4 status, 5 battle
-	// combos, 6 quests, 7 world map, 9 settings, 10 load (menu_load_ret returns to icon 10). Icons whose screen has no
-	// handlers in the code open nothing (7 the world map).
+	// combos, 6 quests, 7 world map, 9 settings, 10 load (menu_load_ret returns to icon 10). The world map is
+	// world_map_show's own screen with mnuFlg bit 0x100000 clear (that bit is its warp choice, which chr_skill_draw
+	// draws over the skills); it only shows, so back alone leaves it.
 	private void menu_open(GameLib app, int idx)
 	{
 		app.mnuFlg |= KEY_DIR_2;
@@ -314,6 +315,10 @@ public partial class gameSystem
 			break;
 		case 6:
 			menu_memo_init(app);
+			break;
+		case 7:
+			world_map_show_init(app);
+			add_menu(new Delegate(a => { }), new Delegate(world_map_show), new Delegate(menu_back_main));
 			break;
 		case 8:
 			menu_save_init(app);

@@ -225,6 +225,24 @@ public class MenuTests
 		Assert.Equal(0, Screens);
 	}
 
+	// World map (icon 7): world_map_show's screen, with quest 0 under way (its hint); back returns to the menu's icon.
+	[Fact]
+	public void TheWorldMapIconShowsTheWorldMapAndBackReturnsToTheMenu()
+	{
+		((sbyte[])Get(app, "scr_flg"))[400] = 1;
+		Open();
+		for (int i = 0; i < 6; i++) Frame();
+		Set(app, "selMnu", 7);
+		Frame(Select);
+		Assert.Equal(1, Screens);
+		Assert.Equal("World Map", Get(app, "menu_title"));
+		Assert.Contains("World Map", Drawn());
+		Frame(Back);
+		Assert.Equal(0, Screens);
+		Assert.Equal("Menu", Get(app, "menu_title"));
+		Assert.Equal(7, Get(app, "selMnu"));
+	}
+
 	[Fact]
 	public void TheMenuDrawsItsTwelveIconsAsTheFieldsCockpitAsksIt()
 	{
