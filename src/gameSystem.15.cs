@@ -146,7 +146,7 @@ public partial class gameSystem : MonoBehaviour
                         menu_ofy + ofs_y + 480, 100, 0,
                         100, ddd, screen_ofx, screen_ofy,
                         0, 0);
-                    // The review button takes touches only when no menu animation is running.
+                    // The reward button (the daily reward's dialog) takes touches only when no menu animation is running.
                     if (app.menu_act_time == 0)
                     {
                         sys_key_req(KEY_DIR_22, ofs_x + 520 + icon_ofx,

@@ -469,7 +469,8 @@ public partial class gameSystem
 	//      under "now loading" (start_data_download), then the start image is freed and 5
 	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, BGM 0, then 6;
 	//      KEY_DIR_3 (17), where the iCade setting (icade_config_ctrl) leaves to, comes back to the title the same way
-	//   6  the title menu (title_ctrl); GatyaTicketPhase's way back
+	//   6  the title menu (title_ctrl) under the news window (news_window_ctrl; let go as the title is left, as the end
+	//      dialog lets it go); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
 	//   25  the save menu opened from the title (menu_save_init), here as the load list
 	//   11  a warp onto the map of worpMap (map << 2 | place), loaded by 12
@@ -535,7 +536,11 @@ public partial class gameSystem
 				app.gamPha = 6;
 				break;
 			case 6:
+				news_window_ctrl();
 				title_ctrl(app);
+				if (app.gamPha != 6) {
+					news_window_release();
+				}
 				break;
 			case KEY_DIR_5:
 				menu_option_ctrl(app);

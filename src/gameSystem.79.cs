@@ -217,7 +217,10 @@ public partial class gameSystem
 	// otherwise its control handler runs. On the main menu the keys move the cursor over the 12 icons (4 a row, set
 	// at opening), a tap on an icon (touch keys 14 + icon) moves it there and a second tap or the select key opens the
 	// icon's screen unless it is locked; back closes the menu. The Share button (touch key KEY_DIR_20, shown while
-	// sys_save[72] is set) asks the share prompt (twitter_req mode 0), which then takes the input until it closes.
+	// sys_save[72] is set) asks the share prompt (twitter_req mode 0), which then takes the input until it closes; so does
+	// the daily reward's dialog (reward_req), asked by the button beside it (touch key KEY_DIR_22, shown while
+	// sys_save[151] is 0, marked while a reward or stamp is to be had), and the shop's web page (web_view_req, drawn
+	// on its page selGrp 4), whose closing returns the shop to its rows.
 	private void menu_ctrl(GameLib app)
 	{
 		if (app.menu_act_time < 0) {
@@ -226,6 +229,16 @@ public partial class gameSystem
 		}
 		if (twitter_req_stat != 0) {
 			twitter_ctrl(app);
+			return;
+		}
+		if (reward_req_stat != 0) {
+			reward_ctrl(app);
+			return;
+		}
+		if (web_view_ctrl_pha != 0) {
+			if (web_view_ctrl(app) != 0) {
+				app.selSys = 0;
+			}
 			return;
 		}
 		if (delegate_idx > 0) {
@@ -256,6 +269,11 @@ public partial class gameSystem
 		if ((app.joyTrg & _KEY_DIR_20) != 0) {
 			snd_req_sub(app, KEY_DIR_11, 1);
 			twitter_req(app, 0);
+			return;
+		}
+		if ((app.joyTrg & _KEY_DIR_22) != 0) {
+			snd_req_sub(app, KEY_DIR_11, 1);
+			reward_req(app);
 			return;
 		}
 		int open = 0;

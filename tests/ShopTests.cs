@@ -430,4 +430,70 @@ public class ShopTests : IDisposable
 		Assert.Equal(1, Get(game, "delegate_idx"));
 		Assert.Equal(5, Points);
 	}
+
+	void BackKey()
+	{
+		player.Key("Escape", true);
+		player.Step();
+		player.Key("Escape", false);
+		player.Step();
+	}
+
+	// The title shows the news window (news_flg: news_req asked once); the back key's end dialog lets it go, its "no"
+	// brings the title and the window back, and a new game lets it go.
+	[Fact]
+	public void TheTitleShowsTheNewsWindowWhichTheEndDialogAndANewGameLetGo()
+	{
+		for (int i = 0; i < 100 && (int)Get(app, "gamPha") != 6; i++) player.Step();
+		player.Step();
+		Assert.Equal(1, Get(game, "news_flg"));
+		BackKey();
+		Assert.Equal(0, Get(game, "news_flg"));
+		BackKey();
+		Assert.Equal(1, Get(game, "news_flg"));
+		player.Run(3);
+		player.Touch("down", 320, 960 - 586);
+		player.Step();
+		player.Touch("up", 320, 960 - 586);
+		player.Step();
+		Assert.Equal(12, Get(app, "gamPha"));
+		Assert.Equal(0, Get(game, "news_flg"));
+	}
+
+	// The main menu's reward button (touch key 36) opens the daily reward's dialog. Ads run (their removal is unpaid)
+	// and the ads stand-in has no reward video ready: "get" closes it with nothing given; "stamps" opens the stamps.
+	[Fact]
+	public void TheRewardDialogGivesNothingWithoutAnAdAndOpensTheStamps()
+	{
+		Set(app, "menu_act_time", (sbyte)0);
+		foreach (int choice in new[] { 1, 2 }) {
+			Menu(1L << 36);
+			for (int i = 0; i < 5; i++) Menu(0);
+			Set(game, "reward_sel_idx", choice);
+			Menu(Select);
+			Assert.Equal(0, Get(game, "reward_req_stat"));
+		}
+		Assert.Equal(0, Points);
+		Assert.Equal(0, sys[194]);
+		Assert.Equal(0, sys[193]);
+		Assert.Equal((sbyte)1, Get(app, "stamp_menu_flg"));
+	}
+
+	// The shop's web page (its page selGrp 4, asked by web_view_req, which nothing in the code calls): with no network
+	// (the stand-in's answer) it shows the error, and back closes it to the shop's rows.
+	[Fact]
+	public void AWebPageWithoutANetworkShowsItsErrorAndBackReturnsToTheShopsRows()
+	{
+		Set(app, "menu_act_time", (sbyte)0);
+		Call(game, "menu_open", app, 11);
+		Menu(Tap14);						// the notice's OK
+		Set(app, "selSys", 1);
+		Set(app, "selGrp", 4);
+		Call(game, "web_view_req", "https://news.example/", 20, 200, 600, 600);
+		Menu(0);
+		Assert.Equal(3, Get(game, "web_view_ctrl_pha"));
+		Menu(Back);
+		Assert.Equal(0, Get(game, "web_view_ctrl_pha"));
+		Assert.Equal((0, 1), ((int)Get(app, "selSys"), (int)Get(game, "delegate_idx")));
+	}
 }
