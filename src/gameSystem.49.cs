@@ -5,8 +5,8 @@ using System.Linq;				// OrderBy用
 public partial class gameSystem {
 
 	float[,]		btl_atk_snd_req_tbl;
-	int[]			sup_skill_tbl;
-	short[]			jidou_non_use_skill_kouka_list;		// 自動で使用しない技の一覧
+	int[]			sup_skill_tbl = { };			// none named (see sup_chk_para_tbl)
+	short[]			jidou_non_use_skill_kouka_list = { };		// 自動で使用しない技の一覧
 	short[]			ace_fbx_chg_tbl;
 
 	void btl_chr_fbx_road_idx(GameLib app, int mode, int idx, int read_mode){	// モード,No

@@ -1,18 +1,29 @@
 public partial class gameSystem
 {
-		private int[] chr_brain_idx_tbl;
-		private sbyte[,] job_brain_tbl_sub;
-		private int[] ijyou_tbl;
-		private int[] heel_item_tbl;
-		private int[][] heel_skill_tbl;
-		private int[] zen_heel_skill_tbl;
-		private int[] hp_heel_item_tbl;
-		private int[] sp_heel_item_tbl;
-		private int[] hp_heel_item_tbl_num;
-		private int[] zen_hp_heel_item_tbl;
-		private int[] sup_chk_para_tbl;
-		private int[] sort_mode_tbl;
-		private int[] chk_flg_tbl;
+		// The auto battle's tables in their plainest working form (no file holds them). Each character's brain row
+		// (0-2) within its setting's three: the first for all.
+		private int[] chr_brain_idx_tbl = new int[KEY_DIR_SC_UP];
+		// Rows of seven pairs (weight, mode), rolled in order (auto_brain_set): setting 0's first row, the one a game
+		// reaches (nothing sets scr_hensu[1013 + chr]). Heal (2), item (5) and skill (3) are tried before the attack
+		// (0) that catches the rest; heal first, the mode jobs 0 and 6 keep coming back to (column 1).
+		private sbyte[,] job_brain_tbl_sub = { { 20, 2, 20, 5, 30, 3, 100, 0, 0, 0, 0, 0, 0, 0 } };
+		// The statuses the auto battle cures, with their cure items and skills, and its cure-all (stat_abnormal_chr_get):
+		// none, as no file tells which statuses the cures (hp_auto_heal's 72-74) take.
+		private int[] ijyou_tbl = { };
+		private int[] heel_item_tbl = { };
+		private int[][] heel_skill_tbl = { };
+		private int[] zen_heel_skill_tbl = { };
+		// The items that heal HP (item 0, item_effect_no_tbl) and SP (none), and the skills that heal one member or the
+		// party, as hp_auto_heal's own lists name them (best_heel_item_get, best_heel_skill_get).
+		private int[] hp_heel_item_tbl = { 0 };
+		private int[] sp_heel_item_tbl = { };
+		private int[] hp_heel_item_tbl_num = { 42, 43, 44 };
+		private int[] zen_hp_heel_item_tbl = { 48, 49, 50, 98, 99, 100 };
+		// The support skills (sup_skill_tbl) each with the flag it gives (sup_chk_para_tbl), the flag word it is in
+		// (chk_flg_tbl) and the order members are looked at (sort_mode_tbl): none is named.
+		private int[] sup_chk_para_tbl = { };
+		private int[] sort_mode_tbl = { };
+		private int[] chk_flg_tbl = { };
 		// Skill effects 4 to 7 (skill_kouka_tag_chk): the lowered-stat bit that kyoutuu_stat_set gives for each
 		// (para_chg_dat_set's modes 4-7: speed, strength, defence, mind) and the counter it starts.
 		private int[] sta_dowm_flg_tbl = { 16, 32, 64, 128 };

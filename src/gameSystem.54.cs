@@ -4,7 +4,7 @@ public partial class gameSystem
     /// Indexed [skill_no][column]. Column 0 feeds the SP cost lookup.
     /// </summary>
     
-    private int[] btl_one_skill_tbl;
+    private int[] btl_one_skill_tbl = { };     // the skills usable once a battle (btl_one_skill_flg): none named
     
     private byte[] buturi_dam_bairitu = { 100, 100, 100, 100, 100, 100, 100, 100 };
     

@@ -340,18 +340,15 @@ public partial class gameSystem
 
 	private void chk_use_auto_skill(GameLib app, int kouka, int chr_idx, bool act_flg, int mode)
 	{
-		// Auto battle takes the first listed skill the member can pay for; kouka is the strategy
-		// weight (percent chance to use a skill at all), act_flg forces the use.
-		if (!act_flg && srnd(app) % 100 >= kouka)
-			return;
+		// Auto battle takes the first listed skill the member can pay for (bh_item_list holds places in
+		// have_item_list, the strongest first); kouka is how many of them the strategy looks at (sakusen_num_chg_get
+		// mode 2, at most the list), act_flg (the support list) looks at all.
 		int sp = get_btl_chr_sp_write(app, chr_idx);
-		for (int j = 0; j < app.bh_item_list_max; j++)
+		for (int j = 0; j < app.bh_item_list_max && (act_flg || j < kouka); j++)
 		{
-			int skl = app.bh_item_list[j];
+			int i = app.bh_item_list[j];
+			int skl = app.have_item_list[i];
 			if (ace_shouhi_sp_get(app, btl_narabi_idx_get(app, chr_idx), skill_data_tbl[skl][0], skl, 0) > sp)
-				continue;
-			int i = have_item_list_idx_get(app, skl);
-			if (i == -1)
 				continue;
 			app.skillIdxSta = app.k_skl_idx = skl;
 			if (koudou_ply_chk(app, mode, app.Attack_Target, chr_idx) == 0)

@@ -486,4 +486,47 @@ public class BattleTests
 		Assert.Equal(34, app.gamPha);
 		Assert.NotEqual(8, app.btl_pha);
 	}
+
+	[Fact]
+	public void AMemberOnAutoHealsWithTheItemItsBrainPicks()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		gameSystem game = player.Game;
+		Call(game, "item_add", app, 0, 2);
+		app.btl_chr_hp[0] = app.btl_chr_hp_write[0] = 20;
+
+		// The start gave the member setting 0's brain row (btl_brain_set): heal first. With the item mode weighed
+		// first instead, the faster member at a fifth of its HP takes a red capsule on itself: 30 HP, one spent.
+		Assert.Equal(2, app.job_brain_tbl[0, 1]);
+		app.job_brain_tbl[0, 0] = 100;
+		app.job_brain_tbl[0, 1] = 5;
+		app.btl_auto_flg = app.btl_auto_flg_keep = true;
+		player.Step();
+		Assert.Equal(3, app.btl_com_dat);
+		Assert.Equal(0, app.Attack_Target);
+		Pops(player, app);
+		Assert.Equal(50, app.btl_chr_hp[0]);
+		Assert.Equal(1, Call(game, "item_get", app, 0));
+	}
+
+	[Fact]
+	public void ARetryStartsTheMusicTheBattleStartedWithAgain()
+	{
+		// The field plays music 5 as the battle starts; the member falls and retry stops the music, then the battle
+		// starts again on it.
+		var (player, app) = Encounter(5, 1, 0, 1, 5);
+		gameSystem game = player.Game;
+		for (int i = 0; i < 300 && !app.zenmetu_flg; i++)
+			player.Step();
+		player.Step();
+		Tap(player, 320, 447);
+		Tap(player, 320, 447);
+		for (int i = 0; i < 100 && app.gamPha == 34; i++)
+			player.Step();
+		object shared = game.GetType().GetField("shared_data", All).GetValue(game);
+		Assert.Equal(-1, shared.GetType().GetField("bgm_no").GetValue(shared));
+		player.Step();
+		Assert.Equal(34, app.gamPha);
+		Assert.Equal(5, shared.GetType().GetField("bgm_no").GetValue(shared));
+	}
 }
