@@ -12,6 +12,9 @@ public partial class gameSystem
 		mem_path = Application.persistentDataPath + "/";
 		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
 		app_mem_init(gameLibWork);
+		for (int i = 0; i < gameLibWork.srnd_x.Length; i++) {
+			set_seed(gameLibWork, i, (int)currentTimeMillis() + i);	// the game's random numbers (srnd), from the clock
+		}
 		gctrl_mem_init(gameLibWork);
 		set_screen_size();
 		g2d_init(screen_width, screen_height);

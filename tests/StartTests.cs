@@ -25,4 +25,19 @@ public class StartTests
 		Assert.Equal(320, Field<int>(player.Game, "call_touch_x"));
 		Assert.Equal(480, Field<int>(player.Game, "call_touch_y"));
 	}
+
+	// Start seeds both of the game's random number slots: they no longer give 0 every time.
+	[Fact]
+	public void StartSeedsTheRandomNumbers()
+	{
+		Player player = new Player();
+		player.Step();
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		MethodInfo srnd_i = typeof(gameSystem).GetMethod("srnd_i", BindingFlags.Instance | BindingFlags.NonPublic, new[] { typeof(gameSystem.GameLib), typeof(int), typeof(long) });
+		foreach (int slot in new[] { 0, 1 }) {
+			int sum = 0;
+			for (int i = 0; i < 8; i++) sum += (int)srnd_i.Invoke(player.Game, new object[] { app, slot, 1000L });
+			Assert.NotEqual(0, sum);
+		}
+	}
 }
