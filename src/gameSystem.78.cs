@@ -585,20 +585,15 @@ public partial class gameSystem
 
 	private void skl_target_set(GameLib app, int selUse, int target)
 	{
-		// Target kinds: 0 and 1 one fighter, 2 the whole side of selUse, 3 everyone alive.
+		// Target kinds: 0 and 1 one fighter, 2 the user alone (the head of the queue, as fast_tag_set_sub reads it),
+		// 3 everyone alive.
 		btl_target_reset(app);
-		if (target <= 1)
+		if (target <= 2)
 		{
-			btl_target_set(app, selUse);
+			btl_target_set(app, target == 2 ? app.btl_act_que_tbl[0] : selUse);
 			return;
 		}
-		int st = 0, ed = app.btl_chr_max;
-		if (target == 2)
-		{
-			st = selUse < app.btl_ply_max ? 0 : app.btl_ply_max;
-			ed = selUse < app.btl_ply_max ? app.btl_ply_max : app.btl_chr_max;
-		}
-		for (int i = st; i < ed; i++)
+		for (int i = 0; i < app.btl_chr_max; i++)
 			if (app.btl_chr_hp[i] > 0)
 				btl_target_set(app, i);
 	}

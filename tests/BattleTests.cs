@@ -167,6 +167,36 @@ public class BattleTests
 		Assert.Equal(1, app.dam_req_idx_max);
 	}
 
+	[Fact]
+	public void AHealSkillHealsTheMemberByTheHealRuleAndAKindTwoSkillLandsOnItsUser()
+	{
+		// Two members (slots 0, 1) and a monster (2). Member 0 uses skill 42 (a heal: column 11 -1) on member 1: a pop
+		// of heel_hp_damage_get's amount by its mind.
+		var (game, app) = Fight(1);
+		app.btl_ply_max = 2;
+		app.btl_chr_max = 3;
+		app.scr_hensu[270] = 1;
+		app.btl_chr_hp[2] = app.btl_chr_hp_max[2] = 100;
+		app.btl_act_que_tbl[2] = 2;
+		app.btl_chr_hp[1] = 10;
+		app.btl_chr_mnd[0] = 500;
+		app.btl_chr_sp_write[0] = 50;
+		app.skillIdxSta = 42;
+		app.btl_com_dat = 9;
+		int heal = (int)Call(game, "heel_hp_damage_get", app, 500 + app.btl_chr_mnd2[0], 42, 0);
+		Assert.True(heal > 0);
+		Call(game, "btl_skill_action", app, 1);
+		Assert.Equal(1, app.req_dam_tbl[0][0]);
+		Assert.Equal(heal, app.req_dam_tbl_num[0]);
+
+		// Skill 12 (target kind 2) chosen on member 1 lands on its user alone.
+		app.skillIdxSta = 12;
+		app.btl_com_dat = 9;
+		Call(game, "btl_skill_action", app, 1);
+		Assert.Equal(1, app.tag_set_idx_max);
+		Assert.Equal(0, app.btl_tag_set_tbl[0]);
+	}
+
 	// The battle through the player: a new game from the title reaches the field, where an encounter's effect ends in
 	// phase 32 with the party (one member, char 0) and monster group 0; then taps as a user gives them.
 	static string DataFolder()
