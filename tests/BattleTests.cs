@@ -183,6 +183,8 @@ public class BattleTests
 		app.btl_chr_sp_write[0] = 50;
 		app.skillIdxSta = 42;
 		app.btl_com_dat = 9;
+		Call(game, "btl_tag_sel_init", app);							// a heal is aimed at the party
+		Assert.Equal(6, app.btl_pha);
 		int heal = (int)Call(game, "heel_hp_damage_get", app, 500 + app.btl_chr_mnd2[0], 42, 0);
 		Assert.True(heal > 0);
 		Call(game, "btl_skill_action", app, 1);
