@@ -343,9 +343,8 @@ public partial class gameSystem
 		16384	icade_col_par_getの色にする
 		32768	固定色
 	 */
-	private void window_draw3(GameLib app,int x,int y,int wh,int ht,int mode)
+	private void window_draw3(GameLib app,int x,int y,int wh,int ht,int mode,int col1 = 100)
 	{
-		int col1 = 100;
 
 		if((mode&1048576)!=0){//･色を２パターン交互
 			// This alternates between 50 and 100 every 2 ticks of sysTim.

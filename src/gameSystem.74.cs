@@ -174,43 +174,13 @@ public partial class gameSystem
 	//･ウインドウの描画
 	/*
 		window_draw3と同じ部品（塗り60、枠44～51、64で36～43）で描く
-		mode		窓の種類のビット（1,2,4,8,16,...）はどれも同じ部品
+		mode		窓の種類のビット（1,2,4,8,16,...）はどれも同じ部品：32を足してwindow_draw3の描画条件を通す
 			2048	塗りなし	4096	枠なし
 			16384	icade_col_par_getの色	1048576	色を点滅	32768	固定色
 		rgb_alpha	明るさ（100が通常、50で暗く）
 	 */
 	private void window_draw(GameLib app, int x, int y, int wh, int ht, int mode, int col, int rgb_alpha)
 	{
-		int col1 = rgb_alpha;
-
-		if ((mode & 1048576) != 0) {
-			col1 = 50 + ((app.sysTim / 2) & 1) * 50;
-		}
-		else if ((mode & 16384) != 0) {
-			col1 = icade_col_par_get();
-		}
-		if ((mode & 32768) != 0) {
-			col1 = 30;
-		}
-
-		int ptn_mini = ((mode & 64) != 0) ? 8 : 0;
-		float bmg_x = (float)(wh - 8) / (float)get_ptn_width(app, 60);
-		float bmg_y = (float)(ht - 8) / (float)get_ptn_height(app, 60);
-
-		if ((mode & 2048) == 0) {
-			draw_ptn_sub2f(app, 60, x + 4, y + 4, bmg_x, bmg_y, 0, 100, col1, 0, 0, 0, 0, 0, 0);
-		}
-		if ((mode & 4096) == 0) {
-			bmg_x = (float)(wh - 32) / (float)get_ptn_width(app, 45 - ptn_mini);
-			draw_ptn_sub2f(app, 45 - ptn_mini, x + 16, y, bmg_x, 1, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･上枠
-			draw_ptn_sub2f(app, 50 - ptn_mini, x + 16, y + ht - 16, bmg_x, 1, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･下枠
-			bmg_y = (float)(ht - 32) / (float)get_ptn_height(app, 47 - ptn_mini);
-			draw_ptn_sub2f(app, 47 - ptn_mini, x, y + 16, 1, bmg_y, 0, 100, col1, 0, 0, 0, 0, 0, 0);
-			draw_ptn_sub2f(app, 48 - ptn_mini, x + wh - 16, y + 16, 1, bmg_y, 0, 100, col1, 0, 0, 0, 0, 0, 0);
-			draw_ptn_sub2(app, 44 - ptn_mini, x, y, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･左上
-			draw_ptn_sub2(app, 46 - ptn_mini, x + wh - 16, y, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･右上
-			draw_ptn_sub2(app, 49 - ptn_mini, x, y + ht - 16, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･左下
-			draw_ptn_sub2(app, 51 - ptn_mini, x + wh - 16, y + ht - 16, 100, 100, 0, 100, col1, 0, 0, 0, 0, 0, 0);		//･右下
-		}
+		window_draw3(app, x, y, wh, ht, mode | 32, rgb_alpha);
 	}
 }
