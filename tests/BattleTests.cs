@@ -561,4 +561,36 @@ public class BattleTests
 		Assert.Equal(34, app.gamPha);
 		Assert.Equal(5, shared.GetType().GetField("bgm_no").GetValue(shared));
 	}
+
+	[Fact]
+	public void AContinueIsPaidFromThePointsSavedWhenTheBattleIsWon()
+	{
+		// The slower member survives one blow of the monster, not two; the test's own call gives the 50 points that
+		// continue asks (billing answers unpaid), and saves them.
+		var (player, app) = Encounter(20, 20, 0, 1);
+		gameSystem game = player.Game;
+		Call(game, "kakin_point_add", app, 50);
+		Until(player, app, 2);
+		Command(player, 0);
+		Fighter(player, app, 1);
+		for (int i = 0; i < 300 && !app.zenmetu_flg; i++)
+			player.Step();
+		player.Step();
+		Tap(player, 320, 365);
+		for (int i = 0; i < 100 && app.zenmetu_flg; i++)
+			player.Step();
+
+		// Revived, the member beats the monster; closing the result takes the 50 points and saves them (record 6).
+		Until(player, app, 2);
+		Command(player, 0);
+		Fighter(player, app, 1);
+		Pops(player, app);
+		Assert.Equal(8, app.btl_pha);
+		Tap(player, 320, 340);
+		Assert.Equal(13, app.gamPha);
+		Assert.Equal(0, Call(game, "sint_get", app, app.kakin_hensu, 0));
+		sbyte[] rec = new sbyte[4];
+		Assert.Equal(4, Call(game, "data_idx_load", app, rec, 6, 4));
+		Assert.Equal(new sbyte[4], rec);
+	}
 }
