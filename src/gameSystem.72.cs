@@ -150,7 +150,10 @@ public partial class gameSystem {
 	public int[][] btl_btbg_chg_tbl;
 	public int[] btl_btbg_tbl;
 	public int btl_end_key_wait;
-	public int[,] btl_mon_pos_dat;
+	// The monsters' places by area (emy_pos_get: rows 0-8 for areas 0-8, then one block of nine for each size up to
+	// KEY_DIR_31; columns x, y, z and the turn about x, y, z). No file holds the places: plainest form, every area where
+	// the party's btl_chr_pos_dat stands, at the origin, unturned.
+	public int[,] btl_mon_pos_dat = new int[KEY_DIR_31 + 9, 6];
 	public int[] bup_opt_ptn;
 	public int calac_key_x = -9999;
 	public int calac_key_y = -9999;
@@ -375,7 +378,7 @@ public partial class gameSystem {
 	public int mini_map_posi_w;
 	public string model_name;
 	public int[] monster_image_size;
-	public int[][] monster_pos_hosei;
+	public int[][] monster_pos_hosei = { new int[3] };	// x, y, z by image (btl_chr_img_no); plainest form: image 0, monster_tbl's one, not moved
 	public int[][] mov_efe_tbl;
 	public int move_time_cnter;
 	public int move_time_cnter_w;

@@ -593,4 +593,29 @@ public class BattleTests
 		Assert.Equal(4, Call(game, "data_idx_load", app, rec, 6, 4));
 		Assert.Equal(new sbyte[4], rec);
 	}
+
+	[Fact]
+	public void ARetryPlacesTheMonstersWithoutAnError()
+	{
+		// The wiped party's retry puts each monster back at its area's place (emy_pos_get, btl_end_fbx_mov_reset);
+		// nothing is logged.
+		var (player, app) = Encounter(5, 1, 0, 1);
+		for (int i = 0; i < 300 && !app.zenmetu_flg; i++)
+			player.Step();
+		player.Step();
+		TextWriter err = Console.Error, log = new StringWriter();
+		Console.SetError(log);
+		try {
+			Tap(player, 320, 447);
+			Tap(player, 320, 447);
+			for (int i = 0; i < 100 && app.gamPha != 49; i++)
+				player.Step();
+			player.Step();
+		}
+		finally {
+			Console.SetError(err);
+		}
+		Assert.Equal(34, app.gamPha);
+		Assert.Equal("", log.ToString());
+	}
 }
