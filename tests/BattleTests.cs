@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -235,7 +236,7 @@ public class BattleTests
 		Assert.Null(player.LastError);
 	}
 
-	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl, int bgm = -1)
+	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl, int bgm = -1, int members = 1)
 	{
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Application.DataPath = DataFolder();
@@ -249,13 +250,15 @@ public class BattleTests
 			player.Step();
 		Assert.Equal(13, app.gamPha);
 		short[] h = app.scr_hensu;
-		h[269] = 0;
 		h[270] = h[271] = h[272] = -1;
-		h[394] = h[402] = (short)hp;
-		h[1115] = h[1123] = 0;
-		h[474] = (short)str;
-		h[490] = (short)def;
-		h[498] = (short)agl;
+		for (int c = 0; c < members; c++) {		// member c is char c, each one faster than the one before
+			h[269 + c] = (short)c;
+			h[394 + c] = h[402 + c] = (short)hp;
+			h[1115 + c] = h[1123 + c] = 0;
+			h[474 + c] = (short)str;
+			h[490 + c] = (short)def;
+			h[498 + c] = (short)(agl + c);
+		}
 		h[317] = 0;
 		if (bgm >= 0)
 			Call(player.Game, "bgm_req", app, bgm, 0, 0, 1);		// the field's music
@@ -617,5 +620,41 @@ public class BattleTests
 		}
 		Assert.Equal(34, app.gamPha);
 		Assert.Equal("", log.ToString());
+	}
+
+	[Fact]
+	public void TheMembersAreNamedAndTheOneWhoseCommandIsUpIsMarked()
+	{
+		// Two members, the second faster: its command row comes up first, its named line in yellow; then the first's.
+		var (player, app) = Encounter(100, 20, 10, 10, -1, 2);
+		gameSystem game = player.Game;
+		game.SetName(0, "Ann");
+		game.SetName(1, "Bob");
+		Until(player, app, 2);
+		Assert.Equal(1, app.btl_act_que_tbl[0]);
+		Assert.Equal("Bob 100/100", Marked(game, app));
+		Command(player, 3);		// guard: the first tap moves the cursor there, the second takes it
+		Command(player, 3);
+		Until(player, app, 2);
+		Assert.Equal(0, app.btl_act_que_tbl[0]);
+		Assert.Equal("Ann 100/100", Marked(game, app));
+	}
+
+	// The text of the fighters' lines that btl_status_draw draws in yellow in a frame.
+	static string Marked(gameSystem game, gameSystem.GameLib app)
+	{
+		var reqs = (System.Collections.IDictionary)game.GetType().GetField("font_str_req_dict", All).GetValue(game);
+		reqs.Clear();
+		Call(game, "btl_status_draw", app);
+		string marked = "";
+		foreach (int k in reqs.Keys.Cast<int>().OrderBy(k => k)) {
+			object r = reqs[k];
+			string c = (string)r.GetType().GetField("str").GetValue(r);
+			UnityEngine.Color col = (UnityEngine.Color)r.GetType().GetField("col").GetValue(r);
+			if (col.r == 1f && col.g == 1f && col.b == 0f)
+				marked += c;
+		}
+		reqs.Clear();
+		return marked;
 	}
 }
