@@ -6,7 +6,8 @@ public partial class gameSystem {
 	private short[][][][] map_ani_ofs_tbl = { new short[][][] { new short[][] { new short[] { -1 } }, new short[][] { new short[] { -1 } }, new short[][] { new short[] { -1 } } } };
 	private int[,] stat_hyoujyou_ofs_tbl;
 	private string[][] map_atr_file_table = { new string[] { "atr_000", "map_000" }, new string[] { "atr_001", "map_001" }, new string[] { "atr_002", "map_002" } };
-	private string[][] map_png_name_tbl = { new string[] { "map_000" } };
+	// One image row per map that map_atr_file_table names (its tile sheet), so a map's image index is its number.
+	private string[][] map_png_name_tbl = { new string[] { "map_000" }, new string[] { "map_001" }, new string[] { "map_002" } };
 	private short[][] map_floor_num_tbl;
 	private short[][] map_floor_num_sp_tbl;
 	private short[][][] map_floor_num_sp_data;

@@ -76,8 +76,10 @@ public partial class gameSystem {
 	public const long _KEY_DIR_SELECT = 1024L;
 	public const long _KEY_DIR_SOFT1 = 256L;
 	public GatyaObject GatyaObject;
-	public short[][] KyukaTbl = { new short[] { -1, 0 } };
-	public short[][] MyukaTbl = { new short[] { -1, -1, 0 } };
+	// Ice and conveyor floors of each map image (ice tile and layer; first and last of the four belt tiles, right, up,
+	// left, down, and layer): no table holds them; plainest form: no ice, and belts only on map 2, data/map0_003's 24..27.
+	public short[][] KyukaTbl = { new short[] { -1, 0 }, new short[] { -1, 0 }, new short[] { -1, 0 } };
+	public short[][] MyukaTbl = { new short[] { -1, -1, 0 }, new short[] { -1, -1, 0 }, new short[] { 24, 27, 0 } };
 	public int SysScreenSizeX;
 	public int SysScreenSizeY;
 	public long _KEY_DIR_MOVE = 1L << KEY_DIR_MOVE;
@@ -108,7 +110,7 @@ public partial class gameSystem {
 	public sbyte[][] analytics_option_mem = new sbyte[1][];
 	public string[][] analytics_send_str = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new string[] { "", "", "" }, 83));	// category, action, label of each of the 83 events; no file holds them: blank
 	public int[][] anime_link_tbl2 = { new int[] { 0, 0, -1 } };
-	public int[][] ashiato_pt_tbl = { new int[] { -1 } };
+	public int[][] ashiato_pt_tbl = { new int[] { -1 }, new int[] { -1 }, new int[] { -1 } };	// footprint tiles of each map image: none
 	public long backKeyChk;
 	public static int backKeyOnFlg;
 	public int backKeyPadFlg;

@@ -316,6 +316,7 @@ public class FieldTests
 			EndGame();
 		}
 	}
+
 	// The town's script warp (emstr_001's 0xe4 block: cell 5,2; landing 4,4 facing down; fourth parameter 1, map 0
 	// place 1; map name 2) copies its four parameters and takes the jump to the map of the fourth; walked onto, its
 	// name (worp_name_bk) names the map entered, whose banner (map_name_ctrl) comes in to x 480, stays, goes.
@@ -347,4 +348,42 @@ public class FieldTests
 			EndGame();
 		}
 	}
+
+	// From a new game to map 2 (data/: map0_003, atr_002, emstr_003): the town's script warp to its second place, whose
+	// warp (map4_001: cell 6,4, target map 2 place 0, landing 2,1 facing down) loads it with the hero at (2, 2).
+	static void ToMap2(Player player)
+	{
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		Walk(player, "RightArrow", 2);
+		Walk(player, "UpArrow", 3);
+		for (int i = 0; i < 100 && app.gamPha != 13; i++)
+			player.Step();
+		player.Run(2);
+		Walk(player, "RightArrow", 2);
+		for (int i = 0; i < 100 && (app.gamPha != 13 || app.scr_hensu[299] != 2); i++)
+			player.Step();
+		player.Run(2);
+		Assert.Equal((2, 0, 5), (app.scr_hensu[299], app.scr_hensu[300], (int)app.map_size_x));
+		Assert.Equal((120, 120), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+	}
+
+	// Map 2's image row (map_png_name_tbl) gives the hero's steps there their footprint and floor rows: its belt tile
+	// 24 at (3, 3) carries the hero on to the right.
+	[Fact]
+	public void TheHeroWalksOnMap2WhereABeltCarriesIt()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			ToMap2(player);
+			Walk(player, "DownArrow", 1);
+			Walk(player, "RightArrow", 1);
+			player.Run(30);
+			Assert.Equal((240, 180), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
 }
