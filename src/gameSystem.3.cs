@@ -2,7 +2,7 @@ using UnityEngine;
 public partial class gameSystem  {
 
 
-	private short[] map_bgm_tbl;
+	private short[] map_bgm_tbl = { 0, 1, 2 };	// each map's track (maps 0 and 1 follow map_bgm_req_set's rules): no table holds them; plainest form, its number
 	private int[] map_item_max_sum = new int[100];
 	private void bdat_set2( gameSystem.GameLib app, sbyte[] bdat, int idx, int idx2, int dat )
 	{

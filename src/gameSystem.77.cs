@@ -208,9 +208,10 @@ public partial class gameSystem
 				Scr_event_go_chk(app, app.scr_hensu[11]);
 			}
 			else if (req == 3) {
-				// Map entry: the talk blocks are at the map script's label 1, its characters at label 0.
+				// Map entry: the talk blocks are at the map script's label 1, its characters at label 0; the map's BGM.
 				app.scr_hensu[KEY_DIR_1] = (short)app.scr_label[1];
 				app.chrMakChk = true;
+				map_bgm_req_set(app);
 			}
 			else {
 				if (app.scr_hensu[3] == 4 || app.scr_hensu[3] == KEY_DIR_8) {

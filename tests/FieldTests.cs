@@ -386,4 +386,20 @@ public class FieldTests
 		}
 	}
 
+	// Entering a map asks for its BGM (map_bgm_req_set; bgm_no names the track asked for, the player's system save
+	// being silent): the title's track 0 goes on in the town (map 0), and map 2 plays its own, track 2.
+	[Fact]
+	public void EachMapPlaysItsOwnBgmOnEntry()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			object shared = Field<object>(player.Game, "shared_data");
+			Assert.Equal(0, Field<int>(shared, "bgm_no"));
+			ToMap2(player);
+			Assert.Equal(2, Field<int>(shared, "bgm_no"));
+		} finally {
+			EndGame();
+		}
+	}
+
 }
