@@ -1232,9 +1232,13 @@ public partial class gameSystem{
 	// Slides around corners by facing 0..7: no table holds them, so each probe is the hero's own cell and the scan ends.
 	private short[][][] nuru_chk_tbl = { new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } } };
 	private short[] btbg00_ptn;
-	// The ride flag of each mode (1, 2) for worlds 0 and 1: no table holds them, so none (-1).
-	private short[,] world_ride_map_flg_idx_tbl = { { -1, -1 }, { -1, -1 }, { -1, -1 } };
-	private short[,] world_ride_pos_idx_tbl;
+	// The ride flag (scr_flg) of each craft for worlds 0 and 1 (get_now_world gives 0 alone): modes 1 the ship, 2 the
+	// airship, 3 the mount are the flags that script conditions name for them (KEY_SENSOR_INIT, 58, 65: scr_action_chk_sub
+	// reads those through world_flg_ride_map_get) and that a map load clears while the ship is ridden; mode 0 has none.
+	private short[,] world_ride_map_flg_idx_tbl = { { -1, -1 }, { KEY_SENSOR_INIT, -1 }, { 58, -1 }, { 65, -1 } };
+	// Where each craft was left (rows mode * 2 + x/y in scr_hensu: the ship's 253/254, the airship's 93/94, the
+	// mount's 95/96, as its landing stores them; rows 6 + mode its facing in scr_flg: none kept); world 0 alone.
+	private short[,] world_ride_pos_idx_tbl = { { 253, -1 }, { 254, -1 }, { 93, -1 }, { 94, -1 }, { 95, -1 }, { 96, -1 }, { -1, -1 }, { -1, -1 }, { -1, -1 } };
 	private int[][][] prologue_img_tbl;
 	private int[][] mini_map_town_point;
 	// The slide table restored when the speed-up effect ends: the same as nuru_chk_tbl (no table holds it).

@@ -321,4 +321,28 @@ public partial class gameSystem
 			app.gamPha = 11;
 		}
 	}
+
+	// Boarding (mode 2 the airship, 3 the mount; 1 the ship rising as the airship): the hero rides as vehicle state kind
+	// (scr_flg[KEY_DIR_23]) and the craft's ride flag goes off, so the map's block for the craft no longer makes it;
+	// the rise that the boarding asked for (air_ship_addy) follows in gctrl_player_main.
+	private void ride_on(GameLib app, int kind, int mode)
+	{
+		app.scr_flg[KEY_DIR_23] = (sbyte)kind;
+		world_flg_ride_map_set(app, mode, 0);
+		app.chrMakChk = true;
+	}
+
+	// Landing (mode 1 the ship, 2 the airship, 3 the mount, each left where its landing stored it): on foot again, and
+	// the craft's ride flag on, so its block makes it there. Off the ship the hero steps onto the land ahead, the cell
+	// that ship_oriru_chk found free.
+	private void ride_off(GameLib app, int mode)
+	{
+		int p = app.plyIdx;
+		if (mode == 1) {
+			chara_worp(app, muki_pos_get(app, 0, app.gchr_x[p], app.gchr_muki[p], 60), muki_pos_get(app, 1, app.gchr_y[p], app.gchr_muki[p], 60), app.gchr_muki[p]);
+		}
+		app.scr_flg[KEY_DIR_23] = 0;
+		world_flg_ride_map_set(app, mode, 1);
+		app.chrMakChk = true;
+	}
 }

@@ -194,7 +194,7 @@ public partial class gameSystem
 	/// <summary>
 	/// Runs the script: an event asked for in scr_hensu[0] (code in scr_hensu[3]; 4 and KEY_DIR_8 show the message
 	/// labelled by the block's first parameter, else by the character spoken to; KEY_DIR_SC_DN opens the box spoken to,
-	/// the warp character's event warps), the jumps msg_jmp_chk takes, then the
+	/// the craft codes board and land, the warp character's event warps), the jumps msg_jmp_chk takes, then the
 	/// message one page at a time, each page waiting for a tap.
 	/// </summary>
 	private void scr_go(GameLib app, int a1)
@@ -221,11 +221,34 @@ public partial class gameSystem
 					app.msg_jmp_flg = 2;
 				}
 				else {
-					if (app.scr_hensu[3] == KEY_DIR_SC_DN) {
+					// The handlers of the other event codes.
+					switch (app.scr_hensu[3]) {
+					case KEY_DIR_SC_DN:	// the box spoken to
 						tbox_get(app);
-					}
-					else if (app.eve_chr_num == app.worp_chr_idx) {
-						worp_jmp_set(app);
+						break;
+					case KEY_DIR_14:	// boarding: the airship (character 2)
+						ride_on(app, airship_typ_get(app), 2);
+						break;
+					case KEY_DIR_25:	// the mount (character 999)
+						ride_on(app, 5, 3);
+						break;
+					case KEY_DIR_31:	// the ship rises as the airship
+						ride_on(app, airship_typ_get(app), 1);
+						break;
+					case KEY_DIR_13:	// landing: the ship
+						ride_off(app, 1);
+						break;
+					case KEY_DIR_15:	// the airship
+						ride_off(app, 2);
+						break;
+					case KEY_DIR_26:	// the mount
+						ride_off(app, 3);
+						break;
+					default:
+						if (app.eve_chr_num == app.worp_chr_idx) {
+							worp_jmp_set(app);
+						}
+						break;
 					}
 					scr_end(app);
 				}

@@ -402,4 +402,42 @@ public class FieldTests
 		}
 	}
 
+	// Map 2's airship (character 2, image 92, type 2: its block is made while its ride flag 58 is on, which the map's
+	// character 3 gives once) stands where world_ride_pos keeps it, (0, 0). On it, the decide key boards it (event code
+	// KEY_DIR_14: vehicle state 2, the craft gone, the hero risen to 96); it flies over the map, and the decide key again
+	// lands it (KEY_DIR_15): the hero is on foot where it came down, and the craft stands there.
+	[Fact]
+	public void TheAirshipIsBoardedByTalkingToItFliesAndLandsWithTheHeroBackOnFoot()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			void Decide()
+			{
+				for (int n = 0; n < 2; n++) {
+					player.Key("K", true);
+					player.Step();
+					player.Key("K", false);
+					player.Run(5);
+				}
+				player.Run(20);
+			}
+			ToMap2(player);
+			Assert.Equal((0, 0, 92, 1), (app.gchr_x[2], app.gchr_y[2], (int)app.gchr_image_num[2], app.gchr_flg[2] & 1));
+			Walk(player, "UpArrow", 2);
+			Walk(player, "LeftArrow", 2);
+			Decide();
+			Assert.Equal((2, 96, 0), (app.scr_flg[gameSystem.KEY_DIR_23], (int)app.air_ship_ofy, app.gchr_flg[2] & 1));
+			Walk(player, "RightArrow", 3);
+			Assert.Equal(180, app.gchr_x[app.plyIdx]);
+			Decide();
+			Assert.Equal((0, 0, 1), (app.scr_flg[gameSystem.KEY_DIR_23], (int)app.air_ship_ofy, app.gchr_flg[2] & 1));
+			Assert.Equal((180, 0), (app.gchr_x[2], app.gchr_y[2]));
+			Walk(player, "DownArrow", 1);
+			Assert.Equal((180, 60), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
 }
