@@ -120,8 +120,9 @@ public static class GSYS
 	}
 
 	// A route from (x, y) to the tapped cell (tx, ty), searched breadth first over the cells the hero may walk on
-	// (map_hit_get under atrWlk[1]); the tapped cell itself is always taken, so a walk toward a character or a wall
-	// ends beside it. Its first corner, or (-1, -1) when the cell blocks (action 9999) or no walk reaches it.
+	// (map_hit_get under atrWlk[1], and no character there that would stop the walk: chr_hit_chk, as mov_hit_chk asks
+	// it); the tapped cell itself is always taken, so a walk toward a character or a wall ends beside it. Its first
+	// corner, or (-1, -1) when the cell blocks (action 9999) or no walk reaches it.
 	public static Pnt.Point2D next_map_posi_get(int x, int y, int tx, int ty, int action)
 	{
 		route_ctrl_init(0);
@@ -147,7 +148,8 @@ public static class GSYS
 				if (nx < 0 || ny < 0 || nx >= w || ny >= h || from[nx * h + ny] != -1) {
 					continue;
 				}
-				if ((nx != gx || ny != gy) && game.map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1]) {
+				if ((nx != gx || ny != gy) && (game.map_hit_get(app, app.plyIdx, nx, ny, 0) >= app.atrWlk[1]
+					|| game.chr_hit_chk(app, app.plyIdx, (short)(nx * 60 + 30), (short)(ny * 60 + 30), 2) >= 0)) {
 					continue;
 				}
 				from[nx * h + ny] = c;

@@ -317,6 +317,25 @@ public class FieldTests
 		}
 	}
 
+	// The route also goes round a character that would stop the walk: a tap on cell (3, 1) walks the hero from (3, 5)
+	// past the town's NPC at (3, 3), where a route straight up would end at (3, 4).
+	[Fact]
+	public void ATapRouteGoesRoundTheNpcStandingOnIt()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			Assert.Equal((180, 180), (app.gchr_x[2], app.gchr_y[2]));
+			float x = 3 * 60 + 30 - app.scr_x, y = 1 * 60 + 30 - app.scr_y;
+			player.Touch("down", x, 960 - y);
+			player.Step();
+			player.Touch("up", x, 960 - y);
+			player.Run(60);
+			Assert.Equal((180, 60), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+		} finally {
+			EndGame();
+		}
+	}
 	// The town's script warp (emstr_001's 0xe4 block: cell 5,2; landing 4,4 facing down; fourth parameter 1, map 0
 	// place 1; map name 2) copies its four parameters and takes the jump to the map of the fourth; walked onto, its
 	// name (worp_name_bk) names the map entered, whose banner (map_name_ctrl) comes in to x 480, stays, goes.
