@@ -190,7 +190,10 @@ public partial class gameSystem
 		return null;
 	}
 
-	// The space of an area: no table holds levels, branches or routes of areas, so every area is flat ground.
+	// The space of stop area `area` of map map_no: the map it shows, its height, branches and route. Its one caller,
+	// isCheckViewLine (which nothing calls), counts height 0 as an open view; no table or map file gives an area any of
+	// these (the stop areas of map3_ are bare rectangles), so the code gives nothing to compute them from: every area
+	// is its own map's flat ground.
 	private void map_space_get(int map_no, int area, ref int set_map, ref int height, ref int branch_num, ref int route)
 	{
 		set_map = map_no;
@@ -233,7 +236,10 @@ public partial class gameSystem
 		return app.map_emy_data[x][y];
 	}
 
-	// Levels by which the party outgrows a group: no table holds group levels, so none.
+	// Levels by which the party outgrows the monsters of area group `group` (encounter_init spaces encounters 10 % wider
+	// a level, up to 10): nothing gives a monster or a group a level (monster_tbl has no such column, and
+	// btl_emy_max_lv, the battle's highest enemy level, is never set), so the code gives nothing to compute it from:
+	// no group is outgrown.
 	private int monster_lv_chk_sub(GameLib app, int group)
 	{
 		return 0;
