@@ -190,7 +190,10 @@ public partial class gameSystem
 		return null;
 	}
 
-	// The space of an area: no table holds levels, branches or routes of areas, so every area is flat ground.
+	// The space of stop area `area` of map map_no: the map it shows, its height, branches and route. Its one caller,
+	// isCheckViewLine (which nothing calls), counts height 0 as an open view; no table or map file gives an area any of
+	// these (the stop areas of map3_ are bare rectangles), so the code gives nothing to compute them from: every area
+	// is its own map's flat ground.
 	private void map_space_get(int map_no, int area, ref int set_map, ref int height, ref int branch_num, ref int route)
 	{
 		set_map = map_no;
@@ -233,7 +236,10 @@ public partial class gameSystem
 		return app.map_emy_data[x][y];
 	}
 
-	// Levels by which the party outgrows a group: no table holds group levels, so none.
+	// Levels by which the party outgrows the monsters of area group `group` (encounter_init spaces encounters 10 % wider
+	// a level, up to 10): nothing gives a monster or a group a level (monster_tbl has no such column, and
+	// btl_emy_max_lv, the battle's highest enemy level, is never set), so the code gives nothing to compute it from:
+	// no group is outgrown.
 	private int monster_lv_chk_sub(GameLib app, int group)
 	{
 		return 0;
@@ -320,5 +326,29 @@ public partial class gameSystem
 		if (app.scr_hensu[6] == 6 && app.scr_hensu[3] == 0 && app.scr_msg_idx == -1 && app.scr_msg_wait == 0) {
 			app.gamPha = 11;
 		}
+	}
+
+	// Boarding (mode 2 the airship, 3 the mount; 1 the ship rising as the airship): the hero rides as vehicle state kind
+	// (scr_flg[KEY_DIR_23]) and the craft's ride flag goes off, so the map's block for the craft no longer makes it;
+	// the rise that the boarding asked for (air_ship_addy) follows in gctrl_player_main.
+	private void ride_on(GameLib app, int kind, int mode)
+	{
+		app.scr_flg[KEY_DIR_23] = (sbyte)kind;
+		world_flg_ride_map_set(app, mode, 0);
+		app.chrMakChk = true;
+	}
+
+	// Landing (mode 1 the ship, 2 the airship, 3 the mount, each left where its landing stored it): on foot again, and
+	// the craft's ride flag on, so its block makes it there. Off the ship the hero steps onto the land ahead, the cell
+	// that ship_oriru_chk found free.
+	private void ride_off(GameLib app, int mode)
+	{
+		int p = app.plyIdx;
+		if (mode == 1) {
+			chara_worp(app, muki_pos_get(app, 0, app.gchr_x[p], app.gchr_muki[p], 60), muki_pos_get(app, 1, app.gchr_y[p], app.gchr_muki[p], 60), app.gchr_muki[p]);
+		}
+		app.scr_flg[KEY_DIR_23] = 0;
+		world_flg_ride_map_set(app, mode, 1);
+		app.chrMakChk = true;
 	}
 }

@@ -316,6 +316,26 @@ public class FieldTests
 			EndGame();
 		}
 	}
+
+	// The route also goes round a character that would stop the walk: a tap on cell (3, 1) walks the hero from (3, 5)
+	// past the town's NPC at (3, 3), where a route straight up would end at (3, 4).
+	[Fact]
+	public void ATapRouteGoesRoundTheNpcStandingOnIt()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			Assert.Equal((180, 180), (app.gchr_x[2], app.gchr_y[2]));
+			float x = 3 * 60 + 30 - app.scr_x, y = 1 * 60 + 30 - app.scr_y;
+			player.Touch("down", x, 960 - y);
+			player.Step();
+			player.Touch("up", x, 960 - y);
+			player.Run(60);
+			Assert.Equal((180, 60), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+		} finally {
+			EndGame();
+		}
+	}
 	// The town's script warp (emstr_001's 0xe4 block: cell 5,2; landing 4,4 facing down; fourth parameter 1, map 0
 	// place 1; map name 2) copies its four parameters and takes the jump to the map of the fourth; walked onto, its
 	// name (worp_name_bk) names the map entered, whose banner (map_name_ctrl) comes in to x 480, stays, goes.
@@ -342,6 +362,98 @@ public class FieldTests
 			}
 			Assert.True(seen[1] > 0 && seen[2] > 0 && seen[3] > 0);
 			Assert.Equal(0, app.map_name_pha);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// From a new game to map 2 (data/: map0_003, atr_002, emstr_003): the town's script warp to its second place, whose
+	// warp (map4_001: cell 6,4, target map 2 place 0, landing 2,1 facing down) loads it with the hero at (2, 2).
+	static void ToMap2(Player player)
+	{
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		Walk(player, "RightArrow", 2);
+		Walk(player, "UpArrow", 3);
+		for (int i = 0; i < 100 && app.gamPha != 13; i++)
+			player.Step();
+		player.Run(2);
+		Walk(player, "RightArrow", 2);
+		for (int i = 0; i < 100 && (app.gamPha != 13 || app.scr_hensu[299] != 2); i++)
+			player.Step();
+		player.Run(2);
+		Assert.Equal((2, 0, 5), (app.scr_hensu[299], app.scr_hensu[300], (int)app.map_size_x));
+		Assert.Equal((120, 120), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+	}
+
+	// Map 2's image row (map_png_name_tbl) gives the hero's steps there their footprint and floor rows: its belt tile
+	// 24 at (3, 3) carries the hero on to the right.
+	[Fact]
+	public void TheHeroWalksOnMap2WhereABeltCarriesIt()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			ToMap2(player);
+			Walk(player, "DownArrow", 1);
+			Walk(player, "RightArrow", 1);
+			player.Run(30);
+			Assert.Equal((240, 180), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Entering a map asks for its BGM (map_bgm_req_set; bgm_no names the track asked for, the player's system save
+	// being silent): the title's track 0 goes on in the town (map 0), and map 2 plays its own, track 2.
+	[Fact]
+	public void EachMapPlaysItsOwnBgmOnEntry()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			object shared = Field<object>(player.Game, "shared_data");
+			Assert.Equal(0, Field<int>(shared, "bgm_no"));
+			ToMap2(player);
+			Assert.Equal(2, Field<int>(shared, "bgm_no"));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Map 2's airship (character 2, image 92, type 2: its block is made while its ride flag 58 is on, which the map's
+	// character 3 gives once) stands where world_ride_pos keeps it, (0, 0). On it, the decide key boards it (event code
+	// KEY_DIR_14: vehicle state 2, the craft gone, the hero risen to 96); it flies over the map, and the decide key again
+	// lands it (KEY_DIR_15): the hero is on foot where it came down, and the craft stands there.
+	[Fact]
+	public void TheAirshipIsBoardedByTalkingToItFliesAndLandsWithTheHeroBackOnFoot()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			void Decide()
+			{
+				for (int n = 0; n < 2; n++) {
+					player.Key("K", true);
+					player.Step();
+					player.Key("K", false);
+					player.Run(5);
+				}
+				player.Run(20);
+			}
+			ToMap2(player);
+			Assert.Equal((0, 0, 92, 1), (app.gchr_x[2], app.gchr_y[2], (int)app.gchr_image_num[2], app.gchr_flg[2] & 1));
+			Walk(player, "UpArrow", 2);
+			Walk(player, "LeftArrow", 2);
+			Decide();
+			Assert.Equal((2, 96, 0), (app.scr_flg[gameSystem.KEY_DIR_23], (int)app.air_ship_ofy, app.gchr_flg[2] & 1));
+			Walk(player, "RightArrow", 3);
+			Assert.Equal(180, app.gchr_x[app.plyIdx]);
+			Decide();
+			Assert.Equal((0, 0, 1), (app.scr_flg[gameSystem.KEY_DIR_23], (int)app.air_ship_ofy, app.gchr_flg[2] & 1));
+			Assert.Equal((180, 0), (app.gchr_x[2], app.gchr_y[2]));
+			Walk(player, "DownArrow", 1);
+			Assert.Equal((180, 60), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
 			Assert.Null(player.LastError);
 		} finally {
 			EndGame();
