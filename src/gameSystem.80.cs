@@ -13,7 +13,7 @@ public partial class gameSystem
 		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
 		app_mem_init(gameLibWork);
 		for (int i = 0; i < gameLibWork.srnd_x.Length; i++) {
-			set_seed(gameLibWork, i, (int)currentTimeMillis() + i);	// the game's random numbers (srnd), from the clock
+			set_seed(gameLibWork, i, (int)System.DateTime.Now.Ticks + i);	// the game's random numbers (srnd), from the wall clock: each launch its own
 		}
 		gctrl_mem_init(gameLibWork);
 		set_screen_size();
