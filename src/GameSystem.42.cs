@@ -159,6 +159,47 @@ public partial class gameSystem
 		}
 	}
 
+	// The settings' initial values, which the settings' reset and a first start (no system save) take: the volumes
+	// (BGM and SE at KEY_DIR_ANA_ALL, voices off) and, with full, every other setting. The full reset also clears
+	// slots 200..243 and the key position.
+	private void sys_save_reset( GameLib app, bool full )
+	{
+		int idx;
+		app.sys_save[2] = KEY_DIR_ANA_ALL;
+		app.sys_save[KEY_DIR_12] = KEY_DIR_ANA_ALL;
+		app.sys_save[KEY_DIR_13] = 0;
+		if( full )
+		{
+			app.sys_save[3] = 1;
+			app.sys_save[KEY_DIR_4] = 0;
+			app.sys_save[KEY_DIR_14] = 0;
+			app.sys_save[KEY_DIR_16] = 0;
+			app.sys_save[KEY_DIR_31] = 0;
+			app.sys_save[KEY_DIR_8] = 1;
+			app.sys_save[KEY_DIR_30] = 100;
+			app.sys_save[KEY_DIR_MENU] = 1;
+			app.sys_save[KEY_DIR_28] = 0;
+			app.sys_save[KEY_DIR_15] = 1;
+			app.sys_save[KEY_DIR_ANA_ALL2] = 0;
+			app.sys_save[KEY_DIR_ANA_ALL4] = 0;
+			app.sys_save[KEY_SENSOR_INIT] = 2;
+			app.sys_save[KEY_DIR_ALL] = 1;
+			app.sys_save[KEY_DIR_MAX] = 1;
+			app.sys_save[61] = 1;
+			app.sys_save[62] = 0;
+			app.sys_save[63] = 0;
+			app.sys_save[USER_KEY_BUTTON_MAX] = 1;
+			app.sys_save[65] = 1;
+			app.sys_save[67] = 0;
+			app.sys_save[6] = 2;
+			for( idx = 200 ; idx < 244 ; idx++ )
+			{
+				app.sys_save[idx] = 0;
+			}
+			key_pos_chg( 0, 0 );
+		}
+	}
+
 	private void menu_option_init( GameLib app )
 	{
 		sel_ctrl_init( app, 0, 0, KEY_DIR_8 );
@@ -574,44 +615,11 @@ public partial class gameSystem
 								if( app.selAsk == 0 )
 								{
 									// 初期設定に戻す
-									app.sys_save[2] = KEY_DIR_ANA_ALL;
-									app.sys_save[KEY_DIR_12] = KEY_DIR_ANA_ALL;
-									app.sys_save[KEY_DIR_13] = 0;
+									// The full reset runs only from the entry at selOpt 99.
+									sys_save_reset( app, app.selOpt == 99 );
 									for( idx = 0 ; idx < 2 ; idx++ )
 									{
 										snd_vol_chg_idx( idx, app.sys_save[ sys_sav_tbl[ optTbl[idx] ] ] );
-									}
-									// The full reset runs only from the entry at selOpt 99. It
-									// also clears slots 200..243 and the key position.
-									if( app.selOpt == 99 )
-									{
-										app.sys_save[3] = 1;
-										app.sys_save[KEY_DIR_4] = 0;
-										app.sys_save[KEY_DIR_14] = 0;
-										app.sys_save[KEY_DIR_16] = 0;
-										app.sys_save[KEY_DIR_31] = 0;
-										app.sys_save[KEY_DIR_8] = 1;
-										app.sys_save[KEY_DIR_30] = 100;
-										app.sys_save[KEY_DIR_MENU] = 1;
-										app.sys_save[KEY_DIR_28] = 0;
-										app.sys_save[KEY_DIR_15] = 1;
-										app.sys_save[KEY_DIR_ANA_ALL2] = 0;
-										app.sys_save[KEY_DIR_ANA_ALL4] = 0;
-										app.sys_save[KEY_SENSOR_INIT] = 2;
-										app.sys_save[KEY_DIR_ALL] = 1;
-										app.sys_save[KEY_DIR_MAX] = 1;
-										app.sys_save[61] = 1;
-										app.sys_save[62] = 0;
-										app.sys_save[63] = 0;
-										app.sys_save[USER_KEY_BUTTON_MAX] = 1;
-										app.sys_save[65] = 1;
-										app.sys_save[67] = 0;
-										app.sys_save[6] = 2;
-										for( idx = 200 ; idx < 244 ; idx++ )
-										{
-											app.sys_save[idx] = 0;
-										}
-										key_pos_chg( 0, 0 );
 									}
 									data_idx_save( app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON );
 								}

@@ -30,10 +30,9 @@ public class SaveTests : IDisposable
 	}
 
 	[Fact]
-	public void SystemSaveAndPointsComeBackAfterARestartAndNothingLoadsBeforeTheFirstSave()
+	public void SystemSaveAndPointsComeBackAfterARestart()
 	{
 		var (game, app) = Restart();
-		Assert.Equal(-1, Call(game, "game_language_get"));
 		Assert.Equal(0, Call(game, "auto_sign_in_chk"));
 
 		sbyte[] sys = Field<sbyte[]>(app, "sys_save");
@@ -46,9 +45,8 @@ public class SaveTests : IDisposable
 		Assert.Equal(1, Call(game, "game_language_get"));
 		Assert.Equal(2, Call(game, "auto_sign_in_chk"));
 		Assert.Equal(256, new FileInfo(Path.Combine(UnityEngine.Application.persistentDataPath, "savedata0")).Length);
-		sbyte[] buf = Field<sbyte[]>(app, "any_buff");
-		Assert.Equal(4, Call(game, "data_idx_load", app, buf, 6, 4));
-		Assert.Equal(new sbyte[] { 120, 0, 0, 0 }, buf[0..4]);
+		// Start-up has read the points back: they are held again.
+		Assert.Equal(120, Call(game, "sint_get", app, Field<short[]>(app, "kakin_hensu"), 0));
 	}
 
 	[Fact]
@@ -123,5 +121,55 @@ public class SaveTests : IDisposable
 		Assert.Equal(9, hensu[738]);
 		Assert.Equal("Kane", Field<string[]>(app, "ply_name_tbl")[0]);
 		Assert.Equal(1, Field<sbyte[]>(app, "sys_save")[4]);
+	}
+
+	// A first start records its language (English) in the system save that it makes; a restart after the settings were
+	// left (which saves them) stays in it, and its new game finds the town's script (data/emstr_*): the hero and the NPC.
+	[Fact]
+	public void ARestartAfterTheSettingsKeepsTheFirstStartsLanguageAndItsNewGameFindsTheTown()
+	{
+		string data = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(data, "data"))) data = Path.GetDirectoryName(data);
+		UnityEngine.Application.DataPath = Path.Combine(data, "data");
+		gameSystem.japan = false;
+		try {
+			Player player = Title();
+			Tap(player, 320, 740);
+			Tap(player, 320, 740);
+			Assert.Equal(19, player.Game.gameLibWork.gamPha);
+			player.Key("Escape", true);
+			player.Step();
+			player.Key("Escape", false);
+			player.Run(2);
+			Assert.Equal(6, player.Game.gameLibWork.gamPha);
+
+			player = Title();
+			Assert.False(gameSystem.japan);
+			Assert.Equal(1, player.Game.gameLibWork.sys_save[41]);
+			Tap(player, 320, 586);
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+			Assert.Equal(13, lib.gamPha);
+			Assert.True(lib.eveChrCnt > 0);
+		} finally {
+			UnityEngine.Application.DataPath = null;
+		}
+	}
+
+	static Player Title()
+	{
+		Player player = new Player();
+		for (int i = 0; i < 100 && player.Game.gameLibWork.gamPha != 6; i++) player.Step();
+		player.Run(3);
+		return player;
+	}
+
+	// A tap at (x, y) of the 640x960 base area, y from the top.
+	static void Tap(Player player, int x, int y)
+	{
+		player.Touch("down", x, 960 - y);
+		player.Step();
+		player.Touch("up", x, 960 - y);
+		player.Run(3);
 	}
 }

@@ -87,9 +87,11 @@ public class SoundTests : IDisposable
 	[Fact]
 	public void AVolumeSetOnTheSettingsBarsReachesTheChannelsAndARestartedTitlePlaysAtItUntilTheBarIsAtZero()
 	{
-		// A first start has every volume at 0: the title's BGM asks and nothing plays.
+		// A first start takes the settings' initial values: the title's BGM plays at 50, and the mini map is on.
 		Player p = Title();
-		Assert.False(Ch(0).isPlaying);
+		Assert.True(Ch(0).isPlaying);
+		Assert.Equal(new[] { 0.5f, 0.5f }, new[] { Ch(0).volume, Ch(1).volume });
+		Assert.Equal(1, p.Game.gameLibWork.sys_save[65]);
 		Tap(p, 320, 760);
 		Tap(p, 320, 760);
 		Assert.Equal(19, p.Game.gameLibWork.gamPha);
@@ -100,7 +102,7 @@ public class SoundTests : IDisposable
 		Assert.Equal(0.49f, Ch(0).volume);
 		Tap(p, 320, 330);
 		Assert.Equal(1, p.Game.gameLibWork.selOpt);
-		Assert.Null(Ch(1).clip);
+		Ch(1).clip = null;								// the cursor sound of that tap
 		Tap(p, 545, 388);
 		Assert.Equal(new[] { 0.49f, 1f, 0f, 1f }, new[] { Ch(0).volume, Ch(1).volume, Ch(2).volume, Ch(3).volume });
 		Assert.Equal("24", Ch(1).clip.name);

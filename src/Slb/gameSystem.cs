@@ -288,7 +288,7 @@ using UnityEngine;
             switch ( gameWork.gameMode ) {
             case 0:
                 // lang_flg makes the load happen once. A result of -1 (no save data) leaves japan
-                // as it was.
+                // as it was and records it in the system save, so later saves carry it.
                 if ( lang_flg == false ) {
                     lang_flg = true;
                     int _kk;
@@ -299,6 +299,8 @@ using UnityEngine;
                         } else {
                             japan = false;
                         }
+                    } else {
+                        game_language_set();
                     }
                     // The soft-key labels of this language (sftKeyTbl, indexed by sftKeyChg/sftKeyChg2): no file holds
                     // them; index 3, set by every screen that returns on SOFT1, is the return label key_ctrl reads.
@@ -848,8 +850,8 @@ using UnityEngine;
             } else {
                 gameLibWork.any_buff[KEY_DIR_27] = 1;
             }
-            data_idx_save( gameLibWork, gameLibWork.sys_save, 0, 0, SYS_KEY_BUTTON_ON );
             gameLibWork.sys_save[KEY_DIR_27] = gameLibWork.any_buff[KEY_DIR_27];
+            data_idx_save( gameLibWork, gameLibWork.sys_save, 0, 0, SYS_KEY_BUTTON_ON );
         }
 
         private int iphone_game_controller_ctrl()
