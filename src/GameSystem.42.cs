@@ -6,10 +6,22 @@ public partial class gameSystem
 
 //----------------@gameSystem--------------
 
-	private short[] sys_sav_tbl = { 2, KEY_DIR_12, KEY_DIR_11 };
-	private sbyte[] opt_idx_cnt = { 101, 101, 3 };
-	private sbyte[] opt_dat_idx_nor = { 0, 1, 2 };
-	private sbyte[] opt_dat_idx_clr = { 0, 1, 2 };
+	// The settings rows by position (selOpt), in their plainest form: each row's byte (sys_sav_tbl) and count of values
+	// (opt_idx_cnt), as menu_option_ctrl and the bytes' readers imply; both row lists are the same. The first page shows
+	// rows 0-2 and the later ones four rows from 4, so row 3 is not shown.
+	//   0, 1  BGM and SE volumes (2, KEY_DIR_12)     2  message speed (KEY_DIR_11, txt_spd_chg)
+	//   3     voice volume (KEY_DIR_13, which the reset sets with the two volumes)
+	//   4     mini map (65: off, small, large; mini_map_draw)     5  sharing (72: the share button, twitter_req)
+	//   6     byte 6, which the control steps between 0 and 2 (not in battle or from the title) and the full reset sets
+	//         to 2; nothing else reads it
+	//   7     controls (KEY_DIR_14: 0 and 1 touch, 3 and 4 the pad at the left or right; the control skips 2)
+	//   8     notifications (81, gcm_setting)     9  analytics (86, analytics_setting and analytics_send)
+	//   10    the button screen (icade_config_ctrl; 101, iCade on or off, is set there)     11  vibration (3, vib_time_set)
+	// The full reset (selOpt 99) has no row: a row's selOpt is its position.
+	private short[] sys_sav_tbl = { 2, KEY_DIR_12, KEY_DIR_11, KEY_DIR_13, 65, 72, 6, KEY_DIR_14, 81, 86, 101, 3 };
+	private sbyte[] opt_idx_cnt = { 101, 101, 3, 101, 3, 2, 3, 5, 2, 2, 2, 2 };
+	private sbyte[] opt_dat_idx_nor = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 };
+	private sbyte[] opt_dat_idx_clr = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 };
 	private string[][] menu_sel_ans_str_tbl = ans_rows(76, new string[] { "はい", "いいえ" });
 	private string[][] e_menu_sel_ans_str_tbl = ans_rows(76, new string[] { "Yes", "No" });
 	private string[] eula_pp_str = { "利用規約" };
@@ -526,6 +538,18 @@ public partial class gameSystem
 										if( app.selOpt == 99 )
 										{
 											menu_setting_init( app );
+										}
+										else if( app.selOpt == 10 )
+										{
+											// The button screen (phase 7) opens from the title's settings, which close
+											// as the back key closes them; it leaves for the title (KEY_DIR_3), so not
+											// from a game.
+											if( app.title_jump != 0 )
+											{
+												icade_config_init( app );
+												app.bk_gamPha = 7;
+												app.title_menu_end_flg = 1;
+											}
 										}
 										else if( app.selOpt != 6 || ( app.btl_jump == 0 && app.title_jump == 0 ) )
 										{

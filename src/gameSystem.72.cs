@@ -247,8 +247,8 @@ public partial class gameSystem {
 	public bool enablePriorityVector;
 	public int end_cam_layer;
 	public long end_off_key;
-	public string[] eng_icade_opt_btn_str;
-	public string[] eng_icade_opt_str;
+	public string[] eng_icade_opt_btn_str = { "Button 4", "Button 5", "Button 6", "Button 7", "Button 8", "Button 9", "Button 10", "Button 11" };
+	public string[] eng_icade_opt_str = { "iCade", "Decide", "Back", "Menu", "Button slot 105", "Button slot 106", "Button slot 107", "Button slot 108" };
 	public int eula_wait;
 	public short[][][] eve_field_map_tbl;
 	public int exp_event_req_flg;
@@ -304,13 +304,18 @@ public partial class gameSystem {
 	// only 108 is requested (type 0, by the field's touch key 1), giving that key's bit; 105-107 are never requested.
 	public int[][] icade_joy_tbl = { new int[] { 1 }, new int[] { 64 }, new int[] { 8 }, new int[] { 128 }, new int[] { 1024 }, new int[] { -2 }, new int[] { -3 }, new int[1], new int[1], new int[1], new int[] { 2 } };
 	public int icade_not_flip_flg;
-	public string[] icade_opt_btn_str;
+	public string[] icade_opt_btn_str = { "ボタン４", "ボタン５", "ボタン６", "ボタン７", "ボタン８", "ボタン９", "ボタン１０", "ボタン１１" };
 	public int icade_opt_chg_btn;
 	public int icade_opt_chg_num;
-	public sbyte[] icade_opt_idx_cnt;
-	public string[] icade_opt_str;
-	public sbyte[] icade_opt_syssave_idx;
-	public sbyte[] icade_opt_typ_tbl;
+	// The button screen's lines (icade_config_ctrl, icade_opt_chk), in their plainest form as the code that reads them
+	// implies: the iCade switch (sys_save[101], a check line of two cells, OFF and ON) and the seven button slots that
+	// icade_joy_data_work_set reads (102 decide, 103 back, 104 menu, 105-108; a value line of one cell), the slot list
+	// ended by 0 as icade_opt_chk scans it; the screen draws the first three. A slot holds a button 4-11, named by
+	// icade_opt_btn_str (plain numbers: no pad's names are known here).
+	public sbyte[] icade_opt_idx_cnt = { 2, 1, 1, 1, 1, 1, 1, 1 };
+	public string[] icade_opt_str = { "iCade", "決定", "戻る", "メニュー", "ボタン枠105", "ボタン枠106", "ボタン枠107", "ボタン枠108" };
+	public sbyte[] icade_opt_syssave_idx = { 101, 102, 103, 104, 105, 106, 107, 108, 0 };
+	public sbyte[] icade_opt_typ_tbl = { 0, 1, 1, 1, 1, 1, 1, 1 };
 	public int icade_page_over;
 	public int icade_page_over_x;
 	public int icade_page_over_y;

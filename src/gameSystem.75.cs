@@ -196,7 +196,7 @@ public partial class gameSystem
 
 	// The rows of menu_option_ctrl's page (from selOptSta, three on the first page, four after), row r touched as key
 	// 16 + r; the two volumes as bars at 329, 216 wide, held as keys KEY_DIR_ANA_ALL2/3; the EULA button while no sub
-	// menu is open; the reset question of selSubMnu 1. The rows fit one page, so no page dots are drawn.
+	// menu is open; the page dots, where menu_option_ctrl takes their touches; the reset question of selSubMnu 1.
 	private void menu_option_draw(GameLib app)
 	{
 		sbyte[] optTbl = (app.sys_save[KEY_DIR_5] != 0) ? opt_dat_idx_clr : opt_dat_idx_nor;
@@ -232,6 +232,7 @@ public partial class gameSystem
 		if (app.selItm == 0 && app.selSubMnu == 0) {
 			drawButtonEula(app);
 		}
+		page_window_draw(app, 320, 276 + 558, KEY_DIR_10, KEY_DIR_26, (optTbl.Length + 3) / 4, app.selOptSta / 4, app.menu_pos_add_x, 640);
 		if (app.selSubMnu == 1) {
 			string[] msg = { japan ? "設定を初期状態に戻しますか？" : "Reset the settings?" };
 			fillRectRGB(0, 0, 640, 960, 0x7f000000, 0, 1);
@@ -352,8 +353,8 @@ public partial class gameSystem
 	// Title entries (changeNextPhasePhaTit) and the settings rows (sys_sav_tbl): the plainest labels.
 	private string[] tit_str = { "はじめから", "つづきから", "設定" };
 	private string[] e_tit_str = { "New Game", "Continue", "Settings" };
-	private string[] opt_str = { "ＢＧＭ音量", "効果音量", "メッセージ速度" };
-	private string[] e_opt_str = { "BGM Volume", "SE Volume", "Message Speed" };
+	private string[] opt_str = { "ＢＧＭ音量", "効果音量", "メッセージ速度", "ボイス音量", "ミニマップ", "シェア", "設定６", "操作方法", "通知", "アナリティクス", "ボタン設定", "バイブレーション" };
+	private string[] e_opt_str = { "BGM Volume", "SE Volume", "Message Speed", "Voice Volume", "Mini Map", "Sharing", "Setting 6", "Controls", "Notifications", "Analytics", "Buttons", "Vibration" };
 
 	// Runs the map load of phase 12, then the field.
 	private System.Collections.IEnumerator map_res_read_go(GameLib app)
@@ -473,6 +474,7 @@ public partial class gameSystem
 	//   6  the title menu (title_ctrl) under the news window (news_window_ctrl; let go as the title is left, as the end
 	//      dialog lets it go); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
+	//   7  the button screen (icade_config_ctrl), opened from the settings' row 10, back to the title (KEY_DIR_3)
 	//   25  the save menu opened from the title (menu_save_init), here as the load list
 	//   11  a warp onto the map of worpMap (map << 2 | place), loaded by 12
 	//   12  the map load (coroutine_map_res_read), then KEY_DIR_SC_DN
@@ -553,6 +555,9 @@ public partial class gameSystem
 			case KEY_DIR_5:
 				menu_option_ctrl(app);
 				menu_option_draw(app);
+				break;
+			case 7:
+				icade_config_ctrl(app);
 				break;
 			case 25:
 				menu_save_ctrl(app);

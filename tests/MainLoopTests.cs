@@ -108,4 +108,82 @@ public class MainLoopTests : IDisposable
 		Assert.Equal(1, ((sbyte[])Get(app, "sys_save"))[25]);
 		Assert.Equal(1, Get(app, "scr_msg_spd"));
 	}
+
+	// A page dot of the settings (page 1 or 2) and the slide to it.
+	static void Page(Player player, int page)
+	{
+		Tap(player, 280 + 40 * page, 848);
+		player.Run(15);
+	}
+
+	// The settings' rows (row r of a page at y 235 + 130 r): a tap on a row's label selects it, a tap on the selected
+	// row steps its byte; a page opens with its first row selected. On page 1 the mini map (1, 2, then off), sharing,
+	// byte 6 (not from the title) and the controls; on page 2 notifications, analytics and vibration (off, then on
+	// again, which vibrates). Leaving saves them, and a restarted player reads them.
+	[Fact]
+	public void EachSettingsRowStepsItsByteWhichLeavingSavesForTheNextStart()
+	{
+		var (player, app) = Started();
+		Tap(player, 320, 740);
+		Tap(player, 320, 740);
+		sbyte[] sys = (sbyte[])Get(app, "sys_save");
+		Page(player, 1);
+		Assert.Equal(4, Get(app, "selOptSta"));
+		foreach (int y in new[] { 235, 235, 365, 365, 495, 495, 625, 625 }) Tap(player, 320, y);
+		Assert.Equal((0, 1, 2, 1), (sys[65], sys[72], sys[6], sys[28]));
+		Page(player, 2);
+		Assert.Equal(8, Get(app, "selOptSta"));
+		int vibrated = UnityEngine.Handheld.VibrateCount;
+		foreach (int y in new[] { 235, 365, 365, 625, 625 }) Tap(player, 320, y);
+		Assert.Equal((1, 1, 0), (sys[81], sys[86], sys[3]));
+		Tap(player, 320, 625);
+		player.Run(2);
+		Assert.Equal(1, sys[3]);
+		Assert.Equal(vibrated + 1, UnityEngine.Handheld.VibrateCount);
+		player.Key("Escape", true);
+		player.Step();
+		player.Key("Escape", false);
+		player.Run(2);
+		Assert.Equal(6, Get(app, "gamPha"));
+
+		(player, app) = Started();
+		sys = (sbyte[])Get(app, "sys_save");
+		Assert.Equal((0, 1, 2, 1, 1, 1, 1), (sys[65], sys[72], sys[6], sys[28], sys[81], sys[86], sys[3]));
+	}
+
+	// The buttons row (page 2, row 10) opens the button screen (phase 7) from the title. There the iCade keys of the
+	// keyboard move its cursor (U down to "Decide") and a button pressed assigns itself (I, button 4, swapped with the
+	// slot that held it); back leaves for the title, where that button now chooses.
+	[Fact]
+	public void TheButtonsRowOpensTheButtonScreenWhereAnAssignedButtonThenChooses()
+	{
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		try {
+			var (player, app) = Started();
+			Tap(player, 320, 740);
+			Tap(player, 320, 740);
+			Page(player, 2);
+			Tap(player, 320, 495);
+			Tap(player, 320, 495);
+			Assert.Equal(7, Get(app, "gamPha"));
+			sbyte[] sys = (sbyte[])Get(app, "sys_save");
+			Assert.Equal((9, 4), (sys[102], sys[104]));
+			foreach (string key in new[] { "U", "I", "Escape" }) {
+				player.Key(key, true);
+				player.Run(2);
+				player.Key(key, false);
+				player.Run(3);
+			}
+			Assert.Equal((4, 9), (sys[102], sys[104]));
+			Assert.Equal(6, Get(app, "gamPha"));
+			Assert.Equal(2, Get(app, "selSys"));
+			player.Key("I", true);
+			player.Run(2);
+			player.Key("I", false);
+			player.Run(2);
+			Assert.Equal(19, Get(app, "gamPha"));
+		} finally {
+			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+		}
+	}
 }
