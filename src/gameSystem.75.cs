@@ -240,13 +240,14 @@ public partial class gameSystem
 		}
 	}
 
-	// Leaving the settings opened in a game: the menu closes and the text speed and saved settings take effect.
+	// Leaving the settings opened in a game: the text speed and saved settings take effect and the main menu comes
+	// back with its title and cursor.
 	private void menu_option_ret(GameLib app)
 	{
 		txt_spd_chg(app);
 		app.scr_flg[140] = app.sys_save[KEY_DIR_11];
 		data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
-		kill_menu();
+		menu_back_main(app);
 	}
 
 	// The slots of menu_save_init through menu_proc (five, paged one by one). sys_menu_pha 25 saves the chosen slot
@@ -302,6 +303,7 @@ public partial class gameSystem
 			if (app.sys_menu_pha == KEY_DIR_7) {
 				if (app.sav_tmp_dat[sel][0] >= 0) {
 					app.selAsk = 1;
+					app.menu_sel = sel;		// the slot the question names (menu_load_draw)
 					app.sys_menu_pha = KEY_DIR_8;
 				}
 			}
@@ -337,17 +339,12 @@ public partial class gameSystem
 		save_all_item_draw(app);
 	}
 
-	// As menu_load_ret leaves the load list: the selection of the menu below comes back and the save menu closes.
+	// As menu_load_ret leaves the load list: the save menu closes and the main menu comes back with its title and
+	// cursor (menu_back_main).
 	private void menu_save_ret(GameLib app)
 	{
-		app.selNum = app.bk_selNum;
-		app.selVec = app.bk_selVec;
-		app.selMax = app.bk_selMax;
-		app.selXlen = app.bk_selXlen;
-		app.selLoopMode = app.bk_selLoopMode;
 		app.title_jump = 0;
-		app.sub_cock_draw_cancel_flg = 0;
-		kill_menu();
+		menu_back_main(app);
 	}
 
 	// Title entries (changeNextPhasePhaTit) and the settings rows (sys_sav_tbl): the plainest labels.

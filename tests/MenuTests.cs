@@ -167,6 +167,54 @@ public class MenuTests
 		}
 	}
 
+	// Through the player on the field's menu (keyboard: U down, H right, K decide, Escape back): Save (icon 8) and
+	// Settings (icon 9) opened and left bring the menu back with its title and the cursor on their icon.
+	[Fact]
+	public void LeavingSaveOrSettingsBringsBackTheMenusTitleAndCursor()
+	{
+		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + System.Guid.NewGuid().ToString("N"));
+		string data = System.AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "data"))) data = System.IO.Path.GetDirectoryName(data);
+		UnityEngine.Application.Root = root;
+		UnityEngine.Application.DataPath = System.IO.Path.Combine(data, "data");
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		try {
+			Player player = new Player();
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			for (int i = 0; i < 100 && lib.gamPha != 6; i++) player.Step();
+			player.Run(3);
+			player.Touch("down", 320, 960 - 586);
+			player.Step();
+			player.Touch("up", 320, 960 - 586);
+			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+			player.Run(5);
+			void Press(string key)
+			{
+				player.Key(key, true);
+				player.Step();
+				player.Key(key, false);
+				player.Run(3);
+			}
+			Press("Menu");
+			player.Run(6);
+			foreach (var (keys, icon, title) in new[] { (new[] { "U", "U" }, 8, "Save"), (new[] { "H" }, 9, "Settings") }) {
+				foreach (string key in keys) Press(key);
+				Press("K");
+				Assert.Equal(1, (int)Get(player.Game, "delegate_idx"));
+				Assert.Equal(title, lib.menu_title);
+				Press("Escape");
+				Assert.Equal(0, (int)Get(player.Game, "delegate_idx"));
+				Assert.Equal("Menu", lib.menu_title);
+				Assert.Equal((icon, icon), (lib.selMnu, lib.selNum));
+			}
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+			UnityEngine.Application.DataPath = null;
+			System.IO.Directory.Delete(root, true);
+		}
+	}
+
 	// Skills (icon 1), drawn once start-up has loaded the menu's art: member 0 knows skills 1 and 3, member 3 skills 2 and
 	// 7 (past the five names given: an empty name); the list shows the member's skills, a portrait tap (key 28 + place)
 	// the other member's. The auto-heal button

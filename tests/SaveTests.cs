@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -111,6 +112,10 @@ public class SaveTests : IDisposable
 		player.Run(10);
 		Press("K");
 		Assert.Equal(22, Convert.ToInt32(Field<object>(app, "sys_menu_pha")));
+		var drawn = (System.Collections.IDictionary)Field<object>(player.Game, "font_str_req_dict");
+		Call(player.Game, "menu_save_draw", app);							// the frame's draw: the question names the slot chosen
+		Assert.Contains("Load data from slot 2?", string.Concat(drawn.Keys.Cast<int>().OrderBy(k => k).Select(k => Field<string>(drawn[k], "str"))));
+		drawn.Clear();
 		Press("H");
 		Press("K");
 		Assert.Null(player.LastError);
