@@ -411,11 +411,11 @@ public partial class gameSystem
 		app.chrMakChk = true;
 	}
 
-	// Types the page: one more character each frame.
+	// Types the page at the message speed set (scr_msg_spd, the setting's 0 to 2): 1 + that many characters a frame.
 	private void scr_msg_code_set(GameLib app)
 	{
 		if (app.scr_msg_put_cnt < app.scr_msg_cnt_max) {
-			app.scr_msg_put_cnt++;
+			app.scr_msg_put_cnt = Math.Min(app.scr_msg_put_cnt + 1 + app.scr_msg_spd, app.scr_msg_cnt_max);
 		}
 	}
 

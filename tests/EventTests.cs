@@ -108,6 +108,42 @@ public class EventTests : IDisposable
 		Assert.True((bool)typeof(gameSystem).GetMethod("isHideMessageWindow", All).Invoke(player.Game, new object[] { app }));
 	}
 
+	// The message speed set in the menu's settings (icon 9; keyboard: U down, H right, K decide, Escape back: row 2
+	// stepped twice, to 2; the menu key closes the menu) types the page three characters a frame, where it typed one.
+	[Fact]
+	public void TheMessageSpeedSetInTheSettingsTypesThePageFaster()
+	{
+		void Press(string key)
+		{
+			player.Key(key, true);
+			player.Step();
+			player.Key(key, false);
+			player.Run(3);
+		}
+		TalkToNpc();
+		int typed = app.scr_msg_put_cnt;
+		player.Step();
+		Assert.Equal(typed + 1, app.scr_msg_put_cnt);
+		Next();
+		Answer(1);
+		Answer(1);
+		Next();
+		player.Run(10);
+
+		Press("Menu");
+		player.Run(6);
+		foreach (string key in new[] { "U", "U", "H", "K", "U", "U", "K", "K", "Escape" }) Press(key);
+		Assert.Equal(2, app.sys_save[25]);
+		Assert.Equal(2, app.scr_msg_spd);
+		Press("Menu");
+		Assert.Equal(0, app.mnuFlg);
+		player.Run(10);
+		TalkToNpc();
+		typed = app.scr_msg_put_cnt;
+		player.Step();
+		Assert.Equal(typed + 3, app.scr_msg_put_cnt);
+	}
+
 	// No: the first tap on it moves the cursor, the second takes it; its page ends the talk: the portrait goes, the field
 	// is free again and the history keeps the page; talking again starts over.
 	// Yes: its branch sets flag 200 and variable 200 to 7 and asks the hero's name (message game 5, the name input);
