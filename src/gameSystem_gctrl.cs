@@ -1651,6 +1651,9 @@ public partial class gameSystem
                                             else if (gameSystem.game_q_save_flg > 0L && gameLib.scr_hensu[261] == 0)
                                             {
                                                 gameSystem.game_q_save_flg = 0L;
+                                                gameLib.scr_hensu[294] = (short)gameLib.gchr_object_x[(int)gameLib.plyIdx];		// the continue point: where the hero stands
+                                                gameLib.scr_hensu[295] = (short)gameLib.gchr_object_y[(int)gameLib.plyIdx];
+                                                gameLib.scr_hensu[1110] = (short)gameLib.gchr_muki[(int)gameLib.plyIdx];
                                                 this.game_save(gameLib, this.now_get_game_time(gameLib), 3);
                                             }
                                         }

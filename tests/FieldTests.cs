@@ -214,6 +214,39 @@ public class FieldTests
 		player.Run(2);
 	}
 
+	// Walking and stopping saves by itself (record 4, the quick save) where the hero stands: the next player's Continue
+	// (keyboard: U down, H right, K decide) loads slot 4 with the hero there.
+	[Fact]
+	public void TheQuickSaveAfterAWalkLoadsWithTheHeroWhereItStopped()
+	{
+		try {
+			Player player = NewGame(DataFolder());
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			Walk(player, "DownArrow", 1);
+			Walk(player, "RightArrow", 2);
+			player.Run(3);
+			(int, int) stood = (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
+			Assert.Equal((300, 360), stood);
+
+			player = new Player();
+			app = player.Game.gameLibWork;
+			for (int i = 0; i < 100 && app.gamPha != 6; i++) player.Step();
+			player.Run(3);
+			foreach (string key in new[] { "U", "K", "H", "H", "H", "K", "H", "K" }) {
+				player.Key(key, true);
+				player.Step();
+				player.Key(key, false);
+				player.Run(10);
+			}
+			for (int i = 0; i < 200 && (app.gamPha != 13 || app.eveChrCnt == 0); i++) player.Step();
+			player.Run(2);
+			Assert.Equal(3, app.sys_save[4]);
+			Assert.Equal(stood, (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+		} finally {
+			EndGame();
+		}
+	}
+
 	// The town's warp (map4_000: cell 10,10, landing 2,2 facing down, target byte map 0 place 1) is taken through the
 	// warp character (character 3 of the town's script, type 13) and its talk block. Walking onto the warp makes the
 	// warp scene: phase 11 loads place 1 (map0_001, 10 cells wide) with the hero one cell past the landing point.
