@@ -124,10 +124,8 @@ public class MenuTests
 		Assert.Equal(0, MnuFlg);
 	}
 
-	// Through the player: a new game reaches the town; the menu key opens the menu there (mnuFlg 32, the icons
-	// gathering), and once they stand a tap on icon 0 opens its screen.
-	[Fact]
-	public void OnTheFieldTheMenuKeyOpensTheMenuAndATapOnAnIconOpensItsScreen()
+	// Through the player (keyboard platform): a new game on the town of data/, handed to the test; then cleaned up.
+	static void OnTheField(System.Action<Player, gameSystem.GameLib> test)
 	{
 		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + System.Guid.NewGuid().ToString("N"));
 		string data = System.AppContext.BaseDirectory;
@@ -144,6 +142,21 @@ public class MenuTests
 			player.Step();
 			player.Touch("up", 320, 960 - 586);
 			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+			test(player, lib);
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+			UnityEngine.Application.DataPath = null;
+			System.IO.Directory.Delete(root, true);
+		}
+	}
+
+	// A new game reaches the town; the menu key opens the menu there (mnuFlg 32, the icons gathering), and once they
+	// stand a tap on icon 0 opens its screen.
+	[Fact]
+	public void OnTheFieldTheMenuKeyOpensTheMenuAndATapOnAnIconOpensItsScreen()
+	{
+		OnTheField((player, lib) => {
 			Assert.Equal(new short[] { 0, -1, -1, -1, -1, -1 }, lib.scr_hensu.Skip(269).Take(6));	// a new game: the hero alone
 			player.Run(5);
 			Assert.Equal(0, lib.mnuFlg);
@@ -159,34 +172,15 @@ public class MenuTests
 			player.Run(2);
 			Assert.Equal(1, (int)Get(player.Game, "delegate_idx"));
 			Assert.Equal("Items", lib.menu_title);
-			Assert.Null(player.LastError);
-		} finally {
-			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
-			UnityEngine.Application.DataPath = null;
-			System.IO.Directory.Delete(root, true);
-		}
+		});
 	}
 
-	// Through the player on the field's menu (keyboard: U down, H right, K decide, Escape back): Save (icon 8) and
-	// Settings (icon 9) opened and left bring the menu back with its title and the cursor on their icon.
+	// On the field's menu (keyboard: U down, H right, K decide, Escape back): Save (icon 8) and Settings (icon 9)
+	// opened and left bring the menu back with its title and the cursor on their icon.
 	[Fact]
 	public void LeavingSaveOrSettingsBringsBackTheMenusTitleAndCursor()
 	{
-		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + System.Guid.NewGuid().ToString("N"));
-		string data = System.AppContext.BaseDirectory;
-		while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "data"))) data = System.IO.Path.GetDirectoryName(data);
-		UnityEngine.Application.Root = root;
-		UnityEngine.Application.DataPath = System.IO.Path.Combine(data, "data");
-		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
-		try {
-			Player player = new Player();
-			gameSystem.GameLib lib = player.Game.gameLibWork;
-			for (int i = 0; i < 100 && lib.gamPha != 6; i++) player.Step();
-			player.Run(3);
-			player.Touch("down", 320, 960 - 586);
-			player.Step();
-			player.Touch("up", 320, 960 - 586);
-			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+		OnTheField((player, lib) => {
 			player.Run(5);
 			void Press(string key)
 			{
@@ -207,12 +201,7 @@ public class MenuTests
 				Assert.Equal("Menu", lib.menu_title);
 				Assert.Equal((icon, icon), (lib.selMnu, lib.selNum));
 			}
-			Assert.Null(player.LastError);
-		} finally {
-			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
-			UnityEngine.Application.DataPath = null;
-			System.IO.Directory.Delete(root, true);
-		}
+		});
 	}
 
 	// Skills (icon 1), drawn once start-up has loaded the menu's art: member 0 knows skills 1 and 3, member 3 skills 2 and
