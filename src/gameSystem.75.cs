@@ -196,7 +196,7 @@ public partial class gameSystem
 
 	// The rows of menu_option_ctrl's page (from selOptSta, three on the first page, four after), row r touched as key
 	// 16 + r; the two volumes as bars at 329, 216 wide, held as keys KEY_DIR_ANA_ALL2/3; the EULA button while no sub
-	// menu is open; the reset question of selSubMnu 1. The rows fit one page, so no page dots are drawn.
+	// menu is open; the page dots, where menu_option_ctrl takes their touches; the reset question of selSubMnu 1.
 	private void menu_option_draw(GameLib app)
 	{
 		sbyte[] optTbl = (app.sys_save[KEY_DIR_5] != 0) ? opt_dat_idx_clr : opt_dat_idx_nor;
@@ -232,6 +232,7 @@ public partial class gameSystem
 		if (app.selItm == 0 && app.selSubMnu == 0) {
 			drawButtonEula(app);
 		}
+		page_window_draw(app, 320, 276 + 558, KEY_DIR_10, KEY_DIR_26, (optTbl.Length + 3) / 4, app.selOptSta / 4, app.menu_pos_add_x, 640);
 		if (app.selSubMnu == 1) {
 			string[] msg = { japan ? "設定を初期状態に戻しますか？" : "Reset the settings?" };
 			fillRectRGB(0, 0, 640, 960, 0x7f000000, 0, 1);
@@ -239,13 +240,14 @@ public partial class gameSystem
 		}
 	}
 
-	// Leaving the settings opened in a game: the menu closes and the text speed and saved settings take effect.
+	// Leaving the settings opened in a game: the text speed and saved settings take effect and the main menu comes
+	// back with its title and cursor.
 	private void menu_option_ret(GameLib app)
 	{
 		txt_spd_chg(app);
 		app.scr_flg[140] = app.sys_save[KEY_DIR_11];
 		data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
-		kill_menu();
+		menu_back_main(app);
 	}
 
 	// The slots of menu_save_init through menu_proc (five, paged one by one). sys_menu_pha 25 saves the chosen slot
@@ -301,6 +303,7 @@ public partial class gameSystem
 			if (app.sys_menu_pha == KEY_DIR_7) {
 				if (app.sav_tmp_dat[sel][0] >= 0) {
 					app.selAsk = 1;
+					app.menu_sel = sel;		// the slot the question names (menu_load_draw)
 					app.sys_menu_pha = KEY_DIR_8;
 				}
 			}
@@ -336,24 +339,19 @@ public partial class gameSystem
 		save_all_item_draw(app);
 	}
 
-	// As menu_load_ret leaves the load list: the selection of the menu below comes back and the save menu closes.
+	// As menu_load_ret leaves the load list: the save menu closes and the main menu comes back with its title and
+	// cursor (menu_back_main).
 	private void menu_save_ret(GameLib app)
 	{
-		app.selNum = app.bk_selNum;
-		app.selVec = app.bk_selVec;
-		app.selMax = app.bk_selMax;
-		app.selXlen = app.bk_selXlen;
-		app.selLoopMode = app.bk_selLoopMode;
 		app.title_jump = 0;
-		app.sub_cock_draw_cancel_flg = 0;
-		kill_menu();
+		menu_back_main(app);
 	}
 
 	// Title entries (changeNextPhasePhaTit) and the settings rows (sys_sav_tbl): the plainest labels.
 	private string[] tit_str = { "はじめから", "つづきから", "設定" };
 	private string[] e_tit_str = { "New Game", "Continue", "Settings" };
-	private string[] opt_str = { "ＢＧＭ音量", "効果音量", "メッセージ速度" };
-	private string[] e_opt_str = { "BGM Volume", "SE Volume", "Message Speed" };
+	private string[] opt_str = { "ＢＧＭ音量", "効果音量", "メッセージ速度", "ボイス音量", "ミニマップ", "シェア", "設定６", "操作方法", "通知", "アナリティクス", "ボタン設定", "バイブレーション" };
+	private string[] e_opt_str = { "BGM Volume", "SE Volume", "Message Speed", "Voice Volume", "Mini Map", "Sharing", "Setting 6", "Controls", "Notifications", "Analytics", "Buttons", "Vibration" };
 
 	// Runs the map load of phase 12, then the field.
 	private System.Collections.IEnumerator map_res_read_go(GameLib app)
@@ -464,7 +462,8 @@ public partial class gameSystem
 	}
 
 	// The per-frame dispatcher on gamPha, in one 2D draw frame. Phases:
-	//   0  start-up under the start image (init_start_draw): the system save (record 0), volumes and message speed,
+	//   0  start-up under the start image (init_start_draw): the system save (record 0; the settings' initial values
+	//      when there is none), the points (record 6), volumes and message speed,
 	//      version data, the resident images (map_img_set stages FONT, JYOU, HIJYOU, one a frame), the data download
 	//      under "now loading" (start_data_download), then the start image is freed and 5
 	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, BGM 0, then 6;
@@ -472,6 +471,7 @@ public partial class gameSystem
 	//   6  the title menu (title_ctrl) under the news window (news_window_ctrl; let go as the title is left, as the end
 	//      dialog lets it go); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha
+	//   7  the button screen (icade_config_ctrl), opened from the settings' row 10, back to the title (KEY_DIR_3)
 	//   25  the save menu opened from the title (menu_save_init), here as the load list
 	//   11  a warp onto the map of worpMap (map << 2 | place), loaded by 12
 	//   12  the map load (coroutine_map_res_read), then KEY_DIR_SC_DN
@@ -499,7 +499,14 @@ public partial class gameSystem
 			switch (app.gamPha) {
 			case 0:
 				if (map_img_set_cnt == Glb.Def.IMG_MAP_SET_FONT) {
-					data_idx_load(app, app.sys_save, 0, app.sys_save.Length);
+					if (data_idx_load(app, app.sys_save, 0, app.sys_save.Length) <= 0) {
+						sys_save_reset(app, true);		// a first start: the settings' initial values
+					}
+					sbyte[] pts = new sbyte[app.kakin_hensu.Length * 2];
+					if (data_idx_load(app, pts, 6, pts.Length) > 0) {
+						data_move_byte2short(app.kakin_hensu, pts, 0, 0, app.kakin_hensu.Length);		// the points held (kakin_point_add's record)
+						kakin_point_update(app);
+					}
 					snd_vol_chg(app);
 					txt_spd_chg(app);
 					icade_joy_data_work_set();		// the saved button assignment
@@ -545,6 +552,9 @@ public partial class gameSystem
 			case KEY_DIR_5:
 				menu_option_ctrl(app);
 				menu_option_draw(app);
+				break;
+			case 7:
+				icade_config_ctrl(app);
 				break;
 			case 25:
 				menu_save_ctrl(app);
