@@ -282,7 +282,7 @@ public partial class gameSystem
 	private void scr_end(GameLib app)
 	{
 		scr_msg_clr(app);
-		app.cptDrw &= ~(8 | SYS_KEY_BUTTON_MOVE_END);
+		app.cptDrw &= ~(8 | SYS_KEY_BUTTON_OFF | SYS_KEY_BUTTON_MOVE_END);
 		bup_set(app, 0, 3);
 		app.scr_msg_idx = -1;
 		app.scr_hensu[3] = 0;
@@ -397,7 +397,7 @@ public partial class gameSystem
 		}
 		app.scr_msg_put_cnt = 0;
 		app.scr_msg_wait = 1;
-		app.cptDrw |= 8 | SYS_KEY_BUTTON_MOVE_END;	// the cockpit's window and text layers
+		app.cptDrw |= 8 | SYS_KEY_BUTTON_OFF | SYS_KEY_BUTTON_MOVE_END;	// the cockpit's window, portrait and text layers
 		if (sel_line >= 0) {
 			app.scr_msg_wait = 2;
 			sel_ctrl_init(app, 0, 0, scr_sel_ans.Count);

@@ -85,6 +85,8 @@ public class EventTests : IDisposable
 		Assert.Equal("Welcome to the town.", app.scr_msg[0]);
 		Assert.Equal("Engineer", typeof(gameSystem).GetMethod("get_chr_name", All).Invoke(player.Game, new object[] { app, (int)app.name_win_cod }));
 		Assert.NotEqual(0, app.bupNum.Sum());
+		player.Run(5);
+		Assert.Equal(5, app.bup_active_alpha);	// the portrait is drawn: its fade-in counts the frames it is drawn in
 		Tap(320, 760);	// while it types: the whole page at once
 		Assert.Equal(app.scr_msg_cnt_max, app.scr_msg_put_cnt);
 		player.Run(60);
@@ -147,6 +149,7 @@ public class EventTests : IDisposable
 		Next();
 		Assert.Equal(0, app.scr_msg_wait);
 		Assert.Equal(0, app.bupNum.Sum());
+		Assert.Equal(0, app.cptDrw & 512);	// the portraits' layer goes with the event
 		Assert.False(Locked());
 		Assert.Contains(answer == 0 ? "Let us go." : branch, app.scr_keep_msg);
 
