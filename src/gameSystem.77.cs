@@ -136,8 +136,13 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// The message game (scr_hensu[276]: 2 asked by msg_game_set, 3 running, 1 over; scr_hensu[277] its kind, 5 the
-	/// name input of character scr_hensu[317]) and the history screen. Nonzero while a message game runs.
+	/// The message game (scr_hensu[276]: 2 asked by msg_game_set, 3 running, 1 over; scr_hensu[277] its kind: 0 the
+	/// battle of monster group scr_hensu[317] with msg_game_set's other parameters, over once the field is back;
+	/// 5 the name input of character scr_hensu[317]; 9 the review page that kakin_menu_draw draws over the field
+	/// (layer 1 &lt;&lt; 26, page selSys 1, group 5), whose "Write a Review" (key 14) opens the save screen before the
+	/// store (kakin_menu_save_init's mode 0), which review_jump_set opens and ends the game with once that screen is
+	/// left, and whose "Return" (key 15) ends it; a kind that no code runs is over at once) and the history screen.
+	/// Nonzero while a message game runs.
 	/// </summary>
 	private int msg_game_ctrl(GameLib app)
 	{
@@ -145,12 +150,51 @@ public partial class gameSystem
 			rireki_draw(app);
 			return 0;
 		}
+		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 0) {
+			app.scr_hensu[276] = 1;
+		}
+		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 9) {
+			long trg = app.joyTrg;
+			if (app.review_flg != 0) {
+				menu_ctrl(app);		// the save screen: the field's menu waits while the script holds the field
+				if (delegate_idx == 0) {
+					app.mnuFlg = 0;
+					review_jump_set(app);
+				}
+			} else if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.cptDrw &= ~(1 << 26);	// the save screen comes in its place
+				kakin_menu_save_init(app, 0);
+				app.sftKeyChg = 3;	// the save screen's return label (menu_save_init's), which the shop's path clears
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.scr_hensu[276] = 1;
+				app.scr_hensu[277] = 0;
+				app.cptDrw &= ~(1 << 26);
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+		}
+		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 0) {
+			app.gamPha = 32;	// as an encounter's effect ends
+			app.scr_hensu[276] = 3;
+		}
+		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 9) {
+			app.selSys = 1;
+			app.selGrp = 5;
+			app.selAsk = 0;
+			app.cptDrw |= 1 << 26;
+			app.scr_hensu[276] = 3;
+		}
 		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 5) {
 			name_input_init(app, app.scr_hensu[317]);
 			app.scr_hensu[276] = 3;
 		}
 		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 5) {
 			name_input_ctrl(app, 0);
+		}
+		if (app.scr_hensu[276] == 2) {
+			app.scr_hensu[276] = 1;
 		}
 		if (app.scr_hensu[276] == 1) {
 			app.scr_hensu[276] = 0;

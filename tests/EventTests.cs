@@ -5,24 +5,38 @@ using System.Reflection;
 using Xunit;
 
 // The town's NPC through the player: a new game from the title starts in the town (map 0), whose script (data/emstr_001)
-// makes the hero and the NPC (character 2; 1 is the second party member's place) and lists the NPC's talk blocks; its
-// messages are data/emstr_000. A tap on the NPC walks the hero to it and talks; taps on the message go on. The player
-// reads the keyboard (WindowsPlayer) for the one key a test presses.
+// makes the hero and the NPC (character 2, at cell 3, 3; 1 is the second party member's place) and lists the NPC's talk
+// blocks; its messages are data/emstr_000, or a test's own in its format (the NPC's first talk is label 5). A tap on
+// the NPC walks the hero to it and talks; taps on the message go on. The player reads the keyboard (WindowsPlayer) for
+// the one key a test presses.
 public class EventTests : IDisposable
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-	readonly Player player;
-	readonly gameSystem.GameLib app;
+	Player player;
+	gameSystem.GameLib app;
 
 	public EventTests()
 	{
-		string d = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(d, "data")) || !Directory.Exists(Path.Combine(d, "src"))) d = Path.GetDirectoryName(d);
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "event-" + Guid.NewGuid().ToString("N"));
-		UnityEngine.Application.DataPath = Path.Combine(d, "data");
 		gameSystem.japan = false;	// static: an earlier test may have chosen Japanese (mstr_*, not shipped)
 		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+	}
+
+	// A new game on data/, with the NPC's messages replaced by label 5's talk when one is given.
+	void NewGame(string talk = null)
+	{
+		string d = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(d, "data")) || !Directory.Exists(Path.Combine(d, "src"))) d = Path.GetDirectoryName(d);
+		UnityEngine.Application.DataPath = Path.Combine(d, "data");
+		if (talk != null) {
+			string data = Path.Combine(UnityEngine.Application.Root, "data");
+			Directory.CreateDirectory(data);
+			foreach (string f in Directory.GetFiles(Path.Combine(d, "data")))
+				File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+			File.WriteAllBytes(Path.Combine(data, "emstr_000"), System.Text.Encoding.ASCII.GetBytes("\\5\0" + talk).Concat(new byte[] { 0xff, 0xfc, 0 }).ToArray());
+			UnityEngine.Application.DataPath = data;
+		}
 		player = new Player();
 		app = player.Game.gameLibWork;
 		Until(() => app.gamPha == 6, 100);
@@ -72,8 +86,14 @@ public class EventTests : IDisposable
 	{
 		Until(() => app.scr_msg_put_cnt >= app.scr_msg_cnt_max, 60);
 		player.Step();
+		TapKey(14 + i);
+	}
+
+	// A tap on touch key k where the last frame put it.
+	void TapKey(int k)
+	{
 		long[,] key = (long[,])typeof(gameSystem).GetField("sys_button_key", All).GetValue(null);
-		Tap((int)(key[14 + i, 0] + key[14 + i, 2] / 2), (int)(key[14 + i, 1] + key[14 + i, 3] / 2));
+		Tap((int)(key[k, 0] + key[k, 2] / 2), (int)(key[k, 1] + key[k, 3] / 2));
 	}
 
 	bool Locked() => (bool)typeof(gameSystem).GetMethod("Scr_lock_chk", All).Invoke(player.Game, new object[] { app });
@@ -81,6 +101,7 @@ public class EventTests : IDisposable
 	[Fact]
 	public void TheNpcsMessageShowsItsNameAndPortraitWaitsForTapsAndGoesToTheHistory()
 	{
+		NewGame();
 		TalkToNpc();
 		Assert.Equal("Welcome to the town.", app.scr_msg[0]);
 		Assert.Equal("Engineer", typeof(gameSystem).GetMethod("get_chr_name", All).Invoke(player.Game, new object[] { app, (int)app.name_win_cod }));
@@ -120,6 +141,7 @@ public class EventTests : IDisposable
 	[InlineData(0, "Then tell me your name.", "Good to have you along.")]
 	public void TheChoiceTakesTheAnswerTappedAndItsBranchIsReadByTheNextTalk(int answer, string branch, string again)
 	{
+		NewGame();
 		TalkToNpc();
 		Next();
 		Answer(answer);
@@ -158,10 +180,58 @@ public class EventTests : IDisposable
 		Assert.Equal(again, app.scr_msg[0]);
 	}
 
+	// A script's message games (\(G=kind,...)) run and the script goes on after each: kind 0 the battle of monster group P,
+	// won by one blow of a hero given 99 strength, back to the field; kind 9 the review page over the field, whose
+	// "Write a Review" opens the save screen, and once back leaves it, the store; kind 1, which no code runs, is over at once.
+	[Fact]
+	public void EachMessageGameTheScriptAsksForRunsAndTheScriptGoesOnAfterIt()
+	{
+		NewGame("\\N=26;Fight!\\K\\(G=0,P=0)\\K\\N=26;Well fought.\\K\\(G=9)\\K\\N=26;Thanks.\\K\\(G=1)\\K\\N=26;Bye.\\E");
+		app.scr_hensu[474] = 99;
+		UnityEngine.Application.LastOpenedURL = null;
+		TalkToNpc();
+		Next();
+		Until(() => app.gamPha == 34 && app.btl_pha == 2, 100);
+		player.Step();
+		Tap(92, 800);		// Attack
+		player.Step();
+		Tap(480, 215);		// the monster
+		Until(() => app.btl_pha == 8, 200);
+		player.Step();
+		Tap(320, 340);		// the result closes
+		Until(() => app.scr_msg_wait != 0, 10);
+		Assert.Equal(13, app.gamPha);
+		Assert.Equal("Well fought.", app.scr_msg[0]);
+
+		Next();
+		player.Step();
+		Assert.NotEqual(0, app.cptDrw & (1 << 26));
+		Assert.Equal(0, app.scr_msg_wait);
+		TapKey(14);			// Write a Review
+		Assert.Equal(1, (int)typeof(gameSystem).GetField("delegate_idx", All).GetValue(player.Game));
+		Assert.Null(UnityEngine.Application.LastOpenedURL);
+		player.Run(10);		// the save screen's opening holds the keys a moment (not_flip_cnt, joy_wait)
+		player.Key("Escape", true);
+		player.Step();
+		player.Key("Escape", false);
+		Until(() => app.scr_msg_wait != 0, 10);
+		Assert.Equal("market://details?id=", UnityEngine.Application.LastOpenedURL);
+		Assert.Equal((0, 0), (app.mnuFlg, app.cptDrw & (1 << 26)));
+		Assert.Equal("Thanks.", app.scr_msg[0]);
+
+		Next();
+		Until(() => app.scr_msg_wait != 0, 10);
+		Assert.Equal("Bye.", app.scr_msg[0]);
+		Next();
+		Assert.False(Locked());
+		Assert.Null(player.LastError);
+	}
+
 	// Chapter flags 6-9 hold one bit per chapter (scr_flg[10]).
 	[Fact]
 	public void AChapterFlagSetsTheBitOfTheChapter()
 	{
+		NewGame();
 		app.scr_flg[10] = 2;
 		typeof(gameSystem).GetMethod("scr_flg_set", All).Invoke(player.Game, new object[] { app, 7, 1 });
 		Assert.Equal(4, app.scr_flg[7]);
