@@ -285,7 +285,8 @@ public partial class gameSystem
 			return;
 		}
 		if (app.scr_msg_wait != 0) {
-			bool go = (app.joyTrg & _KEY_DIR_SELECT) != 0;
+			// A page that gave moves (wait 3) goes on once they are over.
+			bool go = app.scr_msg_wait == 3 ? app.move_chr_cnt == 0 : (app.joyTrg & _KEY_DIR_SELECT) != 0;
 			if (app.scr_msg_wait == 2) {
 				sel_ctrl(app);
 				// The answers are keys 14 on (scr_msg_draw): as in q_select, a tap on the answer under the cursor
@@ -337,7 +338,8 @@ public partial class gameSystem
 	/// <summary>
 	/// Reads one page from scr_msg_idx: text lines (0x0a starts the next), \K waits and goes on, \E waits and ends,
 	/// \( hands the header to msg_game_set, and \X=n,...; runs command X: F flag, H variable, N speaker's name and
-	/// portrait, B the portrait of a name, S a choice among the lines after it (labels per answer, 0 goes on), J jump.
+	/// portrait, B the portrait of a name, S a choice among the lines after it (labels per answer, 0 goes on), J jump,
+	/// M a character's move (scr_move_set; the page then waits for the moves, not for a tap).
 	/// </summary>
 	private void scr_msg_page_set(GameLib app)
 	{
@@ -417,6 +419,9 @@ public partial class gameSystem
 				}
 				sel_line = line + 1;
 				break;
+			case "M":
+				scr_move_set(app, app.msg_num[0], app.msg_num[1], app.msg_num[2], app.msg_num_cnt > 4 ? app.msg_num[3] : 99, app.msg_num[4]);
+				break;
 			case "J":
 				app.msg_jmp_lavel = app.msg_num[0];
 				app.msg_jmp_map = app.scr_hensu[299];
@@ -440,12 +445,45 @@ public partial class gameSystem
 			app.scr_msg_cnt_max += text[i].Length;
 		}
 		app.scr_msg_put_cnt = 0;
-		app.scr_msg_wait = 1;
+		app.scr_msg_wait = app.move_chr_cnt != 0 ? 3 : 1;
 		app.cptDrw |= 8 | SYS_KEY_BUTTON_OFF | SYS_KEY_BUTTON_MOVE_END;	// the cockpit's window, portrait and text layers
 		if (sel_line >= 0) {
 			app.scr_msg_wait = 2;
 			sel_ctrl_init(app, 0, 0, scr_sel_ans.Count);
 		}
+	}
+
+	// The script's move command M=c,x,y[,t,n]: one more step of character c's move (its slot from
+	// move_chr_make_idx_get, after the steps already set) to cell (x, y) at its speed, sounding n on track t through
+	// scr_snd_req as it sets off (t 99: no sound). The step's other parts take the values that gchr_think reads as
+	// none: facing 127 (towards the cell), alpha and blend -1, no flag, variable or command.
+	private void scr_move_set(GameLib app, int a1, int x, int y, int track, int num)
+	{
+		int i = 0;
+		int w = move_chr_make_idx_get(app, a1, ref i);
+		if (w < 0 || i >= KEY_DIR_6) {
+			return;
+		}
+		if (i == 0) {
+			app.move_chr_spd_mem[w] = app.gchr_spd[a1];
+		}
+		app.move_pos_x[w][i] = (short)(x * 60);
+		app.move_pos_y[w][i] = (short)(y * 60);
+		app.move_spd[w][i] = app.gchr_spd[a1];
+		app.move_muki[w][i] = 127;
+		app.move_wait[w][i] = 0;
+		app.move_flg_set[w][i] = app.move_flg_clr[w][i] = app.move_pos_z[w][i] = 0;
+		app.move_jmp[w][i] = app.move_pyon_cnt[w][i] = app.move_pyon_rot[w][i] = app.move_pru_cnt[w][i] = 0;
+		app.move_ang[w][i] = app.move_ang_cnt[w][i] = app.move_pyon_rot_frame[w][i] = 0;
+		app.move_draw_ofx[w][i] = app.move_draw_ofy[w][i] = 0;
+		app.move_alpha[w][i] = app.move_blend_add[w][i] = -1;
+		app.move_efe_para[w][i][0] = 0;
+		app.move_snd_para[w][i][0] = (sbyte)track;
+		app.move_snd_para[w][i][1] = (sbyte)num;
+		app.move_fset_para[w][i][0][0] = app.move_hset_para[w][i][0][0] = -1;
+		app.move_cmd_para[w][i][0][0] = 0;
+		move_chr_set_cnt(app, w, 1);
+		app.move_pos_cnt[w] = i + 1;
 	}
 
 	// Variable a1 becomes a2.
