@@ -480,8 +480,8 @@ public partial class gameSystem
 	//   32  an encounter's effect has ended; KEY_DIR_MOVE (49) a retry: the battle starts (btl_data_ini)
 	//   KEY_DIR_20 (34)  the battle; on a wiped party the retry, continue or quit choice (q_select)
 	//   KEY_DIR_ASTER (47)  a battle quit in the abyss: back to the field
-	// The back key's end dialog (game_end_flg, 1 asked, 2 opened) covers any phase. The frame's held keys with their
-	// repeat (joyCnt) are made first (key_make).
+	// The back key's end dialog (game_end_flg, 1 asked, 2 opened) covers any phase; an open dialog (dialogFlg) is drawn
+	// over the phase (dialog_draw). The frame's held keys with their repeat (joyCnt) are made first (key_make).
 	private void paint(GameLib app)
 	{
 		key_make(app);
@@ -600,6 +600,9 @@ public partial class gameSystem
 				app.battle_flg = false;
 				app.gamPha = KEY_DIR_SC_DN;
 				break;
+			}
+			if (app.dialogFlg != 0) {
+				dialog_draw(app);
 			}
 		}
 		req_flush(1);

@@ -1,6 +1,5 @@
 // gameSystem methods that the code calls and no file defined: event scripts, messages and dialogs.
 using System;
-using UnityEngine;
 
 public partial class gameSystem
 {
@@ -58,15 +57,26 @@ public partial class gameSystem
 		}
 	}
 
-	// The platform's own dialog: it is closed again when the call returns.
+	// The game's own dialog with the text a1 (empty: diaStr and diaSubStr as set), open while dialogFlg is not 0 (its
+	// callers set 2): dialog_draw shows it over the frame and menu_ctrl, holding the menus' input meanwhile, closes it.
 	private void dialog(GameLib app, string a1)
 	{
 		if (a1 != string.Empty) {
 			app.diaStr = a1;
 			app.diaSubStr = string.Empty;
 		}
-		Debug.Log(app.diaStr + " " + app.diaSubStr);
-		app.dialogFlg = 0;
+	}
+
+	// The open dialog, in the share prompt's window: diaStr in colour dia_str_col_num, diaSubStr below in
+	// dia_sub_str_col_num; the whole screen is its key (KEY_DIR_1, as the used-up notice's).
+	private void dialog_draw(GameLib app)
+	{
+		fillRectRGB(0, 0, 640, 960, unchecked((int)0xB2000000), 0, 1);
+		window_draw(app, 0, 256, 640, 280, 8, 0, 100);
+		setShadowColor(app, 0);
+		_code_drawString2(app, app.diaStr, 320, 360, app.dia_str_col_num, 1, 0);
+		_code_drawString2(app, app.diaSubStr, 320, 400, app.dia_sub_str_col_num, 1, 0);
+		sys_key_req(KEY_DIR_1, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
 	}
 
 	// A message event may start only while no message is shown.

@@ -227,6 +227,14 @@ public partial class gameSystem
 			app.menu_act_time++;
 			return;
 		}
+		// An open dialog (dialog_draw's) holds the menu until a tap or the select key closes it.
+		if (app.dialogFlg != 0) {
+			if ((app.joyTrg & (_KEY_DIR_SELECT | _KEY_DIR_1)) != 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.dialogFlg = 0;
+			}
+			return;
+		}
 		if (twitter_req_stat != 0) {
 			twitter_ctrl(app);
 			return;

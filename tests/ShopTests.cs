@@ -130,6 +130,7 @@ public class ShopTests : IDisposable
 				Menu(1L << 34);				// the main menu's Share button
 				for (int i = 0; i < 5; i++) Menu(0);
 				Menu(Tap15);				// Twitter
+				Menu(Tap15);				// a tap closes the tickets' notice, when they were given
 			}
 			Share();
 			Assert.Equal(3, Held(479));
@@ -144,6 +145,55 @@ public class ShopTests : IDisposable
 			Assert.Equal(6, Held(479));
 		} finally {
 			Set(game, "e_map_str", names);
+		}
+	}
+
+	// Through the player, with sharing on from an earlier run's settings (system save byte 72; byte KEY_DIR_27 1: English):
+	// on the field the menu's Share button opens the prompt, whose Twitter gives the day's three lottery tickets; their
+	// notice is drawn over the menu and holds it until a tap closes it.
+	[Fact]
+	public void TheDailySharesTicketNoticeIsDrawnOverTheMenuUntilATapClosesIt()
+	{
+		sbyte[] rec = new sbyte[256];
+		rec[72] = 1;
+		rec[gameSystem.KEY_DIR_27] = 1;
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, "savedata0"), (byte[])(Array)rec);
+		string d = AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(d, "data"))) d = System.IO.Path.GetDirectoryName(d);
+		Application.DataPath = System.IO.Path.Combine(d, "data");
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		try {
+			Player p = new Player();
+			gameSystem.GameLib lib = p.Game.gameLibWork;
+			long[,] keys = (long[,])typeof(gameSystem).GetField("sys_button_key", All).GetValue(null);
+			void Tap(float x, float y) { p.Touch("down", x, 960 - y); p.Step(); p.Touch("up", x, 960 - y); p.Step(); }
+			void TapKey(int k) => Tap(keys[k, 0] + keys[k, 2] / 2, keys[k, 1] + keys[k, 3] / 2);
+			for (int i = 0; i < 100 && lib.gamPha != 6; i++) p.Step();
+			p.Run(3);
+			Tap(320, 586);							// New Game
+			for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) p.Step();
+			p.Run(5);
+			p.Key("Menu", true);
+			p.Step();
+			p.Key("Menu", false);
+			p.Run(10);
+			TapKey(gameSystem.KEY_DIR_20);			// Share
+			p.Run(6);
+			TapKey(15);								// Twitter
+			Assert.Equal(3, Call(p.Game, "item_get", lib, 479));
+			p.Run(30);
+			long[] Key(int k) => new[] { keys[k, 0], keys[k, 1], keys[k, 2], keys[k, 3] };
+			Assert.Equal(" gained (3)!", lib.diaStr.Substring(lib.diaStr.Length - 12));
+			Assert.Equal(new long[] { 0, 0, 640, 960 }, Key(15));	// the notice is drawn: the whole screen is its key
+			Assert.Equal(32, lib.mnuFlg);
+			Tap(320, 360);
+			p.Step();
+			Assert.Equal((0, 32, 0), (lib.dialogFlg, lib.mnuFlg, (int)Get(p.Game, "delegate_idx")));
+			Assert.NotEqual(new long[] { 0, 0, 640, 960 }, Key(15));	// gone: key 15 is the menu's icon 1 again
+			Assert.Null(p.LastError);
+		} finally {
+			Application.platform = RuntimePlatform.Android;
+			Application.DataPath = null;
 		}
 	}
 
