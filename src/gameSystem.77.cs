@@ -1,6 +1,5 @@
 // gameSystem methods that the code calls and no file defined: event scripts, messages and dialogs.
 using System;
-using UnityEngine;
 
 public partial class gameSystem
 {
@@ -58,15 +57,26 @@ public partial class gameSystem
 		}
 	}
 
-	// The platform's own dialog: it is closed again when the call returns.
+	// The game's own dialog with the text a1 (empty: diaStr and diaSubStr as set), open while dialogFlg is not 0 (its
+	// callers set 2): dialog_draw shows it over the frame and menu_ctrl, holding the menus' input meanwhile, closes it.
 	private void dialog(GameLib app, string a1)
 	{
 		if (a1 != string.Empty) {
 			app.diaStr = a1;
 			app.diaSubStr = string.Empty;
 		}
-		Debug.Log(app.diaStr + " " + app.diaSubStr);
-		app.dialogFlg = 0;
+	}
+
+	// The open dialog, in the share prompt's window: diaStr in colour dia_str_col_num, diaSubStr below in
+	// dia_sub_str_col_num; the whole screen is its key (KEY_DIR_1, as the used-up notice's).
+	private void dialog_draw(GameLib app)
+	{
+		fillRectRGB(0, 0, 640, 960, unchecked((int)0xB2000000), 0, 1);
+		window_draw(app, 0, 256, 640, 280, 8, 0, 100);
+		setShadowColor(app, 0);
+		_code_drawString2(app, app.diaStr, 320, 360, app.dia_str_col_num, 1, 0);
+		_code_drawString2(app, app.diaSubStr, 320, 400, app.dia_sub_str_col_num, 1, 0);
+		sys_key_req(KEY_DIR_1, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
 	}
 
 	// A message event may start only while no message is shown.
@@ -136,8 +146,13 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// The message game (scr_hensu[276]: 2 asked by msg_game_set, 3 running, 1 over; scr_hensu[277] its kind, 5 the
-	/// name input of character scr_hensu[317]) and the history screen. Nonzero while a message game runs.
+	/// The message game (scr_hensu[276]: 2 asked by msg_game_set, 3 running, 1 over; scr_hensu[277] its kind: 0 the
+	/// battle of monster group scr_hensu[317] with msg_game_set's other parameters, over once the field is back;
+	/// 5 the name input of character scr_hensu[317]; 9 the review page that kakin_menu_draw draws over the field
+	/// (layer 1 &lt;&lt; 26, page selSys 1, group 5), whose "Write a Review" (key 14) opens the save screen before the
+	/// store (kakin_menu_save_init's mode 0), which review_jump_set opens and ends the game with once that screen is
+	/// left, and whose "Return" (key 15) ends it; a kind that no code runs is over at once) and the history screen.
+	/// Nonzero while a message game runs.
 	/// </summary>
 	private int msg_game_ctrl(GameLib app)
 	{
@@ -145,12 +160,51 @@ public partial class gameSystem
 			rireki_draw(app);
 			return 0;
 		}
+		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 0) {
+			app.scr_hensu[276] = 1;
+		}
+		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 9) {
+			long trg = app.joyTrg;
+			if (app.review_flg != 0) {
+				menu_ctrl(app);		// the save screen: the field's menu waits while the script holds the field
+				if (delegate_idx == 0) {
+					app.mnuFlg = 0;
+					review_jump_set(app);
+				}
+			} else if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.cptDrw &= ~(1 << 26);	// the save screen comes in its place
+				kakin_menu_save_init(app, 0);
+				app.sftKeyChg = 3;	// the save screen's return label (menu_save_init's), which the shop's path clears
+			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.scr_hensu[276] = 1;
+				app.scr_hensu[277] = 0;
+				app.cptDrw &= ~(1 << 26);
+			} else if ((app.joyCnt & 9L) != 0) {
+				app.selAsk ^= 1;
+			}
+		}
+		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 0) {
+			app.gamPha = 32;	// as an encounter's effect ends
+			app.scr_hensu[276] = 3;
+		}
+		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 9) {
+			app.selSys = 1;
+			app.selGrp = 5;
+			app.selAsk = 0;
+			app.cptDrw |= 1 << 26;
+			app.scr_hensu[276] = 3;
+		}
 		if (app.scr_hensu[276] == 2 && app.scr_hensu[277] == 5) {
 			name_input_init(app, app.scr_hensu[317]);
 			app.scr_hensu[276] = 3;
 		}
 		if (app.scr_hensu[276] == 3 && app.scr_hensu[277] == 5) {
 			name_input_ctrl(app, 0);
+		}
+		if (app.scr_hensu[276] == 2) {
+			app.scr_hensu[276] = 1;
 		}
 		if (app.scr_hensu[276] == 1) {
 			app.scr_hensu[276] = 0;
@@ -265,7 +319,8 @@ public partial class gameSystem
 			return;
 		}
 		if (app.scr_msg_wait != 0) {
-			bool go = (app.joyTrg & _KEY_DIR_SELECT) != 0;
+			// A page that gave moves (wait 3) goes on once they are over.
+			bool go = app.scr_msg_wait == 3 ? app.move_chr_cnt == 0 : (app.joyTrg & _KEY_DIR_SELECT) != 0;
 			if (app.scr_msg_wait == 2) {
 				sel_ctrl(app);
 				// The answers are keys 14 on (scr_msg_draw): as in q_select, a tap on the answer under the cursor
@@ -306,7 +361,7 @@ public partial class gameSystem
 	private void scr_end(GameLib app)
 	{
 		scr_msg_clr(app);
-		app.cptDrw &= ~(8 | SYS_KEY_BUTTON_MOVE_END);
+		app.cptDrw &= ~(8 | SYS_KEY_BUTTON_OFF | SYS_KEY_BUTTON_MOVE_END);
 		bup_set(app, 0, 3);
 		app.scr_msg_idx = -1;
 		app.scr_hensu[3] = 0;
@@ -317,7 +372,8 @@ public partial class gameSystem
 	/// <summary>
 	/// Reads one page from scr_msg_idx: text lines (0x0a starts the next), \K waits and goes on, \E waits and ends,
 	/// \( hands the header to msg_game_set, and \X=n,...; runs command X: F flag, H variable, N speaker's name and
-	/// portrait, B the portrait of a name, S a choice among the lines after it (labels per answer, 0 goes on), J jump.
+	/// portrait, B the portrait of a name, S a choice among the lines after it (labels per answer, 0 goes on), J jump,
+	/// M a character's move (scr_move_set; the page then waits for the moves, not for a tap).
 	/// </summary>
 	private void scr_msg_page_set(GameLib app)
 	{
@@ -397,6 +453,9 @@ public partial class gameSystem
 				}
 				sel_line = line + 1;
 				break;
+			case "M":
+				scr_move_set(app, app.msg_num[0], app.msg_num[1], app.msg_num[2], app.msg_num_cnt > 4 ? app.msg_num[3] : 99, app.msg_num[4]);
+				break;
 			case "J":
 				app.msg_jmp_lavel = app.msg_num[0];
 				app.msg_jmp_map = app.scr_hensu[299];
@@ -420,12 +479,45 @@ public partial class gameSystem
 			app.scr_msg_cnt_max += text[i].Length;
 		}
 		app.scr_msg_put_cnt = 0;
-		app.scr_msg_wait = 1;
-		app.cptDrw |= 8 | SYS_KEY_BUTTON_MOVE_END;	// the cockpit's window and text layers
+		app.scr_msg_wait = app.move_chr_cnt != 0 ? 3 : 1;
+		app.cptDrw |= 8 | SYS_KEY_BUTTON_OFF | SYS_KEY_BUTTON_MOVE_END;	// the cockpit's window, portrait and text layers
 		if (sel_line >= 0) {
 			app.scr_msg_wait = 2;
 			sel_ctrl_init(app, 0, 0, scr_sel_ans.Count);
 		}
+	}
+
+	// The script's move command M=c,x,y[,t,n]: one more step of character c's move (its slot from
+	// move_chr_make_idx_get, after the steps already set) to cell (x, y) at its speed, sounding n on track t through
+	// scr_snd_req as it sets off (t 99: no sound). The step's other parts take the values that gchr_think reads as
+	// none: facing 127 (towards the cell), alpha and blend -1, no flag, variable or command.
+	private void scr_move_set(GameLib app, int a1, int x, int y, int track, int num)
+	{
+		int i = 0;
+		int w = move_chr_make_idx_get(app, a1, ref i);
+		if (w < 0 || i >= KEY_DIR_6) {
+			return;
+		}
+		if (i == 0) {
+			app.move_chr_spd_mem[w] = app.gchr_spd[a1];
+		}
+		app.move_pos_x[w][i] = (short)(x * 60);
+		app.move_pos_y[w][i] = (short)(y * 60);
+		app.move_spd[w][i] = app.gchr_spd[a1];
+		app.move_muki[w][i] = 127;
+		app.move_wait[w][i] = 0;
+		app.move_flg_set[w][i] = app.move_flg_clr[w][i] = app.move_pos_z[w][i] = 0;
+		app.move_jmp[w][i] = app.move_pyon_cnt[w][i] = app.move_pyon_rot[w][i] = app.move_pru_cnt[w][i] = 0;
+		app.move_ang[w][i] = app.move_ang_cnt[w][i] = app.move_pyon_rot_frame[w][i] = 0;
+		app.move_draw_ofx[w][i] = app.move_draw_ofy[w][i] = 0;
+		app.move_alpha[w][i] = app.move_blend_add[w][i] = -1;
+		app.move_efe_para[w][i][0] = 0;
+		app.move_snd_para[w][i][0] = (sbyte)track;
+		app.move_snd_para[w][i][1] = (sbyte)num;
+		app.move_fset_para[w][i][0][0] = app.move_hset_para[w][i][0][0] = -1;
+		app.move_cmd_para[w][i][0][0] = 0;
+		move_chr_set_cnt(app, w, 1);
+		app.move_pos_cnt[w] = i + 1;
 	}
 
 	// Variable a1 becomes a2.
