@@ -143,6 +143,7 @@ public class EventTests : IDisposable
 			player.Key(key, false);
 			player.Run(3);
 		}
+		NewGame();
 		TalkToNpc();
 		int typed = app.scr_msg_put_cnt;
 		player.Step();
