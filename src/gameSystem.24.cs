@@ -1240,8 +1240,8 @@ public partial class gameSystem{
 	// The slide table restored when the speed-up effect ends: the same as nuru_chk_tbl (no table holds it).
 	private short[][][] nuru_chk_tbl_base = { new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } }, new short[][] { new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 }, new short[] { 0, 0, 0 }, new short[] { -1, -1, 0 } } };
 	private byte[] wep_tex_chg_tbl = new byte[120];		// weapons 100..219: no file holds it, plainest form: no texture change
-	private byte[] amr_tex_chg_tbl;
-	private byte[] ace_tex_chg_tbl;
-	private string[] ace_fbx_name;
+	private byte[] amr_tex_chg_tbl = new byte[80];		// armour 220..299: no file holds it, plainest form: no texture change
+	private byte[] ace_tex_chg_tbl = new byte[100];		// 300..399: no file holds it, plainest form: no texture change
+	private string[] ace_fbx_name = name_rows(100, new string[0]);	// 300..399: no file holds it, plainest form: no model (empty)
 	private byte[][] ace_use_skill_type_tbl;
 }

@@ -82,10 +82,10 @@ public partial class gameSystem
 	/// </summary>
 	private int[] col_idx_tbl = { 6, 3, 2, 1, 0, 22, 59, 536902, 0, 0 };
 	/// <summary>
-	/// Base attack indexed by item_no - 100.
+	/// Base attack indexed by item_no - 100; weapons past the given ones have none (pad_rows).
 	/// </summary>
-	private short[] wep_str_tbl = {	5, 7, 11, 15, 30, 12, 16, 20, 25, 50, 18, 23, 28, 35, 70, 21, 27, 32, 40, 80, 26, 31, 38, 45, 90,
-										30, 35, 42, 50, 100, 34, 38, 45, 55, 110, 46, 55, 64, 75, 150, 144 };
+	private short[] wep_str_tbl = pad_rows<short>(120, 0, new short[] {	5, 7, 11, 15, 30, 12, 16, 20, 25, 50, 18, 23, 28, 35, 70, 21, 27, 32, 40, 80, 26, 31, 38, 45, 90,
+										30, 35, 42, 50, 100, 34, 38, 45, 55, 110, 46, 55, 64, 75, 150, 144 });
 						
 	
 	// 防具/杖のテキスト

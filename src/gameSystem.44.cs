@@ -4,18 +4,26 @@ using System.Collections.Generic;
 using System.Linq;
 public partial class gameSystem {
 
-	private sbyte[,] chr_soubi_job_tbl;
+	// The weapon kind of each of the twelve jobs (3400 + chr * 12 + job), the bit (1, 2, 4, 8) GetItemIconID keys its
+	// icons by: no file holds it, plainest form: the four kinds in turn.
+	private sbyte[,] chr_soubi_job_tbl = { { 1 }, { 2 }, { 4 }, { 8 }, { 1 }, { 2 }, { 4 }, { 8 }, { 1 }, { 2 }, { 4 }, { 8 } };
 
-	private short[] job_passive_skill_tbl;
-
-
-	private string[] job_str_tbl;
-
-	private short[][] equ_up_stat_tbl;
-
+	// Each job's passive skill times 3 (AddPassiveSkill adds the rank's tier 0..2 to a third of it): no file holds it,
+	// plainest form: job j's three tiers are skills 3j..3j+2, within the rows of skill_data_tbl that skill_passive_chk reads.
+	private short[] job_passive_skill_tbl = { 0, 9, 18, 27, 36, 45, 54, 63, 72, 81, 90, 99 };
 
 
-	public static readonly int[] CenterTextSkillID;
+	// Job names, one for each rank of the twelve jobs: no file holds them, plainest form: empty text; no name is made up.
+	private string[] job_str_tbl = name_rows(36, new string[0]);
+
+	// The stats each item from 100 on (to 499, the item tables' last) raises, by position: no file holds them, plainest
+	// form: none.
+	private short[][] equ_up_stat_tbl = Enumerable.Repeat(new short[0], 400).ToArray();
+
+
+
+	// Skills whose text is centred: no file names one, plainest form: none.
+	public static readonly int[] CenterTextSkillID = new int[0];
 
 
 
@@ -281,7 +289,7 @@ public partial class gameSystem {
 	{
 		if (gameSystem.japan)
 		{
-			if (skill < 0 || skill >= gameSystem.skill_setumei_tbl.Length)
+			if (skill < 0 || skill >= gameSystem.skill_setumei_tbl.Length / 2)
 			{
 				return string.Empty;
 			}
@@ -290,7 +298,7 @@ public partial class gameSystem {
 		}
 		else
 		{
-			if (skill < 0 || skill >= gameSystem.e_skill_setumei_tbl.Length)
+			if (skill < 0 || skill >= gameSystem.e_skill_setumei_tbl.Length / 2)
 			{
 				return string.Empty;
 			}

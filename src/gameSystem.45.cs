@@ -378,13 +378,17 @@ public partial class gameSystem
 
 	private int ResetStoneID = 163;
 
-	private static readonly int[] ItemSkillIndex;
+	// The skill that each item from 53 on stands for (its name the item's, its open flag scr_hensu 68 + n, up to 88: 89
+	// is the music's): no file holds them, plainest form: skills 110 on, past the 0..109 that members learn (the learned
+	// list of use_skill_list_set).
+	private static readonly int[] ItemSkillIndex = Enumerable.Range(110, 21).ToArray();
 
 	public void RebornUsed(int id)
 	{
 		var app = Glb.Wk.game_system.gameLibWork;
 
-		item_chk(app, id, 0);
+		// One stone is spent from the count that GetRebornItemNum reads (item_chk takes no item of 100..219).
+		item_add(app, id, -1);
 	}
 
 	public uGUI.RebornData GetRebornData(int index)
@@ -586,9 +590,9 @@ public partial class gameSystem
 		var app = Glb.Wk.game_system.gameLibWork;
 
 		var result = new List<uGUI.RebornData>();
-		item_list_make(app, 0);
-		var items = from x in app.have_item_list.Take(app.have_item_list_max)
-					where (x >= RebornItemID && x < RebornItemIDMax) || x == ResetStoneID
+		// The stones held, counted as GetRebornItemNum counts them (item_list_make lists items 0..99 only).
+		var items = from x in Enumerable.Range(RebornItemID, ResetStoneID - RebornItemID + 1)
+					where ((x >= RebornItemID && x < RebornItemIDMax) || x == ResetStoneID) && get_have_item_num(app, x, 1, 0) > 0
 						select x;
 
 		foreach (var index in items) {
@@ -771,8 +775,9 @@ public partial class gameSystem
 		if (japan) {
 			// Each list entry is a place in the owned-weapon store (as soubi_list_set fills it):
 			// its low byte + 100 is the item, and the ID handed back is the equip id that
-			// item_soubi_sub and saikyou_soubi_set use: the store's high byte << 16 | item.
-			return app.have_item_list.Take(app.have_item_list_max).Select (index => new {
+			// item_soubi_sub and saikyou_soubi_set use: the store's high byte << 16 | item. The
+			// take-off entry (9999) that it puts first is no place: skipped, as GetHaveItems reads it apart.
+			return app.have_item_list.Take(app.have_item_list_max).Where(index => index != 9999).Select (index => new {
 				num = (int)index,
 				ID = (app.scr_hensu[1740 + index] & 255) + 100
 			}).Select(x => new uGUI.WeaponData() {
@@ -784,7 +789,7 @@ public partial class gameSystem
 				iconID = GetItemIconID ((int)x.ID),
 			});
 		}
-		return app.have_item_list.Take(app.have_item_list_max).Select (index => new {
+		return app.have_item_list.Take(app.have_item_list_max).Where(index => index != 9999).Select (index => new {
 			num = (int)index,
 			ID = (app.scr_hensu[1740 + index] & 255) + 100
 		}).Select(x => new uGUI.WeaponData() {

@@ -17,13 +17,29 @@ public partial class gameSystem
 	}
 
 	// item_dat_tbl holds the first rows only; its readers go up to the last item group's bound (item_base_tbl: items
-	// 0..99, weapons 100..219, armour 220..399, 400..480, 481..499): the rows past the given ones are zeros (no kind, no
-	// wearer); no item's data is made up.
+	// 0..99, weapons 100..219, armour 220..399, 400..480, 481..499). No file holds the equipment's rows, so past the given
+	// ones they have their plainest working form: the kind bit (column 0) that soubi_list_set and get_have_item_num test,
+	// weapon 1 for 100..219 (but the reborn stones 127..163, GetRebornData's), armour 2 for 220..299 and accessory 8 for
+	// 300..399 (the ids that ace_soubi_chk and tex_fbx_chg_soubi_chk take as accessories); one class (column 1, 0), no use
+	// (column 2, 0) and every member a wearer (column 3: the eight members the equipment slots hold). The other rows are
+	// zeros (no kind, no wearer).
 	private static int[][] item_dat_rows(int n, int[][] given)
 	{
 		int[][] rows = new int[n][];
 		for (int i = 0; i < n; i++) {
-			rows[i] = i < given.Length ? given[i] : new int[4];
+			int kind = i < 100 || i >= 127 && i <= 163 ? 0 : i < 220 ? 1 : i < 300 ? 2 : i < 400 ? 8 : 0;
+			rows[i] = i < given.Length ? given[i] : new int[] { kind, 0, 0, kind != 0 ? 255 : 0 };
+		}
+		return rows;
+	}
+
+	// wep_fast_kouka_tbl, wep_yusen_kouka_tbl and wep_str_tbl hold their first weapons' rows only; their readers take any
+	// weapon (100..219): the rows past the given ones are the table's own "none" row (no effect, no attack).
+	private static T[] pad_rows<T>(int n, T none, T[] given)
+	{
+		T[] rows = new T[n];
+		for (int i = 0; i < n; i++) {
+			rows[i] = i < given.Length ? given[i] : none;
 		}
 		return rows;
 	}

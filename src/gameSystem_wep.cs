@@ -47,6 +47,7 @@ public partial class gameSystem
 		new int[] {2, 40},		// 37 GS能力変化無効
 	};
 
+	// Rows past the given ones: weapons and armour in their plainest working form, the rest zeros (item_dat_rows).
 	int[][] item_dat_tbl = item_dat_rows(500, new int[][] {
 		new int[] {10, 0, 0, 15},					// 同一キャラのみ装備可能武器
 		new int[] {10, 150, 0, 15},					// レアリティ固定
@@ -71,7 +72,7 @@ public partial class gameSystem
 		new int[] {1, 10, 0, 15},
 	});
 
-	sbyte[][] wep_fast_kouka_tbl = new sbyte[][] {
+	sbyte[][] wep_fast_kouka_tbl = pad_rows(120, new sbyte[] {0}, new sbyte[][] {
 		 new sbyte[] {0},					// 装備品
 		 new sbyte[] {0},					// レベルアップ武器
 		 new sbyte[] {0},					// 売却不可
@@ -93,9 +94,9 @@ public partial class gameSystem
 		 new sbyte[] {0},					// カニ
 		 new sbyte[] {0},					// かけぐるみ
 		 new sbyte[] {0},					// 肥大化〔万能湯飲み〕
-	};
+	});
 
-	sbyte[][] wep_yusen_kouka_tbl = new sbyte[][] {
+	sbyte[][] wep_yusen_kouka_tbl = pad_rows(120, new sbyte[] {-1}, new sbyte[][] {
 		new sbyte[] {8, 80, 10, 20},										// 装備品
 		new sbyte[] {52, 80, 10, 20},										// レベルアップ武器
 		new sbyte[] {-1},													// 売却不可
@@ -117,7 +118,7 @@ public partial class gameSystem
 		new sbyte[] {63, 30, 101, unchecked((sbyte)200)},					// カニ
 		new sbyte[] {65, 30, 101, unchecked((sbyte)200)},					// かけぐるみ
 		new sbyte[] {69, 30, 101, unchecked((sbyte)200)},					// 肥大化する費用？
-	};
+	});
 
 
 	// 保持備品アイテム追加

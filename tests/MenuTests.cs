@@ -291,9 +291,6 @@ public class MenuTests
 	[Fact]
 	public void EquippingAWeaponRaisesTheAttackAndBestEquipmentTakesTheStrongest()
 	{
-		int[][] dat = (int[][])Get(game, "item_dat_tbl");
-		dat[105] = new[] { 1, 0, 0, 15 };
-		dat[109] = new[] { 1, 0, 0, 15 };
 		for (int i = 0; i < 150; i++) hensu[1740 + i] = -1;	// an empty store, as a new game has it
 		Call(game, "add_have_wep_item", app, 105, 1, new short[0]);
 		Call(game, "add_have_wep_item", app, 109, 1, new short[0]);
@@ -369,6 +366,101 @@ public class MenuTests
 		Frame(Back);
 		Assert.False(uGUI.uGUIMenu.ActiveFlag);
 		Assert.Equal(0, Screens);
+	}
+
+	// A new game through the player (WindowsPlayer: keys), walked into the town. EndGame puts the settings back.
+	static Player NewGame()
+	{
+		string data = System.AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "data"))) data = System.IO.Path.GetDirectoryName(data);
+		UnityEngine.Application.Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + System.Guid.NewGuid().ToString("N"));
+		UnityEngine.Application.DataPath = System.IO.Path.Combine(data, "data");
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		gameSystem.japan = false;
+		Player player = new Player();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		for (int i = 0; i < 100 && lib.gamPha != 6; i++) player.Step();
+		player.Run(3);
+		player.Touch("down", 320, 960 - 586);
+		player.Step();
+		player.Touch("up", 320, 960 - 586);
+		for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+		player.Run(5);
+		return player;
+	}
+
+	static void EndGame()
+	{
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+		UnityEngine.Application.DataPath = null;
+		System.IO.Directory.Delete(UnityEngine.Application.Root, true);
+	}
+
+	static void Press(Player player, string key)
+	{
+		player.Key(key, true);
+		player.Step();
+		player.Key(key, false);
+		player.Step();
+	}
+
+	// The UI screens' calls on a new game with the menu open and member 1 joined (SetName, AddCharaParam): each job has
+	// its passive skill and name, skills their icon blocks and texts (none past the five described), item skills their
+	// table; the weapons (past 120 too), armour and accessories given by SetItem are listed with their icons and best
+	// equipment puts them on; the reborn stones held are listed and one is spent.
+	[Fact]
+	public void TheUiCallsAnswerForJobsSkillsItemsAndEquipmentAndTheRebornStonesAreListedAndSpent()
+	{
+		Player player = NewGame();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			Press(player, "Menu");
+			Assert.Equal(32, lib.mnuFlg);
+			lib.scr_hensu[270] = 1;
+			lib.player_max = 2;
+			g.SetName(1, "Bob");
+			g.AddCharaParam(lib, new uGUI.CharaStatus(1) { VIT = 5, MaxHP = 50 });
+			lib.scr_hensu[3394 + 1] = 1;								// member 1's job
+
+			g.AddJobLevel(lib, 1, 3, 6);								// job 3, rank 2: its second passive skill
+			Assert.Equal(new[] { 0, 27 }, new[] { g.GetPassiveSkillID(0), g.GetPassiveSkillID(3) });
+			Assert.True(g.HasSkill(1, 27 / 3 + 1));
+			Assert.Equal("", g.GetJobName(lib, 1));
+			Assert.Equal(new[] { 1, 42 }, new[] { g.GetItemIconID(lib, 0, 0), g.GetItemIconID(lib, 1, 0) });
+			Assert.False(g.IsCenterTextSkill(3));
+			Assert.Equal(new[] { 5, 5, 6 }, new[] { g.GetSKillIconID(0), g.GetSkillIconID(29), g.GetSkillIconID(30) });
+			Assert.Contains("attack", g.GetSkillText(0));
+			Assert.Equal("", g.GetSkillText(7));
+			Assert.Equal(new[] { false, true }, new[] { g.GetChangeSkill(110), g.GetChangeSkill(1) });
+			Assert.False(g.GetItemSkillOpenFlag(111));
+			Assert.Empty(g.GetItemIcon(230, 0));
+
+			g.SetItem(new[] { 104, 109, 200, 230, 310 });
+			Assert.Equal(new[] { 104, 109, 200 }, g.GetHaveWeapons(0).Select(w => w.ID & 0xffff).OrderBy(i => i));
+			Assert.Equal(new[] { 1, 1, 43 }, g.GetHaveWeapons(0).OrderBy(w => w.ID & 0xffff).Select(w => w.iconID));
+			Assert.Contains(230, g.GetHaveItems(1, 0).Select(x => x.ID));
+			Assert.Equal(3, g.GetHaveItems(1, 1).Single(x => x.ID == 310).iconID);
+			g.AllEquip();
+			Assert.Equal(109, g.GetCharaWeapon(0).ID & 0xffff);			// attack 50, the strongest
+			Assert.Equal(104, g.GetCharaWeapon(1).ID & 0xffff);
+			Assert.Equal(new[] { 200 }, g.GetHaveWeapons(0).Select(w => w.ID & 0xffff));	// no take-off entry
+			Assert.Equal(230, g.GetCharaItem(0, 0).ID);				// the hero's defence 10 beats none
+			Assert.Equal(2, g.GetCharaItem(0, 0).iconID);
+			g.SetEquip(1, 310, 2);
+			Assert.Equal(310, g.GetCharaItem(1, 1).ID);
+			Assert.Equal(3, g.GetCharaItem(1, 1).iconID);
+
+			g.GetType().GetMethod("item_add", All).Invoke(g, new object[] { lib, 130, 2 });	// stones held
+			Assert.Equal(2, g.GetRebornItemNum());
+			Assert.Equal(new[] { 130 }, g.GetRebornData(new uGUI.Node(new short[4])).Select(r => r.ID));
+			g.RebornUsed(130);
+			Assert.Equal(1, g.GetRebornItemNum());
+			Assert.Equal(1, g.GetRebornData(new uGUI.Node(new short[4]))[0].Num);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
 	}
 
 	[Fact]
