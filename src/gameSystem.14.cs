@@ -12,9 +12,9 @@ public partial class gameSystem
     // Best equipment's slot n (as soubi_list_set_sub lists it) -> the slot item_soubi puts the winner in: the same one.
     private int[] soubi_type_tbl2 = { 0, 1, 2, 3, 4 };
     // Skill icons by skill range (icon, first, end) and their swaps by the skill's second field (icon, 4 swaps): no file
-    // holds them, plainest form: an icon for each block of 30 skills (the blocks GetSkillName(POINT, ..) reads), from the
-    // icon sheet's first cuts past the item icons (447..451), and no swaps.
-    private int[,] skill_icon_idx_tbl = { { 452, 0, 30 }, { 453, 30, 60 }, { 454, 60, 90 }, { 455, 90, 190 } };
+    // holds them, plainest form: the skills of each element range that use_skill_list_set lists (skl_start_tbl rows 0
+    // and 1, skills 0..109 and 110..189) take that element tab's icon (chr_skill_draw's zoku_icon_tbl), and no swaps.
+    private int[,] skill_icon_idx_tbl = { { 494, 0, 110 }, { 495, 110, 190 } };
     private int[,] skill_icon_chg_tbl = new int[0, 5];
 
 

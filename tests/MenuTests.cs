@@ -429,7 +429,7 @@ public class MenuTests
 			Assert.Equal("", g.GetJobName(lib, 1));
 			Assert.Equal(new[] { 1, 42 }, new[] { g.GetItemIconID(lib, 0, 0), g.GetItemIconID(lib, 1, 0) });
 			Assert.False(g.IsCenterTextSkill(3));
-			Assert.Equal(new[] { 5, 5, 6 }, new[] { g.GetSKillIconID(0), g.GetSkillIconID(29), g.GetSkillIconID(30) });
+			Assert.Equal(new[] { 47, 47, 48 }, new[] { g.GetSKillIconID(0), g.GetSkillIconID(109), g.GetSkillIconID(110) });
 			Assert.Contains("attack", g.GetSkillText(0));
 			Assert.Equal("", g.GetSkillText(7));
 			Assert.Equal(new[] { false, true }, new[] { g.GetChangeSkill(110), g.GetChangeSkill(1) });
