@@ -32,8 +32,9 @@ public partial class gameSystem
 		// counter it starts (-1: effect 14, which it does not give).
 		private int[] sta_ijyou_flg_tbl = { 1 << 8, 1 << 9, 1 << 10, 1 << 11, 1 << 12, 1 << 13, 1 << 14, 1 << 15, 1 << 16, 1 << 17, 1 << 18 };
 		private int[] sta_ijyou_tim_flg_tbl = { 3, 1, 2, 4, KEY_DIR_ANA_ALL3, KEY_DIR_23, -1, KEY_DIR_24, KEY_SENSOR_INIT, KEY_DIR_ALL, KEY_DIR_MAX };
-		// Items with an effect (no file holds the table): item 0 heals 30 HP (column 3) of one member (column 1, kind 0).
-		private int[][] item_effect_no_tbl = { new int[] { 0, 0, 0, 30 } };
+		// Items with an effect, a row for each item of the list that the item screen and the battle show (0..99): no file
+		// holds the table, plainest form: item 0 heals 30 HP (column 3) of one member (column 1, kind 0), the others none.
+		private int[][] item_effect_no_tbl = pad_rows(100, new int[4], new int[][] { new int[] { 0, 0, 0, 30 } });
 		private int[][] item_heal_hmp_add_tbl;
 
 		/// <summary>

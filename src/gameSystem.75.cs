@@ -22,6 +22,12 @@ public partial class gameSystem
 			for (int i = 0; i < 6; i++) {
 				stat_add_set(app, 0, i, 10, 0);
 			}
+			// Every member's equipment slots empty (-1, as ijyou_soubi_chk empties them): a cleared 0 is item 0.
+			foreach (int slot in new[] { 514, 522, 530, 466, 594, 1219, 1227, 1235 }) {
+				for (int i = 0; i < 8; i++) {
+					app.scr_hensu[slot + i] = -1;
+				}
+			}
 			sint_set2(app, app.scr_hensu, 394, 873 + 242, chr_para_get(app, 0, 8));
 			app.scr_hensu[410] = (short)chr_para_get(app, 0, 9);
 			app.startGameTime = currentTimeMillis();

@@ -1,5 +1,6 @@
 // gameSystem methods that the code calls and no file defined: main menu and its screens; shop, ads, rewards and sharing.
 using System;
+using System.Linq;
 
 public partial class gameSystem
 {
@@ -386,7 +387,8 @@ public partial class gameSystem
 
 	// アイテム: the items held (group selGrp 0, 8 a page). Select on an item with an effect amount
 	// (item_effect_no_tbl[item][3]; negative: that percent of the maximum, at least 1) asks on whom (item_use_mode 1,
-	// mnuFlg 0x2000, which cock_wrt draws); select there gives that member the HP, up to the maximum, and spends one.
+	// mnuFlg 0x2000, which cock_wrt draws: the party's names as its answers, row 3, one under the other with touch keys
+	// 14 on); select there, or a tap on a member, gives that member the HP, up to the maximum, and spends one.
 	// When the last is spent, the used-up notice (use_item_wait_cnt) waits for a tap or select, then the list is made anew.
 	private void menu_item_init(GameLib app)
 	{
@@ -432,14 +434,19 @@ public partial class gameSystem
 					app.item_use_mode = 1;
 					app.selUse = 0;
 					app.mnuFlg |= 0x2000;
-					sel_ctrl_sub_init(app, 2, 0, app.player_max, 4, 1);
+					sel_ctrl_sub_init(app, 2, 0, app.player_max, 1, 1);
+					menu_sel_ans_str_tbl[3] = e_menu_sel_ans_str_tbl[3] = Enumerable.Range(0, app.player_max).Select(i => get_chr_name(app, app.scr_hensu[269 + i])).ToArray();
 				}
 			} else if (open == 0) {
 				item_csr_ctrl(app, 8, app.have_item_list_max, 1);
 			}
 			return;
 		}
-		if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+		int tap = (app.joyCnt & 1225L) == 0 ? get_tap_key_idx(app.joyTrg, 14, app.player_max) : -1;
+		if (tap >= 0) {
+			app.selUse = app.selNum = tap;
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || tap >= 0) {
 			snd_req_sub(app, KEY_DIR_11, 1);
 			int chr = app.scr_hensu[269 + app.selUse];
 			int max = chr_para_get(app, chr, 8);
@@ -481,10 +488,10 @@ public partial class gameSystem
 	// スキル: chr_skill_draw's field screen (m_mode 0): the learned skills (use_skill_list_set mode 2) of the member shown
 	// (show_chr, a party place), five a page with the list focused (selSys 1); a tap on another member's portrait
 	// (touch key 28 + place) shows that member's. The auto-heal button (key 34) asks (heal_auto_pha 1, yes key 35, no
-	// key 36, select on the cursor selAsk); yes heals the party with its skills (hp_auto_heal) and the result waits for a
-	// tap or select. hp_auto_heal's answers 0-8 are the drawn notices 2-9: 0 healed and 4 (the casters ran out) both
-	// "HP restored", then 1 none hurt, 2 no heal skill, 3 none can cast, 5 HP and states, 6 states, 7 no cure skill,
-	// 8 none can cure.
+	// key 36, select on the cursor selAsk), the list unfocused (selSys 0: its keys would lie over the answers); yes heals
+	// the party with its skills (hp_auto_heal) and the result waits for a tap or select. hp_auto_heal's answers 0-8 are
+	// the drawn notices 2-9: 0 healed and 4 (the casters ran out) both "HP restored", then 1 none hurt, 2 no heal skill,
+	// 3 none can cast, 5 HP and states, 6 states, 7 no cure skill, 8 none can cure.
 	private static readonly int[] heal_auto_pha_tbl = { 2, 3, 4, 5, 2, 6, 7, 8, 9 };
 
 	private void menu_skill_init(GameLib app)
@@ -499,6 +506,7 @@ public partial class gameSystem
 
 	private void menu_skill_list_set(GameLib app)
 	{
+		app.selSys = 1;
 		use_skill_list_set(app, 0, app.scr_hensu[269 + app.show_chr], 2);
 		app.itemIdx = 0;
 		app.itemIdxSta = 0;
@@ -513,6 +521,7 @@ public partial class gameSystem
 			} else if ((app.joyTrg & (key_idx_flg_tbl[36] | _KEY_DIR_SELECT)) != 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
 				app.heal_auto_pha = 0;
+				app.selSys = 1;
 			} else if ((app.joyTrg & 9L) != 0) {
 				app.selAsk ^= 1;
 			}
@@ -537,6 +546,7 @@ public partial class gameSystem
 			snd_req_sub(app, KEY_DIR_11, 1);
 			app.heal_auto_pha = 1;
 			app.selAsk = 0;
+			app.selSys = 0;
 			return;
 		}
 		item_csr_ctrl(app, 5, app.have_item_list_max, 1);
@@ -579,11 +589,61 @@ public partial class gameSystem
 		add_menu(new Delegate(menu_custom_ctrl), new Delegate(menu_custom_draw), new Delegate(menu_custom_ret));
 	}
 
+	// What menu_custom_ctrl reads, in the list screens' way (item_list_draw2, five a page from 306, 100 apart, the
+	// cursor's row lit): step 0 (selEqu) the three group tabs (touch keys 14 to 16; no file names them) over the members
+	// to choose (keys 17 on: the party's places, members 0 to 3 in group 2); step 1 the member's weapons (wep_list_set,
+	// keys 14 on); step 2 what can go into the chosen one (shop_item_list from wep_list_set2: weapons, and the items that
+	// 9997 to 9999 stand for; those marked in group 0 starred; keys 14 on). A list's page dots as page_window_touch_ctrl
+	// reads them. Over step 2 a question (selSys) shows its answers (keys 14 on): group 0's three (item 71 the middle
+	// one's), else yes/no, the slot to choose (6), or the count (8) with its steps (keys 16 to 19, -1, +1, -10, +10);
+	// a notice closes on a tap (key 14).
 	private void menu_custom_draw(GameLib app)
 	{
 		draw_menu_back(app);
 		menu_title_draw(app, 88, 218, null);
 		window_draw(app, 12, 276, 616, 546, 1, 0, 100);
+		string[] item_nam = japan ? item_nam_tbl : e_item_nam_tbl;
+		string[] yes_no = (japan ? menu_sel_ans_str_tbl : e_menu_sel_ans_str_tbl)[7];
+		if (app.selEqu == 0) {
+			for (int i = 0; i < 3; i++) {
+				__setColor(app, i == app.selGrp ? 0xffff00 : 0xffffff);
+				window_draw(app, 206 + i * 116, 218, 112, 72, i == app.selGrp ? 16384 : 1024, 0, 100);
+				sys_key_req(14 + i, 206 + i * 116, 218, 112, 72, 1, 2);
+			}
+			int n = app.selGrp == 2 ? 4 : app.player_max;
+			string[] names = Enumerable.Range(0, n).Select(i => get_chr_name(app, app.selGrp == 2 ? i : app.scr_hensu[269 + i])).ToArray();
+			item_list_draw2(app, 78, 306, 484, 84, 0, 100, app.have_item_list, names, 0, 5, n, 1, app.show_chr, 0, 6, 0, 13, 0);
+			return;
+		}
+		if (app.selEqu == 1) {
+			string[] names = app.have_item_list.Take(app.have_item_list_max).Select(i => wep_name_get(app, i)).ToArray();
+			item_list_draw2(app, 78, 306, 484, 84, 0, 100, app.have_item_list, names, app.itemIdxSta, 5, app.have_item_list_max, 1, app.itemIdx, 0, 6, 0, 10, 0);
+			page_window_draw(app, 320, 276 + 0x22e, 0x18, 40, (app.have_item_list_max + 4) / 5, app.itemIdxSta / 5, 0, 640, 5);
+			return;
+		}
+		string[] cands = app.shop_item_list.Take(app.mnuMax).Select((e, i) => (app.selGrp == 0 && app.shop_buy_num_list[i] != 0 ? "* " : "")
+			+ (e >= 9997 ? item_nam[e == 9997 ? 85 : e == 9998 ? 72 : 88] : wep_name_get(app, e))).ToArray();
+		item_list_draw2(app, 78, 306, 484, 84, 0, 100, app.shop_item_list, cands, app.menu_idx_start, 5, app.mnuMax, 1, app.menu_csr, app.selSys == 0 ? 0 : 1, 6, 0, 10, 0);
+		page_window_draw(app, 320, 276 + 0x22e, 0x18, 40, (app.mnuMax + 4) / 5, app.menu_idx_start / 5, 0, 640, 5);
+		if (app.selSys == 0) {
+			return;
+		}
+		fillRectRGB(0, 0, 640, 960, 0x7f000000, 0, 1);
+		if (app.selGrp == 0 && app.selSys < 3) {
+			sel_window_draw(app, 10, 280, null, new[] { yes_no[0], item_nam[0x47], yes_no[1] }, 3, app.selAsk, 14, 0, 0);
+		} else if (app.selGrp != 0 && (app.selSys < 3 || app.selSys == 7 || app.selSys == 9)) {
+			sel_window_draw(app, 10, 280, null, yes_no, 2, app.selAsk, 14, 0, 0);
+		} else if (app.selGrp != 0 && app.selSys == 6) {
+			sel_window_draw(app, 10, 280, null, Enumerable.Range(1, app.selPos).Select(i => i.ToString()).ToArray(), app.selPos, app.selItm, 14, 0, 0);
+		} else if (app.selGrp != 0 && app.selSys == 8) {
+			__setColor(app, 0xffffff);
+			drawString_sub(app, app.custom_add_lv.ToString(), 320, 290, 9);
+			sel_window_draw(app, 10, 340, null, yes_no, 2, app.selBtlBk, 14, 0, 0);
+			sel_window_draw(app, 10, 500, null, new[] { "-1", "+1", "-10", "+10" }, 4, -1, 16, 1, 0);
+		} else {
+			window_draw(app, 0, 380, 640, 200, 1, 0, 100);
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+		}
 	}
 
 	// Back: a question (selSys) closes first, then each step back to the one before it (selEqu, then from the members
@@ -1188,8 +1248,12 @@ public partial class gameSystem
 		return n;
 	}
 
-	// The Unity-UI screen (equipment) as name_input_ctrl runs it: key mode, the sounds it asks for; when it has
-	// closed itself, back to the main menu.
+	// The Unity-UI screen (equipment, status) as name_input_ctrl runs it: key mode, the sounds it asks for; when it has
+	// closed itself, back to the main menu. Its buttons take the touch keys that menu_uGUIMenu_draw lays over them, and
+	// in key mode (KeyMode) the keys: a member's tab (28 + place), or left/right, shows that member; on the equipment page
+	// a slot (14 + slot) opens its list, whose rows (18 on, five a page from itemIdxSta) equip their entry, and the
+	// best-equipment buttons (34 the member, 35 the party) equip the best; up/down move the cursor (itemIdx) over the
+	// slots and buttons, or the list, and select presses the button under it.
 	private void menu_uGUIMenu_ctrl(GameLib app)
 	{
 		uGUI.uGUIMenu.KeyMode = app.sys_save[KEY_DIR_17] == 0;
@@ -1205,12 +1269,84 @@ public partial class gameSystem
 		uGUI.uGUIMenu.SoundID = 0;
 		if (!uGUI.uGUIMenu.ActiveFlag) {
 			menu_back_main(app);
+			return;
+		}
+		bool tap = (app.joyCnt & 1225L) == 0, keys = uGUI.uGUIMenu.KeyMode;
+		int n = uGUI.uGUIMenu.Chara.Count, chr = uGUI.uGUIMenu.CharaIndex, slot = uGUI.uGUIMenu.Slot, pick = -1;
+		for (int i = 0; i < n; i++) {
+			if (tap && (app.joyTrg & key_idx_flg_tbl[28 + i]) != 0) {
+				chr = i;
+			}
+		}
+		if (keys && slot < 0 && (app.joyCnt & 192L) != 0) {
+			chr = (chr + ((app.joyCnt & 64L) != 0 ? 1 : n - 1)) % n;
+		}
+		if (chr != uGUI.uGUIMenu.CharaIndex) {
+			uGUI.uGUIMenu.SelectChara(chr);
+			app.itemIdx = app.itemIdxSta = 0;
+			return;
+		}
+		if (uGUI.uGUIMenu.Menu != uGUI.MenuID.Soubi_TOP) {
+			return;
+		}
+		int max = slot < 0 ? 6 : slot == 0 ? uGUI.uGUIMenu.Weapons.Count : uGUI.uGUIMenu.Items.Count;
+		if (app.itemIdx >= max) {
+			app.itemIdx = app.itemIdxSta = 0;						// the cursor another screen left
+		}
+		if (tap) {
+			int r = get_tap_key_idx(app.joyTrg, slot < 0 ? 14 : 18, slot < 0 ? 4 : 5);
+			if (r >= 0) {
+				pick = slot < 0 ? r : app.itemIdxSta + r;
+			} else if (slot < 0 && (app.joyTrg & (key_idx_flg_tbl[34] | key_idx_flg_tbl[35])) != 0) {
+				pick = (app.joyTrg & key_idx_flg_tbl[34]) != 0 ? 4 : 5;
+			}
+		}
+		if (keys && pick < 0) {
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+				pick = app.itemIdx;
+			} else {
+				item_csr_ctrl(app, slot < 0 ? 6 : 5, max, 1);
+			}
+		}
+		if (pick < 0 || pick >= max) {
+			return;
+		}
+		if (slot >= 0) {
+			uGUI.uGUIMenu.Equip(slot == 0 ? uGUI.uGUIMenu.Weapons[pick].ID : uGUI.uGUIMenu.Items[pick].ID);
+			app.itemIdx = slot;
+			app.itemIdxSta = 0;
+		} else if (pick >= 4) {
+			uGUI.uGUIMenu.BestEquip(pick == 5);
+		} else {
+			uGUI.uGUIMenu.OpenSlot(pick);
+			app.itemIdx = app.itemIdxSta = 0;
 		}
 	}
 
-	// The screen draws itself on its canvas; the game's layer has nothing of it.
+	// The screen draws itself on its canvas; the game's layer lays the touch keys that menu_uGUIMenu_ctrl reads over its
+	// buttons: the other members' tabs (as chr_skill_draw places the portraits), and on the equipment page the rows in
+	// the canvas's order (the four slots, then the best-equipment buttons or the open list's page), with the cursor's
+	// row lit in key mode.
 	private void menu_uGUIMenu_draw(GameLib app)
 	{
+		for (int i = 0; i < uGUI.uGUIMenu.Chara.Count; i++) {
+			if (i != uGUI.uGUIMenu.CharaIndex) {
+				sys_key_req(28 + i, 92 + i * 116, 218, 112, 72, 1, 2);
+			}
+		}
+		if (uGUI.uGUIMenu.Menu != uGUI.MenuID.Soubi_TOP) {
+			return;
+		}
+		int slot = uGUI.uGUIMenu.Slot;
+		int rows = slot < 0 ? 6 : Math.Min(5, (slot == 0 ? uGUI.uGUIMenu.Weapons.Count : uGUI.uGUIMenu.Items.Count) - app.itemIdxSta);
+		for (int r = 0; r < rows; r++) {
+			int y = 286 + (slot < 0 ? r : 4 + r) * 66;
+			sys_key_req(slot >= 0 ? 18 + r : r < 4 ? 14 + r : 30 + r, 78, y, 484, 60, 1, 2);
+			if (uGUI.uGUIMenu.KeyMode && (slot < 0 ? r : app.itemIdxSta + r) == app.itemIdx) {
+				__setColor(app, 0xffff00);
+				window_draw(app, 78, y, 484, 60, 16384 | 2048, 0, 100);
+			}
+		}
 	}
 
 	// Back goes to the screen, which asks its own sound (SoundID 2) and may close.

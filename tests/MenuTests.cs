@@ -321,6 +321,9 @@ public class MenuTests
 		Assert.Equal((short)1, Get(app, "have_item_list_max"));
 		Frame(Select);									// item 1: on whom?
 		Assert.Equal(0x2000, MnuFlg & 0x2000);
+		Frame(0, 8);									// down: member 3, the rows one under the other
+		Assert.Equal(1, Get(app, "selUse"));
+		Frame(0, 1);
 		Frame(Select);									// member 0
 		Assert.Equal(70, Hp(0));
 		Frame(Select);
@@ -404,6 +407,216 @@ public class MenuTests
 		player.Step();
 	}
 
+	// A new game's party of three (the hero, members 1 and 2, named, each with 50 more HP), the menu open through the
+	// menu key, its icons gathered.
+	static Player Party()
+	{
+		Player player = NewGame();
+		gameSystem g = player.Game;
+		gameSystem.GameLib lib = g.gameLibWork;
+		lib.scr_hensu[270] = 1;
+		lib.scr_hensu[271] = 2;
+		lib.player_max = 3;
+		string[] names = { "Al", "Bob", "Cid" };
+		for (int c = 0; c < 3; c++) {
+			g.SetName(c, names[c]);
+			g.AddCharaParam(lib, new uGUI.CharaStatus(c) { MaxHP = 50 });
+		}
+		Press(player, "Menu");
+		player.Run(8);
+		return player;
+	}
+
+	// A tap at screen pixels from the top left.
+	static void Tap(Player player, int x, int y)
+	{
+		player.Touch("down", x, 960 - y);
+		player.Step();
+		player.Touch("up", x, 960 - y);
+		player.Step();
+	}
+
+	// Menu icon i (four a row): the first tap moves the cursor there, the second opens it.
+	static void OpenIcon(Player player, int icon)
+	{
+		Tap(player, 103 + icon % 4 * 146, 380 + icon / 4 * 136);
+		Tap(player, 103 + icon % 4 * 146, 380 + icon / 4 * 136);
+		player.Run(2);
+	}
+
+	static string Drawn(gameSystem g)
+	{
+		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(g, "font_str_req_dict");
+		reqs.Clear();
+		Call(g, "cock_wrt", g.gameLibWork, g.gameLibWork.mnuFlg);
+		string s = string.Concat(reqs.Keys.Cast<int>().OrderBy(k => k).Select(k => (string)Get(reqs[k], "str")));
+		reqs.Clear();
+		return s;
+	}
+
+	static string Page => UnityEngine.GameObject.Find("uGUIMenu(Clone)").GetComponent<UnityEngine.UI.Text>().text;
+
+	// Items (icon 0) with three members: the item (0, which heals 30) asks on whom with the members' names as its rows
+	// (keys 14 on, one under the other); a tap on the third uses it on her.
+	[Fact]
+	public void AnItemIsUsedOnTheMemberTappedInTheWindowThatNamesTheParty()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			g.SetItem(new[] { 0 });
+			lib.scr_hensu[394 + 2] = 5;
+			OpenIcon(player, 0);
+			Tap(player, 300, 316);								// the list's row 0, under the cursor
+			Assert.Equal(0x2000, lib.mnuFlg & 0x2000);
+			Assert.EndsWith("AlAlBobBobCidCid", Drawn(g));		// each string with its shadow
+			Tap(player, 320, 700);								// the third row
+			Assert.Equal(35, g.GetCharaStatus(2)[1]);
+			Assert.Equal(60, g.GetCharaStatus(0)[1]);
+			Assert.Equal(0, g.GetItemNum(lib, 0));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Every item held shows in the list (item_effect_no_tbl has a row for each) and choosing one with no effect asks
+	// nothing.
+	[Fact]
+	public void EveryItemHeldShowsAndIsChosenWithoutAnError()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			player.Game.SetItem(new[] { 1, 2, 30, 99 });
+			OpenIcon(player, 0);
+			Assert.Equal(new short[] { 1, 2, 30, 99 }, lib.have_item_list.Take(lib.have_item_list_max));
+			for (int r = 0; r < 4; r++) {
+				Tap(player, 300, 316 + r * 66);
+				Tap(player, 300, 316 + r * 66);
+				Assert.Equal(0, lib.item_use_mode);
+			}
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Skills (icon 1): while the auto-heal question is up the list lends it no keys, so a tap on Yes (key 35, over the
+	// list's first row) answers it: with no heal skill known, the notice that none heals (4).
+	[Fact]
+	public void TheAutoHealQuestionsYesIsTappedOverTheSkillList()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			lib.scr_hensu[3229] = 1 << 1 | 1 << 3;
+			lib.scr_hensu[394 + 1] = 10;
+			OpenIcon(player, 1);
+			Tap(player, 581, 840);								// the auto-heal button
+			Assert.Equal((byte)1, lib.heal_auto_pha);
+			Tap(player, 320, 386);
+			Assert.Equal((byte)4, lib.heal_auto_pha);
+			Tap(player, 320, 386);
+			Assert.Equal((byte)0, lib.heal_auto_pha);
+			Assert.Equal(1, lib.selSys);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Equipment (icon 3) by taps: the weapon slot opens the member's weapons, a row equips it; best equipment for the
+	// party (the last button) gives each member the strongest left and the hero the armour; the page shows them.
+	[Fact]
+	public void AWeaponIsEquippedOnTheSlotTappedAndBestEquipmentFillsThePartysSlots()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			g.SetItem(new[] { 104, 109, 230 });
+			OpenIcon(player, 3);
+			Tap(player, 300, 316);								// the weapon slot
+			Assert.Equal(0, uGUI.uGUIMenu.Slot);
+			Assert.Equal(2, uGUI.uGUIMenu.Weapons.Count);
+			int first = uGUI.uGUIMenu.Weapons[0].ID & 0xffff;
+			Tap(player, 300, 580);								// the list's first row
+			Assert.Equal(first, lib.scr_hensu[514]);
+			Assert.Equal(-1, uGUI.uGUIMenu.Slot);
+			Assert.Contains(g.GetCharaWeapon(0).ATK, Page.Split('\n')[1]);
+			Tap(player, 300, 646);								// best equipment for the party
+			Assert.Equal(new short[] { 109, 104, -1 }, lib.scr_hensu.Skip(514).Take(3));
+			Assert.Equal(230, lib.scr_hensu[522]);
+			Assert.Equal(" 50", Page.Split('\n')[1]);			// the weapon (no name given) and its attack
+			Tap(player, 92 + 116 + 50, 250);						// Bob's tab
+			Assert.Equal(" 30", Page.Split('\n')[1]);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// A new game's equipment page shows every slot empty.
+	[Fact]
+	public void ANewGamesEquipmentPageShowsEmptySlots()
+	{
+		Player player = NewGame();
+		try {
+			Press(player, "Menu");
+			player.Run(8);
+			OpenIcon(player, 3);
+			Assert.Equal(new[] { "No equipment " , "No equipment", "No equipment", "No equipment" }, Page.Split('\n').Skip(1));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Custom (icon 2, open from story step 50): the members, a tap on one lists its weapons; a tap on a weapon lists
+	// what can go into it, a tap on that marks it.
+	[Fact]
+	public void TheCustomScreenListsTheMembersWeaponsAndItsTapsStepOn()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			lib.scr_hensu[20] = 50;
+			player.Game.SetItem(new[] { 104, 109 });
+			OpenIcon(player, 2);
+			Assert.Equal("Custom", lib.menu_title);
+			Assert.Contains("AlAlBobBobCidCid", Drawn(player.Game));
+			Tap(player, 300, 346);								// the hero
+			Assert.Equal(1, lib.selEqu);
+			Assert.Equal(2, lib.have_item_list_max);
+			Tap(player, 300, 446);								// the second weapon: the cursor
+			Tap(player, 300, 446);								// and on
+			Assert.Equal(2, lib.selEqu);
+			Assert.Equal(1, lib.mnuMax);						// the other weapon
+			Tap(player, 300, 346);
+			Assert.Equal(1, lib.shop_buy_num_list[0]);
+			Assert.Contains("* ", Drawn(player.Game));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Status (icon 4): a tap on another member's tab shows that member's page.
+	[Fact]
+	public void AMembersTabOnTheStatusPageShowsThatMember()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			OpenIcon(player, 4);
+			Assert.StartsWith("Al\n", Page);
+			Tap(player, 92 + 2 * 116 + 50, 250);
+			Assert.Equal("Cid\n" + string.Join(" ", g.GetCharaStatus(2)), Page);
+		} finally {
+			EndGame();
+		}
+	}
+
 	// The UI screens' calls on a new game with the menu open and member 1 joined (SetName, AddCharaParam): each job has
 	// its passive skill and name, skills their icon blocks and texts (none past the five described), item skills their
 	// table; the weapons (past 120 too), armour and accessories given by SetItem are listed with their icons and best
@@ -439,7 +652,7 @@ public class MenuTests
 			g.SetItem(new[] { 104, 109, 200, 230, 310 });
 			Assert.Equal(new[] { 104, 109, 200 }, g.GetHaveWeapons(0).Select(w => w.ID & 0xffff).OrderBy(i => i));
 			Assert.Equal(new[] { 1, 1, 43 }, g.GetHaveWeapons(0).OrderBy(w => w.ID & 0xffff).Select(w => w.iconID));
-			Assert.Contains(230, g.GetHaveItems(1, 0).Select(x => x.ID));
+			Assert.Equal(new[] { 230 }, g.GetHaveItems(1, 0).Select(x => x.ID));
 			Assert.Equal(3, g.GetHaveItems(1, 1).Single(x => x.ID == 310).iconID);
 			g.AllEquip();
 			Assert.Equal(109, g.GetCharaWeapon(0).ID & 0xffff);			// attack 50, the strongest
