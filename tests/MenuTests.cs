@@ -328,9 +328,6 @@ public class MenuTests
 	[Fact]
 	public void EquippingAWeaponRaisesTheAttackAndBestEquipmentTakesTheStrongest()
 	{
-		int[][] dat = (int[][])Get(game, "item_dat_tbl");
-		dat[105] = new[] { 1, 0, 0, 15 };
-		dat[109] = new[] { 1, 0, 0, 15 };
 		for (int i = 0; i < 150; i++) hensu[1740 + i] = -1;	// an empty store, as a new game has it
 		Call(game, "add_have_wep_item", app, 105, 1, new short[0]);
 		Call(game, "add_have_wep_item", app, 109, 1, new short[0]);
@@ -361,6 +358,9 @@ public class MenuTests
 		Assert.Equal((short)1, Get(app, "have_item_list_max"));
 		Frame(Select);									// item 1: on whom?
 		Assert.Equal(0x2000, MnuFlg & 0x2000);
+		Frame(0, 8);									// down: member 3, the rows one under the other
+		Assert.Equal(1, Get(app, "selUse"));
+		Frame(0, 1);
 		Frame(Select);									// member 0
 		Assert.Equal(70, Hp(0));
 		Frame(Select);
@@ -406,6 +406,311 @@ public class MenuTests
 		Frame(Back);
 		Assert.False(uGUI.uGUIMenu.ActiveFlag);
 		Assert.Equal(0, Screens);
+	}
+
+	// A new game through the player (WindowsPlayer: keys), walked into the town. EndGame puts the settings back.
+	static Player NewGame()
+	{
+		string data = System.AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "data"))) data = System.IO.Path.GetDirectoryName(data);
+		UnityEngine.Application.Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-" + System.Guid.NewGuid().ToString("N"));
+		UnityEngine.Application.DataPath = System.IO.Path.Combine(data, "data");
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.WindowsPlayer;
+		gameSystem.japan = false;
+		Player player = new Player();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		for (int i = 0; i < 100 && lib.gamPha != 6; i++) player.Step();
+		player.Run(3);
+		player.Touch("down", 320, 960 - 586);
+		player.Step();
+		player.Touch("up", 320, 960 - 586);
+		for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) player.Step();
+		player.Run(5);
+		return player;
+	}
+
+	static void EndGame()
+	{
+		UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+		UnityEngine.Application.DataPath = null;
+		System.IO.Directory.Delete(UnityEngine.Application.Root, true);
+	}
+
+	static void Press(Player player, string key)
+	{
+		player.Key(key, true);
+		player.Step();
+		player.Key(key, false);
+		player.Step();
+	}
+
+	// A new game's party of three (the hero, members 1 and 2, named, each with 50 more HP), the menu open through the
+	// menu key, its icons gathered.
+	static Player Party()
+	{
+		Player player = NewGame();
+		gameSystem g = player.Game;
+		gameSystem.GameLib lib = g.gameLibWork;
+		lib.scr_hensu[270] = 1;
+		lib.scr_hensu[271] = 2;
+		lib.player_max = 3;
+		string[] names = { "Al", "Bob", "Cid" };
+		for (int c = 0; c < 3; c++) {
+			g.SetName(c, names[c]);
+			g.AddCharaParam(lib, new uGUI.CharaStatus(c) { MaxHP = 50 });
+		}
+		Press(player, "Menu");
+		player.Run(8);
+		return player;
+	}
+
+	// A tap at screen pixels from the top left.
+	static void Tap(Player player, int x, int y)
+	{
+		player.Touch("down", x, 960 - y);
+		player.Step();
+		player.Touch("up", x, 960 - y);
+		player.Step();
+	}
+
+	// Menu icon i (four a row): the first tap moves the cursor there, the second opens it.
+	static void OpenIcon(Player player, int icon)
+	{
+		Tap(player, 103 + icon % 4 * 146, 380 + icon / 4 * 136);
+		Tap(player, 103 + icon % 4 * 146, 380 + icon / 4 * 136);
+		player.Run(2);
+	}
+
+	static string Drawn(gameSystem g)
+	{
+		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(g, "font_str_req_dict");
+		reqs.Clear();
+		Call(g, "cock_wrt", g.gameLibWork, g.gameLibWork.mnuFlg);
+		string s = string.Concat(reqs.Keys.Cast<int>().OrderBy(k => k).Select(k => (string)Get(reqs[k], "str")));
+		reqs.Clear();
+		return s;
+	}
+
+	static string Page => UnityEngine.GameObject.Find("uGUIMenu(Clone)").GetComponent<UnityEngine.UI.Text>().text;
+
+	// Items (icon 0) with three members: the item (0, which heals 30) asks on whom with the members' names as its rows
+	// (keys 14 on, one under the other); a tap on the third uses it on her.
+	[Fact]
+	public void AnItemIsUsedOnTheMemberTappedInTheWindowThatNamesTheParty()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			g.SetItem(new[] { 0 });
+			lib.scr_hensu[394 + 2] = 5;
+			OpenIcon(player, 0);
+			Tap(player, 300, 316);								// the list's row 0, under the cursor
+			Assert.Equal(0x2000, lib.mnuFlg & 0x2000);
+			Assert.EndsWith("AlAlBobBobCidCid", Drawn(g));		// each string with its shadow
+			Tap(player, 320, 700);								// the third row
+			Assert.Equal(35, g.GetCharaStatus(2)[1]);
+			Assert.Equal(60, g.GetCharaStatus(0)[1]);
+			Assert.Equal(0, g.GetItemNum(lib, 0));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Every item held shows in the list (item_effect_no_tbl has a row for each) and choosing one with no effect asks
+	// nothing.
+	[Fact]
+	public void EveryItemHeldShowsAndIsChosenWithoutAnError()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			player.Game.SetItem(new[] { 1, 2, 30, 99 });
+			OpenIcon(player, 0);
+			Assert.Equal(new short[] { 1, 2, 30, 99 }, lib.have_item_list.Take(lib.have_item_list_max));
+			for (int r = 0; r < 4; r++) {
+				Tap(player, 300, 316 + r * 66);
+				Tap(player, 300, 316 + r * 66);
+				Assert.Equal(0, lib.item_use_mode);
+			}
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Skills (icon 1): while the auto-heal question is up the list lends it no keys, so a tap on Yes (key 35, over the
+	// list's first row) answers it: with no heal skill known, the notice that none heals (4).
+	[Fact]
+	public void TheAutoHealQuestionsYesIsTappedOverTheSkillList()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			lib.scr_hensu[3229] = 1 << 1 | 1 << 3;
+			lib.scr_hensu[394 + 1] = 10;
+			OpenIcon(player, 1);
+			Tap(player, 581, 840);								// the auto-heal button
+			Assert.Equal((byte)1, lib.heal_auto_pha);
+			Tap(player, 320, 386);
+			Assert.Equal((byte)4, lib.heal_auto_pha);
+			Tap(player, 320, 386);
+			Assert.Equal((byte)0, lib.heal_auto_pha);
+			Assert.Equal(1, lib.selSys);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Equipment (icon 3) by taps: the weapon slot opens the member's weapons, a row equips it; best equipment for the
+	// party (the last button) gives each member the strongest left and the hero the armour; the page shows them.
+	[Fact]
+	public void AWeaponIsEquippedOnTheSlotTappedAndBestEquipmentFillsThePartysSlots()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			g.SetItem(new[] { 104, 109, 230 });
+			OpenIcon(player, 3);
+			Tap(player, 300, 316);								// the weapon slot
+			Assert.Equal(0, uGUI.uGUIMenu.Slot);
+			Assert.Equal(2, uGUI.uGUIMenu.Weapons.Count);
+			int first = uGUI.uGUIMenu.Weapons[0].ID & 0xffff;
+			Tap(player, 300, 580);								// the list's first row
+			Assert.Equal(first, lib.scr_hensu[514]);
+			Assert.Equal(-1, uGUI.uGUIMenu.Slot);
+			Assert.Contains(g.GetCharaWeapon(0).ATK, Page.Split('\n')[1]);
+			Tap(player, 300, 646);								// best equipment for the party
+			Assert.Equal(new short[] { 109, 104, -1 }, lib.scr_hensu.Skip(514).Take(3));
+			Assert.Equal(230, lib.scr_hensu[522]);
+			Assert.Equal(" 50", Page.Split('\n')[1]);			// the weapon (no name given) and its attack
+			Tap(player, 92 + 116 + 50, 250);						// Bob's tab
+			Assert.Equal(" 30", Page.Split('\n')[1]);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// A new game's equipment page shows every slot empty.
+	[Fact]
+	public void ANewGamesEquipmentPageShowsEmptySlots()
+	{
+		Player player = NewGame();
+		try {
+			Press(player, "Menu");
+			player.Run(8);
+			OpenIcon(player, 3);
+			Assert.Equal(new[] { "No equipment " , "No equipment", "No equipment", "No equipment" }, Page.Split('\n').Skip(1));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Custom (icon 2, open from story step 50): the members, a tap on one lists its weapons; a tap on a weapon lists
+	// what can go into it, a tap on that marks it.
+	[Fact]
+	public void TheCustomScreenListsTheMembersWeaponsAndItsTapsStepOn()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			lib.scr_hensu[20] = 50;
+			player.Game.SetItem(new[] { 104, 109 });
+			OpenIcon(player, 2);
+			Assert.Equal("Custom", lib.menu_title);
+			Assert.Contains("AlAlBobBobCidCid", Drawn(player.Game));
+			Tap(player, 300, 346);								// the hero
+			Assert.Equal(1, lib.selEqu);
+			Assert.Equal(2, lib.have_item_list_max);
+			Tap(player, 300, 446);								// the second weapon: the cursor
+			Tap(player, 300, 446);								// and on
+			Assert.Equal(2, lib.selEqu);
+			Assert.Equal(1, lib.mnuMax);						// the other weapon
+			Tap(player, 300, 346);
+			Assert.Equal(1, lib.shop_buy_num_list[0]);
+			Assert.Contains("* ", Drawn(player.Game));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Status (icon 4): a tap on another member's tab shows that member's page.
+	[Fact]
+	public void AMembersTabOnTheStatusPageShowsThatMember()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			OpenIcon(player, 4);
+			Assert.StartsWith("Al\n", Page);
+			Tap(player, 92 + 2 * 116 + 50, 250);
+			Assert.Equal("Cid\n" + string.Join(" ", g.GetCharaStatus(2)), Page);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// The UI screens' calls on a new game with the menu open and member 1 joined (SetName, AddCharaParam): each job has
+	// its passive skill and name, skills their icon blocks and texts (none past the five described), item skills their
+	// table; the weapons (past 120 too), armour and accessories given by SetItem are listed with their icons and best
+	// equipment puts them on; the reborn stones held are listed and one is spent.
+	[Fact]
+	public void TheUiCallsAnswerForJobsSkillsItemsAndEquipmentAndTheRebornStonesAreListedAndSpent()
+	{
+		Player player = NewGame();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			Press(player, "Menu");
+			Assert.Equal(32, lib.mnuFlg);
+			lib.scr_hensu[270] = 1;
+			lib.player_max = 2;
+			g.SetName(1, "Bob");
+			g.AddCharaParam(lib, new uGUI.CharaStatus(1) { VIT = 5, MaxHP = 50 });
+			lib.scr_hensu[3394 + 1] = 1;								// member 1's job
+
+			g.AddJobLevel(lib, 1, 3, 6);								// job 3, rank 2: its second passive skill
+			Assert.Equal(new[] { 0, 27 }, new[] { g.GetPassiveSkillID(0), g.GetPassiveSkillID(3) });
+			Assert.True(g.HasSkill(1, 27 / 3 + 1));
+			Assert.Equal("", g.GetJobName(lib, 1));
+			Assert.Equal(new[] { 1, 42 }, new[] { g.GetItemIconID(lib, 0, 0), g.GetItemIconID(lib, 1, 0) });
+			Assert.False(g.IsCenterTextSkill(3));
+			Assert.Equal(new[] { 47, 47, 48 }, new[] { g.GetSKillIconID(0), g.GetSkillIconID(109), g.GetSkillIconID(110) });
+			Assert.Contains("attack", g.GetSkillText(0));
+			Assert.Equal("", g.GetSkillText(7));
+			Assert.Equal(new[] { false, true }, new[] { g.GetChangeSkill(110), g.GetChangeSkill(1) });
+			Assert.False(g.GetItemSkillOpenFlag(111));
+			Assert.Empty(g.GetItemIcon(230, 0));
+
+			g.SetItem(new[] { 104, 109, 200, 230, 310 });
+			Assert.Equal(new[] { 104, 109, 200 }, g.GetHaveWeapons(0).Select(w => w.ID & 0xffff).OrderBy(i => i));
+			Assert.Equal(new[] { 1, 1, 43 }, g.GetHaveWeapons(0).OrderBy(w => w.ID & 0xffff).Select(w => w.iconID));
+			Assert.Equal(new[] { 230 }, g.GetHaveItems(1, 0).Select(x => x.ID));
+			Assert.Equal(3, g.GetHaveItems(1, 1).Single(x => x.ID == 310).iconID);
+			g.AllEquip();
+			Assert.Equal(109, g.GetCharaWeapon(0).ID & 0xffff);			// attack 50, the strongest
+			Assert.Equal(104, g.GetCharaWeapon(1).ID & 0xffff);
+			Assert.Equal(new[] { 200 }, g.GetHaveWeapons(0).Select(w => w.ID & 0xffff));	// no take-off entry
+			Assert.Equal(230, g.GetCharaItem(0, 0).ID);				// the hero's defence 10 beats none
+			Assert.Equal(2, g.GetCharaItem(0, 0).iconID);
+			g.SetEquip(1, 310, 2);
+			Assert.Equal(310, g.GetCharaItem(1, 1).ID);
+			Assert.Equal(3, g.GetCharaItem(1, 1).iconID);
+
+			g.GetType().GetMethod("item_add", All).Invoke(g, new object[] { lib, 130, 2 });	// stones held
+			Assert.Equal(2, g.GetRebornItemNum());
+			Assert.Equal(new[] { 130 }, g.GetRebornData(new uGUI.Node(new short[4])).Select(r => r.ID));
+			g.RebornUsed(130);
+			Assert.Equal(1, g.GetRebornItemNum());
+			Assert.Equal(1, g.GetRebornData(new uGUI.Node(new short[4]))[0].Num);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
 	}
 
 	[Fact]
