@@ -35,16 +35,17 @@ public partial class gameSystem
 		game_exec();
 	}
 
-	// Touches reach onTouchEventSub in screen units (0..screen_width); the game's canvas is the 640x960 base area
-	// that set_screen_size centres in it by screen_ofx and screen_ofy, turned half round when the screen is.
+	// Touches reach onTouchEventSub in screen units (0..screen_width), where the keys are: sys_key_req_sub places them
+	// as they are drawn, by the draw offset (set_draw_ofs, screen_ofx or screen_ofy), so the touch area is the whole
+	// screen with no offset taken off; turned half round when the screen is.
 	private void appCanvas(GameLib app)
 	{
 		sys_width = screen_width;
 		sys_height = screen_height;
-		touch_offwidth = screen_ofx;
-		touch_offheight = screen_ofy;
-		touch_screen_width = screen_width - screen_ofx * 2;
-		touch_screen_height = screen_height - screen_ofy * 2;
+		touch_offwidth = 0;
+		touch_offheight = 0;
+		touch_screen_width = screen_width;
+		touch_screen_height = screen_height;
 		canvas_scale = 1.0f;
 		canvas_rotate = screen_rotate != 0 ? 180 : 0;
 	}

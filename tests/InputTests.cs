@@ -154,6 +154,40 @@ public class InputTests : IDisposable
 		}
 	}
 
+	// A tap at (x, y) of the 640x960 base area where it is drawn: moved by the draw offset (set_screen_size centres the
+	// base area in a taller or wider screen) and mapped to the screen's pixels through the game's view.
+	static void Tap(Player player, int x, int y)
+	{
+		gameSystem g = player.Game;
+		float px = g.view_x + (x + g.draw_ofx) * g.view_scale, py = UnityEngine.Screen.height - (g.view_y + (y + g.draw_ofy) * g.view_scale);
+		player.Touch("down", px, py);
+		player.Step();
+		player.Touch("up", px, py);
+		player.Run(10);
+	}
+
+	// Taps hit the title's entries where they are drawn at each size (1080x1920: a 640x1137 screen, the base area 88
+	// down): Settings takes the cursor, New Game takes it back, and a second tap on it starts a new game.
+	[Theory]
+	[InlineData(640, 960)]
+	[InlineData(960, 640)]
+	[InlineData(1080, 1920)]
+	public void ATapOnTheTitleHitsTheEntryDrawnUnderItAtEverySize(int w, int h)
+	{
+		UnityEngine.Application.platform = RuntimePlatform.Android;
+		Player player = new Player(w, h);
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		for (int i = 0; i < 100 && app.gamPha != 6; i++) player.Step();
+		player.Run(3);
+		Tap(player, 320, 771);
+		Assert.Equal(2, app.selSys);
+		Tap(player, 320, 586);
+		Assert.Equal(0, app.selSys);
+		Assert.Equal(6, app.gamPha);
+		Tap(player, 320, 586);
+		Assert.Equal(12, app.gamPha);
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{

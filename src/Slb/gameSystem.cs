@@ -789,6 +789,10 @@ using UnityEngine;
             // 4 get 304, 770 for every aspect.
             switch ( gameLibWork.sys_save[KEY_DIR_14] ) {
             case 2:
+                // The finger's place is in screen units, where the pad is drawn and keyed moved by the draw offset
+                // and by screen_ofx, which the callers add as they add screen_ofy.
+                _wkX += screen_ofx + (int)draw_ofx;
+                _wkY += (int)draw_ofy;
                 break;
             case 3:
                 sys_ana_touch_set_x = 304;
