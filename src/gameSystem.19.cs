@@ -89,10 +89,10 @@ public partial class gameSystem
 								cock_scale_num_org=(int)( app.cock_draw_alpha );
 							}
 						}
-						// sys_save[29] is a percentage applied after the fade. For example, alpha
+						// sys_save[KEY_DIR_30] is a percentage applied after the fade. For example, alpha
 						// 90 with a setting of 50 gives 45.
-						cock_scale_num_org=(int)( cock_scale_num_org * app.sys_save[29] / 100 );
-						switch( app.sys_save[13] )
+						cock_scale_num_org=(int)( cock_scale_num_org * app.sys_save[KEY_DIR_30] / 100 );
+						switch( app.sys_save[KEY_DIR_14] )
 						{
 						default:
 						{
@@ -134,20 +134,20 @@ public partial class gameSystem
 							sys_touch_ana_off(  );
 						}
 						int select=(int)( select_btn_typ_get( app ) );
-						if( select != 0 && gameLibWork.sys_save[13] <= 1 )
+						if( select != 0 && gameLibWork.sys_save[KEY_DIR_14] <= 1 )
 						{
 							ax=(int)( SYS_KEY_BUTTON_ON );
 							ay=(int)( 700 + screen_ofy );
 							select_btn_draw( app, select, ax, ay, cock_scale_num_org, -(1) );
 						}
-						if( app.sys_save[13] > 1 && app.sys_save[16] == 0 )
+						if( app.sys_save[KEY_DIR_14] > 1 && app.sys_save[KEY_DIR_17] == 0 )
 						{
 							ax=(int)( 60 + shared_data.key_disp_ofs[0].ofsX + screen_ofx );
 							ay=(int)( 650 + shared_data.key_disp_ofs[0].ofsY + screen_ofy );
-							if( gameLibWork.sys_save[13] == 3 || gameLibWork.sys_save[13] == 4 )
+							if( gameLibWork.sys_save[KEY_DIR_14] == 3 || gameLibWork.sys_save[KEY_DIR_14] == 4 )
 							{
 								ax=(int)( 60 + screen_ofx );
-								if( gameLibWork.sys_save[13] == 4 )
+								if( gameLibWork.sys_save[KEY_DIR_14] == 4 )
 								{
 									// Pad mode 4 moves the pad to the right. For a pad 160 px wide
 									// at 75% zoom, that adds 520 - 120 = 400.
@@ -217,16 +217,16 @@ public partial class gameSystem
 							}
 							if( (long)( app.joyNowTrg & ( (long)( ( _pp.KEY_DIR_SELECT ) ) ) ) != 0 )
 							{
-								if( gameLibWork.sys_save[13] < 3 )
+								if( gameLibWork.sys_save[KEY_DIR_14] < 3 )
 								{
 									SprReqSub( (int)( shared_data.sys_tex_font[3] ), (int)( ax ), (int)( ay ), -(1), -(1), -(1), -(1), 0, 0, (int)( zoom ), (int)( zoom ), 0, -(1), 0, 100, 100 );
 								}
 								select_on=(int)( 1 );
 								w=(int)( 1 );
 							}
-							if( w == 0 || gameLibWork.sys_save[13] > 2 )
+							if( w == 0 || gameLibWork.sys_save[KEY_DIR_14] > 2 )
 							{
-								if( gameLibWork.sys_save[13] < 3 )
+								if( gameLibWork.sys_save[KEY_DIR_14] < 3 )
 								{
 									SprReqSub( (int)( shared_data.sys_tex_font[2] ), (int)( ax ), (int)( ay ), -(1), -(1), -(1), -(1), 0, 0, (int)( zoom ), (int)( zoom ), 0, -(1), 0, (int)( scaleX ), 100 );
 									ax=(int)( ax + Iget_image_width( (int)( shared_data.sys_tex_font[2] ) ) * zoom / 100 / 2 - Iget_image_width( (int)( shared_data.sys_tex_font[4] ) ) * zoom / 100 / 2 );
@@ -244,7 +244,7 @@ public partial class gameSystem
 										ay=(int)( ay + Iget_image_height( (int)( shared_data.sys_tex_font[2] ) ) * zoom / 100 / 2 - Iget_image_height( (int)( shared_data.sys_tex_font[4] ) ) * zoom / 100 / 2 );
 										SprReqSub( (int)( shared_data.sys_tex_font[4] ), (int)( ax ), (int)( ay ), -(1), -(1), -(1), -(1), 0, 0, (int)( zoom ), (int)( zoom ), 0, -(1), 0, (int)( scaleX ), 100 );
 									}
-									if( gameLibWork.sys_save[13] == 3 )
+									if( gameLibWork.sys_save[KEY_DIR_14] == 3 )
 									{
 										select_btn_draw( app, (int)( 1 ),(int)( ( 128 + 1 + sys_ana_touch_set_x + ( width+2 ) / 2 + 1 + 1+2 + 1 - 2 - 80 ) ), (int)( sys_ana_touch_set_y - 160 + 102 ), 100, 0 );
 									}
@@ -254,7 +254,7 @@ public partial class gameSystem
 									}
 									if( select_on != 0 )
 									{
-										if( gameLibWork.sys_save[13] == 3 )
+										if( gameLibWork.sys_save[KEY_DIR_14] == 3 )
 										{
 											select_btn_draw( app, (int)( 1 ),(int)( ( 128 + 1 + sys_ana_touch_set_x + ( width+2 ) / 2 + 1 + 1+2 + 1 - 2 - 80 ) ), (int)( sys_ana_touch_set_y - 160 + 102 ), 100, 1 );
 										}
@@ -269,7 +269,7 @@ public partial class gameSystem
 						// scaleX is cleared for every mode except 2. Modes 3 and 4 set it to 80
 						// only for the drawing above, so it does not count as movement in the pad
 						// check further down.
-						if( app.sys_save[13] != 2 )
+						if( app.sys_save[KEY_DIR_14] != 2 )
 						{
 							scaleX=(int)( 0 );
 						}
@@ -287,7 +287,7 @@ public partial class gameSystem
 						// cock_draw_alpha for its own opacity, so the buttons drawn below see 100
 						// unless cock_half_wait is under 30 there too.
 						app.cock_draw_alpha=(int)( 100 );
-						if( app.sys_save[13] > 2 )
+						if( app.sys_save[KEY_DIR_14] > 2 )
 						{
 							cock_scale_num_org=(int)( 100 );
 						}
@@ -321,7 +321,7 @@ public partial class gameSystem
 						}
 						if( cock_waku_draw_ok != 0 )
 						{
-							if( ( app.joy & _pp.DEF_KEY_MOVE ) != 0 || scaleX != 0 || ( app.sys_save[13] <= 1 && ( touch_pos_x[0] != -1 || app.ply_next_pos_x != -1 || app.ply_next_pos_y != -1 ) ) )
+							if( ( app.joy & _pp.DEF_KEY_MOVE ) != 0 || scaleX != 0 || ( app.sys_save[KEY_DIR_14] <= 1 && ( touch_pos_x[0] != -1 || app.ply_next_pos_x != -1 || app.ply_next_pos_y != -1 ) ) )
 							{
 								if( app.menu_open_flg == 0 && ( app.joy & _pp.KEY_DIR_SOFT1 ) == 0 && ( app.joyTrg & _pp.KEY_DIR_SOFT1 ) == 0 && ( app.joy & 512 ) == 0 && ( app.joyTrg & 512 ) == 0 && ( app.joy & _pp.KEY_DIR_22 ) == 0 && ( app.joyTrg & _pp.KEY_DIR_22 ) == 0 && ( app.joy & _pp.KEY_DIR_20 ) == 0 && ( app.joyTrg & _pp.KEY_DIR_20 ) == 0 && ( app.joy & _pp.KEY_DIR_23 ) == 0 && ( app.joyTrg & _pp.KEY_DIR_23 ) == 0 && ( app.joy & _pp.KEY_DIR_21 ) == 0 && ( app.joyTrg & _pp.KEY_DIR_21 ) == 0 )
 								{
@@ -987,10 +987,10 @@ public partial class gameSystem
 		{
 			cock_scale_num_org=(int)( app.cock_draw_alpha );
 		}
-		cock_scale_num_org=(int)( cock_scale_num_org * app.sys_save[29] / 100 );
-		// This applies only when the value is above 0. If sys_save[29] is 0, the buttons stay
+		cock_scale_num_org=(int)( cock_scale_num_org * app.sys_save[KEY_DIR_30] / 100 );
+		// This applies only when the value is above 0. If sys_save[KEY_DIR_30] is 0, the buttons stay
 		// hidden even in pad modes 3 and 4.
-		if( cock_scale_num_org > 0 && app.sys_save[13] > 2 )
+		if( cock_scale_num_org > 0 && app.sys_save[KEY_DIR_14] > 2 )
 		{
 			cock_scale_num_org=(int)( 100 );
 			app.cock_draw_alpha=(int)( 100 );
@@ -1119,9 +1119,9 @@ public partial class gameSystem
 						width=(int)( 40 * menu_btn_scale / 100 );
 						height=(int)( ( get_ptn_height( app, (int)( ptn_tbl[menu_item][0] ) ) - 4 ) * menu_btn_scale / 100 );
 						window_draw( app, (int)( x - 2 + zoom_ofsx ), (int)( y + zoom_ofsy ), (int)( 138 * menu_btn_scale / 100 ), (int)( width ), (int)( 2 ), (int)( 0 ), (int)( 100 ) );
-						// Opacity for item 5 uses sys_save[29] directly, so this button ignores
+						// Opacity for item 5 uses sys_save[KEY_DIR_30] directly, so this button ignores
 						// the fade.
-						draw_ptn_sub2( app, (int)( ptn_tbl[menu_item][0] ), (int)( x + 6 + zoom_ofsx ), (int)( y + ( width - height ) / 2 + zoom_ofsy ), (int)( (int)( 100 * menu_btn_scale / 100 ) ), (int)( (int)( 100 * menu_btn_scale / 100 ) ), 0, (int)( 100 * app.sys_save[29] / 100 ), 100, 0, 0, 0, 0, 0, 0 );
+						draw_ptn_sub2( app, (int)( ptn_tbl[menu_item][0] ), (int)( x + 6 + zoom_ofsx ), (int)( y + ( width - height ) / 2 + zoom_ofsy ), (int)( (int)( 100 * menu_btn_scale / 100 ) ), (int)( (int)( 100 * menu_btn_scale / 100 ) ), 0, (int)( 100 * app.sys_save[KEY_DIR_30] / 100 ), 100, 0, 0, 0, 0, 0, 0 );
 						if( key_req != 0 )
 						{
 							sys_key_req( (int)( key_req ), (int)( x - 14 ), (int)( y - 5 ), (int)( 118 - 12 ), (int)( 90 ), (int)( 1 ), (int)( 2 ) );

@@ -464,7 +464,8 @@ public partial class gameSystem {
 	public int reward_req_time;
 	public int reward_sel_idx;
 	public int rireki_button_draw_cnt;
-	public int rireki_enable_flg;
+	// The history button over a message page (cock_waku_draw, once the history holds a page): on, as no file sets it.
+	public int rireki_enable_flg = 1;
 	public static int route_move;
 	public int save_clip_idx;
 	// Touch key n (14 and up, as sys_key_req registers them) is bit n of the keys: entry n - 14.

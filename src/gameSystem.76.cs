@@ -18,13 +18,17 @@ public partial class gameSystem
 	}
 
 	// The cockpit over the field: the layers that cptDrw requests and the open menu's layers (mnuFlg, which cock_wrt
-	// reads from the same flags: 32 the main menu, 16 its screens, ...); the half-fade wait counts up to 30.
+	// reads from the same flags: 32 the main menu, 16 its screens, ...); the half-fade wait counts up to 30. Over them
+	// the frame's buttons and pad (cock_waku_draw), which the history screen draws itself.
 	private void cock_disp(GameLib app)
 	{
 		if (app.cock_half_wait < 30) {
 			app.cock_half_wait++;
 		}
 		cock_wrt(app, app.cptDrw | app.mnuFlg);
+		if (app.rireki_disp_flg == 0) {
+			cock_waku_draw(app, 0);
+		}
 	}
 
 	private void cock_half_wait_init(GameLib app)

@@ -202,6 +202,9 @@ public partial class gameSystem
 		if (app.scr_hensu[0] != 0 && app.scr_msg_idx == -1 && app.scr_msg_wait == 0) {
 			int req = app.scr_hensu[0];
 			app.scr_hensu[0] = 0;
+			// The event takes the screen from the field: the field's soft-key labels go, as msg_game_set's do (the field
+			// sets them again once free), so cock_waku_draw shows the frame with the history's over the message.
+			app.sftKeyChg = app.sftKeyChg2 = 0;
 			if (req == 4) {
 				// The NPC met on the way: its own talk blocks decide.
 				app.scr_flg[KEY_DIR_22] = 0;

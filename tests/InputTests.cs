@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -166,6 +167,24 @@ public class InputTests : IDisposable
 		player.Run(10);
 	}
 
+	static gameSystem.GameLib Field(Player player)
+	{
+		gameSystem.GameLib app = player.Game.gameLibWork;
+		for (int i = 0; i < 100 && app.gamPha != 6; i++) player.Step();
+		player.Run(3);
+		Tap(player, 320, 586);	// New Game
+		for (int i = 0; i < 200 && (app.gamPha != 13 || app.eveChrCnt == 0); i++) player.Step();
+		player.Run(3);
+		return app;
+	}
+
+	static string Data()
+	{
+		string d = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(d, "data"))) d = Path.GetDirectoryName(d);
+		return Path.Combine(d, "data");
+	}
+
 	// Taps hit the title's entries where they are drawn at each size (1080x1920: a 640x1137 screen, the base area 88
 	// down): Settings takes the cursor, New Game takes it back, and a second tap on it starts a new game.
 	[Theory]
@@ -186,6 +205,78 @@ public class InputTests : IDisposable
 		Assert.Equal(6, app.gamPha);
 		Tap(player, 320, 586);
 		Assert.Equal(12, app.gamPha);
+	}
+
+	// The field's frame (cock_waku_draw, drawn with the cockpit) shows the buttons of the soft-key labels: the field's
+	// MENU (2) the menu button (key 8, SOFT1), whose tap opens the main menu; over a talk, LOG (asked as 41, named 27
+	// by its text) the history button (key 9) once a page has gone to the history, whose tap opens the history.
+	[Fact]
+	public void TheFieldsMenuButtonAndATalksHistoryButtonOpenWhatTheyStandFor()
+	{
+		UnityEngine.Application.DataPath = Data();
+		gameSystem.japan = false;
+		try {
+			UnityEngine.Application.platform = RuntimePlatform.Android;
+			Player player = new Player();
+			gameSystem.GameLib app = Field(player);
+			Assert.Equal(2, app.c_menu_return[0]);
+			Tap(player, 40, 580);
+			Assert.Equal(32, app.mnuFlg);
+
+			player = new Player();
+			app = Field(player);
+			Tap(player, app.gchr_x[2] - app.scr_x + 30, app.gchr_y[2] - app.scr_y + 30);	// the NPC: the hero walks up and talks
+			for (int i = 0; i < 100 && app.rireki_enable == 0; i++) {
+				player.Run(20);
+				Tap(player, 320, 760);
+			}
+			Assert.Equal(27, app.c_menu_return[1]);
+			Assert.Equal(0, app.rireki_disp_flg);
+			Tap(player, 40, 30);
+			Assert.Equal(1, app.rireki_disp_flg);
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.DataPath = null;
+		}
+	}
+
+	// The pad placed by the finger (layout 2, sys_save[KEY_DIR_14], as an earlier run saved it with English): on the
+	// field of a tall screen a touch puts the stick's key (KEY_DIR_MOVE) and its picture (sys_tex_font[2]) under it.
+	[Fact]
+	public void TheFingerPlacedPadIsDrawnAndKeyedUnderTheFingerOnATallScreen()
+	{
+		UnityEngine.Application.DataPath = Data();
+		try {
+			sbyte[] rec = new sbyte[256];
+			rec[gameSystem.KEY_DIR_14] = 2;
+			rec[gameSystem.KEY_DIR_27] = 1;
+			Directory.CreateDirectory(UnityEngine.Application.persistentDataPath);
+			File.WriteAllBytes(Path.Combine(UnityEngine.Application.persistentDataPath, "savedata0"), (byte[])(Array)rec);
+			UnityEngine.Application.platform = RuntimePlatform.Android;
+			Player player = new Player(1080, 1920);
+			gameSystem game = player.Game;
+			Field(player);
+			float s = game.view_scale, fx = 320, fy = 388;						// the finger, in screen units
+			player.Run(30);
+			player.Touch("down", fx * s, 1920 - fy * s);
+			player.Run(3);
+			player.Touch("move", fx * s, 1920 - (fy - 20) * s);				// the stick pushed up
+			player.Run(3);
+			long[,] key = (long[,])typeof(gameSystem).GetField("sys_button_key", All).GetValue(null);
+			int k = gameSystem.KEY_DIR_MOVE;
+			Assert.InRange(key[k, 0] + key[k, 2] / 2f, fx - 4, fx + 4);
+			Assert.InRange(key[k, 1] + key[k, 3] / 2f, fy - 4, fy + 4);
+			int pad = ((int[])Get(Get(game, "shared_data"), "sys_tex_font"))[2];
+			int[] tno = (int[])Get(game, "req_tno");
+			Vector3[][] vert = (Vector3[][])Get(game, "req_vert");
+			Assert.Contains(Enumerable.Range(0, tno.Length).Where(i => tno[i] == pad && vert[i] != null),
+				i => Math.Abs((vert[i][0].x + vert[i][2].x) / 2 - fx) < 4 && Math.Abs((vert[i][0].y + vert[i][2].y) / 2 - fy) < 4);
+			player.Touch("up", fx * s, 1920 - (fy - 20) * s);
+			player.Step();
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.DataPath = null;
+		}
 	}
 
 	[Fact]

@@ -300,10 +300,19 @@ using UnityEngine;
                             japan = false;
                         }
                     }
-                    // The soft-key labels of this language (sftKeyTbl, indexed by sftKeyChg/sftKeyChg2): no file holds
-                    // them; index 3, set by every screen that returns on SOFT1, is the return label key_ctrl reads.
+                    // The soft-key labels of this language (sftKeyTbl, indexed by sftKeyChg/sftKeyChg2) in their plainest
+                    // form, as no file holds them: each label a screen asks for has a text of its own, so _setSoftLabel
+                    // finds its index again. The texts key_ctrl compares keep their meaning: the return labels 3 (every
+                    // screen that returns on SOFT1) and, in Japanese, 9 (the save after a clear), the end label 7 (the
+                    // title after its settings); 2 is the field's menu, 5 a ride map's; 27 the history, the label of the
+                    // history button (menu_ckpt_item_draw), whose text rireki_ctrl asks for as 41, so the button is drawn.
                     sftKeyTbl = new string[KEY_DIR_28];
+                    sftKeyTbl[2] = japan ? "メニュー" : "MENU";
                     sftKeyTbl[3] = japan ? "戻る" : "BACK";
+                    sftKeyTbl[5] = japan ? "乗り物" : "RIDE";
+                    sftKeyTbl[7] = japan ? "終了" : "EXIT";
+                    sftKeyTbl[9] = japan ? "やめる" : "CANCEL";
+                    sftKeyTbl[27] = sftKeyTbl[KEY_DIR_27] = japan ? "履歴" : "LOG";
                 }
 
 
