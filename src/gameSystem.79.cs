@@ -257,6 +257,9 @@ public partial class gameSystem
 			}
 			return;
 		}
+		// The menu and the screens it opens go back on SOFT1: the return label while they are up, so the back key does
+		// (the field's own comes back as the menu closes; a screen with a label of its own sets it as it opens).
+		app.sftKeyChg = 3;
 		if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
 			snd_req_sub(app, KEY_DIR_10, 1);
 			app.mnuFlg = 0;
@@ -358,12 +361,13 @@ public partial class gameSystem
 		}
 	}
 
-	// Back from a screen to the main menu: its cursor, cockpit and title as at opening, and the screen popped.
+	// Back from a screen to the main menu: its cursor, cockpit, return label and title as at opening, and the screen
+	// popped.
 	private void menu_back_main(GameLib app)
 	{
 		sel_ctrl_sub_init(app, 2, app.selMnu, 12, 4, 1);
 		app.sub_cock_draw_cancel_flg = 0;
-		app.sftKeyChg = 0;
+		app.sftKeyChg = 3;
 		app.menu_title = japan ? "メニュー" : "Menu";
 		kill_menu();
 	}

@@ -392,12 +392,19 @@ public class BattleTests
 		Pops(player, app);
 		Assert.Equal(emy_hp - dam, app.btl_chr_hp[1]);
 
-		// Next turn the 5 SP left do not pay for it: its row stays in the list.
+		// Next turn the 5 SP left do not pay for it: its row stays in the list, and the back key goes back to the
+		// command row, as the list's SOFT1 does, without asking to quit.
 		Until(player, app, 2);
 		Command(player, 1);
 		Command(player, 1);
 		Row(player, 0);
 		Assert.Equal(3, app.btl_pha);
+		player.Key("Escape", true);
+		player.Step();
+		player.Key("Escape", false);
+		player.Run(2);
+		Assert.Equal(2, app.btl_pha);
+		Assert.Equal(0, app.game_end_flg);
 	}
 
 	[Fact]

@@ -279,6 +279,37 @@ public class InputTests : IDisposable
 		}
 	}
 
+	// The back key goes back wherever a screen goes back on SOFT1 and shows the return label (BACK, 3, whose button the
+	// frame draws at the bottom): the main menu's items screen, then the menu itself, back to the field; the quit dialog
+	// is not asked.
+	[Fact]
+	public void TheBackKeyLeavesTheMenusScreensAndTheMenu()
+	{
+		UnityEngine.Application.DataPath = Data();
+		gameSystem.japan = false;
+		try {
+			UnityEngine.Application.platform = RuntimePlatform.Android;
+			Player player = new Player();
+			gameSystem.GameLib app = Field(player);
+			Tap(player, 40, 580);						// the menu button
+			Assert.Equal(3, app.c_menu_return[0]);
+			Tap(player, 60, 844);						// its BACK button
+			Assert.Equal(0, app.mnuFlg);
+			Tap(player, 40, 580);
+			Tap(player, 100, 380);						// Items
+			Assert.Equal("Items", app.menu_title);
+			Press(player, app, key: "Escape");
+			Assert.Equal("Menu", app.menu_title);
+			Assert.Equal(32, app.mnuFlg);
+			Press(player, app, key: "Escape");
+			Assert.Equal(0, app.mnuFlg);
+			Assert.Equal(0, app.game_end_flg);
+			Assert.Null(player.LastError);
+		} finally {
+			UnityEngine.Application.DataPath = null;
+		}
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{
