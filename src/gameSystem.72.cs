@@ -295,14 +295,18 @@ public partial class gameSystem {
 	public int icade_cur_snd_ok;
 	public sbyte[] icade_joy_act = new sbyte[KEY_DIR_SC_UP];
 	public sbyte[] icade_joy_act_chk = new sbyte[KEY_DIR_SC_UP];
-	public sbyte[] icade_joy_data_idx = new sbyte[KEY_DIR_SC_UP];
+	// The row of icade_joy_tbl of each button: icade_joy_data_work_set gives buttons 0-3 theirs and each button in a save
+	// slot its slot's; a button in none keeps row 11, no key: seven slots for buttons 4-11 leave one (6 by default, and
+	// the button screen only swaps buttons between slots), which would otherwise read row 0, the up bit.
+	public sbyte[] icade_joy_data_idx = { 0, 1, 2, 3, 11, 11, 11, 11, 11, 11, 11, 11 };
 	public long icade_joy_mem;
 	// Pad/iCade button to key bits, by the row icade_joy_data_idx selects (column: action type requested - 1). Rows 0-3:
 	// buttons 0-3, the cursor's up, right, down, left (icade_setState) as direction bits; rows 4-6: save slots 102-104,
 	// always read: decide (SELECT, the slot icade_setState confirms with), back (-2) and menu (-3), the two signals that
 	// icade_joy_data_get turns into onKeyEventBack/onKeyEventMenu; rows 7-10: slots 105-108, keys only on a request:
-	// only 108 is requested (type 0, by the field's touch key 1), giving that key's bit; 105-107 are never requested.
-	public int[][] icade_joy_tbl = { new int[] { 1 }, new int[] { 64 }, new int[] { 8 }, new int[] { 128 }, new int[] { 1024 }, new int[] { -2 }, new int[] { -3 }, new int[1], new int[1], new int[1], new int[] { 2 } };
+	// only 108 is requested (type 0, by the field's touch key 1), giving that key's bit; 105-107 are never requested;
+	// row 11: a button in no slot, no key.
+	public int[][] icade_joy_tbl = { new int[] { 1 }, new int[] { 64 }, new int[] { 8 }, new int[] { 128 }, new int[] { 1024 }, new int[] { -2 }, new int[] { -3 }, new int[1], new int[1], new int[1], new int[] { 2 }, new int[1] };
 	public int icade_not_flip_flg;
 	public string[] icade_opt_btn_str;
 	public int icade_opt_chg_btn;

@@ -310,6 +310,17 @@ public class InputTests : IDisposable
 		}
 	}
 
+	// A pad button in no save slot (button 6: Triangle; the seven slots hold the others of 4-11) gives no key: the
+	// title's cursor stays.
+	[Fact]
+	public void AButtonInNoSlotDoesNotMoveTheCursor()
+	{
+		var (player, app) = Title(RuntimePlatform.Android);
+		for (int i = 0; i < 60 && !Equals(Get(app, "gamPha"), 6); i++) player.Step();
+		Assert.Equal((0L, 0L), Press(player, app, button: "AndroidTriangle"));
+		Assert.Equal(0, Get(app, "selSys"));
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{
