@@ -24,6 +24,7 @@ public class InputTests : IDisposable
 	public void Dispose()
 	{
 		UnityEngine.Application.platform = RuntimePlatform.Android;
+		UnityEngine.Application.DataPath = null;
 		Directory.Delete(UnityEngine.Application.Root, true);
 	}
 
@@ -167,8 +168,11 @@ public class InputTests : IDisposable
 		player.Run(10);
 	}
 
+	// A new game from the title to the town's field, with data/ and English (a saved language may say otherwise).
 	static gameSystem.GameLib Field(Player player)
 	{
+		UnityEngine.Application.DataPath = Data();
+		gameSystem.japan = false;
 		gameSystem.GameLib app = player.Game.gameLibWork;
 		for (int i = 0; i < 100 && app.gamPha != 6; i++) player.Step();
 		player.Run(3);
@@ -213,70 +217,60 @@ public class InputTests : IDisposable
 	[Fact]
 	public void TheFieldsMenuButtonAndATalksHistoryButtonOpenWhatTheyStandFor()
 	{
-		UnityEngine.Application.DataPath = Data();
-		gameSystem.japan = false;
-		try {
-			UnityEngine.Application.platform = RuntimePlatform.Android;
-			Player player = new Player();
-			gameSystem.GameLib app = Field(player);
-			Assert.Equal(2, app.c_menu_return[0]);
-			Tap(player, 40, 580);
-			Assert.Equal(32, app.mnuFlg);
+		UnityEngine.Application.platform = RuntimePlatform.Android;
+		Player player = new Player();
+		gameSystem.GameLib app = Field(player);
+		Assert.Equal(2, app.c_menu_return[0]);
+		Tap(player, 40, 580);
+		Assert.Equal(32, app.mnuFlg);
 
-			player = new Player();
-			app = Field(player);
-			Tap(player, app.gchr_x[2] - app.scr_x + 30, app.gchr_y[2] - app.scr_y + 30);	// the NPC: the hero walks up and talks
-			for (int i = 0; i < 100 && app.rireki_enable == 0; i++) {
-				player.Run(20);
-				Tap(player, 320, 760);
-			}
-			Assert.Equal(27, app.c_menu_return[1]);
-			Assert.Equal(0, app.rireki_disp_flg);
-			Tap(player, 40, 30);
-			Assert.Equal(1, app.rireki_disp_flg);
-			Assert.Null(player.LastError);
-		} finally {
-			UnityEngine.Application.DataPath = null;
+		player = new Player();
+		app = Field(player);
+		Tap(player, app.gchr_x[2] - app.scr_x + 30, app.gchr_y[2] - app.scr_y + 30);	// the NPC: the hero walks up and talks
+		for (int i = 0; i < 100 && app.rireki_enable == 0; i++) {
+			player.Run(20);
+			Tap(player, 320, 760);
 		}
+		Assert.Equal(27, app.c_menu_return[1]);
+		Assert.Equal(0, app.rireki_disp_flg);
+		Tap(player, 40, 30);
+		Assert.Equal(1, app.rireki_disp_flg);
+		Assert.Null(player.LastError);
 	}
 
 	// The pad placed by the finger (layout 2, sys_save[KEY_DIR_14], as an earlier run saved it with English): on the
-	// field of a tall screen a touch puts the stick's key (KEY_DIR_MOVE) and its picture (sys_tex_font[2]) under it.
+	// field of a tall screen a finger pushing it as a stick has the stick's key (KEY_DIR_MOVE) and its picture
+	// (sys_tex_font[2]) under the place it touched down.
 	[Fact]
 	public void TheFingerPlacedPadIsDrawnAndKeyedUnderTheFingerOnATallScreen()
 	{
-		UnityEngine.Application.DataPath = Data();
-		try {
-			sbyte[] rec = new sbyte[256];
-			rec[gameSystem.KEY_DIR_14] = 2;
-			rec[gameSystem.KEY_DIR_27] = 1;
-			Directory.CreateDirectory(UnityEngine.Application.persistentDataPath);
-			File.WriteAllBytes(Path.Combine(UnityEngine.Application.persistentDataPath, "savedata0"), (byte[])(Array)rec);
-			UnityEngine.Application.platform = RuntimePlatform.Android;
-			Player player = new Player(1080, 1920);
-			gameSystem game = player.Game;
-			Field(player);
-			float s = game.view_scale, fx = 320, fy = 388;						// the finger, in screen units
-			player.Run(30);
-			player.Touch("down", fx * s, 1920 - fy * s);
-			player.Run(3);
-			player.Touch("move", fx * s, 1920 - (fy - 20) * s);				// the stick pushed up
-			player.Run(3);
-			long[,] key = (long[,])typeof(gameSystem).GetField("sys_button_key", All).GetValue(null);
-			int k = gameSystem.KEY_DIR_MOVE;
-			Assert.InRange(key[k, 0] + key[k, 2] / 2f, fx - 4, fx + 4);
-			Assert.InRange(key[k, 1] + key[k, 3] / 2f, fy - 4, fy + 4);
-			int pad = ((int[])Get(Get(game, "shared_data"), "sys_tex_font"))[2];
-			int[] tno = (int[])Get(game, "req_tno");
-			Vector3[][] vert = (Vector3[][])Get(game, "req_vert");
-			Assert.Contains(Enumerable.Range(0, tno.Length).Where(i => tno[i] == pad && vert[i] != null),
-				i => Math.Abs((vert[i][0].x + vert[i][2].x) / 2 - fx) < 4 && Math.Abs((vert[i][0].y + vert[i][2].y) / 2 - fy) < 4);
-			player.Touch("up", fx * s, 1920 - (fy - 20) * s);
-			player.Step();
-			Assert.Null(player.LastError);
-		} finally {
-			UnityEngine.Application.DataPath = null;
-		}
+		sbyte[] rec = new sbyte[256];
+		rec[gameSystem.KEY_DIR_14] = 2;
+		rec[gameSystem.KEY_DIR_27] = 1;
+		Directory.CreateDirectory(UnityEngine.Application.persistentDataPath);
+		File.WriteAllBytes(Path.Combine(UnityEngine.Application.persistentDataPath, "savedata0"), (byte[])(Array)rec);
+		UnityEngine.Application.platform = RuntimePlatform.Android;
+		Player player = new Player(1080, 1920);
+		gameSystem game = player.Game;
+		Field(player);
+		float s = game.view_scale, fx = 320, fy = 388;						// the finger, in screen units
+		player.Run(30);
+		player.Touch("down", fx * s, 1920 - fy * s);
+		player.Run(3);
+		player.Touch("move", fx * s, 1920 - (fy - 20) * s);				// the stick pushed up
+		player.Run(3);
+		long[,] key = (long[,])typeof(gameSystem).GetField("sys_button_key", All).GetValue(null);
+		int k = gameSystem.KEY_DIR_MOVE;
+		Assert.InRange(key[k, 0] + key[k, 2] / 2f, fx - 4, fx + 4);
+		Assert.InRange(key[k, 1] + key[k, 3] / 2f, fy - 4, fy + 4);
+		int pad = ((int[])Get(Get(game, "shared_data"), "sys_tex_font"))[2];
+		int[] tno = (int[])Get(game, "req_tno");
+		Vector3[][] vert = (Vector3[][])Get(game, "req_vert");
+		Assert.Contains(Enumerable.Range(0, tno.Length).Where(i => tno[i] == pad && vert[i] != null),
+			i => Math.Abs((vert[i][0].x + vert[i][2].x) / 2 - fx) < 4 && Math.Abs((vert[i][0].y + vert[i][2].y) / 2 - fy) < 4);
+		player.Touch("up", fx * s, 1920 - (fy - 20) * s);
+		player.Step();
+		Assert.Null(player.LastError);
 	}
 
 	// The back key goes back wherever a screen goes back on SOFT1 and shows the return label (BACK, 3, whose button the
@@ -285,29 +279,23 @@ public class InputTests : IDisposable
 	[Fact]
 	public void TheBackKeyLeavesTheMenusScreensAndTheMenu()
 	{
-		UnityEngine.Application.DataPath = Data();
-		gameSystem.japan = false;
-		try {
-			UnityEngine.Application.platform = RuntimePlatform.Android;
-			Player player = new Player();
-			gameSystem.GameLib app = Field(player);
-			Tap(player, 40, 580);						// the menu button
-			Assert.Equal(3, app.c_menu_return[0]);
-			Tap(player, 60, 844);						// its BACK button
-			Assert.Equal(0, app.mnuFlg);
-			Tap(player, 40, 580);
-			Tap(player, 100, 380);						// Items
-			Assert.Equal("Items", app.menu_title);
-			Press(player, app, key: "Escape");
-			Assert.Equal("Menu", app.menu_title);
-			Assert.Equal(32, app.mnuFlg);
-			Press(player, app, key: "Escape");
-			Assert.Equal(0, app.mnuFlg);
-			Assert.Equal(0, app.game_end_flg);
-			Assert.Null(player.LastError);
-		} finally {
-			UnityEngine.Application.DataPath = null;
-		}
+		UnityEngine.Application.platform = RuntimePlatform.Android;
+		Player player = new Player();
+		gameSystem.GameLib app = Field(player);
+		Tap(player, 40, 580);						// the menu button
+		Assert.Equal(3, app.c_menu_return[0]);
+		Tap(player, 60, 844);						// its BACK button
+		Assert.Equal(0, app.mnuFlg);
+		Tap(player, 40, 580);
+		Tap(player, 100, 380);						// Items
+		Assert.Equal("Items", app.menu_title);
+		Press(player, app, key: "Escape");
+		Assert.Equal("Menu", app.menu_title);
+		Assert.Equal(32, app.mnuFlg);
+		Press(player, app, key: "Escape");
+		Assert.Equal(0, app.mnuFlg);
+		Assert.Equal(0, app.game_end_flg);
+		Assert.Null(player.LastError);
 	}
 
 	// A pad button in no save slot (button 6: Triangle; the seven slots hold the others of 4-11) gives no key: the

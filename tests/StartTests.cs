@@ -19,11 +19,12 @@ public class StartTests
 		Assert.Equal(88, Field<int>(player.Game, "screen_ofy"));
 		Assert.Equal(960, Field<int>(player.Game, "SysScreenSizeX"));
 
-		// A finger in the middle of the screen (pixels from the bottom left) lands in the middle of the base area.
+		// A finger in the middle of the screen (pixels from the bottom left) lands in the middle of the screen's units,
+		// the base area's middle moved 88 down, as its drawing and its keys are (the draw offset).
 		player.Touch("down", 540, 960);
 		player.Step();
 		Assert.Equal(320, Field<int>(player.Game, "call_touch_x"));
-		Assert.Equal(480, Field<int>(player.Game, "call_touch_y"));
+		Assert.Equal(480 + 88, Field<int>(player.Game, "call_touch_y"));
 	}
 
 	// Start seeds both of the game's random number slots: they no longer give 0 every time.
