@@ -317,6 +317,11 @@ public partial class gameSystem : MonoBehaviour
         {
                 twitter_draw(app);
         }
+        // The daily reward's dialog over the menu (menu_ctrl runs it).
+        if (reward_req_stat != 0)
+        {
+                reward_draw(app);
+        }
         //追記18
         if (app.menu_spe_job_flg != 0)
         {

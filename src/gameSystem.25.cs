@@ -772,4 +772,50 @@ public partial class gameSystem
 		app.twitter_joy = app.joy;
 		app.joy = app.joyTrg = app.joyOld = app.joyCnt = app.joyCntPad = app.joyCntPadCnt = app.joy_wait = app.joy_mem = app.joyNowTrg = app.joyPad = 0;
 	}
+
+	// The daily reward's dialog, drawn as twitter_draw draws the share prompt: the window grows in (state 1), then the
+	// offer and the three choices that reward_ctrl reads by touch keys 30 to 32 (close, the reward, the stamps), the
+	// cursor's lit while a pad is in use (sys_save[31]).
+	private void reward_draw(GameLib app)
+	{
+		string[]	btn_tbl = { "閉じる", "もらう", "スタンプ" };
+		string[]	btn_tbl_for = { "Close", "Get", "Stamps" };
+
+		if (reward_req_stat == 1)
+		{
+			fillRectRGB(0, 0, 640, 960, unchecked((int)0xB2000000), 0, 1);
+			window_draw(app, 320 - 320 * reward_req_time * 20 / 100, 396 - 140 * reward_req_time * 20 / 100,
+				640 * reward_req_time * 20 / 100, 280 * reward_req_time * 20 / 100, 8, 0, 100);
+		}
+		else if (reward_req_stat == 2)
+		{
+			fillRectRGB(0, 0, 640, 960, unchecked((int)0xB2000000), 0, 1);
+			window_draw(app, 0, 256, 640, 280, 8, 0, 100);
+			__setColor(app, 0xFFFFFF);
+			setShadowColor(app, 0x000000);
+			if (japan)
+			{
+				drawString_sub(app, "動画を見ると１日１回、", 320, 285, 9);
+				drawString_sub(app, get_str_small_num(app, gameSystem.KEY_DIR_6, 1) + "KDPとデイリースタンプがもらえます！", 320, 315, 9);
+			}
+			else
+			{
+				drawString_sub(app, "Watch a video once a day to gain", 320, 285, 9);
+				drawString_sub(app, get_str_small_num(app, gameSystem.KEY_DIR_6, 1) + " KHP and a Daily Stamp!", 320, 315, 9);
+			}
+			for (int ii = 0; ii < 3; ii++)
+			{
+				int o_frame = 16;
+				__setColor(app, 0xFFFFFF);
+				if (ii == reward_sel_idx && app.sys_save[31] != 0)
+				{
+					o_frame |= 0x4000;
+					__setColor(app, 0xFFFF00);
+				}
+				window_draw(app, 16 + ii * 200, 552, 183, 70, o_frame, 0, 100);
+				sys_key_req(30 + ii, 16 + ii * 200, 549, 183, 80, 1, 2);
+				drawString_sub(app, japan ? btn_tbl[ii] : btn_tbl_for[ii], 107 + ii * 200, 566 + (40 - font_size) / 2, 9);
+			}
+		}
+	}
 }

@@ -308,6 +308,51 @@ public partial class gameSystem : MonoBehaviour {
 		}
 	}
 
+	// The stamp screen's control (menu_ctrl runs it while stamp_menu_flg is set), on what stamp_menu_draw shows: a tap
+	// on another row (touch key KEY_DIR_2 + row) moves the cursor (selOpt) there; a tap on the cursor row's Collect
+	// button, or select, collects its reward once its count of stamps (sys_save[193]) is reached: reward 98 is KDP, any
+	// other that item, so many, and the row is marked taken (scr_hensu 1264, bit row + 1). The page arrows turn the
+	// page; the menu button (KEY_DIR_7) or back closes the screen.
+	private void stamp_menu_ctrl(GameLib app){
+		int rows = stamp_housyuu_tbl.GetLength(0);
+		long trg = app.joyTrg;
+		long keys = tap_key_get( gameSystem.KEY_DIR_2 , 5 );
+		int l = app.selOpt;
+
+		if( (trg & (_KEY_DIR_7 | _KEY_DIR_SOFT1)) != 0 ){
+			snd_req_sub( app , gameSystem.KEY_DIR_10 , 1 );
+			app.stamp_menu_flg = 0;
+			return;
+		}
+		if( (trg & (_KEY_DIR_SC_UP | _KEY_DIR_SC_DN)) != 0 && rows > 5 ){
+			snd_req_sub( app , gameSystem.KEY_DIR_10 , 1 );
+			app.selOptSta = (app.selOptSta + ((trg & _KEY_DIR_SC_UP) != 0 ? -5 : 5) + (rows+4)/5*5) % ((rows+4)/5*5);
+			app.selOpt = app.selOptSta;
+			return;
+		}
+		if( (trg & keys) != 0 ){
+			l = app.selOptSta + get_sc_key_idx( trg & keys ) - 2;
+			if( l != app.selOpt ){
+				snd_req_sub( app , gameSystem.KEY_DIR_10 , 1 );
+				app.selOpt = l;
+				return;
+			}
+		}else if( (trg & _KEY_DIR_SELECT) == 0 ){
+			return;
+		}
+		if( app.sys_save[193] < stamp_housyuu_tbl[l,0] || sint_bit_get( app , app.scr_hensu , 1264, 2 , l+1 ) != 0 ){
+			snd_req_sub( app , gameSystem.KEY_DIR_10 , 1 );
+			return;
+		}
+		snd_req_sub( app , gameSystem.KEY_DIR_11 , 1 );
+		if( stamp_housyuu_tbl[l,1] == 98 ){
+			kakin_point_add( app , stamp_housyuu_tbl[l,2] );
+		}else{
+			app.item_chk_cnt = stamp_housyuu_tbl[l,2];
+			item_chk( app , stamp_housyuu_tbl[l,1] , 1 );
+		}
+		sint_bit_set( app , app.scr_hensu , 1264, 2 , l+1 , 1 );
+	}
 
 	// コルーチンを用いたマップの読み込み
 	public IEnumerator coroutine_map_res_read( GameLib app ){

@@ -219,8 +219,9 @@ public partial class gameSystem
 	// icon's screen unless it is locked; back closes the menu. The Share button (touch key KEY_DIR_20, shown while
 	// sys_save[72] is set) asks the share prompt (twitter_req mode 0), which then takes the input until it closes; so does
 	// the daily reward's dialog (reward_req), asked by the button beside it (touch key KEY_DIR_22, shown while
-	// sys_save[151] is 0, marked while a reward or stamp is to be had), and the shop's web page (web_view_req, drawn
-	// on its page selGrp 4), whose closing returns the shop to its rows.
+	// sys_save[151] is 0, marked while a reward or stamp is to be had), the shop's web page (web_view_req, drawn
+	// on its page selGrp 4), whose closing returns the shop to its rows, and the stamp screen that the dialog opens
+	// (stamp_menu_flg, stamp_menu_ctrl).
 	private void menu_ctrl(GameLib app)
 	{
 		if (app.menu_act_time < 0) {
@@ -239,6 +240,10 @@ public partial class gameSystem
 			if (web_view_ctrl(app) != 0) {
 				app.selSys = 0;
 			}
+			return;
+		}
+		if (app.stamp_menu_flg != 0) {
+			stamp_menu_ctrl(app);
 			return;
 		}
 		if (delegate_idx > 0) {

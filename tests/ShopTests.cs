@@ -39,6 +39,7 @@ public class ShopTests : IDisposable
 	public void Dispose()
 	{
 		Set(game, "japan", japan);
+		UnityEngine.Application.DataPath = null;
 		System.IO.Directory.Delete(UnityEngine.Application.Root, true);
 	}
 
@@ -460,23 +461,93 @@ public class ShopTests : IDisposable
 		Assert.Equal(0, Get(game, "news_flg"));
 	}
 
-	// The main menu's reward button (touch key 36) opens the daily reward's dialog. Ads run (their removal is unpaid)
-	// and the ads stand-in has no reward video ready: "get" closes it with nothing given; "stamps" opens the stamps.
-	[Fact]
-	public void TheRewardDialogGivesNothingWithoutAnAdAndOpensTheStamps()
+	static string DataFolder()
 	{
-		Set(app, "menu_act_time", (sbyte)0);
-		foreach (int choice in new[] { 1, 2 }) {
-			Menu(1L << 36);
-			for (int i = 0; i < 5; i++) Menu(0);
-			Set(game, "reward_sel_idx", choice);
-			Menu(Select);
-			Assert.Equal(0, Get(game, "reward_req_stat"));
+		string d = AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(d, "data"))) d = System.IO.Path.GetDirectoryName(d);
+		return System.IO.Path.Combine(d, "data");
+	}
+
+	// A tap through the player at (x, y) of the 640x960 base area, y from the top.
+	static void Tap(Player p, float x, float y)
+	{
+		p.Touch("down", x, 960 - y);
+		p.Step();
+		p.Touch("up", x, 960 - y);
+		p.Run(3);
+	}
+
+	// A new game through the player (the title's New Game), in the town's field, the main menu opened by the menu key.
+	static Player MenuInTheField()
+	{
+		UnityEngine.Application.DataPath = DataFolder();
+		Player p = new Player();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		for (int i = 0; i < 100 && lib.gamPha != 6; i++) p.Step();
+		p.Run(3);
+		Tap(p, 320, 586);
+		for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) p.Step();
+		p.Run(30);
+		p.Key("Menu", true);
+		p.Step();
+		p.Key("Menu", false);
+		p.Run(10);
+		Assert.Equal(32, lib.mnuFlg);
+		return p;
+	}
+
+	// The menu's reward button (520..596, 736..812), then the dialog's choice (touch keys 30 to 32, 200 apart from x 16).
+	static void Reward(Player p, int choice)
+	{
+		Tap(p, 558, 774);
+		p.Run(5);
+		Tap(p, 107 + choice * 200, 589);
+	}
+
+	// The main menu's reward button opens the daily reward's dialog with its three choices drawn. Ads run (their removal
+	// is unpaid) and the ads stand-in has no video ready: "Get" closes it with nothing given, "Close" closes it, and
+	// "Stamps" opens the stamp screen.
+	[Fact]
+	public void TheRewardDialogShowsItsThreeChoicesAndATapOnEachDoesWhatItsControlDoes()
+	{
+		Player p = MenuInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Tap(p, 558, 774);
+		p.Run(5);
+		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(p.Game, "font_str_req_dict");
+		Call(p.Game, "cock_wrt", lib, lib.mnuFlg);		// the frame's draw of the menu, as MenuTests reads it
+		string drawn = string.Concat(reqs.Values.Cast<object>().Select(r => (string)Get(r, "str")));
+		reqs.Clear();
+		foreach (string label in new[] { "Close", "Get", "Stamps" }) Assert.Contains(label, drawn);
+		foreach (int choice in new[] { 0, 1, 2 }) {
+			if (choice > 0) Reward(p, choice);
+			else Tap(p, 107, 589);
+			Assert.Equal(0, Get(p.Game, "reward_req_stat"));
+			Assert.Equal(choice, Get(p.Game, "reward_sel_idx"));
 		}
-		Assert.Equal(0, Points);
-		Assert.Equal(0, sys[194]);
-		Assert.Equal(0, sys[193]);
-		Assert.Equal((sbyte)1, Get(app, "stamp_menu_flg"));
+		Assert.Equal(0, (int)Call(p.Game, "sint_get", lib, lib.kakin_hensu, 0));
+		Assert.Equal((0, 0), (lib.sys_save[194], lib.sys_save[193]));
+		Assert.Equal(1, lib.stamp_menu_flg);
+		Assert.Null(p.LastError);
+	}
+
+	// With one stamp (today's, daily_stamp_add), the stamp screen collects its first row (one stamp: 1 KDP,
+	// stamp_housyuu_tbl) by a tap on the row's Collect button, once; its menu button closes it to the main menu.
+	[Fact]
+	public void TheStampScreenCollectsAReachedRewardOnceAndItsMenuButtonClosesIt()
+	{
+		Player p = MenuInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Call(p.Game, "daily_stamp_add", lib);
+		Reward(p, 2);
+		Assert.Equal(1, lib.stamp_menu_flg);
+		for (int n = 0; n < 2; n++) Tap(p, 488, 440);
+		Assert.Equal(1, (int)Call(p.Game, "sint_get", lib, lib.kakin_hensu, 0));
+		Assert.Equal(1, Call(p.Game, "sint_bit_get", lib, lib.scr_hensu, 1264, 2, 1));
+		Tap(p, 581, 860);
+		Assert.Equal(0, lib.stamp_menu_flg);
+		Assert.Equal(32, lib.mnuFlg);
+		Assert.Null(p.LastError);
 	}
 
 	// The shop's web page (its page selGrp 4, asked by web_view_req, which nothing in the code calls): with no network
