@@ -181,8 +181,8 @@ public partial class gameSystem
 	// store page; a purchase (kakin_jump_flg, set by kakin_menu_save_init; 3 is the refresh of the points,
 	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
 	// refreshes) and whose answer adds what was paid; the shop stays. The goods' list (kakin_shop_flg 3) closes back to
-	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go), unless the field's ad
-	// shortcut opened it. With nothing pending the shop ends (99).
+	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go, its kind kakin_gatya_flg
+	// cleared), unless the field's ad shortcut opened it. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
 		if (app.kakin_shop_flg == 3) {
@@ -205,6 +205,7 @@ public partial class gameSystem
 				GatyaObject = null;
 			}
 			app.selSys = 0;
+			app.kakin_gatya_flg = 0;		// kakin_menu_draw draws no rows on the top page while it is set
 			return;
 		}
 		app.kakin_shop_flg = 99;

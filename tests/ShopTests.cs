@@ -514,10 +514,7 @@ public class ShopTests : IDisposable
 		gameSystem.GameLib lib = p.Game.gameLibWork;
 		Tap(p, 558, 774);
 		p.Run(5);
-		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(p.Game, "font_str_req_dict");
-		Call(p.Game, "cock_wrt", lib, lib.mnuFlg);		// the frame's draw of the menu, as MenuTests reads it
-		string drawn = string.Concat(reqs.Values.Cast<object>().Select(r => (string)Get(r, "str")));
-		reqs.Clear();
+		string drawn = Drawn(p);
 		foreach (string label in new[] { "Close", "Get", "Stamps" }) Assert.Contains(label, drawn);
 		foreach (int choice in new[] { 0, 1, 2 }) {
 			if (choice > 0) Reward(p, choice);
@@ -547,6 +544,41 @@ public class ShopTests : IDisposable
 		Tap(p, 581, 860);
 		Assert.Equal(0, lib.stamp_menu_flg);
 		Assert.Equal(32, lib.mnuFlg);
+		Assert.Null(p.LastError);
+	}
+
+	// The text of a frame's draw of the menu and its screens (cock_wrt, as MenuTests reads it).
+	static string Drawn(Player p)
+	{
+		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(p.Game, "font_str_req_dict");
+		reqs.Clear();
+		Call(p.Game, "cock_wrt", p.Game.gameLibWork, p.Game.gameLibWork.mnuFlg);
+		string drawn = string.Concat(reqs.Values.Cast<object>().Select(r => (string)Get(r, "str")));
+		reqs.Clear();
+		return drawn;
+	}
+
+	// The point shop (opened as the other shop tests open it: its icon stays locked while the tamper check reports
+	// tampering): its notice's OK, then row 1 (the lottery) tapped twice; back from the lottery's page shows the top
+	// page's rows again.
+	[Fact]
+	public void BackFromTheLotteryShowsTheShopsTopPage()
+	{
+		Player p = MenuInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Call(p.Game, "menu_open", lib, 11);
+		p.Run(3);							// drawn: its keys stand
+		Tap(p, 320, 690);
+		Assert.Contains("Purchase Items", Drawn(p));
+		Tap(p, 320, 572);
+		Tap(p, 320, 572);
+		Assert.Equal((1, 1), (lib.selSys, lib.selGrp));
+		p.Key("Menu", true);				// back (the menu key, SOFT1 while the menu is up)
+		p.Step();
+		p.Key("Menu", false);
+		p.Run(3);
+		Assert.Equal(0, lib.selSys);
+		Assert.Contains("Purchase Items", Drawn(p));
 		Assert.Null(p.LastError);
 	}
 
