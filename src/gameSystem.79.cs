@@ -182,7 +182,8 @@ public partial class gameSystem
 	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
 	// refreshes) and whose answer adds what was paid; the shop stays. The goods' list (kakin_shop_flg 3) closes back to
 	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go, its kind kakin_gatya_flg
-	// cleared), unless the field's ad shortcut opened it. With nothing pending the shop ends (99).
+	// cleared), unless the field's ad shortcut opened it or it is the review page (group 5, not a row), which is left
+	// with the shop as review_jump_set leaves the shop's layer. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
 		if (app.kakin_shop_flg == 3) {
@@ -199,7 +200,7 @@ public partial class gameSystem
 			kakin_point_henkou = false;
 			return;
 		}
-		if (app.selSys != 0 && app.scut_kakin_flg == 0) {
+		if (app.selSys != 0 && app.selGrp != 5 && app.scut_kakin_flg == 0) {
 			if (GatyaObject != null) {
 				GatyaObject.Destroy();
 				GatyaObject = null;
@@ -629,9 +630,13 @@ public partial class gameSystem
 	// The point shop's pages, as kakin_menu_draw shows them. selSys 0: the notice until its OK (touch key 14 or select)
 	// marks it read (sys_save[KEY_DIR_ASTER]), then the rows (cursor selGrp; a tap moves it, a second tap or select
 	// opens the row's group on selSys 1; row 2 is greyed from 15000 KDP held). Group 1 the lottery (kakin_gatya_ctrl);
-	// groups 2 and 3 buy (ad removal, KDP) or refresh the points: their yes (selAsk 0, key 14) asks for the save screen
-	// first (kakin_menu_save_init, mode = the group, 3 the refresh), back from which (kakin_shop_flg 2) the page is
-	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 0 (items for KDP):
+	// groups 2 and 3 buy (ad removal, KDP) or refresh the points, and group 5 (the review page) asks for a review: their
+	// yes (selAsk 0, key 14) asks for the save screen first (kakin_menu_save_init, mode = the group, 3 the refresh, 0 the
+	// review), back from which (kakin_shop_flg 2) the page is restored and menu_kakin_ret starts the billing plug-in or
+	// opens the store's page (review_jump_set); no (key 15) back to the rows (from the review page, out of the shop, as
+	// after the review). Group 4, "Post a Review" ("Access Google
+	// Play", as the rows' help says; the top page shows four rows, kakin_sel_ctrl_init), is the store's page of the
+	// application in the web view over the page's window, which menu_ctrl runs. Group 0 (items for KDP):
 	// from its notice to the choice (selAsk, touch keys 14 and 15): "purchase" opens the goods' list (kakin_shop_flg 3,
 	// the town shop's control on kakin_shop_row, mode 8), "finish" goes back to the rows.
 	private void kakin_menu_ctrl(GameLib app)
@@ -679,6 +684,8 @@ public partial class gameSystem
 			app.selAsk = 0;
 			if (app.selGrp == 1) {
 				kakin_gatya_page_set(app, 0);
+			} else if (app.selGrp == 4) {
+				web_view_req("https://play.google.com/store/apps/details?id=" + pack_name, KEY_DIR_SC_UP, 276, 616, 546);
 			}
 			return;
 		}
@@ -707,12 +714,17 @@ public partial class gameSystem
 			break;
 		case 2:
 		case 3:
+		case 5:
 			if ((trg & (1L << 14)) != 0 || (trg & _KEY_DIR_SELECT) != 0 && app.selAsk == 0) {
 				snd_req_sub(app, KEY_DIR_11, 1);
-				kakin_menu_save_init(app, (short)app.selGrp);
+				kakin_menu_save_init(app, (short)(app.selGrp == 5 ? 0 : app.selGrp));
 			} else if ((trg & (1L << 15)) != 0 || (trg & _KEY_DIR_SELECT) != 0) {
 				snd_req_sub(app, KEY_DIR_10, 1);
-				app.selSys = 0;
+				if (app.selGrp == 5) {
+					menu_kakin_ret(app);
+				} else {
+					app.selSys = 0;
+				}
 			} else if ((app.joyCnt & 9L) != 0) {
 				app.selAsk ^= 1;
 			}

@@ -10,6 +10,7 @@ public partial class gameSystem
 		Glb.Wk.game_system = this;
 		Glb.Wk.main_camear = camera;
 		mem_path = Application.persistentDataPath + "/";
+		pack_name = Application.identifier;		// the application's identifier, which the store's review link names
 		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
 		app_mem_init(gameLibWork);
 		for (int i = 0; i < gameLibWork.srnd_x.Length; i++) {

@@ -39,6 +39,7 @@ public class ShopTests : IDisposable
 	public void Dispose()
 	{
 		Set(game, "japan", japan);
+		Application.platform = RuntimePlatform.Android;
 		UnityEngine.Application.DataPath = null;
 		System.IO.Directory.Delete(UnityEngine.Application.Root, true);
 	}
@@ -582,21 +583,75 @@ public class ShopTests : IDisposable
 		Assert.Null(p.LastError);
 	}
 
-	// The shop's web page (its page selGrp 4, asked by web_view_req, which nothing in the code calls): with no network
-	// (the stand-in's answer) it shows the error, and back closes it to the shop's rows.
-	[Fact]
-	public void AWebPageWithoutANetworkShowsItsErrorAndBackReturnsToTheShopsRows()
+	// The point shop opened in the field's menu (as the other shop tests open it: its icon stays locked while the
+	// tamper check reports tampering), its notice read (OK), on its top page.
+	static Player ShopInTheField()
 	{
-		Set(app, "menu_act_time", (sbyte)0);
-		Call(game, "menu_open", app, 11);
-		Menu(Tap14);						// the notice's OK
-		Set(app, "selSys", 1);
-		Set(app, "selGrp", 4);
-		Call(game, "web_view_req", "https://news.example/", 20, 200, 600, 600);
-		Menu(0);
-		Assert.Equal(3, Get(game, "web_view_ctrl_pha"));
-		Menu(Back);
-		Assert.Equal(0, Get(game, "web_view_ctrl_pha"));
-		Assert.Equal((0, 1), ((int)Get(app, "selSys"), (int)Get(game, "delegate_idx")));
+		Player p = MenuInTheField();
+		Call(p.Game, "menu_open", p.Game.gameLibWork, 11);
+		p.Run(3);							// drawn: its keys stand
+		Tap(p, 320, 690);
+		return p;
+	}
+
+	// The shop's review page (selSys 1, group 5, which message game 9 shows; nothing else in this build opens it):
+	// "Write a Review" (key 14) asks for the save screen; back from it, the store's page of the application opens
+	// (market://details?id= and its identifier), the review is marked done (sys_save[KEY_DIR_18]) and the shop is left
+	// for the main menu, as review_jump_set leaves the shop's layer.
+	[Fact]
+	public void WritingAReviewGoesThroughTheSaveScreenToTheStoresPageOfTheApplication()
+	{
+		Player p = ShopInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Application.LastOpenedURL = null;
+		lib.selSys = 1;
+		lib.selGrp = 5;
+		p.Run(3);
+		Tap(p, 324, 596);
+		Assert.Equal(2, Get(p.Game, "delegate_idx"));		// the save screen over the shop
+		Assert.Null(Application.LastOpenedURL);
+		p.Key("Menu", true);				// back (the menu key, SOFT1 while the menu is up)
+		p.Step();
+		p.Key("Menu", false);
+		p.Run(3);
+		Assert.Equal("market://details?id=" + Application.identifier, Application.LastOpenedURL);
+		Assert.NotEmpty(Application.identifier);
+		Assert.Equal(1, lib.sys_save[32]);
+		Assert.Equal(0, Get(p.Game, "delegate_idx"));
+		Assert.Equal(32, lib.mnuFlg);
+		Assert.Null(p.LastError);
+	}
+
+	// The shop's row 4, "Post a Review" ("Access Google Play"): its page is the store's page of the application in the
+	// web view (the top page of this build shows four rows; the cursor is put on the fifth as its row would). The
+	// plug-in stand-in answers the machine's network state: with the network up the web view opens
+	// (GSYS.webViewReq), without it the error page shows; back closes either to the shop's rows.
+	[Fact]
+	public void TheShopsWebPageOpensTheWebViewWithTheNetworkUpAndBackReturnsToTheRows()
+	{
+		Player p = ShopInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		bool up = System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+		GSYS.webViewExit();
+		lib.selGrp = lib.selNum = 4;
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		for (int n = 0; n < 2; n++) {			// the decide key K: its first press wakes the key cursor
+			p.Key("K", true);
+			p.Step();
+			p.Key("K", false);
+			p.Run(3);
+		}
+		Assert.Equal((1, 4), (lib.selSys, lib.selGrp));
+		Assert.Equal(up ? 2 : 3, Get(p.Game, "web_view_ctrl_pha"));
+		Assert.Equal(up, GSYS.web_view_open);
+		if (up) Assert.Equal("https://play.google.com/store/apps/details?id=" + Application.identifier, GSYS.web_view_url);
+		p.Key("Menu", true);
+		p.Step();
+		p.Key("Menu", false);
+		p.Run(3);
+		Assert.False(GSYS.web_view_open);
+		Assert.Equal(0, Get(p.Game, "web_view_ctrl_pha"));
+		Assert.Equal((0, 1), (lib.selSys, (int)Get(p.Game, "delegate_idx")));
+		Assert.Null(p.LastError);
 	}
 }

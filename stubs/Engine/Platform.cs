@@ -21,6 +21,8 @@ namespace UnityEngine
 		static string Dir(string sub) { string d = Path.Combine(Root, sub); Directory.CreateDirectory(d); return d; }
 
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+		// The application's identifier (its package name on Android), set by the build; a plain one by default.
+		public static string identifier { get; set; } = "com.example.game";
 
 		// The last URL opened, and whether the game asked to quit; both read by the player and tests.
 		public static string LastOpenedURL { get; set; }

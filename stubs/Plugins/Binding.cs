@@ -1,4 +1,4 @@
-// Stand-in for the native plug-in bridge (billing, news, analytics, notifications, tamper check): no network, billing answers unpaid, the tamper check always reports tampering.
+// Stand-in for the native plug-in bridge (billing, news, analytics, notifications, tamper check): the machine's network state, billing answers unpaid, the tamper check always reports tampering.
 public static class Binding
 {
 	//------------------------------------------------------------------------- 課金: unpaid
@@ -67,10 +67,10 @@ public static class Binding
 		return 0;
 	}
 
-	// No network
+	// Whether the machine has a network up (an interface other than loopback)
 	public static bool netWorkCheck()
 	{
-		return false;
+		return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
 	}
 
 	public static string model_name_get()
