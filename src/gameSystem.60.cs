@@ -1000,6 +1000,7 @@ public partial class gameSystem {
 	
 	/// ゲーム解析ツール連携＝アチーブメント＝トロフィーを記録後に、Webプラグイン表示するための管理記録 */
 	void gc_notifyAchievement(string title, string message) {
+		notify_req(title, message);		// the notice in the game's own window (notify_ctrl)
 		// Mode 0 means state 9 shows no board before ending.
 		game_center_access_mode = 0;//Android版 なんちゃってGCログイン呼び出しへ
 		game_center_access = 1;

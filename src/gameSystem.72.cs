@@ -86,7 +86,7 @@ public partial class gameSystem {
 	public Quaternion _rot;
 	public KATAMUKI _sys_katamuki = new KATAMUKI();
 	public KATAMUKI _sys_now_katamuki = new KATAMUKI();
-	public string[] achievement_id_tbl;
+	public string[] achievement_id_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, KEY_DIR_19), n => n.ToString()));	// by trophy_tbl's rows; plainest form (see there)
 	public int ad_banner_request_cancel;
 	public int ad_banner_request_dat;
 	public int ad_banner_request_flg;
@@ -232,7 +232,7 @@ public partial class gameSystem {
 	public string[] e_gatya_free_help = new string[0];		// the lottery page's help lines; no file holds them
 	public string[] e_gatya_help = new string[0];		// the lottery page's help lines; no file holds them
 	public string[] e_kakinShopMessageTable = { "", "", "" };	// the point shop's notice, three entries; no file holds them
-	public string[][] e_notify_achievement_tbl;
+	public string[][] e_notify_achievement_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new string[] { "Achievement unlocked", "" }, KEY_DIR_19));	// by trophy_tbl's rows; plainest form (see there)
 	public string[] e_retry_str = { "Continue", "Retry", "Back to Title" };
 	public sbyte[] efe_buff_data_act_mode = new sbyte[200];
 	public short[] efe_buff_data_efe_file_no = new short[200];
@@ -396,7 +396,7 @@ public partial class gameSystem {
 	public int news_flg;
 	public int not_game_pad_time;
 	public int not_render_flg;
-	public string[][] notify_achievement_tbl;
+	public string[][] notify_achievement_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new string[] { "実績解除", "" }, KEY_DIR_19));	// by trophy_tbl's rows; plainest form (see there)
 	public int notify_draw_idx;
 	public string notify_draw_mes;
 	public string notify_draw_tit;
@@ -531,7 +531,11 @@ public partial class gameSystem {
 	public int touch_screen_width;
 	public int touch_time;
 	public int trb_button_ret;
-	public int[][] trophy_tbl;
+	// The trophies: kind 0 (the only kind trophy_set_sub takes) and number, a row for each of the KEY_DIR_19 bits that
+	// game_center_save keeps, ended by -1; achievement_id_tbl and the notices (title, message) go by its rows. Plainest
+	// form: no file holds the store's achievement ids or the trophies' names, so each id is the trophy's number and each
+	// notice says only that an achievement was unlocked.
+	public int[][] trophy_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, KEY_DIR_19 + 1), n => n < KEY_DIR_19 ? new int[] { 0, n } : new int[] { -1, -1 }));
 	public int trppy_data_ana_ach_fidx;
 	public int trppy_data_ana_ach_fmem;
 	public int trppy_data_ana_ach_hidx;

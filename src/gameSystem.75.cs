@@ -475,7 +475,8 @@ public partial class gameSystem
 	//   25  the save menu opened from the title (menu_save_init), here as the load list
 	//   11  a warp onto the map of worpMap (map << 2 | place), loaded by 12
 	//   12  the map load (coroutine_map_res_read), then KEY_DIR_SC_DN
-	//   KEY_DIR_SC_DN (13)  the field: run_scr (input, scripts, menus) and paint_scr
+	//   KEY_DIR_SC_DN (13)  the field: the achievements' sync (game_center_ctrl), run_scr (input, scripts, menus) and
+	//      paint_scr
 	//   KEY_DIR_26 (40)  the map view of the field (effect 14 from the field), back to bk_gamPha
 	//   32  an encounter's effect has ended; KEY_DIR_MOVE (49) a retry: the battle starts (btl_data_ini)
 	//   KEY_DIR_20 (34)  the battle; on a wiped party the retry, continue or quit choice (q_select)
@@ -563,6 +564,7 @@ public partial class gameSystem
 				draw_now_loading(app, 0, 100);
 				break;
 			case KEY_DIR_SC_DN:
+				game_center_ctrl(app);		// the achievements' sync, asked for when one is won (game_center_access)
 				run_scr(app);
 				paint_scr(app);
 				break;

@@ -149,6 +149,32 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// The first trophy (20) is won at 5000 steps (scr_hensu 1097, scr_flg[160] tier 1): walked up to it (the count set
+	// a step short), it is recorded (game_center_save bit 20, saved in gc_save), its notice comes in (notify_ctrl), and
+	// the field's sync asks GSYS, where nobody is signed in, so it stays unsent (game_center_save_trans) and ends.
+	[Fact]
+	public void WalkingToTheFirstTrophysStepCountRecordsItAndShowsItsNotice()
+	{
+		Player p = InTheField(RuntimePlatform.WindowsPlayer);
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Call(p.Game, "sint_set", lib, lib.scr_hensu, 1097, 4999);
+		sbyte[] won = (sbyte[])Get(p.Game, "game_center_save");
+		string title = null;
+		p.Key("RightArrow", true);
+		for (int i = 0; i < 30 && title == null; i++) {
+			p.Step();
+			title = (string)Get(p.Game, "notify_draw_tit");
+		}
+		p.Key("RightArrow", false);
+		Assert.Equal("Achievement unlocked", title);
+		Assert.Equal(1, Call(p.Game, "bit_data_get", won, 20, 33));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "gc_save")));
+		p.Run(10);
+		Assert.Equal(0, Get(p.Game, "game_center_access"));
+		Assert.Equal(0, Call(p.Game, "bit_data_get", (sbyte[])Get(p.Game, "game_center_save_trans"), 20, 33));
+		Assert.Null(p.LastError);
+	}
+
 	[Fact]
 	public void ANotificationIsQueuedAndShownInTurn()
 	{
@@ -478,10 +504,11 @@ public class ShopTests : IDisposable
 		p.Run(3);
 	}
 
-	// A new game through the player (the title's New Game), in the town's field, the main menu opened by the menu key.
-	static Player MenuInTheField()
+	// A new game through the player (the title's New Game), in the town's field; the platform picks the key route.
+	static Player InTheField(RuntimePlatform platform = RuntimePlatform.Android)
 	{
 		UnityEngine.Application.DataPath = DataFolder();
+		Application.platform = platform;
 		Player p = new Player();
 		gameSystem.GameLib lib = p.Game.gameLibWork;
 		for (int i = 0; i < 100 && lib.gamPha != 6; i++) p.Step();
@@ -489,6 +516,14 @@ public class ShopTests : IDisposable
 		Tap(p, 320, 586);
 		for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) p.Step();
 		p.Run(30);
+		return p;
+	}
+
+	// The same with the main menu opened by the menu key.
+	static Player MenuInTheField()
+	{
+		Player p = InTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
 		p.Key("Menu", true);
 		p.Step();
 		p.Key("Menu", false);
