@@ -558,6 +558,7 @@ public partial class gameSystem
 
 											app.sys_save[ sys_sav_tbl[optIdx] ] = (sbyte)level;
 											data_idx_save( app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON );
+											if( sys_sav_tbl[optIdx] == 81 ) gcm_setting( app );		// notifications on or off
 										}
 									}
 								}

@@ -506,6 +506,8 @@ public partial class gameSystem
 		}
 	}
 	
+	// Nothing in the code implies when an alarm is to be set (no pause or quit handler, no timer or reward names one),
+	// so it has no caller.
 	private void gcm_alarm(GameLib app)
 	{
 		if(app.sys_save[81] != 0){

@@ -12,6 +12,7 @@ public partial class gameSystem
 		mem_path = Application.persistentDataPath + "/";
 		pack_name = Application.identifier;		// the application's identifier, which the store's review link names
 		game_center_ctrl_init(gameLibWork);		// the achievements won and sent (gc_save), which the field's sync reads
+		gcm_start();		// the notifications' service; the settings' switch (sys_save[81]) registers for them (gcm_setting)
 		Glb.Wk.touch_particle = new GameObject("Particle2").AddComponent<ParticleScript2>();
 		app_mem_init(gameLibWork);
 		for (int i = 0; i < gameLibWork.srnd_x.Length; i++) {

@@ -175,6 +175,32 @@ public class ShopTests : IDisposable
 		Assert.Null(p.LastError);
 	}
 
+	// Notifications (sys_save[81]): the plug-in's service starts with the game (gcm_start), and switching them on or off
+	// in the settings registers the device or lets it go (gcm_setting). The settings' rows are BGM, SE and message speed
+	// (sys_sav_tbl); the test gives row 2 the notifications' byte and its two values as their row would.
+	[Fact]
+	public void SwitchingNotificationsOnAndOffInTheSettingsReachesThePlugIn()
+	{
+		Player p = new Player();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		for (int i = 0; i < 60 && lib.gamPha != 6; i++) p.Step();
+		p.Run(3);
+		Assert.True(Binding.gcm_started);
+		Set(p.Game, "sys_sav_tbl", new short[] { 2, 26, 81 });
+		Set(p.Game, "opt_idx_cnt", new sbyte[] { 101, 101, 2 });
+		Tap(p, 320, 740);						// Settings
+		Tap(p, 320, 740);
+		Assert.Equal(19, lib.gamPha);
+		Tap(p, 320, 495);						// row 2: the cursor, then on
+		Tap(p, 320, 495);
+		Assert.Equal(1, lib.sys_save[81]);
+		Assert.True(Binding.gcm_registered);
+		Tap(p, 320, 495);						// off
+		Assert.Equal(0, lib.sys_save[81]);
+		Assert.False(Binding.gcm_registered);
+		Assert.Null(p.LastError);
+	}
+
 	[Fact]
 	public void ANotificationIsQueuedAndShownInTurn()
 	{

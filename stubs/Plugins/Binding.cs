@@ -1,4 +1,4 @@
-// Stand-in for the native plug-in bridge (billing, news, analytics, notifications, tamper check): the machine's network state, billing answers unpaid, the tamper check always reports tampering.
+// Stand-in for the native plug-in bridge (billing, news, analytics, notifications, tamper check): the machine's network state, notices registered or not, billing answers unpaid, the tamper check always reports tampering.
 public static class Binding
 {
 	//------------------------------------------------------------------------- 課金: unpaid
@@ -121,17 +121,23 @@ public static class Binding
 	{
 	}
 
-	//------------------------------------------------------------------------- プッシュ通知 (Android only): nothing is registered
+	//------------------------------------------------------------------------- プッシュ通知 (Android only): whether the service was started and this device is registered for notices
+	public static bool gcm_started;
+	public static bool gcm_registered;
+
 	public static void gcm_start()
 	{
+		gcm_started = true;
 	}
 
 	public static void gcm_add()
 	{
+		gcm_registered = true;
 	}
 
 	public static void gcm_delete()
 	{
+		gcm_registered = false;
 	}
 
 	public static void gcm_alarm()
