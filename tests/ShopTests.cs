@@ -530,6 +530,15 @@ public class ShopTests : IDisposable
 		p.Run(3);
 	}
 
+	// A key pressed for a frame through the player, then let go; the menu key is SOFT1 (back) while the menu is up.
+	static void Press(Player p, string key)
+	{
+		p.Key(key, true);
+		p.Step();
+		p.Key(key, false);
+		p.Run(3);
+	}
+
 	// A new game through the player (the title's New Game), in the town's field; the platform picks the key route.
 	static Player InTheField(RuntimePlatform platform = RuntimePlatform.Android)
 	{
@@ -550,10 +559,8 @@ public class ShopTests : IDisposable
 	{
 		Player p = InTheField();
 		gameSystem.GameLib lib = p.Game.gameLibWork;
-		p.Key("Menu", true);
-		p.Step();
-		p.Key("Menu", false);
-		p.Run(10);
+		Press(p, "Menu");
+		p.Run(7);
 		Assert.Equal(32, lib.mnuFlg);
 		return p;
 	}
@@ -635,10 +642,7 @@ public class ShopTests : IDisposable
 		Tap(p, 320, 572);
 		Tap(p, 320, 572);
 		Assert.Equal((1, 1), (lib.selSys, lib.selGrp));
-		p.Key("Menu", true);				// back (the menu key, SOFT1 while the menu is up)
-		p.Step();
-		p.Key("Menu", false);
-		p.Run(3);
+		Press(p, "Menu");					// back
 		Assert.Equal(0, lib.selSys);
 		Assert.Contains("Purchase Items", Drawn(p));
 		Assert.Null(p.LastError);
@@ -671,10 +675,7 @@ public class ShopTests : IDisposable
 		Tap(p, 324, 596);
 		Assert.Equal(2, Get(p.Game, "delegate_idx"));		// the save screen over the shop
 		Assert.Null(Application.LastOpenedURL);
-		p.Key("Menu", true);				// back (the menu key, SOFT1 while the menu is up)
-		p.Step();
-		p.Key("Menu", false);
-		p.Run(3);
+		Press(p, "Menu");					// back
 		Assert.Equal("market://details?id=" + Application.identifier, Application.LastOpenedURL);
 		Assert.NotEmpty(Application.identifier);
 		Assert.Equal(1, lib.sys_save[32]);
@@ -696,20 +697,13 @@ public class ShopTests : IDisposable
 		GSYS.webViewExit();
 		lib.selGrp = lib.selNum = 4;
 		Application.platform = RuntimePlatform.WindowsPlayer;
-		for (int n = 0; n < 2; n++) {			// the decide key K: its first press wakes the key cursor
-			p.Key("K", true);
-			p.Step();
-			p.Key("K", false);
-			p.Run(3);
-		}
+		Press(p, "K");						// the decide key: its first press wakes the key cursor
+		Press(p, "K");
 		Assert.Equal((1, 4), (lib.selSys, lib.selGrp));
 		Assert.Equal(up ? 2 : 3, Get(p.Game, "web_view_ctrl_pha"));
 		Assert.Equal(up, GSYS.web_view_open);
 		if (up) Assert.Equal("https://play.google.com/store/apps/details?id=" + Application.identifier, GSYS.web_view_url);
-		p.Key("Menu", true);
-		p.Step();
-		p.Key("Menu", false);
-		p.Run(3);
+		Press(p, "Menu");					// back
 		Assert.False(GSYS.web_view_open);
 		Assert.Equal(0, Get(p.Game, "web_view_ctrl_pha"));
 		Assert.Equal((0, 1), (lib.selSys, (int)Get(p.Game, "delegate_idx")));
