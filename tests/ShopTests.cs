@@ -544,6 +544,7 @@ public class ShopTests : IDisposable
 	{
 		UnityEngine.Application.DataPath = DataFolder();
 		Application.platform = platform;
+		gameSystem.japan = false;			// static: an earlier test's saved settings may have chosen Japanese
 		Player p = new Player();
 		gameSystem.GameLib lib = p.Game.gameLibWork;
 		for (int i = 0; i < 100 && lib.gamPha != 6; i++) p.Step();
