@@ -468,7 +468,7 @@ public partial class gameSystem {
 	public static int route_move;
 	public int save_clip_idx;
 	// Touch key n (14 and up, as sys_key_req registers them) is bit n of the keys: entry n - 14.
-	public long[] sc_key_tbl = { 1 << 14, 1 << 15, 1 << 16, 1 << 17, 1 << 18, 1 << 19, 1 << 20, 1 << 21, 1 << 22, 1 << 23, 1 << 24, 1 << 25, 1 << 26, 1 << 27, 1 << 28, 1 << 29, 1 << 30, 1L << 31, 1L << 32 };	// touch keys 14 to 32 (the reward dialog's choices, 30 to 32, the last)
+	public long[] sc_key_tbl = { 1 << 14, 1 << 15, 1 << 16, 1 << 17, 1 << 18, 1 << 19, 1 << 20, 1 << 21, 1 << 22, 1 << 23, 1 << 24, 1 << 25, 1 << 26, 1 << 27, 1 << 28, 1 << 29, 1 << 30, 1L << 31, 1L << 32 };	// up to key 32, the reward dialog's last choice
 	public int screen_banner_ofy;
 	public int screen_height;
 	public int screen_ofx;

@@ -634,11 +634,11 @@ public partial class gameSystem
 	// yes (selAsk 0, key 14) asks for the save screen first (kakin_menu_save_init, mode = the group, 3 the refresh, 0 the
 	// review), back from which (kakin_shop_flg 2) the page is restored and menu_kakin_ret starts the billing plug-in or
 	// opens the store's page (review_jump_set); no (key 15) back to the rows (from the review page, out of the shop, as
-	// after the review). Group 4, "Post a Review" ("Access Google
-	// Play", as the rows' help says; the top page shows four rows, kakin_sel_ctrl_init), is the store's page of the
-	// application in the web view over the page's window, which menu_ctrl runs. Group 0 (items for KDP):
-	// from its notice to the choice (selAsk, touch keys 14 and 15): "purchase" opens the goods' list (kakin_shop_flg 3,
-	// the town shop's control on kakin_shop_row, mode 8), "finish" goes back to the rows.
+	// after the review). Group 4, "Post a Review" ("Access Google Play", as the rows' help says; the top page shows four
+	// rows, kakin_sel_ctrl_init), is the store's page of the application in the web view over the page's window, which
+	// menu_ctrl runs. Group 0 (items for KDP): from its notice to the choice (selAsk, touch keys 14 and 15): "purchase"
+	// opens the goods' list (kakin_shop_flg 3, the town shop's control on kakin_shop_row, mode 8), "finish" goes back to
+	// the rows.
 	private void kakin_menu_ctrl(GameLib app)
 	{
 		long trg = app.joyTrg;
