@@ -198,8 +198,8 @@ public partial class gameSystem
 	// store page; a purchase (kakin_jump_flg, set by kakin_menu_save_init; 3 is the refresh of the points,
 	// kakin_point_henkou) starts the billing plug-in, which game_exec runs (PRIRITEC_PHASE_GAME_RUN buys, PAY_CHK
 	// refreshes) and whose answer adds what was paid; the shop stays. The goods' list (kakin_shop_flg 3) closes back to
-	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go), unless the field's ad
-	// shortcut opened it. With nothing pending the shop ends (99).
+	// its page, a page (selSys 1) back to the rows (a lottery run's animation object let go, its kind kakin_gatya_flg
+	// cleared), unless the field's ad shortcut opened it. With nothing pending the shop ends (99).
 	private void kakin_chk_ctrl(GameLib app)
 	{
 		if (app.kakin_shop_flg == 3) {
@@ -222,6 +222,7 @@ public partial class gameSystem
 				GatyaObject = null;
 			}
 			app.selSys = 0;
+			app.kakin_gatya_flg = 0;		// kakin_menu_draw draws no rows on the top page while it is set
 			return;
 		}
 		app.kakin_shop_flg = 99;
@@ -236,8 +237,9 @@ public partial class gameSystem
 	// icon's screen unless it is locked; back closes the menu. The Share button (touch key KEY_DIR_20, shown while
 	// sys_save[72] is set) asks the share prompt (twitter_req mode 0), which then takes the input until it closes; so does
 	// the daily reward's dialog (reward_req), asked by the button beside it (touch key KEY_DIR_22, shown while
-	// sys_save[151] is 0, marked while a reward or stamp is to be had), and the shop's web page (web_view_req, drawn
-	// on its page selGrp 4), whose closing returns the shop to its rows.
+	// sys_save[151] is 0, marked while a reward or stamp is to be had), the shop's web page (web_view_req, drawn
+	// on its page selGrp 4), whose closing returns the shop to its rows, and the stamp screen that the dialog opens
+	// (stamp_menu_flg, stamp_menu_ctrl).
 	private void menu_ctrl(GameLib app)
 	{
 		if (app.menu_act_time < 0) {
@@ -264,6 +266,10 @@ public partial class gameSystem
 			if (web_view_ctrl(app) != 0) {
 				app.selSys = 0;
 			}
+			return;
+		}
+		if (app.stamp_menu_flg != 0) {
+			stamp_menu_ctrl(app);
 			return;
 		}
 		if (delegate_idx > 0) {
@@ -713,9 +719,11 @@ public partial class gameSystem
 	// opens the row's group on selSys 1; row 2 is greyed from 15000 KDP held). Group 1 the lottery (kakin_gatya_ctrl);
 	// groups 2 and 3 buy (ad removal, KDP) or refresh the points: their yes (selAsk 0, key 14) asks for the save screen
 	// first (kakin_menu_save_init, mode = the group, 3 the refresh), back from which (kakin_shop_flg 2) the page is
-	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 0 (items for KDP):
-	// from its notice to the choice (selAsk, touch keys 14 and 15): "purchase" opens the goods' list (kakin_shop_flg 3,
-	// the town shop's control on kakin_shop_row, mode 8), "finish" goes back to the rows.
+	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 4, "Post a Review"
+	// ("Access Google Play", as the rows' help says; the top page shows four rows, kakin_sel_ctrl_init), is the store's
+	// page of the application in the web view over the page's window, which menu_ctrl runs. Group 0 (items for KDP): from its notice to the choice (selAsk, touch keys 14 and 15): "purchase"
+	// opens the goods' list (kakin_shop_flg 3, the town shop's control on kakin_shop_row, mode 8), "finish" goes back to
+	// the rows.
 	private void kakin_menu_ctrl(GameLib app)
 	{
 		long trg = app.joyTrg;
@@ -761,6 +769,8 @@ public partial class gameSystem
 			app.selAsk = 0;
 			if (app.selGrp == 1) {
 				kakin_gatya_page_set(app, 0);
+			} else if (app.selGrp == 4) {
+				web_view_req("https://play.google.com/store/apps/details?id=" + pack_name, KEY_DIR_SC_UP, 276, 616, 546);
 			}
 			return;
 		}

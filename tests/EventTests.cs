@@ -252,7 +252,7 @@ public class EventTests : IDisposable
 		player.Step();
 		player.Key("Escape", false);
 		Until(() => app.scr_msg_wait != 0, 10);
-		Assert.Equal("market://details?id=", UnityEngine.Application.LastOpenedURL);
+		Assert.Equal("market://details?id=" + UnityEngine.Application.identifier, UnityEngine.Application.LastOpenedURL);
 		Assert.Equal((0, 0), (app.mnuFlg, app.cptDrw & (1 << 26)));
 		Assert.Equal("Thanks.", app.scr_msg[0]);
 

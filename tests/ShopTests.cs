@@ -39,6 +39,8 @@ public class ShopTests : IDisposable
 	public void Dispose()
 	{
 		Set(game, "japan", japan);
+		Application.platform = RuntimePlatform.Android;
+		UnityEngine.Application.DataPath = null;
 		System.IO.Directory.Delete(UnityEngine.Application.Root, true);
 	}
 
@@ -195,6 +197,57 @@ public class ShopTests : IDisposable
 			Application.platform = RuntimePlatform.Android;
 			Application.DataPath = null;
 		}
+	}
+
+	// The first trophy (20) is won at 5000 steps (scr_hensu 1097, scr_flg[160] tier 1): walked up to it (the count set
+	// a step short), it is recorded (game_center_save bit 20, saved in gc_save), its notice comes in (notify_ctrl), and
+	// the field's sync asks GSYS, where nobody is signed in, so it stays unsent (game_center_save_trans) and ends.
+	[Fact]
+	public void WalkingToTheFirstTrophysStepCountRecordsItAndShowsItsNotice()
+	{
+		Player p = InTheField(RuntimePlatform.WindowsPlayer);
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Call(p.Game, "sint_set", lib, lib.scr_hensu, 1097, 4999);
+		sbyte[] won = (sbyte[])Get(p.Game, "game_center_save");
+		string title = null;
+		p.Key("RightArrow", true);
+		for (int i = 0; i < 30 && title == null; i++) {
+			p.Step();
+			title = (string)Get(p.Game, "notify_draw_tit");
+		}
+		p.Key("RightArrow", false);
+		Assert.Equal("Achievement unlocked", title);
+		Assert.Equal(1, Call(p.Game, "bit_data_get", won, 20, 33));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "gc_save")));
+		p.Run(10);
+		Assert.Equal(0, Get(p.Game, "game_center_access"));
+		Assert.Equal(0, Call(p.Game, "bit_data_get", (sbyte[])Get(p.Game, "game_center_save_trans"), 20, 33));
+		Assert.Null(p.LastError);
+	}
+
+	// Notifications (sys_save[81]): the plug-in's service starts with the game (gcm_start), and switching them on or off
+	// in the settings (the first row of their page 2, selected as the page opens) registers the device or lets it go
+	// (gcm_setting).
+	[Fact]
+	public void SwitchingNotificationsOnAndOffInTheSettingsReachesThePlugIn()
+	{
+		Player p = new Player();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		for (int i = 0; i < 60 && lib.gamPha != 6; i++) p.Step();
+		p.Run(3);
+		Assert.True(Binding.gcm_started);
+		Tap(p, 320, 740);						// Settings
+		Tap(p, 320, 740);
+		Assert.Equal(19, lib.gamPha);
+		Tap(p, 360, 848);						// page 2's dot
+		p.Run(15);
+		Tap(p, 320, 235);						// on
+		Assert.Equal(1, lib.sys_save[81]);
+		Assert.True(Binding.gcm_registered);
+		Tap(p, 320, 235);						// off
+		Assert.Equal(0, lib.sys_save[81]);
+		Assert.False(Binding.gcm_registered);
+		Assert.Null(p.LastError);
 	}
 
 	[Fact]
@@ -510,40 +563,175 @@ public class ShopTests : IDisposable
 		Assert.Equal(0, Get(game, "news_flg"));
 	}
 
-	// The main menu's reward button (touch key 36) opens the daily reward's dialog. Ads run (their removal is unpaid)
-	// and the ads stand-in has no reward video ready: "get" closes it with nothing given; "stamps" opens the stamps.
-	[Fact]
-	public void TheRewardDialogGivesNothingWithoutAnAdAndOpensTheStamps()
+	static string DataFolder()
 	{
-		Set(app, "menu_act_time", (sbyte)0);
-		foreach (int choice in new[] { 1, 2 }) {
-			Menu(1L << 36);
-			for (int i = 0; i < 5; i++) Menu(0);
-			Set(game, "reward_sel_idx", choice);
-			Menu(Select);
-			Assert.Equal(0, Get(game, "reward_req_stat"));
-		}
-		Assert.Equal(0, Points);
-		Assert.Equal(0, sys[194]);
-		Assert.Equal(0, sys[193]);
-		Assert.Equal((sbyte)1, Get(app, "stamp_menu_flg"));
+		string d = AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(d, "data"))) d = System.IO.Path.GetDirectoryName(d);
+		return System.IO.Path.Combine(d, "data");
 	}
 
-	// The shop's web page (its page selGrp 4, asked by web_view_req, which nothing in the code calls): with no network
-	// (the stand-in's answer) it shows the error, and back closes it to the shop's rows.
-	[Fact]
-	public void AWebPageWithoutANetworkShowsItsErrorAndBackReturnsToTheShopsRows()
+	// A tap through the player at (x, y) of the 640x960 base area, y from the top.
+	static void Tap(Player p, float x, float y)
 	{
-		Set(app, "menu_act_time", (sbyte)0);
-		Call(game, "menu_open", app, 11);
-		Menu(Tap14);						// the notice's OK
-		Set(app, "selSys", 1);
-		Set(app, "selGrp", 4);
-		Call(game, "web_view_req", "https://news.example/", 20, 200, 600, 600);
-		Menu(0);
-		Assert.Equal(3, Get(game, "web_view_ctrl_pha"));
-		Menu(Back);
-		Assert.Equal(0, Get(game, "web_view_ctrl_pha"));
-		Assert.Equal((0, 1), ((int)Get(app, "selSys"), (int)Get(game, "delegate_idx")));
+		p.Touch("down", x, 960 - y);
+		p.Step();
+		p.Touch("up", x, 960 - y);
+		p.Run(3);
+	}
+
+	// A key pressed for a frame through the player, then let go; the menu key is SOFT1 (back) while the menu is up.
+	static void Press(Player p, string key)
+	{
+		p.Key(key, true);
+		p.Step();
+		p.Key(key, false);
+		p.Run(3);
+	}
+
+	// A new game through the player (the title's New Game), in the town's field; the platform picks the key route.
+	static Player InTheField(RuntimePlatform platform = RuntimePlatform.Android)
+	{
+		UnityEngine.Application.DataPath = DataFolder();
+		Application.platform = platform;
+		gameSystem.japan = false;			// static: an earlier test's saved settings may have chosen Japanese
+		Player p = new Player();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		for (int i = 0; i < 100 && lib.gamPha != 6; i++) p.Step();
+		p.Run(3);
+		Tap(p, 320, 586);
+		for (int i = 0; i < 200 && (lib.gamPha != 13 || lib.eveChrCnt == 0); i++) p.Step();
+		p.Run(30);
+		return p;
+	}
+
+	// The same with the main menu opened by the menu key.
+	static Player MenuInTheField()
+	{
+		Player p = InTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Press(p, "Menu");
+		p.Run(7);
+		Assert.Equal(32, lib.mnuFlg);
+		return p;
+	}
+
+	// The menu's reward button (520..596, 736..812), then the dialog's choice (touch keys 30 to 32, 200 apart from x 16).
+	static void Reward(Player p, int choice)
+	{
+		Tap(p, 558, 774);
+		p.Run(5);
+		Tap(p, 107 + choice * 200, 589);
+	}
+
+	// The main menu's reward button opens the daily reward's dialog with its three choices drawn. Ads run (their removal
+	// is unpaid) and the ads stand-in has no video ready: "Get" closes it with nothing given, "Close" closes it, and
+	// "Stamps" opens the stamp screen.
+	[Fact]
+	public void TheRewardDialogShowsItsThreeChoicesAndATapOnEachDoesWhatItsControlDoes()
+	{
+		Player p = MenuInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Tap(p, 558, 774);
+		p.Run(5);
+		string drawn = Drawn(p);
+		foreach (string label in new[] { "Close", "Get", "Stamps" }) Assert.Contains(label, drawn);
+		foreach (int choice in new[] { 0, 1, 2 }) {
+			if (choice > 0) Reward(p, choice);
+			else Tap(p, 107, 589);
+			Assert.Equal(0, Get(p.Game, "reward_req_stat"));
+			Assert.Equal(choice, Get(p.Game, "reward_sel_idx"));
+		}
+		Assert.Equal(0, (int)Call(p.Game, "sint_get", lib, lib.kakin_hensu, 0));
+		Assert.Equal((0, 0), (lib.sys_save[194], lib.sys_save[193]));
+		Assert.Equal(1, lib.stamp_menu_flg);
+		Assert.Null(p.LastError);
+	}
+
+	// With one stamp (today's, daily_stamp_add), the stamp screen collects its first row (one stamp: 1 KDP,
+	// stamp_housyuu_tbl) by a tap on the row's Collect button, once; its menu button closes it to the main menu.
+	[Fact]
+	public void TheStampScreenCollectsAReachedRewardOnceAndItsMenuButtonClosesIt()
+	{
+		Player p = MenuInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Call(p.Game, "daily_stamp_add", lib);
+		Reward(p, 2);
+		Assert.Equal(1, lib.stamp_menu_flg);
+		for (int n = 0; n < 2; n++) Tap(p, 488, 440);
+		Assert.Equal(1, (int)Call(p.Game, "sint_get", lib, lib.kakin_hensu, 0));
+		Assert.Equal(1, Call(p.Game, "sint_bit_get", lib, lib.scr_hensu, 1264, 2, 1));
+		Tap(p, 581, 860);
+		Assert.Equal(0, lib.stamp_menu_flg);
+		Assert.Equal(32, lib.mnuFlg);
+		Assert.Null(p.LastError);
+	}
+
+	// The text of a frame's draw of the menu and its screens (cock_wrt, as MenuTests reads it).
+	static string Drawn(Player p)
+	{
+		System.Collections.IDictionary reqs = (System.Collections.IDictionary)Get(p.Game, "font_str_req_dict");
+		reqs.Clear();
+		Call(p.Game, "cock_wrt", p.Game.gameLibWork, p.Game.gameLibWork.mnuFlg);
+		string drawn = string.Concat(reqs.Values.Cast<object>().Select(r => (string)Get(r, "str")));
+		reqs.Clear();
+		return drawn;
+	}
+
+	// The point shop (opened as the other shop tests open it: its icon stays locked while the tamper check reports
+	// tampering): its notice's OK, then row 1 (the lottery) tapped twice; back from the lottery's page shows the top
+	// page's rows again.
+	[Fact]
+	public void BackFromTheLotteryShowsTheShopsTopPage()
+	{
+		Player p = MenuInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		Call(p.Game, "menu_open", lib, 11);
+		p.Run(3);							// drawn: its keys stand
+		Tap(p, 320, 690);
+		Assert.Contains("Purchase Items", Drawn(p));
+		Tap(p, 320, 572);
+		Tap(p, 320, 572);
+		Assert.Equal((1, 1), (lib.selSys, lib.selGrp));
+		Press(p, "Menu");					// back
+		Assert.Equal(0, lib.selSys);
+		Assert.Contains("Purchase Items", Drawn(p));
+		Assert.Null(p.LastError);
+	}
+
+	// The point shop opened in the field's menu (as the other shop tests open it: its icon stays locked while the
+	// tamper check reports tampering), its notice read (OK), on its top page.
+	static Player ShopInTheField()
+	{
+		Player p = MenuInTheField();
+		Call(p.Game, "menu_open", p.Game.gameLibWork, 11);
+		p.Run(3);							// drawn: its keys stand
+		Tap(p, 320, 690);
+		return p;
+	}
+
+	// The shop's row 4, "Post a Review" ("Access Google Play"): its page is the store's page of the application in the
+	// web view (the top page of this build shows four rows; the cursor is put on the fifth as its row would). The
+	// plug-in stand-in answers the machine's network state: with the network up the web view opens
+	// (GSYS.webViewReq), without it the error page shows; back closes either to the shop's rows.
+	[Fact]
+	public void TheShopsWebPageOpensTheWebViewWithTheNetworkUpAndBackReturnsToTheRows()
+	{
+		Player p = ShopInTheField();
+		gameSystem.GameLib lib = p.Game.gameLibWork;
+		bool up = System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+		GSYS.webViewExit();
+		lib.selGrp = lib.selNum = 4;
+		Application.platform = RuntimePlatform.WindowsPlayer;
+		Press(p, "K");						// the decide key: its first press wakes the key cursor
+		Press(p, "K");
+		Assert.Equal((1, 4), (lib.selSys, lib.selGrp));
+		Assert.Equal(up ? 2 : 3, Get(p.Game, "web_view_ctrl_pha"));
+		Assert.Equal(up, GSYS.web_view_open);
+		if (up) Assert.Equal("https://play.google.com/store/apps/details?id=" + Application.identifier, GSYS.web_view_url);
+		Press(p, "Menu");					// back
+		Assert.False(GSYS.web_view_open);
+		Assert.Equal(0, Get(p.Game, "web_view_ctrl_pha"));
+		Assert.Equal((0, 1), (lib.selSys, (int)Get(p.Game, "delegate_idx")));
+		Assert.Null(p.LastError);
 	}
 }
