@@ -22,6 +22,7 @@ public class SaveTests : IDisposable
 	public SaveTests()
 	{
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N"));
+		gameSystem.japan = false;		// static: an earlier test's save may have chosen Japanese, which a first start records
 	}
 
 	public void Dispose()

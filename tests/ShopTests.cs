@@ -27,6 +27,7 @@ public class ShopTests : IDisposable
 	public ShopTests()
 	{
 		UnityEngine.Application.Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
+		gameSystem.japan = false;		// static: an earlier test's save may have chosen Japanese, which this start would record
 		player = new Player();
 		player.Step();
 		game = player.Game;
