@@ -80,18 +80,62 @@ public partial class gameSystem
 		return rows;
 	}
 
-	// Ends a finished customisation (the result notice closed): the member's weapon list is made anew, as when the member
-	// was chosen, and the cursor kept inside it. The caller's answer (a1) leaves nothing else to do here.
+	// Ends a customisation as its notice closes; a1 is menu_custom_ctrl's answer. From group 0 it is selAsk * 2: 0 for
+	// Yes, 2 for the middle answer, which the control lets through only with item 0x47 held. Both customise the weapon
+	// chosen (have_item_list[itemIdx]) with the marked candidates as the screen totalled them while they were marked
+	// (custom_param): 0 raises its level by half the candidates' levels (custom_add_lv), 2 spends one item 0x47 for their
+	// full levels (custom_add_lv2), which is all the item adds; both raise its slots by slot_param_lv and its experience
+	// (param 0) by custom_add_exp, and use the candidates up: they leave the store, which closes up (one the member wears
+	// is taken off, its record cleared). a1 1, from the other groups' path, changes no record here. Then the member's
+	// weapon list is made anew as when the member was chosen (the store's places have moved), the cursor on the chosen
+	// weapon; group 0 goes back to it (selEqu 1) as the other path does, its candidates and marks made afresh from the
+	// new records when it is chosen again.
 	private void custom_end(GameLib app, int a1)
 	{
+		int place = app.have_item_list[app.itemIdx];
+		if (a1 != 1) {
+			int rec = place >= 150 ? app.scr_hensu[0x6c6 + place - 150] : app.scr_hensu[0x6cc + place] >> 8 & 0xff;
+			int entry = place < 150 ? app.scr_hensu[0x6cc + place] & 0xffff : 0;
+			set_wep_param(app, rec, 0, app.custom_base_exp + app.custom_add_exp);
+			for (int m = 1; m < 6; m++) {
+				set_wep_param(app, rec, m, custom_param(app, rec, m, a1));
+			}
+			for (int i = 0; i < app.mnuMax; i++) {
+				if (app.shop_buy_num_list[i] != 0 && app.shop_item_list[i] >= 150) {
+					item_soubi_sub(app, 0, 9999, app.shop_item_list[i] - 150, -1, 0, 2);
+				} else if (app.shop_buy_num_list[i] != 0) {
+					del_have_wep_item_list(app, app.shop_item_list[i], 0);
+				}
+			}
+			del_have_wep_item_list(app, 0, 1);
+			if (a1 == 2) {
+				item_add(app, 0x47, -1);
+			}
+			if (place < 150) {
+				place = get_have_wep_list_idx(app, entry);
+			}
+			app.selEqu = 1;
+		}
 		if (app.selGrp != 2) {
 			wep_list_set(app, app.scr_hensu[0x10d + app.show_chr]);
 		} else {
 			wep_list_set(app, app.show_chr);
 		}
-		if (app.itemIdx >= app.have_item_list_max) {
-			app.itemIdx = Math.Max(0, app.have_item_list_max - 1);
+		app.itemIdx = Math.Max(0, Array.IndexOf(app.have_item_list, (short)place, 0, app.have_item_list_max));
+		app.itemIdxSta = app.itemIdx - app.itemIdx % 5;
+	}
+
+	// What param mode of weapon record rec holds once group 0's answer a1 (custom_end's) has customised it; the notice
+	// shows it before. 1, the level: the level it had (custom_base_lv) and the candidates' half levels (custom_add_lv),
+	// or their full levels (custom_add_lv2) for the answer with item 0x47, up to 999 as the level items stop. 2 to 5, a
+	// slot's value: raised by its slot_param_lv up to its option's maximum, as wep_option_draw shows the gain.
+	private int custom_param(GameLib app, int rec, int mode, int a1)
+	{
+		int p = get_wep_param(app, rec, mode);
+		if (mode == 1) {
+			return Math.Min(999, app.custom_base_lv + (a1 == 2 ? app.custom_add_lv2 : app.custom_add_lv));
 		}
+		return app.slot_param_lv[mode - 2] > 0 ? Math.Min(p + app.slot_param_lv[mode - 2], wep_option_lv_max(app, get_wep_param(app, rec, mode + 8))) : p;
 	}
 
 	// Today's stamp: one a day, the day kept by reward_daily_chk (the reward's date, sys_save 195 to 198); the count
@@ -611,10 +655,10 @@ public partial class gameSystem
 	// cursor's row lit): step 0 (selEqu) the three group tabs (touch keys 14 to 16; no file names them) over the members
 	// to choose (keys 17 on: the party's places, members 0 to 3 in group 2); step 1 the member's weapons (wep_list_set,
 	// keys 14 on); step 2 what can go into the chosen one (shop_item_list from wep_list_set2: weapons, and the items that
-	// 9997 to 9999 stand for; those marked in group 0 starred; keys 14 on). A list's page dots as page_window_touch_ctrl
-	// reads them. Over step 2 a question (selSys) shows its answers (keys 14 on): group 0's three (item 71 the middle
-	// one's), else yes/no, the slot to choose (6), or the count (8) with its steps (keys 16 to 19, -1, +1, -10, +10);
-	// a notice closes on a tap (key 14).
+	// 9997 to 9999 stand for; those marked in group 0 starred; keys 14 on; group 0's confirm and mark all). A list's page
+	// dots as page_window_touch_ctrl reads them. Over step 2 a question (selSys) shows its answers (keys 14 on): group 0's
+	// three (item 71 the middle one's), else yes/no, the slot to choose (6), or the count (8) with its steps (keys 16 to
+	// 19, -1, +1, -10, +10); a notice (group 0's result: the weapon's new level and slot values) closes on a tap (key 14).
 	private void menu_custom_draw(GameLib app)
 	{
 		draw_menu_back(app);
@@ -643,6 +687,18 @@ public partial class gameSystem
 			+ (e >= 9997 ? item_nam[e == 9997 ? 85 : e == 9998 ? 72 : 88] : wep_name_get(app, e))).ToArray();
 		item_list_draw2(app, 78, 306, 484, 84, 0, 100, app.shop_item_list, cands, app.menu_idx_start, 5, app.mnuMax, 1, app.menu_csr, app.selSys == 0 ? 0 : 1, 6, 0, 10, 0);
 		page_window_draw(app, 320, 276 + 0x22e, 0x18, 40, (app.mnuMax + 4) / 5, app.menu_idx_start / 5, 0, 640, 5);
+		if (app.selGrp == 0 && app.selSys == 0 && app.mnuMax > 0) {
+			// Group 0's confirm (KEY_DIR_6) and mark all (KEY_DIR_7; clear all once marked, selBtl), which the control reads
+			// beside pad buttons 9 and 8: in the bottom row on the side away from BACK, where the shop has its total button.
+			string[] btn = japan ? new[] { "決定", app.selBtl == 0 ? "全て選択" : "全て解除" } : new[] { "Decide", app.selBtl == 0 ? "All" : "Clear" };
+			for (int i = 0; i < 2; i++) {
+				int bx = (1 - app.sys_save[149]) * 522 + (app.sys_save[149] * 2 - 1) * 124 * i;
+				__setColor(app, 0xffffff);
+				window_draw(app, bx, 824, 118, 46, 16, 0, 100);
+				drawString_sub(app, btn[i], bx + 59, 824 + (46 - font_size) / 2, 9);
+				sys_key_req(KEY_DIR_6 + i, bx, 824, 118, 46, 1, 2);
+			}
+		}
 		if (app.selSys == 0) {
 			return;
 		}
@@ -660,6 +716,13 @@ public partial class gameSystem
 			sel_window_draw(app, 10, 500, null, new[] { "-1", "+1", "-10", "+10" }, 4, -1, 16, 1, 0);
 		} else {
 			window_draw(app, 0, 380, 640, 200, 1, 0, 100);
+			if (app.selGrp == 0 && app.selSys == 3) {
+				int w = app.have_item_list[app.itemIdx];
+				int rec = w >= 150 ? app.scr_hensu[0x6c6 + w - 150] : app.scr_hensu[0x6cc + w] >> 8 & 0xff;
+				__setColor(app, 0xffffff);
+				drawString_sub(app, string.Format(japan ? "{0}は +{1} になりました" : "{0} is now +{1}", wep_name_get(app, w), custom_param(app, rec, 1, app.selAsk * 2)), 320, 430, 9);
+				drawString_sub(app, string.Join("  ", Enumerable.Range(0, 4).Where(k => app.slot_param_lv[k] > 0).Select(k => (japan ? wepSlotStr : e_wepSlotStr)[k] + " " + custom_param(app, rec, 2 + k, 0))), 320, 490, 9);
+			}
 			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
 		}
 	}

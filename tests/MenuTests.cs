@@ -638,6 +638,78 @@ public class MenuTests
 		}
 	}
 
+	// Custom, group 0, by taps: the hero's weapon 104 (level 3, Atk slot 10) and two candidates marked, 109 and 105
+	// (levels 4 and 6, Atk slots 10 and 5: a fifth of each, 2 and 1), then the Decide button; the record numbers.
+	static int[] CustomTwo(Player player)
+	{
+		gameSystem g = player.Game;
+		gameSystem.GameLib lib = g.gameLibWork;
+		lib.scr_hensu[20] = 50;
+		foreach (var (item, lv, atk) in new[] { (104, 3, 10), (109, 4, 10), (105, 6, 5) }) {
+			Call(g, "add_have_wep_item", lib, item, 0, new short[] { (short)lv, 1, (short)atk });
+		}
+		int[] rec = lib.scr_hensu.Skip(1740).Take(3).Select(e => e >> 8).ToArray();
+		OpenIcon(player, 2);
+		Tap(player, 300, 346);
+		int row = System.Array.IndexOf(lib.have_item_list, (short)0);		// store place 0: weapon 104
+		do Tap(player, 300, 346 + row * 100); while (lib.selEqu == 1);	// the cursor there, and on
+		Tap(player, 300, 346);											// the cursor's candidate: marked
+		Tap(player, 300, 446);
+		Tap(player, 300, 446);
+		Assert.Equal(2, lib.shop_all_price);
+		Tap(player, 581, 847);
+		Assert.Equal((1, 2), (lib.selSys, lib.selAsk));						// the question, No under the cursor
+		return rec;
+	}
+
+	// Yes: the notice names the new level (3 and half the candidates' levels, 2 + 3) and Atk (10 + 3); closed, the records
+	// hold them, the candidates have left the store and the weapon list is back, its cursor on the weapon.
+	[Fact]
+	public void ACustomisationRaisesTheWeaponByItsMarkedCandidatesAndUsesThemUp()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			int[] rec = CustomTwo(player);
+			Tap(player, 320, 300);
+			Tap(player, 320, 300);
+			Assert.Equal(3, lib.selSys);
+			Assert.Contains("is now +8Atk 13", Drawn(g));
+			Tap(player, 320, 700);
+			Assert.Equal(new[] { 5, 8, 13 }, new[] { 0, 1, 2 }.Select(m => (int)Call(g, "get_wep_param", lib, rec[0], m)));
+			Assert.Equal(new short[] { (short)(rec[0] << 8 | 4), -1 }, lib.scr_hensu.Skip(1740).Take(2));
+			Assert.Equal(new short[] { -1, -1 }, rec.Skip(1).Select(r => lib.scr_hensu[1890 + (r - 1) * 8]));	// the candidates' records freed
+			Assert.Equal((1, 1, 0), (lib.selEqu, lib.have_item_list_max, lib.itemIdx));
+			Assert.Contains("+8", Drawn(g));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// The middle answer (item 71) is refused while none is held; with one, it is spent for the candidates' full levels.
+	[Fact]
+	public void TheItem71AnswerIsRefusedWithoutOneAndSpendsOneForFullLevels()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			int[] rec = CustomTwo(player);
+			Tap(player, 320, 370);
+			Tap(player, 320, 370);
+			Assert.Equal((1, 1), (lib.selSys, lib.selAsk));
+			g.SetItem(new[] { 71 });
+			Tap(player, 320, 370);
+			Assert.Contains("is now +13", Drawn(g));
+			Tap(player, 320, 700);
+			Assert.Equal(13, Call(g, "get_wep_param", lib, rec[0], 1));
+			Assert.Equal(0, Call(g, "get_have_item_num", lib, 71, 0, 0));
+		} finally {
+			EndGame();
+		}
+	}
+
 	// Status (icon 4): a tap on another member's tab shows that member's page.
 	[Fact]
 	public void AMembersTabOnTheStatusPageShowsThatMember()
