@@ -9,8 +9,10 @@ public partial class gameSystem {
 	private sbyte[,] chr_soubi_job_tbl = { { 1 }, { 2 }, { 4 }, { 8 }, { 1 }, { 2 }, { 4 }, { 8 }, { 1 }, { 2 }, { 4 }, { 8 } };
 
 	// Each job's passive skill times 3 (AddPassiveSkill adds the rank's tier 0..2 to a third of it): no file holds it,
-	// plainest form: job j's three tiers are skills 3j..3j+2, within the rows of skill_data_tbl that skill_passive_chk reads.
-	private short[] job_passive_skill_tbl = { 0, 9, 18, 27, 36, 45, 54, 63, 72, 81, 90, 99 };
+	// plainest form: three skills of skill_data_tbl's kind 13 (column 2), the first of the passive kinds whose column 7
+	// get_skill_per_up adds, which no list offers for use (battle lists take kinds below 12, the field's 10 and 12), so
+	// none is a learned skill (Normal Attack .. Escape are kind 12): the five runs of three (24, 32, 35, 64, 67) in turn.
+	private short[] job_passive_skill_tbl = { 72, 96, 105, 192, 201, 72, 96, 105, 192, 201, 72, 96 };
 
 
 	// Job names, one for each rank of the twelve jobs: no file holds them, plainest form: empty text; no name is made up.

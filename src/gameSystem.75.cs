@@ -108,7 +108,9 @@ public partial class gameSystem
 	}
 
 	// The save menu's slots: four rows from menu_idx_start, row k touched as key KEY_DIR_4 + k (menu_proc reads keys
-	// 18 to 21). A slot shows its number and party names from save_item_make, or that it is empty.
+	// 18 to 21), and under them the page keys KEY_DIR_SC_UP and KEY_DIR_SC_DN, with which menu_proc moves the cursor a
+	// slot up or down, laid as the other lists lay theirs. A slot shows its number and party names from save_item_make,
+	// or that it is empty.
 	private void save_all_item_draw(GameLib app)
 	{
 		if (app.menu_csr < app.menu_idx_start) {
@@ -142,6 +144,10 @@ public partial class gameSystem
 			}
 			drawString_sub(app, names, 40, y + 66, 0);
 		}
+		draw_ptn_sub2(app, 72, KEY_DIR_12 - app.sysTim / 4 % 4, 762, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
+		sys_key_req(KEY_DIR_SC_UP, 0, 762 + 2, 84, 60, 1, 2);
+		draw_ptn_sub2(app, 73, 574 + app.sysTim / 4 % 4, 762, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
+		sys_key_req(KEY_DIR_SC_DN, 569, 762 + 2, 82, 60, 1, 2);
 	}
 
 	// Fills sav_tmp_dat and sav_tmp_dat_name from the five slots for the save menu. Per party place k (0..5): [k] the

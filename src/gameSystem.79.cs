@@ -21,14 +21,15 @@ public partial class gameSystem
 	// 0..99, weapons 100..219, armour 220..399, 400..480, 481..499). No file holds the equipment's rows, so past the given
 	// ones they have their plainest working form: the kind bit (column 0) that soubi_list_set and get_have_item_num test,
 	// weapon 1 for 100..219 (but the reborn stones 127..163, GetRebornData's), armour 2 for 220..299 and accessory 8 for
-	// 300..399 (the ids that ace_soubi_chk and tex_fbx_chg_soubi_chk take as accessories); one class (column 1, 0), no use
+	// 300..399 (the ids that ace_soubi_chk and tex_fbx_chg_soubi_chk take as accessories) with 512, the bit that the
+	// accessory slots list by (item_type_tbl); one class (column 1, 0), no use
 	// (column 2, 0) and every member a wearer (column 3: the eight members the equipment slots hold). The other rows are
 	// zeros (no kind, no wearer).
 	private static int[][] item_dat_rows(int n, int[][] given)
 	{
 		int[][] rows = new int[n][];
 		for (int i = 0; i < n; i++) {
-			int kind = i < 100 || i >= 127 && i <= 163 ? 0 : i < 220 ? 1 : i < 300 ? 2 : i < 400 ? 8 : 0;
+			int kind = i < 100 || i >= 127 && i <= 163 ? 0 : i < 220 ? 1 : i < 300 ? 2 : i < 400 ? 8 | 512 : 0;
 			rows[i] = i < given.Length ? given[i] : new int[] { kind, 0, 0, kind != 0 ? 255 : 0 };
 		}
 		return rows;
@@ -1272,7 +1273,7 @@ public partial class gameSystem
 
 	// The Unity-UI screen (equipment, status) as name_input_ctrl runs it: key mode, the sounds it asks for; when it has
 	// closed itself, back to the main menu. Its buttons take the touch keys that menu_uGUIMenu_draw lays over them, and
-	// in key mode (KeyMode) the keys: a member's tab (28 + place), or left/right, shows that member; on the equipment page
+	// the keys, whenever pressed: a member's tab (28 + place), or left/right, shows that member; on the equipment page
 	// a slot (14 + slot) opens its list, whose rows (18 on, five a page from itemIdxSta) equip their entry, and the
 	// best-equipment buttons (34 the member, 35 the party) equip the best; up/down move the cursor (itemIdx) over the
 	// slots and buttons, or the list, and select presses the button under it.
@@ -1293,14 +1294,14 @@ public partial class gameSystem
 			menu_back_main(app);
 			return;
 		}
-		bool tap = (app.joyCnt & 1225L) == 0, keys = uGUI.uGUIMenu.KeyMode;
+		bool tap = (app.joyCnt & 1225L) == 0;
 		int n = uGUI.uGUIMenu.Chara.Count, chr = uGUI.uGUIMenu.CharaIndex, slot = uGUI.uGUIMenu.Slot, pick = -1;
 		for (int i = 0; i < n; i++) {
 			if (tap && (app.joyTrg & key_idx_flg_tbl[28 + i]) != 0) {
 				chr = i;
 			}
 		}
-		if (keys && slot < 0 && (app.joyCnt & 192L) != 0) {
+		if (slot < 0 && (app.joyCnt & 192L) != 0) {
 			chr = (chr + ((app.joyCnt & 64L) != 0 ? 1 : n - 1)) % n;
 		}
 		if (chr != uGUI.uGUIMenu.CharaIndex) {
@@ -1323,7 +1324,7 @@ public partial class gameSystem
 				pick = (app.joyTrg & key_idx_flg_tbl[34]) != 0 ? 4 : 5;
 			}
 		}
-		if (keys && pick < 0) {
+		if (pick < 0) {
 			if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
 				pick = app.itemIdx;
 			} else {

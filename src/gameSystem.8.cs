@@ -4,10 +4,13 @@ public partial class gameSystem
 {
     private short[] takara_sousuu_minus_chk;
     private short[][] quest_narabi_tbl = { new short[] { 0 }, new short[] { 0 } };	// no file holds the quests: quest 0 in each list (set_quest_list reads entry 0)
-    // Equipment slot -> its item kind, and item kind -> its bit in item_dat_tbl[item][0] (kind 3 is the 8 that
-    // item_soubi_sub checks).
+    // Equipment slot -> its item kind, and item kind -> the bit of item_dat_tbl[item][0] that soubi_list_set lists the
+    // slot by: weapon 1 and armour 2 (get_have_item_num's bits for 514 and 522), slot 2 4 (no equipment row has it), and
+    // 512 for both accessory places, 530 and 466 (ijyou_soubi_chk keeps accessories 300..399 in each): their lists scan
+    // every item, and the first rows (items 0..20: the capsules 0 and 1 hold 10) hold the accessory bit 8, as every bit
+    // up to 256, so the accessory rows hold 512 beside their 8, and item_soubi_sub's kind 8 is no slot's.
     private int[] soubi_type_tbl = { 0, 1, 2, 3, 4 };
-    private int[] item_type_tbl = { 1, 2, 4, 8, 16 };
+    private int[] item_type_tbl = { 1, 2, 4, 512, 512 };
     /// <summary>
     /// Counts efe_draw_time down once per call and returns true only on the call where it reaches
     /// 0. A timer already at 0 returns false and changes nothing.

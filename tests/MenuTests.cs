@@ -654,6 +654,97 @@ public class MenuTests
 		}
 	}
 
+	// Equipment (icon 3) by keys alone (H right, U down, K decide): Bob's page, his armour slot, its first row; then
+	// by taps: Cid's tab, her armour slot, its row.
+	[Fact]
+	public void OnTheEquipmentPageKeysAndTapsEachChooseAMemberASlotAndAnItem()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			player.Game.SetItem(new[] { 230, 231 });
+			OpenIcon(player, 3);
+			foreach (string key in new[] { "H", "U", "K", "K" }) Press(player, key);
+			Assert.Equal(new short[] { -1, 230, -1 }, lib.scr_hensu.Skip(522).Take(3));
+			Tap(player, 92 + 2 * 116 + 50, 250);
+			Tap(player, 300, 382);
+			Tap(player, 300, 580);
+			Assert.Equal(new short[] { -1, 230, 231 }, lib.scr_hensu.Skip(522).Take(3));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Each slot's list (taps on the four slots, back between): the weapon, the armour, the accessory in both accessory
+	// places (530, 466), no capsule (items 0 and 1); a tap on the accessory slot's row wears it.
+	[Fact]
+	public void EachEquipmentSlotListsItsOwnKindAndTheAccessorySlotWearsAnAccessory()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			player.Game.SetItem(new[] { 0, 1, 104, 230, 310 });
+			OpenIcon(player, 3);
+			var listed = new System.Collections.Generic.List<int>();
+			for (int slot = 0; slot < 4; slot++) {
+				Tap(player, 300, 316 + slot * 66);
+				listed.AddRange(slot == 0 ? uGUI.uGUIMenu.Weapons.Select(w => w.ID & 0xffff) : uGUI.uGUIMenu.Items.Select(x => x.ID));
+				if (slot < 3) Press(player, "Escape");
+			}
+			Assert.Equal(new[] { 104, 230, 310, 310 }, listed);
+			Tap(player, 300, 580);
+			Assert.Equal(310, lib.scr_hensu[466]);
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// A job's level rising to 5 and 10 (the job board's AddJobLevel, one level at a time) adds its three passive skills
+	// and leaves the skills that Bob learned (SetCharaStatus, as a level-up gives them) as they were.
+	[Fact]
+	public void AJobsLevelRisingAddsItsPassiveSkillsAndLeavesTheLearnedOnes()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			g.SetCharaStatus(1, new uGUI.CharaStatus(1), new[] { 0, 1, 2, 3 });
+			for (int lv = 0; lv < 10; lv++) g.AddJobLevel(g.gameLibWork, 1, 0, 1);
+			Assert.Equal(new[] { 0, 1, 2, 3, 24, 25, 26 }, g.GetHaveSkills(1).Select(x => x.ID));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Save (icon 8) in slot 1, then in slot 2 (the rows' taps: the first moves the cursor, the second saves); the load
+	// list (icon 10) opens at slot 2, and the up key's tap reaches slot 1, whose taps ask, and yes loads it.
+	[Fact]
+	public void AfterSavingInSlot2Slot1IsReachedAndLoadedByTaps()
+	{
+		Player player = Party();
+		try {
+			gameSystem.GameLib lib = player.Game.gameLibWork;
+			short level = lib.scr_hensu[738];
+			OpenIcon(player, 8);
+			Tap(player, 320, 245);
+			lib.scr_hensu[738] = 7;
+			Tap(player, 320, 395);
+			Tap(player, 320, 395);
+			Tap(player, 59, 844);								// back
+			OpenIcon(player, 10);
+			Assert.Equal((1, 1), (lib.menu_csr, lib.menu_idx_start));
+			Tap(player, 42, 796);
+			player.Run(10);
+			Tap(player, 320, 245);
+			Tap(player, 320, 245);
+			Tap(player, 320, 386);								// yes
+			Assert.Equal(12, lib.gamPha);
+			Assert.Equal(level, lib.scr_hensu[738]);
+		} finally {
+			EndGame();
+		}
+	}
+
 	// The UI screens' calls on a new game with the menu open and member 1 joined (SetName, AddCharaParam): each job has
 	// its passive skill and name, skills their icon blocks and texts (none past the five described), item skills their
 	// table; the weapons (past 120 too), armour and accessories given by SetItem are listed with their icons and best
@@ -674,8 +765,8 @@ public class MenuTests
 			lib.scr_hensu[3394 + 1] = 1;								// member 1's job
 
 			g.AddJobLevel(lib, 1, 3, 6);								// job 3, rank 2: its second passive skill
-			Assert.Equal(new[] { 0, 27 }, new[] { g.GetPassiveSkillID(0), g.GetPassiveSkillID(3) });
-			Assert.True(g.HasSkill(1, 27 / 3 + 1));
+			Assert.Equal(new[] { 72, 192 }, new[] { g.GetPassiveSkillID(0), g.GetPassiveSkillID(3) });
+			Assert.True(g.HasSkill(1, 192 / 3 + 1));
 			Assert.Equal("", g.GetJobName(lib, 1));
 			Assert.Equal(new[] { 1, 42 }, new[] { g.GetItemIconID(lib, 0, 0), g.GetItemIconID(lib, 1, 0) });
 			Assert.False(g.IsCenterTextSkill(3));
