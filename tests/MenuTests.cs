@@ -717,7 +717,7 @@ public class MenuTests
 	}
 
 	// Save (icon 8) in slot 1, then in slot 2 (the rows' taps: the first moves the cursor, the second saves); the load
-	// list (icon 10) opens at slot 2, and the up key's tap reaches slot 1, whose taps ask, and yes loads it.
+	// list (icon 10) opens at slot 2, and the up key's tap reaches slot 1, whose tap asks, and yes loads it.
 	[Fact]
 	public void AfterSavingInSlot2Slot1IsReachedAndLoadedByTaps()
 	{
@@ -726,16 +726,15 @@ public class MenuTests
 			gameSystem.GameLib lib = player.Game.gameLibWork;
 			short level = lib.scr_hensu[738];
 			OpenIcon(player, 8);
-			Tap(player, 320, 245);
+			Tap(player, 320, 245);								// slot 1, under the cursor
 			lib.scr_hensu[738] = 7;
 			Tap(player, 320, 395);
 			Tap(player, 320, 395);
 			Tap(player, 59, 844);								// back
 			OpenIcon(player, 10);
 			Assert.Equal((1, 1), (lib.menu_csr, lib.menu_idx_start));
-			Tap(player, 42, 796);
+			Tap(player, 42, 796);								// up, then the slide
 			player.Run(10);
-			Tap(player, 320, 245);
 			Tap(player, 320, 245);
 			Tap(player, 320, 386);								// yes
 			Assert.Equal(12, lib.gamPha);
