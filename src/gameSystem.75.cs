@@ -41,7 +41,7 @@ public partial class gameSystem
 		}
 		else if (selNumMemEula == 2) {
 			app.title_jump = 1;
-			app.bk_gamPha = 6;
+			app.bk_gamPha = KEY_DIR_3;
 			menu_option_init(app);
 		}
 	}
@@ -473,7 +473,8 @@ public partial class gameSystem
 	//      version data, the resident images (map_img_set stages FONT, JYOU, HIJYOU, one a frame), the data download
 	//      under "now loading" (start_data_download), then the start image is freed and 5
 	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, BGM 0, then 6;
-	//      KEY_DIR_3 (17), where the iCade setting (icade_config_ctrl) leaves to, comes back to the title the same way
+	//      KEY_DIR_3 (17), where the settings and the iCade setting (icade_config_ctrl) leave to, comes back to the title
+	//      the same way
 	//   6  the title menu (title_ctrl) under the news window (news_window_ctrl; let go as the title is left, as the end
 	//      dialog lets it go); GatyaTicketPhase's way back
 	//   KEY_DIR_5 (19)  the settings opened from the title (menu_option_init), back to bk_gamPha

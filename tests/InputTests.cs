@@ -211,6 +211,30 @@ public class InputTests : IDisposable
 		Assert.Equal(12, app.gamPha);
 	}
 
+	// Back from the title's settings (Escape), the title is set up again: the up key (Y on the keyboard, R1 on a pad)
+	// steps its cursor round the three entries, and a tap on the entry under it opens that one (the settings 19, the
+	// load list 25, a new game 12).
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsPlayer, "Y", null)]
+	[InlineData(RuntimePlatform.Android, null, "AndroidR1")]
+	public void AfterTheSettingsTheTitlesKeysStepRoundItsEntriesAndEachOpens(RuntimePlatform platform, string key, string button)
+	{
+		var (player, o) = Title(platform);
+		gameSystem.GameLib app = (gameSystem.GameLib)o;
+		foreach (var (entry, phase) in new[] { (2, 19), (1, 25), (2, 19), (0, 12) }) {
+			for (int i = 0; i < 100 && app.gamPha != 6; i++) player.Step();
+			player.Run(3);
+			for (int i = 0; i < 3 && app.selSys != entry; i++) {
+				int sel = app.selSys;
+				Press(player, app, key, button);
+				Assert.Equal((sel + 2) % 3, app.selSys);
+			}
+			Tap(player, 320, 586 + 90 * entry);
+			Assert.Equal(phase, app.gamPha);
+			Press(player, app, key: "Escape");
+		}
+	}
+
 	// The field's frame (cock_waku_draw, drawn with the cockpit) shows the buttons of the soft-key labels: the field's
 	// MENU (2) the menu button (key 8, SOFT1), whose tap opens the main menu; over a talk, LOG (asked as 41, named 27
 	// by its text) the history button (key 9) once a page has gone to the history, whose tap opens the history.
