@@ -468,8 +468,8 @@ public partial class gameSystem
 	}
 
 	// The per-frame dispatcher on gamPha, in one 2D draw frame. Phases:
-	//   0  start-up under the start image (init_start_draw): the system save (record 0; the settings' initial values
-	//      when there is none), the points (record 6), volumes and message speed,
+	//   0  start-up under the start image (init_start_draw): the system save (record 0) with the tickets held (the
+	//      settings' initial values and no tickets when there is none), the points (record 6), volumes and message speed,
 	//      version data, the resident images (map_img_set stages FONT, JYOU, HIJYOU, one a frame), the data download
 	//      under "now loading" (start_data_download), then the start image is freed and 5
 	//   5  the title (draw_end_dialog's return to the title, a battle's quit): menus closed, ticket check, BGM 0, then 6;
@@ -508,7 +508,12 @@ public partial class gameSystem
 			case 0:
 				if (map_img_set_cnt == Glb.Def.IMG_MAP_SET_FONT) {
 					if (data_idx_load(app, app.sys_save, 0, app.sys_save.Length) <= 0) {
-						sys_save_reset(app, true);		// a first start: the settings' initial values
+						sys_save_reset(app, true);		// a first start: the settings' initial values,
+						game_language_set();		// the language in force (recorded first: the language check of start-up reads the save),
+						InitTicket(app);		// and no tickets, saved
+					}
+					else {
+						SetTicket(app);		// the tickets held (sys_save[156])
 					}
 					sbyte[] pts = new sbyte[app.kakin_hensu.Length * 2];
 					if (data_idx_load(app, pts, 6, pts.Length) > 0) {

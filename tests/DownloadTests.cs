@@ -173,6 +173,20 @@ public class DownloadTests : IDisposable
 		Assert.False(File.Exists(Local("data02_hs.bin")));
 	}
 
+	// The tickets granted are kept in the system save (sys_save[156]) and read back at start-up: after a restart they
+	// are held again, and a newer event's grant adds to them.
+	[Fact]
+	public void TicketsGrantedSurviveARestartAndANewerEventAddsToThem()
+	{
+		string served = Served(("ver.txt", System.Text.Encoding.UTF8.GetBytes("[START]\nEVENT=2\nDATE=5\n[END]\n")));
+		Start(served);
+		Assert.Equal(5, Call(player.Game, "GetTicket", app));
+		File.WriteAllText(Path.Combine(served, Dir, "ver.txt"), "[START]\nEVENT=3\nDATE=3\n[END]\n");
+		Start(served);
+		Assert.Equal(3, Field<int>(app, "ticket_num"));
+		Assert.Equal(8, Call(player.Game, "GetTicket", app));
+	}
+
 	[Fact]
 	public void LogLinesGoToTheirFileAThousandAFileAndACaptureKeepsAScreenSizedImage()
 	{
