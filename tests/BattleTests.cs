@@ -454,6 +454,24 @@ public class BattleTests
 		Assert.Equal(0, app.btl_chr_stat[1] & (1 << 15));
 	}
 
+	// Guard halves the monster's blow until the member's next turn; after it (an attack) the next blow lands in full.
+	[Fact]
+	public void AGuardHalvesTheBlowsUntilTheMembersNextTurn()
+	{
+		var (player, app) = Encounter(100, 20, 10, 10);
+		int back = (int)Call(player.Game, "btl_damage_get", app, 1, 0, 0, 0);
+		Until(player, app, 2);
+		Command(player, 3);
+		Command(player, 3);
+		Until(player, app, 2);
+		Assert.Equal(100 - back / 2, app.btl_chr_hp[0]);
+		Command(player, 0);
+		Fighter(player, app, 1);
+		Pops(player, app);
+		Until(player, app, 2);
+		Assert.Equal(100 - back / 2 - back, app.btl_chr_hp[0]);
+	}
+
 	[Fact]
 	public void ALoweringSkillLowersTheMonsterUntilItWearsOffAndTheAutoBattleLooksPastIt()
 	{
