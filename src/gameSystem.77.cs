@@ -205,6 +205,7 @@ public partial class gameSystem
 		}
 		if (app.scr_hensu[276] == 2) {
 			app.scr_hensu[276] = 1;
+			app.scr_hensu[277] = 0;
 		}
 		if (app.scr_hensu[276] == 1) {
 			app.scr_hensu[276] = 0;

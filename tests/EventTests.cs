@@ -264,6 +264,21 @@ public class EventTests : IDisposable
 		Assert.Null(player.LastError);
 	}
 
+	// A message game of a kind that no code runs (4) is over at once and its kind with it: on the next page the history
+	// button is up again and a tap on it opens the history.
+	[Fact]
+	public void AfterAMessageGameThatEndsAtOnceTheHistoryOpensOnTheNextPage()
+	{
+		NewGame("\\N=26;Hello.\\K\\(G=4)\\K\\N=26;After.\\E");
+		TalkToNpc();
+		Next();
+		Until(() => app.scr_msg_wait != 0, 10);
+		Assert.Equal("After.", app.scr_msg[0]);
+		Until(() => app.scr_msg_put_cnt >= app.scr_msg_cnt_max, 60);
+		Tap(40, 30);
+		Assert.Equal(1, app.rireki_disp_flg);
+	}
+
 	// A script's move command (\M=c,x,y,track,sound;) gives character c a step to cell (x, y) that plays its sound through
 	// scr_snd_req as it sets off: the NPC walks a cell right with jingle 30 (track 2, on the jingle channel) and back with
 	// BGM 6 (track 0); the page waits for the walk, then the script goes on.
