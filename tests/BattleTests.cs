@@ -236,7 +236,7 @@ public class BattleTests
 		Assert.Null(player.LastError);
 	}
 
-	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl, int bgm = -1, int members = 1)
+	static (Player player, gameSystem.GameLib app) NewGame()
 	{
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Application.DataPath = DataFolder();
@@ -249,6 +249,12 @@ public class BattleTests
 		for (int i = 0; i < 200 && app.gamPha != 13; i++)
 			player.Step();
 		Assert.Equal(13, app.gamPha);
+		return (player, app);
+	}
+
+	static (Player player, gameSystem.GameLib app) Encounter(int hp, int str, int def, int agl, int bgm = -1, int members = 1)
+	{
+		var (player, app) = NewGame();
 		short[] h = app.scr_hensu;
 		h[270] = h[271] = h[272] = -1;
 		for (int c = 0; c < members; c++) {		// member c is char c, each one faster than the one before
@@ -339,6 +345,35 @@ public class BattleTests
 		Assert.Equal(100 - back, Call(game, "chr_para_get", app, 0, 6));
 	}
 
+	// A new game's hero as it starts (10 in each base value, 10 HP), walking up and down in the town's encounter area
+	// (taps on cells 3,7 and 3,9), meets monster_tbl's monster: it acts first and wins at its third blow, for 1 HP of
+	// each of the monster's two; the first win's 10 experience leave 10 to the next level, the second's take it to
+	// level 1 (shown 2), and the result closes to the field.
+	[Fact]
+	public void ANewGamesHeroWinsTheTownsEncounterInThreeBlowsAndRisesALevelAtTheSecondWin()
+	{
+		var (player, app) = NewGame();
+		for (int win = 1; win <= 2; win++) {
+			for (int n = 0; n < 40 && app.gamPha == 13; n++) {
+				Tap(player, 210 - app.scr_x, ((n & 1) != 0 ? 450 : 570) - app.scr_y);
+				player.Run(12);
+			}
+			int blows = 0;
+			for (; blows < 5 && app.btl_pha != 8; blows++) {
+				Until(player, app, 2);
+				Command(player, 0);
+				Fighter(player, app, 1);
+				Pops(player, app);
+			}
+			Assert.Equal((3, 8, 10 - 2 * win), (blows, app.btl_pha, app.btl_chr_hp[0]));
+			Assert.Equal((win - 1, win * 10), (app.scr_hensu[738], (int)Call(player.Game, "sint_get", app, app.scr_hensu, 746)));
+			for (int i = 0; i < 100 && app.gamPha != 13; i++)
+				Tap(player, 320, 340);
+		}
+		Assert.Equal(16, (int)Call(player.Game, "sint_get", app, app.scr_hensu, 308));
+		Assert.Null(player.LastError);
+	}
+
 	[Fact]
 	public void AWipedPartyIsOfferedTheRetryWhichRestoresItAndStartsTheBattleAgain()
 	{
@@ -363,7 +398,7 @@ public class BattleTests
 		Assert.False(app.zenmetu_flg);
 		Assert.Equal(34, app.gamPha);
 		Assert.Equal(5, app.btl_chr_hp[0]);
-		Assert.Equal(30, app.btl_chr_hp[1]);
+		Assert.Equal(20, app.btl_chr_hp[1]);
 		Assert.Null(player.LastError);
 	}
 
@@ -577,7 +612,7 @@ public class BattleTests
 	{
 		// The slower member survives one blow of the monster, not two; the test's own call gives the 50 points that
 		// continue asks (billing answers unpaid), and saves them.
-		var (player, app) = Encounter(20, 20, 0, 1);
+		var (player, app) = Encounter(10, 20, 0, 1);
 		gameSystem game = player.Game;
 		Call(game, "kakin_point_add", app, 50);
 		Until(player, app, 2);

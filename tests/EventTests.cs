@@ -67,10 +67,11 @@ public class EventTests : IDisposable
 		player.Step();
 	}
 
-	// A tap on the NPC (character 2) as the field shows it; the hero walks up to it and speaks.
-	void TalkToNpc()
+	// A tap on the NPC (character 2, or another town character c) as the field shows it; the hero walks up to it and
+	// speaks.
+	void TalkToNpc(int c = 2)
 	{
-		Tap(app.gchr_x[2] - app.scr_x + 30, app.gchr_y[2] - app.scr_y + 30);
+		Tap(app.gchr_x[c] - app.scr_x + 30, app.gchr_y[c] - app.scr_y + 30);
 		Until(() => app.scr_msg_wait != 0, 60);
 	}
 
@@ -259,6 +260,69 @@ public class EventTests : IDisposable
 		Next();
 		Until(() => app.scr_msg_wait != 0, 10);
 		Assert.Equal("Bye.", app.scr_msg[0]);
+		Next();
+		Assert.False(Locked());
+		Assert.Null(player.LastError);
+	}
+
+	int Gold => (int)Call("sint_get", app, app.scr_hensu, 308);
+	int Held(int item) => (int)Call("item_get", app, item);
+	object Call(string name, params object[] args) => typeof(gameSystem).GetMethod(name, All).Invoke(player.Game, args);
+
+	// The town's shopkeeper (character 4, at cell 7, 8; its talk is label 7) asks "Buy" or "Sell"; the answer opens the
+	// town shop (\H=301,n: shop 1 sells items 0 to 2, the Red-Capsule for 10 G; shop 2 buys them back, it for 5 G) as
+	// the talk ends. With 25 G (the test's own call: a new game has none), taps on the first row (under the cursor: how
+	// many?), on "buy" and "yes" (key 15) and on the notice (14) buy one capsule; the Silver-Capsule (100 G, the third
+	// row: a tap moves the cursor there, the next opens it) is refused; back leaves the shop. Talking again, the same
+	// taps under Sell give the capsule for 5 G.
+	[Fact]
+	public void TheShopkeepersTalkOpensTheTownShopWhereAnItemIsBoughtRefusedForWantOfGoldAndSold()
+	{
+		NewGame();
+		Call("hen_gold_add", app, 25);
+		foreach (int answer in new[] { 0, 1 }) {
+			TalkToNpc(4);
+			Assert.Equal("Welcome to my shop.", app.scr_msg[0]);
+			Next();
+			Answer(answer);
+			if (answer == 1) Answer(1);
+			Next();
+			Until(() => (app.cptDrw & 0x1000) != 0, 20);
+			Assert.Equal((answer + 1, 3 - answer * 2), (app.scr_hensu[301], (int)app.mnuMax));
+			player.Step();
+			foreach (int k in new[] { 18, 15, 15, 14 }) TapKey(k);
+			Assert.Equal((answer == 0 ? 15 : 20, answer == 0 ? 1 : 0), (Gold, Held(0)));
+			if (answer == 0) {
+				TapKey(20);
+				TapKey(20);
+				Assert.Equal((2, 0, 15), (app.menu_csr, (int)app.shop_sel_flg, Gold));
+			}
+			player.Key("Escape", true);
+			player.Step();
+			player.Key("Escape", false);
+			player.Run(10);
+			Assert.Equal((0, 0), (app.scr_hensu[301], app.cptDrw & 0x1000));
+		}
+		Assert.Null(player.LastError);
+	}
+
+	// The town's character 5 (cell 8, 7; its talk is label 10) asks for a review: its \(G=9) shows the review page over
+	// the field (layer 1 << 26), whose Return (key 15) leaves it, the store unopened, and the talk goes on to its end.
+	[Fact]
+	public void ATownCharactersTalkShowsTheReviewPageWhoseReturnGoesOnWithTheTalk()
+	{
+		NewGame();
+		UnityEngine.Application.LastOpenedURL = null;
+		TalkToNpc(5);
+		Assert.Equal("Enjoying the journey?", app.scr_msg[0]);
+		Next();
+		player.Step();
+		Assert.NotEqual(0, app.cptDrw & (1 << 26));
+		TapKey(15);
+		Until(() => app.scr_msg_wait != 0, 10);
+		Assert.Equal(0, app.cptDrw & (1 << 26));
+		Assert.Null(UnityEngine.Application.LastOpenedURL);
+		Assert.Equal("Thank you, traveller.", app.scr_msg[0]);
 		Next();
 		Assert.False(Locked());
 		Assert.Null(player.LastError);

@@ -419,6 +419,28 @@ public class FieldTests
 		Assert.Equal((120, 120), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
 	}
 
+	// Map 2's way back (map4_003: cell 2,4, target map 0 place 0, landing 3,4 facing down), taken through its warp
+	// character (emstr_003's character 4, type 13) and that one's talk block: walked onto, it loads the town with the
+	// hero one cell past the landing point, (3, 5).
+	[Fact]
+	public void WalkingOntoMap2sWarpBringsTheHeroBackToTheTown()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			ToMap2(player);
+			Walk(player, "DownArrow", 2);
+			for (int i = 0; i < 100 && (app.gamPha != 13 || app.scr_hensu[299] != 0); i++)
+				player.Step();
+			player.Run(2);
+			Assert.Equal((0, 0, 12), (app.scr_hensu[299], app.scr_hensu[300], (int)app.map_size_x));
+			Assert.Equal((180, 300), (app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]));
+			Assert.Null(player.LastError);
+		} finally {
+			EndGame();
+		}
+	}
+
 	// Map 2's image row (map_png_name_tbl) gives the hero's steps there their footprint and floor rows: its belt tile
 	// 24 at (3, 3) carries the hero on to the right.
 	[Fact]
