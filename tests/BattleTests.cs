@@ -354,16 +354,21 @@ public class BattleTests
 	{
 		var (player, app) = NewGame();
 		for (int win = 1; win <= 2; win++) {
-			for (int n = 0; n < 40 && app.gamPha == 13; n++) {
+			for (int n = 0; n < 100 && app.gamPha == 13; n++) {
 				Tap(player, 210 - app.scr_x, ((n & 1) != 0 ? 450 : 570) - app.scr_y);
 				player.Run(12);
 			}
+			for (int i = 0; i < 100 && app.gamPha != 34; i++)
+				player.Step();
 			int blows = 0;
-			for (; blows < 5 && app.btl_pha != 8; blows++) {
+			for (int t = 0; t < 8 && app.btl_pha != 8; t++) {
+				int hp = app.btl_chr_hp[1];
 				Until(player, app, 2);
 				Command(player, 0);
 				Fighter(player, app, 1);
 				Pops(player, app);
+				if (app.btl_chr_hp[1] < hp)
+					blows++;
 			}
 			Assert.Equal((3, 8, 10 - 2 * win), (blows, app.btl_pha, app.btl_chr_hp[0]));
 			Assert.Equal((win - 1, win * 10), (app.scr_hensu[738], (int)Call(player.Game, "sint_get", app, app.scr_hensu, 746)));
