@@ -240,6 +240,7 @@ public class BattleTests
 	{
 		UnityEngine.Application.Root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		UnityEngine.Application.DataPath = DataFolder();
+		gameSystem.japan = false;		// static: an earlier test may have chosen Japanese, whose map scripts data/ does not ship
 		Player player = new Player();
 		gameSystem.GameLib app = player.Game.gameLibWork;
 		for (int i = 0; i < 100 && app.gamPha != 6; i++)
