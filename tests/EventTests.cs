@@ -265,6 +265,40 @@ public class EventTests : IDisposable
 		Assert.Null(player.LastError);
 	}
 
+	// A script's move command (\M=c,x,y,track,sound;) gives character c a step to cell (x, y) that plays its sound through
+	// scr_snd_req as it sets off: the NPC walks a cell right with jingle 30 (track 2, on the jingle channel) and back with
+	// BGM 6 (track 0); the page waits for the walk, then the script goes on.
+	[Fact]
+	public void AScriptsMoveCommandWalksTheNpcWhoseStepsPlayAJingleAndChangeTheBgm()
+	{
+		sbyte[] rec = new sbyte[256];	// the system save of an earlier run: English, BGM and sound effects at 80
+		rec[2] = rec[gameSystem.KEY_DIR_12] = 80;
+		rec[gameSystem.KEY_DIR_27] = 1;
+		File.WriteAllBytes(Path.Combine(UnityEngine.Application.persistentDataPath, "savedata0"), (byte[])(Array)rec);
+		NewGame("\\N=26;Watch.\\K\\M=2,4,3,2,30;\\M=2,3,3,0,6;\\K\\N=26;Done.\\E");
+		UnityEngine.AudioSource[] ch = UnityEngine.GameObject.Find("SndDrv").GetComponentsInChildren<UnityEngine.AudioSource>();
+		TalkToNpc();
+		Next();
+		player.Step();
+		Assert.Equal(3, app.scr_msg_wait);
+		Assert.Equal("30", ch[3].clip.name);
+		Until(() => app.gchr_x[2] == 240, 20);
+		Until(() => app.scr_msg_wait == 1, 30);
+		Assert.Equal("Done.", app.scr_msg[0]);
+		Assert.Equal(180, app.gchr_x[2]);
+		Assert.Equal("06", ch[0].clip.name);
+	}
+
+	// Chapter flags 6-9 hold one bit per chapter (scr_flg[10]).
+	[Fact]
+	public void AChapterFlagSetsTheBitOfTheChapter()
+	{
+		NewGame();
+		app.scr_flg[10] = 2;
+		typeof(gameSystem).GetMethod("scr_flg_set", All).Invoke(player.Game, new object[] { app, 7, 1 });
+		Assert.Equal(4, app.scr_flg[7]);
+	}
+
 	int Gold => (int)Call("sint_get", app, app.scr_hensu, 308);
 	int Held(int item) => (int)Call("item_get", app, item);
 	object Call(string name, params object[] args) => typeof(gameSystem).GetMethod(name, All).Invoke(player.Game, args);
@@ -326,39 +360,5 @@ public class EventTests : IDisposable
 		Next();
 		Assert.False(Locked());
 		Assert.Null(player.LastError);
-	}
-
-	// A script's move command (\M=c,x,y,track,sound;) gives character c a step to cell (x, y) that plays its sound through
-	// scr_snd_req as it sets off: the NPC walks a cell right with jingle 30 (track 2, on the jingle channel) and back with
-	// BGM 6 (track 0); the page waits for the walk, then the script goes on.
-	[Fact]
-	public void AScriptsMoveCommandWalksTheNpcWhoseStepsPlayAJingleAndChangeTheBgm()
-	{
-		sbyte[] rec = new sbyte[256];	// the system save of an earlier run: English, BGM and sound effects at 80
-		rec[2] = rec[gameSystem.KEY_DIR_12] = 80;
-		rec[gameSystem.KEY_DIR_27] = 1;
-		File.WriteAllBytes(Path.Combine(UnityEngine.Application.persistentDataPath, "savedata0"), (byte[])(Array)rec);
-		NewGame("\\N=26;Watch.\\K\\M=2,4,3,2,30;\\M=2,3,3,0,6;\\K\\N=26;Done.\\E");
-		UnityEngine.AudioSource[] ch = UnityEngine.GameObject.Find("SndDrv").GetComponentsInChildren<UnityEngine.AudioSource>();
-		TalkToNpc();
-		Next();
-		player.Step();
-		Assert.Equal(3, app.scr_msg_wait);
-		Assert.Equal("30", ch[3].clip.name);
-		Until(() => app.gchr_x[2] == 240, 20);
-		Until(() => app.scr_msg_wait == 1, 30);
-		Assert.Equal("Done.", app.scr_msg[0]);
-		Assert.Equal(180, app.gchr_x[2]);
-		Assert.Equal("06", ch[0].clip.name);
-	}
-
-	// Chapter flags 6-9 hold one bit per chapter (scr_flg[10]).
-	[Fact]
-	public void AChapterFlagSetsTheBitOfTheChapter()
-	{
-		NewGame();
-		app.scr_flg[10] = 2;
-		typeof(gameSystem).GetMethod("scr_flg_set", All).Invoke(player.Game, new object[] { app, 7, 1 });
-		Assert.Equal(4, app.scr_flg[7]);
 	}
 }
