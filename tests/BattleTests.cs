@@ -499,7 +499,7 @@ public class BattleTests
 	[Fact]
 	public void AGuardHalvesTheBlowsUntilTheMembersNextTurn()
 	{
-		var (player, app) = Encounter(100, 20, 10, 10);
+		var (player, app) = Encounter(100, 20, 0, 10);		// no defence: the monster's blow is 6, guarded 3
 		int back = (int)Call(player.Game, "btl_damage_get", app, 1, 0, 0, 0);
 		Until(player, app, 2);
 		Command(player, 3);
