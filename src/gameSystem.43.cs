@@ -4,9 +4,10 @@ public partial class gameSystem
 {
     /// <summary>
     /// Holds the filter values cycled with the page key in the slot list. An extra state 0 means no
-    /// filter.
+    /// filter. No file fills it: in its plainest form, the option types 1 to 37 that para_icon_tbl
+    /// lists, in order.
     /// </summary>
-    private int[] wep_para_use_tbl;
+    private int[] wep_para_use_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Range(1, 37));
 
     private void menu_custom_ctrl(gameSystem.GameLib app)
     {
@@ -899,8 +900,8 @@ public partial class gameSystem
                                         }
                                     }
                                 }
-                                // From here on, shop_all_price holds the slot bitmask from
-                                // chk_have_wep_slot_pos.
+                                // From here on, shop_all_price holds the base's first empty slot
+                                // from chk_have_wep_slot_pos.
                                 app.shop_all_price = this.chk_have_wep_slot_pos(app, app.have_item_list[app.itemIdx], 0);
                             }
                         }

@@ -87,24 +87,39 @@ public partial class gameSystem
 	// (custom_param): 0 raises its level by half the candidates' levels (custom_add_lv), 2 spends one item 0x47 for their
 	// full levels (custom_add_lv2), which is all the item adds; both raise its slots by slot_param_lv and its experience
 	// (param 0) by custom_add_exp, and use the candidates up: they leave the store, which closes up (one the member wears
-	// is taken off, its record cleared). a1 1, from the other groups' path, changes no record here. Then the member's
-	// weapon list is made anew as when the member was chosen (the store's places have moved), the cursor on the chosen
-	// weapon; group 0 goes back to it (selEqu 1) as the other path does, its candidates and marks made afresh from the
-	// new records when it is chosen again.
+	// is taken off, its record cleared). a1 1 is group 1's Yes on its row (shop_item_list[menu_csr]): row 9998 raises the
+	// level by the count kept in custom_base_lv and spends that many items 72; a candidate's options that slot_param_lv
+	// lists go into the weapon's empty slots (custom_slot_fill) and the candidate is used up as group 0's are; rows 9997
+	// and 9999 (items 85 and 88, a filled slot chosen) change nothing, as no file says what either item does to it. Then
+	// the member's weapon list is made anew as when the member was chosen (the store's places have moved), the cursor on
+	// the chosen weapon; group 0 goes back to it (selEqu 1) as the other path does, its candidates and marks made afresh
+	// from the new records when it is chosen again.
 	private void custom_end(GameLib app, int a1)
 	{
 		int place = app.have_item_list[app.itemIdx];
+		int rec = place >= 150 ? app.scr_hensu[0x6c6 + place - 150] : app.scr_hensu[0x6cc + place] >> 8 & 0xff;
+		int entry = place < 150 ? app.scr_hensu[0x6cc + place] & 0xffff : 0;
+		int row = app.shop_item_list[app.menu_csr];
 		if (a1 != 1) {
-			int rec = place >= 150 ? app.scr_hensu[0x6c6 + place - 150] : app.scr_hensu[0x6cc + place] >> 8 & 0xff;
-			int entry = place < 150 ? app.scr_hensu[0x6cc + place] & 0xffff : 0;
 			set_wep_param(app, rec, 0, app.custom_base_exp + app.custom_add_exp);
 			for (int m = 1; m < 6; m++) {
 				set_wep_param(app, rec, m, custom_param(app, rec, m, a1));
 			}
+		} else if (row == 9998) {
+			set_wep_param(app, rec, 1, custom_param(app, rec, 1, a1));
+			item_add(app, 72, -app.custom_base_lv);
+		} else if (row < 9997) {
+			foreach (int[] fill in custom_slot_fill(app, rec)) {
+				set_wep_param(app, rec, 10 + fill[0], fill[1]);
+				set_wep_param(app, rec, 2 + fill[0], fill[2]);
+			}
+		}
+		if (a1 != 1 || row < 9997) {
 			for (int i = 0; i < app.mnuMax; i++) {
-				if (app.shop_buy_num_list[i] != 0 && app.shop_item_list[i] >= 150) {
+				bool used = a1 == 1 ? i == app.menu_csr : app.shop_buy_num_list[i] != 0;
+				if (used && app.shop_item_list[i] >= 150) {
 					item_soubi_sub(app, 0, 9999, app.shop_item_list[i] - 150, -1, 0, 2);
-				} else if (app.shop_buy_num_list[i] != 0) {
+				} else if (used) {
 					del_have_wep_item_list(app, app.shop_item_list[i], 0);
 				}
 			}
@@ -126,17 +141,38 @@ public partial class gameSystem
 		app.itemIdxSta = app.itemIdx - app.itemIdx % 5;
 	}
 
-	// What param mode of weapon record rec holds once group 0's answer a1 (custom_end's) has customised it; the notice
+	// What param mode of weapon record rec holds once the answer a1 (custom_end's) has customised it; the notice
 	// shows it before. 1, the level: the level it had (custom_base_lv) and the candidates' half levels (custom_add_lv),
-	// or their full levels (custom_add_lv2) for the answer with item 0x47, up to 999 as the level items stop. 2 to 5, a
-	// slot's value: raised by its slot_param_lv up to its option's maximum, as wep_option_draw shows the gain.
+	// or their full levels (custom_add_lv2) for the answer with item 0x47, up to 999 as the level items stop; for group
+	// 1's (a1 1), its level and, on row 9998, the count of items 72 (custom_base_lv), which the control keeps within 999.
+	// 2 to 5, a slot's value: raised by its slot_param_lv up to its option's maximum, as wep_option_draw shows the gain.
 	private int custom_param(GameLib app, int rec, int mode, int a1)
 	{
 		int p = get_wep_param(app, rec, mode);
+		if (mode == 1 && a1 == 1) {
+			return p + (app.shop_item_list[app.menu_csr] == 9998 ? app.custom_base_lv : 0);
+		}
 		if (mode == 1) {
 			return Math.Min(999, app.custom_base_lv + (a1 == 2 ? app.custom_add_lv2 : app.custom_add_lv));
 		}
 		return app.slot_param_lv[mode - 2] > 0 ? Math.Min(p + app.slot_param_lv[mode - 2], wep_option_lv_max(app, get_wep_param(app, rec, mode + 8))) : p;
+	}
+
+	// What group 1's candidate (shop_item_list[menu_csr]) puts into weapon record rec: from its first empty slot (as
+	// chk_have_wep_slot_pos gave it, shop_all_price) each empty slot in turn takes the option (id and value: param 10 + n
+	// and 2 + n) of the candidate's slot n that slot_param_lv lists next, until -1 ends the list; rows slot, id, value.
+	private System.Collections.Generic.List<int[]> custom_slot_fill(GameLib app, int rec)
+	{
+		int row = app.shop_item_list[app.menu_csr];
+		int cand = row >= 150 ? app.scr_hensu[0x6c6 + row - 150] : app.scr_hensu[0x6cc + row] >> 8 & 0xff;
+		var fills = new System.Collections.Generic.List<int[]>();
+		for (int s = app.shop_all_price; s >= 0 && s < 4 && fills.Count < 4 && app.slot_param_lv[fills.Count] >= 0; s++) {
+			if (get_wep_param(app, rec, 10 + s) == 0) {
+				int n = app.slot_param_lv[fills.Count];
+				fills.Add(new[] { s, get_wep_param(app, cand, 10 + n), get_wep_param(app, cand, 2 + n) });
+			}
+		}
+		return fills;
 	}
 
 	// Today's stamp: one a day, the day kept by reward_daily_chk (the reward's date, sys_save 195 to 198); the count
@@ -659,7 +695,8 @@ public partial class gameSystem
 	// 9997 to 9999 stand for; those marked in group 0 starred; keys 14 on; group 0's confirm and mark all). A list's page
 	// dots as page_window_touch_ctrl reads them. Over step 2 a question (selSys) shows its answers (keys 14 on): group 0's
 	// three (item 71 the middle one's), else yes/no, the slot to choose (6), or the count (8) with its steps (keys 16 to
-	// 19, -1, +1, -10, +10); a notice (group 0's result: the weapon's new level and slot values) closes on a tap (key 14).
+	// 19, -1, +1, -10, +10); a notice (the result: the weapon's new level, and the slots that group 0 raised or group
+	// 1's candidate filled, with their values) closes on a tap (key 14).
 	private void menu_custom_draw(GameLib app)
 	{
 		draw_menu_back(app);
@@ -717,12 +754,15 @@ public partial class gameSystem
 			sel_window_draw(app, 10, 500, null, new[] { "-1", "+1", "-10", "+10" }, 4, -1, 16, 1, 0);
 		} else {
 			window_draw(app, 0, 380, 640, 200, 1, 0, 100);
-			if (app.selGrp == 0 && app.selSys == 3) {
+			int row = app.shop_item_list[app.menu_csr];
+			if (app.selSys == 3 && row != 9997 && row != 9999) {
 				int w = app.have_item_list[app.itemIdx];
 				int rec = w >= 150 ? app.scr_hensu[0x6c6 + w - 150] : app.scr_hensu[0x6cc + w] >> 8 & 0xff;
+				string[] slot_nam = japan ? wepSlotStr : e_wepSlotStr;
 				__setColor(app, 0xffffff);
-				drawString_sub(app, string.Format(japan ? "{0}は +{1} になりました" : "{0} is now +{1}", wep_name_get(app, w), custom_param(app, rec, 1, app.selAsk * 2)), 320, 430, 9);
-				drawString_sub(app, string.Join("  ", Enumerable.Range(0, 4).Where(k => app.slot_param_lv[k] > 0).Select(k => (japan ? wepSlotStr : e_wepSlotStr)[k] + " " + custom_param(app, rec, 2 + k, 0))), 320, 490, 9);
+				drawString_sub(app, string.Format(japan ? "{0}は +{1} になりました" : "{0} is now +{1}", wep_name_get(app, w), custom_param(app, rec, 1, app.selGrp == 0 ? app.selAsk * 2 : 1)), 320, 430, 9);
+				drawString_sub(app, string.Join("  ", app.selGrp == 0 ? Enumerable.Range(0, 4).Where(k => app.slot_param_lv[k] > 0).Select(k => slot_nam[k] + " " + custom_param(app, rec, 2 + k, 0))
+					: custom_slot_fill(app, rec).Select(f => slot_nam[f[0]] + " " + f[2])), 320, 490, 9);
 			}
 			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
 		}
@@ -1412,7 +1452,7 @@ public partial class gameSystem
 	// The screen draws itself on its canvas; the game's layer lays the touch keys that menu_uGUIMenu_ctrl reads over its
 	// buttons: the other members' tabs (as chr_skill_draw places the portraits), and on the equipment page the rows in
 	// the canvas's order (the four slots, then the best-equipment buttons or the open list's page), with the cursor's
-	// row lit in key mode.
+	// row lit once keys move it (sys_save[KEY_DIR_17]), as the other screens light theirs.
 	private void menu_uGUIMenu_draw(GameLib app)
 	{
 		for (int i = 0; i < uGUI.uGUIMenu.Chara.Count; i++) {
@@ -1428,7 +1468,7 @@ public partial class gameSystem
 		for (int r = 0; r < rows; r++) {
 			int y = 286 + (slot < 0 ? r : 4 + r) * 66;
 			sys_key_req(slot >= 0 ? 18 + r : r < 4 ? 14 + r : 30 + r, 78, y, 484, 60, 1, 2);
-			if (uGUI.uGUIMenu.KeyMode && (slot < 0 ? r : app.itemIdxSta + r) == app.itemIdx) {
+			if (app.sys_save[KEY_DIR_17] != 0 && (slot < 0 ? r : app.itemIdxSta + r) == app.itemIdx) {
 				__setColor(app, 0xffff00);
 				window_draw(app, 78, y, 484, 60, 16384 | 2048, 0, 100);
 			}

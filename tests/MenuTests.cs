@@ -638,21 +638,30 @@ public class MenuTests
 		}
 	}
 
-	// Custom, group 0, by taps: the hero's weapon 104 (level 3, Atk slot 10) and two candidates marked, 109 and 105
-	// (levels 4 and 6, Atk slots 10 and 5: a fifth of each, 2 and 1), then the Decide button; the record numbers.
-	static int[] CustomTwo(Player player)
+	// Custom, by taps: the store's weapons added (item, then add_have_wep_item's level and option/value pairs), the group's
+	// tab, the hero, and the weapon in store place 0 chosen; the record numbers.
+	static int[] CustomWeapon(Player player, int group, params (int item, short[] para)[] weps)
 	{
 		gameSystem g = player.Game;
 		gameSystem.GameLib lib = g.gameLibWork;
 		lib.scr_hensu[20] = 50;
-		foreach (var (item, lv, atk) in new[] { (104, 3, 10), (109, 4, 10), (105, 6, 5) }) {
-			Call(g, "add_have_wep_item", lib, item, 0, new short[] { (short)lv, 1, (short)atk });
-		}
-		int[] rec = lib.scr_hensu.Skip(1740).Take(3).Select(e => e >> 8).ToArray();
+		foreach (var (item, para) in weps) Call(g, "add_have_wep_item", lib, item, 0, para);
+		int[] rec = lib.scr_hensu.Skip(1740).Take(weps.Length).Select(e => e >> 8).ToArray();
 		OpenIcon(player, 2);
+		if (group > 0) Tap(player, 262 + group * 116, 254);
 		Tap(player, 300, 346);
-		int row = System.Array.IndexOf(lib.have_item_list, (short)0);		// store place 0: weapon 104
+		int row = System.Array.IndexOf(lib.have_item_list, (short)0);
 		do Tap(player, 300, 346 + row * 100); while (lib.selEqu == 1);	// the cursor there, and on
+		Assert.Equal(group, lib.selGrp);
+		return rec;
+	}
+
+	// Custom, group 0: the hero's weapon 104 (level 3, Atk slot 10) and two candidates marked, 109 and 105 (levels 4 and
+	// 6, Atk slots 10 and 5: a fifth of each, 2 and 1), then the Decide button; the record numbers.
+	static int[] CustomTwo(Player player)
+	{
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		int[] rec = CustomWeapon(player, 0, (104, new short[] { 3, 1, 10 }), (109, new short[] { 4, 1, 10 }), (105, new short[] { 6, 1, 5 }));
 		Tap(player, 300, 346);											// the cursor's candidate: marked
 		Tap(player, 300, 446);
 		Tap(player, 300, 446);
@@ -705,6 +714,63 @@ public class MenuTests
 			Tap(player, 320, 700);
 			Assert.Equal(13, Call(g, "get_wep_param", lib, rec[0], 1));
 			Assert.Equal(0, Call(g, "get_have_item_num", lib, 71, 0, 0));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Custom, group 1: the hero's weapon 104 (level 3, Atk slot 10) and a store weapon 109 (slots of options 2 and 13,
+	// values 7 and 5); the list of what can go into 104.
+	static int[] GroupOne(Player player) =>
+		CustomWeapon(player, 1, (104, new short[] { 3, 1, 10 }), (109, new short[] { 4, 2, 7, 13, 5 }));
+
+	// Group 1's level items (row 0 with items 72 held): the count 1, +1, Yes and Yes; the notice names level 5, and
+	// closed, the weapon is +5 and two of the five items 72 are spent.
+	[Fact]
+	public void GroupOnesLevelItemsRaiseTheWeaponByTheCountAndAreSpent()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			g.SetItem(new[] { 72, 72, 72, 72, 72 });
+			int[] rec = GroupOne(player);
+			Tap(player, 300, 320);								// above the count's Yes, which opens over the row
+			Tap(player, 300, 320);
+			Assert.Equal((8, 1), (lib.selSys, (int)lib.custom_add_lv));
+			Tap(player, 237, 520);
+			Tap(player, 320, 360);
+			Tap(player, 320, 300);
+			Assert.Equal(3, lib.selSys);
+			Assert.Contains("is now +5", Drawn(g));
+			Tap(player, 320, 700);
+			Assert.Equal(5, Call(g, "get_wep_param", lib, rec[0], 1));
+			Assert.Equal(3, Call(g, "get_have_item_num", lib, 72, 0, 0));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Group 1's candidate, Yes: the notice names the slots it fills (Def 7, HP 5); closed, the weapon's empty slots 1 and
+	// 2 hold its options and the candidate has left the store.
+	[Fact]
+	public void GroupOnesCandidateFillsTheWeaponsEmptySlotsAndIsUsedUp()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			int[] rec = GroupOne(player);
+			Tap(player, 300, 346);
+			Tap(player, 300, 346);
+			Tap(player, 320, 300);
+			Assert.Equal(3, lib.selSys);
+			Assert.Contains("Def 7  HP 5", Drawn(g));
+			Tap(player, 320, 700);
+			Assert.Equal(new[] { 1, 2, 13, 0, 10, 7, 5 }, new[] { 10, 11, 12, 13, 2, 3, 4 }.Select(m => (int)Call(g, "get_wep_param", lib, rec[0], m)));
+			Assert.Equal(-1, lib.scr_hensu[1890 + (rec[1] - 1) * 8]);
+			Assert.Equal((short)-1, lib.scr_hensu[1741]);
+			Assert.Equal(1, lib.have_item_list_max);
 		} finally {
 			EndGame();
 		}
