@@ -166,7 +166,7 @@ public partial class gameSystem
 		int row = app.shop_item_list[app.menu_csr];
 		int cand = row >= 150 ? app.scr_hensu[0x6c6 + row - 150] : app.scr_hensu[0x6cc + row] >> 8 & 0xff;
 		var fills = new System.Collections.Generic.List<int[]>();
-		for (int s = app.shop_all_price; s >= 0 && s < 4 && fills.Count < 4 && app.slot_param_lv[fills.Count] >= 0; s++) {
+		for (int s = app.shop_all_price; s >= 0 && s < 4 && app.slot_param_lv[fills.Count] >= 0; s++) {
 			if (get_wep_param(app, rec, 10 + s) == 0) {
 				int n = app.slot_param_lv[fills.Count];
 				fills.Add(new[] { s, get_wep_param(app, cand, 10 + n), get_wep_param(app, cand, 2 + n) });
@@ -825,9 +825,9 @@ public partial class gameSystem
 	// first (kakin_menu_save_init, mode = the group, 3 the refresh), back from which (kakin_shop_flg 2) the page is
 	// restored and menu_kakin_ret starts the billing plug-in; no (key 15) back to the rows. Group 4, "Post a Review"
 	// ("Access Google Play", as the rows' help says; the top page shows four rows, kakin_sel_ctrl_init), is the store's
-	// page of the application in the web view over the page's window, which menu_ctrl runs. Group 0 (items for KDP): from its notice to the choice (selAsk, touch keys 14 and 15): "purchase"
-	// opens the goods' list (kakin_shop_flg 3, the town shop's control on kakin_shop_row, mode 8), "finish" goes back to
-	// the rows.
+	// page of the application in the web view over the page's window, which menu_ctrl runs. Group 0 (items for KDP):
+	// from its notice to the choice (selAsk, touch keys 14 and 15): "purchase" opens the goods' list (kakin_shop_flg 3,
+	// the town shop's control on kakin_shop_row, mode 8), "finish" goes back to the rows.
 	private void kakin_menu_ctrl(GameLib app)
 	{
 		long trg = app.joyTrg;
