@@ -696,7 +696,7 @@ public partial class gameSystem
 	// dots as page_window_touch_ctrl reads them. Over step 2 a question (selSys) shows its answers (keys 14 on): group 0's
 	// three (item 71 the middle one's), else yes/no, the slot to choose (6), or the count (8) with its steps (keys 16 to
 	// 19, -1, +1, -10, +10); a notice (the result: the weapon's new level, and the slots that group 0 raised or group
-	// 1's candidate filled, with their values) closes on a tap (key 14).
+	// 1's candidate filled, with their values) closes on a tap (key 14) or Back.
 	private void menu_custom_draw(GameLib app)
 	{
 		draw_menu_back(app);
@@ -772,7 +772,12 @@ public partial class gameSystem
 	// to the group tabs), then the screen.
 	private void menu_custom_ret(GameLib app)
 	{
-		if (app.selSys != 0) {
+		if (app.selSys == 3) {
+			// A result notice: Back closes it as a tap does in menu_custom_ctrl, the change made.
+			app.selSys = 0;
+			app.selEqu = 1;
+			custom_end(app, app.selGrp == 0 ? app.selAsk * 2 : 1);
+		} else if (app.selSys != 0) {
 			app.selSys = 0;
 		} else if (app.selEqu > 0) {
 			app.selEqu--;

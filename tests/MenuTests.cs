@@ -696,6 +696,28 @@ public class MenuTests
 		}
 	}
 
+	// Back on the question changes nothing; Back on the notice closes it as a tap does, the weapon +8 as it names.
+	[Fact]
+	public void BackOnAResultNoticeMakesTheChangeItNames()
+	{
+		Player player = Party();
+		try {
+			gameSystem g = player.Game;
+			gameSystem.GameLib lib = g.gameLibWork;
+			int[] rec = CustomTwo(player);
+			Press(player, "Escape");
+			Assert.Equal((0, 2, 3), (lib.selSys, lib.selEqu, (int)Call(g, "get_wep_param", lib, rec[0], 1)));
+			Tap(player, 581, 847);
+			Tap(player, 320, 300);
+			Tap(player, 320, 300);
+			Assert.Equal(3, lib.selSys);
+			Press(player, "Escape");
+			Assert.Equal((0, 1, 8), (lib.selSys, lib.selEqu, (int)Call(g, "get_wep_param", lib, rec[0], 1)));
+		} finally {
+			EndGame();
+		}
+	}
+
 	// The middle answer (item 71) is refused while none is held; with one, it is spent for the candidates' full levels.
 	[Fact]
 	public void TheItem71AnswerIsRefusedWithoutOneAndSpendsOneForFullLevels()
