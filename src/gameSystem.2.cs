@@ -291,7 +291,7 @@ public partial class gameSystem
         if (app.img_type_tbl[(int)app.all_idx[ptn]] == 2)
             this.drawTex3D_img_sub(app, app.all_idx[ptn], ptn, x, y, 0, 0, 100, cx, cy, cwh, cht);
         else
-            this.IdrawImageNumCut((int)app.all_idx[ptn], cx, cy, (int)app.all_ptn[ofs], (int)app.all_ptn[ofs + 1], cwh, cht);
+            this.IdrawImageNumCut((int)app.all_idx[ptn], cx, cy, (int)app.all_ptn[ofs] + cx - x, (int)app.all_ptn[ofs + 1] + cy - y, cwh, cht);
     }
 
     private void draw_ptn_center(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha, int rgb_alpha)

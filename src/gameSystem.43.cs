@@ -356,12 +356,13 @@ public partial class gameSystem
                         if ((app.joyCnt & 1L) != 0L)
                         {
                             this.snd_req_sub(app, 0x18, 1);
-                            // Steps forward by 3, then backs off 2 at a time until inside the
-                            // list. Example: with 7 items, index 5 goes to 8 and then to 6.
-                            app.itemIdx = app.itemIdx + 5 - 2;
+                            // Wraps to the page's last row, as item_csr_move_sub's mode 3 does:
+                            // one row up and a page on, then back a row at a time until inside
+                            // the list. Example: with 7 items, index 5 goes to 9 and then to 6.
+                            app.itemIdx = app.itemIdx + 5 - 1;
                             while (app.itemIdx >= app.have_item_list_max)
                             {
-                                app.itemIdx -= 2;
+                                app.itemIdx -= 1;
                             }
                         }
                         else if ((app.joyCnt & 8L) != 0L)

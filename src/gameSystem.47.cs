@@ -642,8 +642,8 @@ public unsafe partial class gameSystem
 			chr = app.scr_hensu[269 + i];
 
 			// Runs only for living players without flag bit 4. Any listed animation other than the
-			// current type is stopped. The current one is then re-requested if something was
-			// stopped or it is not playing.
+			// current type is stopped (its Animator bool cleared). The current one is then
+			// re-requested if something was stopped or its bool is not set.
 			if ((app.btl_chr_flg[i] & 4) == 0 && app.btl_chr_hp[i] > 0)
 			{
 				if (cobj_ani_type[chr] > 0)
@@ -658,8 +658,8 @@ public unsafe partial class gameSystem
 							{
 								if (motion_chg_chk(app, i, chk_ani_name_tbl_idx_list[j]) != cobj_ani_type[chr])
 								{
-									Animation ani = GSYS.cobj_data_obj[chr].GetComponent<Animation>();
-									ani.Stop(anime_name_tbl[motion_chg_chk(app, i, chk_ani_name_tbl_idx_list[j])]);
+									Animator ani = GSYS.cobj_data_obj[chr].GetComponent<Animator>();
+									ani.SetBool(anime_name_tbl[motion_chg_chk(app, i, chk_ani_name_tbl_idx_list[j])], false);
 
 									rep_cnt++;
 								}
@@ -667,7 +667,7 @@ public unsafe partial class gameSystem
 						}
 					}
 
-					if (rep_cnt != 0 || GSYS.cobj_data_obj[chr] != null && !GSYS.cobj_data_obj[chr].GetComponent<Animation>().IsPlaying(anime_name_tbl[(int)cobj_ani_type[chr]]))
+					if (rep_cnt != 0 || GSYS.cobj_data_obj[chr] != null && !GSYS.cobj_data_obj[chr].GetComponent<Animator>().GetBool(anime_name_tbl[(int)cobj_ani_type[chr]]))
 					{
 						btl_obj_animation_req(chr, anime_name_tbl[(int)cobj_ani_type[chr]], 0, 0);
 					}

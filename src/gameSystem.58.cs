@@ -284,7 +284,7 @@ public partial class gameSystem
 
 	public long currentTimeMillis()
 	{
-		return (long)Time.realtimeSinceStartup * 1000L;
+		return (long)(Time.realtimeSinceStartup * 1000L);
 	}
 
 	private int setFont(int fno, int size)

@@ -721,7 +721,7 @@ public partial class gameSystem {
         }
         x += this.shared_data.sys_2d_ofs_x;
         y += this.shared_data.sys_2d_ofs_y;
-        this.drawRect(x, y, w, h);
+        this.drawRect(x, y, w, h, req_col2);
     }
     /// <summary>
     /// Reads 16 bits little-endian: bytes 0x34, 0x12 give 0x1234. The setters write the low byte

@@ -894,6 +894,8 @@ public partial class gameSystem
         req_info.y = y;
         req_info.r = x1;
         req_info.b = y1;
+        req_info.ofx = draw_ofx;
+        req_info.ofy = draw_ofy;
         req_info.col = col;
         req_info.flg = flg;
         req_info.str = ((char)cinfo.index).ToString();
@@ -902,10 +904,10 @@ public partial class gameSystem
         req_info.cw = clip_w;
         req_info.ch = clip_h;
         req_info.font_idx = font_idx;
-        // Only a slot number and the glyph's position are recorded here. Vertices and UVs are
-        // filled in later by dynamic_font_pos_recalc, because requesting more characters can
-        // rebuild the font texture and move glyphs queued earlier. The key is req_cnt, so it stays
-        // unique until the dictionary is cleared.
+        // Only a slot number, the glyph's position and the draw offset are recorded here. Vertices
+        // and UVs are filled in later by dynamic_font_pos_recalc, because requesting more
+        // characters can rebuild the font texture and move glyphs queued earlier. The key is
+        // req_cnt, so it stays unique until the dictionary is cleared.
         font_str_req_dict.Add(this.req_cnt, req_info);
         this.req_cnt++;
     }
@@ -963,8 +965,10 @@ public partial class gameSystem
                 int new_idx = (299 + f_info.font_idx);
                 this.req_tno[ct] = new_idx;
                 // The bottom edge is extended by half a pixel (bw), and the same amount is added
-                // to the UVs below.
-                this.set_vert(this.req_vert[ct], f_info.x, f_info.y, f_info.r, f_info.y, f_info.r, f_info.b + bw, f_info.x, f_info.b + bw);
+                // to the UVs below. As set_vert gives other quads, z is the glyph's own request
+                // index and the offset the one in force when it was queued.
+                this.set_vert(this.req_vert[ct], f_info.x + f_info.ofx, f_info.y + f_info.ofy, ct, f_info.r + f_info.ofx, f_info.y + f_info.ofy, ct,
+                    f_info.r + f_info.ofx, f_info.b + bw + f_info.ofy, ct, f_info.x + f_info.ofx, f_info.b + bw + f_info.ofy, ct);
 
                 // A flipped glyph is stored rotated in the font texture. Horizontal cuts are
                 // therefore scaled by the texture height and vertical cuts by its width, and the

@@ -550,6 +550,8 @@ public partial class gameSystem
         public float y;
         public float r;
         public float b;
+        public float ofx;
+        public float ofy;
         public UnityEngine.Color col;
         public int flg;
         public string str;

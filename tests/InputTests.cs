@@ -333,6 +333,27 @@ public class InputTests : IDisposable
 		Assert.Equal(0, Get(app, "selSys"));
 	}
 
+	// The pad's first-press check of a D-pad direction (2, right): true on the first call that finds it held, then not
+	// again until it is let go.
+	[Fact]
+	public void AHeldDpadDirectionIsAFirstPressOnce()
+	{
+		var (player, _) = Title(RuntimePlatform.Android);
+		bool Down() => (bool)Call(player.Game, "Input_GetButtonDown", 2);
+		Input.SetAxis("AndroidDpadX", 1);
+		player.Step();
+		Assert.True(Down());
+		player.Step();
+		Assert.False(Down());
+		Input.SetAxis("AndroidDpadX", 0);
+		player.Step();
+		Assert.False(Down());
+		Input.SetAxis("AndroidDpadX", 1);
+		player.Step();
+		Assert.True(Down());
+		Input.SetAxis("AndroidDpadX", 0);
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{

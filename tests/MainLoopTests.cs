@@ -186,4 +186,42 @@ public class MainLoopTests : IDisposable
 			UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
 		}
 	}
+
+	// Elapsed time in milliseconds (the play time's clock) after one frame of 1/60 s.
+	[Fact]
+	public void TheMillisecondClockCountsTheFirstFramesMilliseconds()
+	{
+		Player player = new Player();
+		player.Step();
+		Assert.Equal(16L, player.Game.GetType().GetMethod("currentTimeMillis").Invoke(player.Game, null));
+	}
+
+	// A living member (character 0) whose recorded loop is "guard": the check clears the other listed loop ("run") on
+	// the member's Animator, as the battle drives it, and sets "guard" again.
+	[Fact]
+	public void TheLoopCheckKeepsALivingMembersAnimatorOnItsRecordedLoop()
+	{
+		Player player = new Player();
+		player.Step();
+		object game = player.Game, app = Get(game, "gameLibWork");
+		void Set(object o, string name, object v) => o.GetType().GetField(name, All).SetValue(o, v);
+		Set(game, "anime_name_tbl", new[] { "wait", "run", "guard" });
+		Set(game, "anime_type_tbl", new byte[] { 0, 1, 1 });
+		Set(game, "chk_ani_name_tbl_idx_list", new[] { 1, 2 });
+		((byte[])Get(game, "cobj_ani_type"))[0] = 2;
+		Set(app, "btl_ply_max", (short)1);
+		((short[])Get(app, "scr_hensu"))[269] = 0;
+		((int[])Get(app, "btl_chr_hp"))[0] = 10;
+		((int[])Get(app, "btl_chr_flg"))[0] = 0;
+		var ani = new UnityEngine.GameObject().AddComponent<UnityEngine.Animator>();
+		ani.SetBool("run", true);
+		GSYS.cobj_data_obj[0] = ani.gameObject;
+		try {
+			game.GetType().GetMethod("chr_ani_chg_chk", All).Invoke(game, new[] { app });
+		} finally {
+			GSYS.cobj_data_obj[0] = null;
+		}
+		Assert.False(ani.GetBool("run"));
+		Assert.True(ani.GetBool("guard"));
+	}
 }

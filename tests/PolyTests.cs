@@ -43,4 +43,22 @@ public class PolyTests
 		game.GetType().GetMethod("Draw2D").Invoke(game, new object[] { app, 5100 + 23, 320, 480, 0 });
 		Assert.All((int[][])Field(app, "draw_2d_req_efe_tbl"), slot => Assert.Equal(-1, slot[0]));
 	}
+
+	// The float rectangle outline moves by the 2D offset (none after start), then draws the four sides as the int one does.
+	[Fact]
+	public void TheFloatRectangleOutlineDrawsTheSameFourSidesAsTheIntOne()
+	{
+		Player player = new Player(640, 960);
+		player.Step();
+		object game = player.Game;
+		void Rect(params object[] a) => game.GetType().GetMethod("drawRect", BindingFlags.Instance | BindingFlags.NonPublic, null,
+			a.Select(v => v.GetType()).ToArray(), null).Invoke(game, a);
+		int n = (int)Field(game, "req_cnt");
+		Rect(10, 20, 30, 40);
+		Rect(10f, 20f, 30f, 40f);
+		Assert.Equal(n + 8, (int)Field(game, "req_cnt"));
+		UnityEngine.Vector3[][] vert = (UnityEngine.Vector3[][])Field(game, "req_vert");
+		for (int k = 0; k < 4; k++)
+			Assert.Equal(vert[n + k].Select(p => (p.x, p.y)), vert[n + 4 + k].Select(p => (p.x, p.y)));
+	}
 }

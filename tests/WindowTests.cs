@@ -126,4 +126,52 @@ public class WindowTests
 		((sbyte[])Get(app, "sys_save"))[148] = 1;				// buttons on the right
 		Assert.Equal(556, Requests(game, () => Call(game, "pad_chg_draw", app, 40)).rects[0].x);
 	}
+
+	// A sprite pattern (window part 44, 16x16) at 100, 200 clipped to start at 104, 206: the cut from the pattern's
+	// column 4, row 6 is drawn at the clip corner, as IdrawImageNumCut draws that cut.
+	[Fact]
+	public void AClippedSpritePatternDrawsThePartOfTheImageUnderTheClip()
+	{
+		var (game, app) = StartWithWindowParts();
+		Vector2[] Uv(System.Action draw) { int n = (int)Get(game, "req_cnt"); draw(); return ((Vector2[][])Get(game, "req_uv"))[n].ToArray(); }
+		Assert.Equal(Uv(() => Call(game, "IdrawImageNumCut", 0, 104, 206, 4, 6, 12, 10)),
+			Uv(() => Call(game, "draw_ptn_clip", app, 44, 100, 200, 104, 206, 16, 16)));
+	}
+
+	// The custom screen's weapon list, 5 a page: up on the page's top row, which the list's cursor routine leaves as it
+	// is, wraps to the page's last row (or the list's last entry).
+	[Fact]
+	public void UpOnTheWeaponListsTopRowWrapsToThePagesLastRow()
+	{
+		Player player = new Player();
+		player.Step();
+		object game = player.Game, app = Get(game, "gameLibWork");
+		int Up(short items)
+		{
+			Set(app, "selEqu", 1);
+			Set(app, "have_item_list_max", items);
+			Set(app, "itemIdx", 0);
+			Set(app, "joyCnt", 1L);
+			Call(game, "menu_custom_ctrl", app);
+			return (int)Get(app, "itemIdx");
+		}
+		Assert.Equal(4, Up(7));
+		Assert.Equal(0, Up(1));
+	}
+
+	// A glyph queued under the draw offset (88 down) keeps it and its own request number as depth when the glyphs are
+	// placed at the flush, after the offset was cleared and another glyph was queued.
+	[Fact]
+	public void AQueuedGlyphKeepsItsDrawOffsetAndDepth()
+	{
+		var (game, _) = StartWithWindowParts();
+		int n = (int)Get(game, "req_cnt");
+		Call(game, "tex_font_req", "A", 100f, 200f, new Color(1, 1, 1, 1));
+		Call(game, "set_draw_ofs", 0f, 0f);
+		Call(game, "tex_font_req", "A", 100f, 288f, new Color(1, 1, 1, 1));
+		Call(game, "dynamic_font_pos_recalc");
+		Vector3[][] vert = (Vector3[][])Get(game, "req_vert");
+		Assert.Equal(vert[n + 1].Select(v => System.Math.Round(v.y, 2)), vert[n].Select(v => System.Math.Round(v.y, 2)));
+		Assert.Equal(new float[] { n, n, n, n }, vert[n].Select(v => v.z));
+	}
 }

@@ -1137,6 +1137,13 @@ using UnityEngine;
                 }
                 pad_x = Input.GetAxisRaw( ama_key_str + "DpadX" );
                 pad_y = Input.GetAxisRaw( ama_key_str + "DpadY" );
+                // A direction counts only on the first call that finds it held: bits 0-3 of l2r2_flg
+                // keep what the last call found, as bit 10 does for R1 (一度0にしてからでないと反応しない).
+                bool was_held = ( l2r2_flg & ( 1 << no ) ) != 0;
+                l2r2_flg = Input_GetButton( no ) ? ( l2r2_flg | ( 1 << no ) ) : ( l2r2_flg & ~( 1 << no ) );
+                if ( was_held ) {
+                    return ( false );
+                }
                 switch ( no ) {
                 case 0:		// up
                     if ( pad_y > 0 ) {

@@ -110,6 +110,7 @@ namespace UnityEngine
 		public AnimatorCullingMode cullingMode { get; set; }
 
 		public void SetBool(string name, bool value) { bools[name] = value; }
+		public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void Play(int stateNameHash, int layer, float normalizedTime) { stateHash = stateNameHash; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(stateHash);
