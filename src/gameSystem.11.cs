@@ -1035,7 +1035,7 @@ public partial class gameSystem
 	private void have_item_list_add(GameLib app, int item_no)
 	{
 		// Add does not check for duplicates.
-		if(app.scr_hensu[1302] < 700){
+		if(app.scr_hensu[1302] < 400){
 			int i = app.scr_hensu[1302];
 			app.scr_hensu[1303 + i] = (short)item_no;
 			app.scr_hensu[1302]+=1;

@@ -967,7 +967,7 @@ public partial class gameSystem {
         pos = 0;
         while (pos < length)
         {
-            if (str[pos] == '&' && text == string.Empty && pos + 1 < length && str[pos + 1] >= '0' && str[pos + 1] <= '9')
+            if (str[pos] == '&' && pos + 1 < length && str[pos + 1] >= '0' && str[pos + 1] <= '9')
             {
                 if (mark != 0)
                 {

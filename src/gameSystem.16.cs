@@ -451,12 +451,12 @@ public partial class gameSystem
 					} catch (Exception) {
 						code = 0;
 					}
-					stringBuilder.Length = 0;
 					if( code == chknum || code == 9999 ) {
 						hit_start_idx = start + set_idx + 1;
 						app.scr_now_chk_msg = code;
 					}
 				}
+				stringBuilder.Length = 0;
 				// Step past this marker so the next search cannot find it again.
 				start++;
 			}

@@ -314,6 +314,33 @@ public class EventTests : IDisposable
 		Assert.Equal(4, app.scr_flg[7]);
 	}
 
+	// A label search passes a marker byte (92, also the second byte of Shift-JIS letters) whose digits end in other text:
+	// "\1x" leaves no digit before label 5, which is found.
+	[Fact]
+	public void ALabelSearchPassesAMarkerWhoseDigitsEndInText()
+	{
+		player = new Player();
+		player.Step();
+		app = player.Game.gameLibWork;
+		byte[] s = System.Text.Encoding.ASCII.GetBytes("\\1x\\5\0Hi").Concat(new byte[] { 0xff, 0xfc }).ToArray();
+		Buffer.BlockCopy(s, 0, app.scr_data, 0, s.Length);
+		Assert.Equal(6, Call("chk_scr_msg", app, 0, 5));
+	}
+
+	// A random draw of one value (rmax 1) other than the current (rnot -2) while the flag is 0 sets 0 and ends.
+	[Fact]
+	public void ARandomDrawOfOneValueOtherThanTheCurrentEnds()
+	{
+		player = new Player();
+		player.Step();
+		app = player.Game.gameLibWork;
+		app.scr_flg[20] = 0;
+		var draw = new System.Threading.Thread(() => Call("flg_hen_rnd_set", app, 0, 20, 1, -2)) { IsBackground = true };
+		draw.Start();
+		Assert.True(draw.Join(5000));
+		Assert.Equal(0, app.scr_flg[20]);
+	}
+
 	int Gold => (int)Call("sint_get", app, app.scr_hensu, 308);
 	int Held(int item) => (int)Call("item_get", app, item);
 	object Call(string name, params object[] args) => typeof(gameSystem).GetMethod(name, All).Invoke(player.Game, args);

@@ -47,6 +47,16 @@ public class ShopTests : IDisposable
 
 	int Points => (int)Call(game, "sint_get", app, Get(app, "kakin_hensu"), 0);
 
+	// The list of held items has 400 cells (scr_hensu 1303 on): a full one takes no more, and what follows it stays.
+	[Fact]
+	public void AFullListOfHeldItemsTakesNoMore()
+	{
+		short[] hensu = (short[])Get(app, "scr_hensu");
+		hensu[1302] = 400;
+		Call(game, "have_item_list_add", app, 5);
+		Assert.Equal((400, 0), (hensu[1302], hensu[1703]));
+	}
+
 	[Fact]
 	public void APurchaseOrRefreshEndsUnpaidWithThePointsAsTheyWereAndBackLeavesTheShop()
 	{

@@ -44,4 +44,16 @@ public class TextTests
 		Assert.Equal(new UnityEngine.Color(1f, 0f, 0f, 1f), coded[1].col);
 		Assert.Equal(new UnityEngine.Color(1f, 1f, 1f, 1f), coded[2].col);
 	}
+
+	// Each number placeholder (&n&) of a skill description is expanded, also one after text and an earlier placeholder.
+	[Fact]
+	public void EveryNumberPlaceholderOfASkillDescriptionIsExpanded()
+	{
+		Player player = new Player();
+		player.Step();
+		object game = player.Game, app = Field(game, "gameLibWork");
+		string Run(string name, params object[] args) => (string)game.GetType().GetMethod(name, All).Invoke(game, args);
+		Assert.Equal("a" + Run("get_str_large_num", app, 1, 1) + "b" + Run("get_str_large_num", app, 2, 1) + "c",
+			Run("skl_setumei_chk", app, -1, "a&1&b&2&c", 0));
+	}
 }
