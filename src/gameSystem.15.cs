@@ -467,6 +467,7 @@ public partial class gameSystem : MonoBehaviour
 						,-1,-1
 						,-1,-1
 						,-1,-1
+						,-1,-1
 		};
 		if(tbl[menu_idx*2]!=-1 &&
 				(app.scr_hensu[tbl[menu_idx*2]]<tbl[menu_idx*2+1])){

@@ -193,11 +193,12 @@ public partial class gameSystem{
 				for (int idx = 0; idx < 6; idx++)
 				{
 					chr = app.scr_hensu[269 + idx];
-					if (chr != -1)
+					if (chr != -1 && sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr) > 0)
 					{
 						int lack = chr_para_get(app, chr, 8) - sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr);
 						lack_sum += lack;
-						// The target is the first party slot, in slot order, still missing HP.
+						// The target is the first party slot, in slot order, alive and still missing HP;
+						// knocked-out members, whom no cast heals, count no HP missing.
 						if (lack != 0 && target < 0)
 						{
 							target = chr;

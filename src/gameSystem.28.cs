@@ -378,8 +378,8 @@ public partial class gameSystem {
 
 				/* メテオ回復 */
 				mask = 0x4000;	// 0b0100_0000_0000_0000;
-				// Bit 0x4000 is named as kept, but the int mask is cast to sbyte before the AND.
-				app.scr_hensu[ 1040 + idx ] &= (sbyte)(mask);
+				// Every status bit but 0x4000 is cleared.
+				app.scr_hensu[ 1040 + idx ] &= (short)(mask);
 
 				/* アナライム回復 */
 				app.scr_hensu[ 800 + idx ] = app.scr_hensu[ 792 + idx ];

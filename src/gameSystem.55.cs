@@ -785,10 +785,10 @@ public partial class gameSystem {
 		buf = que_tbl_pos_get(app, idx);
 		btl_que_chr_del(app, idx);
 
-		for (i = app.btl_chr_max - app.btl_chr_death - 1;i > 0;i--) {
+		for (i = app.btl_chr_max - app.btl_chr_death - 1;i >= 0;i--) {
 			// The scan runs from the last live slot toward the head, shifting entries back one.
 			// idx never lands ahead of its old position.
-			if ((app.btl_act_que_time_cnt[idx] <= app.btl_act_que_time_cnt[app.btl_act_que_tbl[i-1]]) || i == buf) {
+			if (i == 0 || (app.btl_act_que_time_cnt[idx] <= app.btl_act_que_time_cnt[app.btl_act_que_tbl[i-1]]) || i == buf) {
 				app.btl_act_que_tbl[i] = (short) idx;
 				break;
 			} else {

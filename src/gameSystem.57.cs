@@ -1078,7 +1078,7 @@ public partial class gameSystem
             {
                 num2 *= -1;
             }
-            int wait2 = anime_link_tbl2[ani_no][i * 2 + 1];
+            int wait2 = anime_link_tbl2[ani_no][1 + i * 2 + 2];
             if (one_draw_efe_chk(num2, wait2) == 0)
             {
                 if (anime_link_tbl2[ani_no][i * 2 + 2] < 0)

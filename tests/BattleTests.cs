@@ -84,6 +84,26 @@ public class BattleTests
 
 		Call(game, "btl_que_chr_pos_set", app, 0, 0);
 		Assert.Equal(new short[] { 0, 1, 2 }, app.btl_act_que_tbl[..3]);
+
+		// The head, faster than all, stays the head.
+		app.btl_act_que_time_cnt[0] = 40;
+		Call(game, "btl_que_chr_sort", app, 0);
+		Assert.Equal(new short[] { 0, 1, 2 }, app.btl_act_que_tbl[..3]);
+	}
+
+	// A linked sequence of the alternate table (anime_link_tbl2, entries two places in): a play-once effect records
+	// its own (effect, wait) pair.
+	[Fact]
+	public void ALinkedSequenceOfTheAlternateTableRecordsItsEffectWithItsOwnWait()
+	{
+		var (game, app) = Fight(1);
+		object shared = game.GetType().GetField("shared_data", All).GetValue(game);
+		short[] once = (short[])shared.GetType().GetField("one_draw_efe_idx").GetValue(shared);
+		Array.Fill(once, (short)-1);			// as each turn starts
+		game.anime_link_tbl2 = new[] { new[] { 0, 0, -5, 20, -1 } };
+		game.mov_efe_tbl = new int[0][];			// no effect moves
+		Call(game, "ani_link_req2", 5100, 0, 0, 0, 1, 0, 1f, UnityEngine.Vector3.zero, UnityEngine.Vector3.zero);
+		Assert.Equal(new short[] { 5, 20 }, once[..2]);
 	}
 
 	[Fact]

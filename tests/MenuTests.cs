@@ -269,6 +269,43 @@ public class MenuTests
 		Assert.Equal((short)8, hensu[410]);
 	}
 
+	// Member 0 knocked out in the first place, member 3 (HP 40 of 100) knowing heal skill 42 (22 SP) with 30 SP: the
+	// one cast heals member 3.
+	[Fact]
+	public void TheAutoHealPassesOverAKnockedOutMember()
+	{
+		for (int i = 0; i < 100 && (int)Get(app, "gamPha") != 6; i++) player.Step();
+		hensu[394] = 0;
+		for (int k = 0; k < 32; k++) hensu[3229 + 96 + k] = 0;
+		hensu[3229 + 96 + 2] = 1 << 10;						// skill 42
+		hensu[501] = 1500;
+		hensu[589] = hensu[963] = 0;
+		hensu[413] = hensu[421] = 30;
+		hensu[397] = 40;
+		hensu[405] = 100;
+		Call(game, "hp_auto_heal", app, -1);
+		Assert.Equal(70, Hp(3));
+		Assert.Equal(0, Hp(0));
+	}
+
+	// The party-wide recovery (map 38's) clears the members' states but bit 0x4000.
+	[Fact]
+	public void ThePartyWideRecoveryKeepsState4000()
+	{
+		hensu[1040] = 0x4000 | 1;
+		hensu[1043] = 2;
+		Call(game, "all_ply_kaifuku", app);
+		Assert.Equal((short)0x4000, hensu[1040]);
+		Assert.Equal((short)0, hensu[1043]);
+	}
+
+	// Icon 11 (the point shop) has its own pair in the lock table.
+	[Fact]
+	public void TheLockOfIcon11IsReadWithoutAnError()
+	{
+		Assert.Equal(1, Call(game, "main_menu_lock_chk", app, 11));
+	}
+
 	// Armour ids run to 399 (item_base_tbl's armour group): a member wearing the last one has its defence (no file
 	// holds one: 0) in the status the UI shows.
 	[Fact]
