@@ -478,7 +478,7 @@ public partial class gameSystem
 		else
 		{
 			//頭はえるムーヴ中 ためよみ中
-			if ((app.ply_efe_num >= 3 || app.ply_efe_num <= 5)
+			if ((app.ply_efe_num >= 3 && app.ply_efe_num <= 5)
 					&& app.ply_efe_cnt >= 0)
 			{
 				if (num != app.plyIdx)

@@ -674,7 +674,7 @@ public partial class gameSystem
 			{
 				num3 = num13 * 65536;
 			}
-			if (app.chg_key_flg != 0L || ((app.ply_efe_num >= 3 || app.ply_efe_num <= 5) && app.ply_efe_cnt >= 0))
+			if (app.chg_key_flg != 0L || ((app.ply_efe_num >= 3 && app.ply_efe_num <= 5) && app.ply_efe_cnt >= 0))
 			{
 			}
 			else if (num11 != 0 && num12 != 0)

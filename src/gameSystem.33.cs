@@ -425,9 +425,8 @@ public partial class gameSystem {
 		return ret;
 	}
 	void ply_act_init(GameLib app, int num, int act) {
-		// Act 11 returns before the key wait is raised; every other act adds 4.
+		// Every act but 11 adds 4 to the key wait.
 		if(act == 11) {
-			return;
 		} else {
 			shared_data.syswindow_key_on_wait += 4;
 		}

@@ -139,7 +139,7 @@ private int ply_act_go(GameLib app, int num)
 				  || y > app.ply_act_mov_pos[tbl_wrk_idx + 1] + 8) {
 					app.gchr_y[num] = app.gchr_object_y[num] = (short)(app.gchr_object_y[num] + (app.gchr_spd_y[num] / 32));
 					if ((app.gchr_spd_y[num] / 32) == 0) {
-						app.gchr_y[num] = (short)(app.ply_act_mov_pos[tbl_wrk_idx + 1] - app.gchr_atr_size_y[num] / 2);
+						app.gchr_y[num] = (short)(app.ply_act_mov_pos[tbl_wrk_idx + 1] - (app.gchr_atr_size_y[num] - 1));
 					}
 					
 					if (num < 2) {

@@ -441,7 +441,7 @@ public partial class gameSystem {
                 // Reset on every corner, so the warp tests below never see a value left from a
                 // previous corner or call.
                 app.worp_ret = -1;
-                if (mode == 0 || ((int)app.map_data[mapX][mapY] & 4095 & 8192) != 0) {
+                if (mode == 0 || ((int)app.map_data[mapX][mapY] & 8192) != 0) {
                     // 会話かつ矢印lvいじったやつ
                     hit = this.gctrl_chr_idx_search(app, num, (short)chkX, (short)chkY, 128 | buttonFlg | mode);
                     if (hit != -1) {

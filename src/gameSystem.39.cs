@@ -85,7 +85,8 @@ public partial class gameSystem{
 
 	/// <summary>
 	/// Columns are: left, top, right and bottom cell bounds (inclusive), the area code built in
-	/// worp_pos_para_set, and a flag that must be 0 for the row to match.
+	/// worp_pos_para_set, and a flag that must be 0 for the row to match. A left bound of -1 ends the
+	/// table; a fall that matches no row reads the fall_worp_tbl row paired with it.
 	/// </summary>
 	int [][] fall_area_tbl = {
 		new int[]{3,	73,	3,	73,	17,	0},	//12
@@ -203,6 +204,7 @@ public partial class gameSystem{
 		new int[]{30,	81,	31,	84,	17,	0},
 		new int[]{30,	89,	37,	90,	17,	0},
 		new int[]{0,	0, 0,	0,	7,	0},
+		new int[]{-1,	0,	0,	0,	0,	0},	//end
 	};
 
 	/// <summary>
@@ -326,6 +328,7 @@ public partial class gameSystem{
 		new int[]{1,	21},
 		new int[]{3,	21,	162,	8},
 		new int[]{5,	82,	1599,	92,	29},
+		new int[]{0},	//end: no jump, back to the saved spot
 		new int[]{3,	47,	125,	8},
 		new int[]{5,	46,	1200,	44,	23},
 		new int[]{3,	39,	1663,	8},
@@ -739,14 +742,15 @@ void worp_pos_para_set(gameSystem.GameLib app,int num){
 	// A nonzero count means the fall is handled by a scripted map jump instead of a return to the
 	// saved spot.
 	if(app.makParCnt > 0){
+		// A column past the end of a shorter row reads 0.
 		for(tmp=0;tmp<3;tmp++){
-			app.makParDat[tmp] = (short)fall_worp_tbl[i][tmp+1];
+			app.makParDat[tmp] = (short)(tmp+1 < fall_worp_tbl[i].Length ? fall_worp_tbl[i][tmp+1] : 0);
 		}
 		if(app.makParCnt > 3){
 			// Packed as pos << 2 | direction, with pos 0 to 63. For 17 the direction is 1 and pos
 			// is 4; for 21 the direction is 1 and pos is 5. Values after column 4 are never read
 			// here, and the count is forced to 5 to match the two slots filled.
-			data = fall_worp_tbl[i][tmp+1];
+			data = tmp+1 < fall_worp_tbl[i].Length ? fall_worp_tbl[i][tmp+1] : 0;
 			int muki = data & 3;
 			int pos = (data >> 2) & 63;
 			app.makParDat[tmp] = (short)pos;

@@ -815,6 +815,6 @@ int chr_pyon_exec(GameLib app, int num) {
 			ret_v = 1;
 		}
 	}
-	return 0;
+	return ret_v;
 }
 }

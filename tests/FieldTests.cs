@@ -514,4 +514,113 @@ public class FieldTests
 			EndGame();
 		}
 	}
+
+	// While an effect other than 3..5 runs (effect 1, the hero's spin), the other characters still think: the town's
+	// NPC (character 2) given a target one cell right steps toward it.
+	[Fact]
+	public void AnEffectOtherThanThreeToFiveLeavesTheOtherCharactersMoving()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			app.ply_efe_num = 1;
+			app.ply_efe_cnt = 0;
+			app.gchr_object_x[2] = 240;
+			Call(player.Game, "gctrl_gchr_think", app, 2, 0);
+			Call(player.Game, "gctrl_gchr_think", app, 2, 0);
+			Assert.True(app.gchr_x[2] > 180);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Act 11, a fall (a move to the event point chr_eve_pos, then the drop), starts: the act flag and the character
+	// are set.
+	[Fact]
+	public void ActElevenStartsTheFall()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			app.chr_eve_pos_x = 180;
+			app.chr_eve_pos_y = 360;
+			Call(player.Game, "ply_act_init", app, (int)app.plyIdx, 11);
+			Assert.Equal((11, app.plyIdx), (app.ply_act_flg, app.ply_act_num));
+		} finally {
+			EndGame();
+		}
+	}
+
+	// Act 3 carries the NPC (60 high) toward the hero far to its right: the vertical speed is under a pixel a call, so
+	// y is set to the target at once, with the box's bottom row on it, and the move ends.
+	[Fact]
+	public void ACarryWithASlowVerticalSpeedSnapsToTheTargetAndEnds()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			app.gchr_x[2] = app.gchr_object_x[2] = 0;
+			app.gchr_x[0] = app.gchr_object_x[0] = 600;
+			app.gchr_y[0] = app.gchr_object_y[0] = 180;
+			Call(player.Game, "ply_act_init", app, 2, 3);
+			Assert.Equal(3, app.ply_act_flg);
+			Assert.InRange(app.gchr_spd_y[2], -31, 31);
+			for (int i = 0; i < 100 && app.ply_act_flg == 3; i++)
+				Call(player.Game, "ply_act_go", app, 2);
+			Assert.Equal(-1, app.ply_act_flg);
+			Assert.Equal(188 - 59, (int)app.gchr_y[2]);
+		} finally {
+			EndGame();
+		}
+	}
+
+	// The hero's check ahead (talk_chk mode 1) on a cell flagged 8192 searches by character index, which also finds the
+	// NPC that follows the hero (ply_npc), where the hit test elsewhere passes it by.
+	[Fact]
+	public void ACheckAheadOnAFlaggedCellFindsTheFollowingNpc()
+	{
+		Player player = NewGame(DataFolder());
+		try {
+			gameSystem.GameLib app = player.Game.gameLibWork;
+			app.gchr_y[2] = app.gchr_object_y[2] = 240;
+			app.ply_npc_num = 2;
+			app.ply_npc_img = app.scr_hensu[3705] = 5;
+			int Ahead() => (int)Call(player.Game, "talk_chk_sub", app, 0, (short)180, (short)300, (sbyte)1, 1, -1, -1);
+			Assert.Equal(-1, Ahead());
+			app.map_data[3][4] |= 8192;
+			Assert.Equal(2, Ahead());
+		} finally {
+			EndGame();
+		}
+	}
+
+	// A fall ends in worp_pos_para_set: in the town, which fall_area_tbl lists nowhere, the hero goes back to its saved
+	// spot (scene 6, no jump); at a listed spot (map 4 place 1, cell 13,69) its row's one parameter, label 196, is taken.
+	[Fact]
+	public void AFallReturnsTheHeroToItsSavedSpotOrTakesItsSpotsJump()
+	{
+		var (player, _) = Town();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		MethodInfo fell = typeof(gameSystem).GetMethod("worp_pos_para_set", All, new[] { typeof(gameSystem.GameLib), typeof(int) });
+		fell.Invoke(player.Game, new object[] { lib, 0 });
+		Assert.Equal((0, 6), (lib.makParCnt, lib.scr_hensu[6]));
+		lib.scr_hensu[299] = 4;
+		lib.scr_hensu[300] = 1;
+		lib.gchr_x[0] = 13 * 60;
+		lib.gchr_y[0] = 69 * 60;
+		fell.Invoke(player.Game, new object[] { lib, 0 });
+		Assert.Equal((1, 196, gameSystem.KEY_DIR_MENU), (lib.makParCnt, lib.makParDat[0], lib.scr_hensu[3]));
+	}
+
+	// A hop or height change in progress (gchr_add_z: 10 to go at 4 a call) reports itself as still moving.
+	[Fact]
+	public void AHeightChangeInProgressReportsMotion()
+	{
+		var (player, app) = Town();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		lib.gchr_add_z[2] = 10;
+		lib.gchr_add_zspd[2] = 4;
+		Assert.Equal(1, Call(player.Game, "chr_pyon_exec", app, 2));
+		Assert.Equal(4, lib.gchr_z[2]);
+	}
 }
