@@ -804,6 +804,7 @@ public partial class gameSystem
 		app.selGrp = 2;
 		app.selItm = 0;
 		app.selOptSta = 0;
+		kakin_sel_ctrl_init(app, 2);
 		app.menu_title = japan ? "ショップ" : "Shop";
 		add_menu(new Delegate(kakin_menu_ctrl), new Delegate(a => kakin_menu_draw(a, 0)), new Delegate(menu_kakin_ret));
 	}

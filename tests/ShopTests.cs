@@ -80,6 +80,19 @@ public class ShopTests : IDisposable
 		Assert.Equal(50, Points);
 	}
 
+	// The field's shortcut opens the ad removal page; its "No" (touch key 15) shows the top page's four rows, not the
+	// count the title's menu left (3).
+	[Fact]
+	public void TheShortcutsAdPageGoesBackToTheShopsFourRows()
+	{
+		Set(app, "selMax", 3);
+		Call(game, "menu_koukoku_clear_init", app);
+		Set(app, "joyTrg", 1L << 15);
+		Call(game, "kakin_menu_ctrl", app);
+		Assert.Equal(0, Get(app, "selSys"));
+		Assert.Equal(4, Get(app, "selMax"));
+	}
+
 	[Fact]
 	public void TheDailyStampIsGivenOnceADayAndItsRewardIsReadyUntilTaken()
 	{
