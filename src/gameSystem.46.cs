@@ -585,8 +585,8 @@ public partial class gameSystem
         }
 
 
-        // Size 4 also fills the slot below (+3), size 3 the slot to its left (−1), and sizes 8 and
-        // 2 take all nine. These rules match area_free_chk.
+        // Size 4 also fills the slot below (+3), size 3 the slot to its left (−1), size 2 the 2×2
+        // block from its slot (+1, +3, +4), and size 8 takes all nine. These rules match area_free_chk.
         if (size == 4)
         {
             app.area_emy_idx_tbl[area   ] = (sbyte)idx;
@@ -601,10 +601,10 @@ public partial class gameSystem
         }
         else if (size == 2)
         {
-            for (int i = 0; i < 9; i++)
-            {
-                app.area_emy_idx_tbl[i] = (sbyte)idx;
-            }
+            app.area_emy_idx_tbl[area   ] = (sbyte)idx;
+            app.area_emy_idx_tbl[area +1] = (sbyte)idx;
+            app.area_emy_idx_tbl[area +3] = (sbyte)idx;
+            app.area_emy_idx_tbl[area +4] = (sbyte)idx;
         }
         else if (size == 3)
         {

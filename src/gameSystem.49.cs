@@ -237,7 +237,7 @@ public partial class gameSystem {
 		float	ftime;
 		Animator	ani=GSYS.cobj_data_obj[i].GetComponent<Animator>();
 		AnimatorStateInfo	st=ani.GetCurrentAnimatorStateInfo(0);
-		ftime=st.length;
+		ftime=st.normalizedTime*st.length;
 		{
 			// -1 in column 1 means no second trigger. The _chk flags make each trigger fire once
 			// until they are cleared.

@@ -749,6 +749,7 @@ public partial class gameSystem
         GameObject b2 = now_act_ply_obj;
         string text = now_ply_motion_name;
         Vector3 vector = now_act_ply_pos;
+        Vector3 scale = now_act_ply_scale;
         // Occlusion culling is off while any effect request is outstanding.
         if (req_efe_idx != 0 || req_efe_idx2 != 0)
         {
@@ -801,13 +802,11 @@ public partial class gameSystem
                         {
                             efe_particle_set_sub(shared_data.efe_buff_data_efe_no[i], shared_data.efe_buff_data_x[i] / 100f, shared_data.efe_buff_data_y[i] / 100f, shared_data.efe_buff_data_z[i] / 100f, 180f, 1f, efe_buff_data_size[i], efe_buff_data_mk_wait[i] / -100f, efe_buff_hatudou_pos[i], efe_buff_target_pos[i], string.Empty, efe_buff_data_mode[i], flag2);
                         }
-                        if (efe_buff_data_act_mode[i] != 0)
-                        {
-                            now_act_ply_obj_idx = b;
-                            now_act_ply_obj = b2;
-                            now_ply_motion_name = text;
-                            now_act_ply_pos = vector;
-                        }
+                        now_act_ply_obj_idx = b;
+                        now_act_ply_obj = b2;
+                        now_ply_motion_name = text;
+                        now_act_ply_pos = vector;
+                        now_act_ply_scale = scale;
                         // Marks the slot as started so the next frame doesn't spawn it again. The
                         // slot itself stays occupied until efe_control frees it.
                         efe_buff_data_efe_file_no[i] = -1;

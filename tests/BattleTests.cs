@@ -107,6 +107,33 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AStartedEffectPutsBackTheCurrentActorAndItsScale()
+	{
+		// An effect made for one actor plays while another acts: the acting one's fields stand again after it.
+		var (game, app) = Fight(1);
+		game.now_act_ply_pos = new UnityEngine.Vector3(1, 2, 3);
+		game.now_act_ply_scale = new UnityEngine.Vector3(1, 1, 1);
+		Call(game, "efe_req", 0, 1, 0, 0, 0, 0, 0, 0, 1f, UnityEngine.Vector3.zero, UnityEngine.Vector3.zero);
+		game.now_act_ply_pos = new UnityEngine.Vector3(4, 5, 6);
+		game.now_act_ply_scale = new UnityEngine.Vector3(2, 2, 2);
+		Call(game, "draw_req_effect", 0, 500);
+		Assert.Equal(new UnityEngine.Vector3(4, 5, 6), game.now_act_ply_pos);
+		Assert.Equal(new UnityEngine.Vector3(2, 2, 2), game.now_act_ply_scale);
+	}
+
+	[Fact]
+	public void ASizeTwoMonsterTakesItsTwoByTwoBlockAndLeavesTheOthersPlaces()
+	{
+		// Monster 2 holds grid slot 2 (area 7); monster 1, of size 2, is placed at area 5 on the block 0, 1, 3, 4.
+		var (game, app) = Fight(2);
+		Call(game, "area_data_del", app, -1);
+		Call(game, "area_emy_idx_set", app, 7, 2, 1);
+		Assert.Equal(1, Call(game, "area_free_chk", app, 2, 0));
+		Call(game, "area_emy_idx_set", app, 5, 1, 2);
+		Assert.Equal(new sbyte[] { 1, 1, 2, 1, 1, -1, -1, -1, -1 }, app.area_emy_idx_tbl[..9]);
+	}
+
+	[Fact]
 	public void BeatenSidesAreCountedAndALevelUpRaisesTheStats()
 	{
 		var (game, app) = Fight(2);

@@ -122,8 +122,9 @@ namespace UnityEngine
 	{
 		internal AnimatorStateInfo(int hash) { nameHash = hash; length = 0; }
 		public int nameHash { get; }
-		// Blank controllers hold no clips, so every state is 0 seconds long.
+		// Blank controllers hold no clips, so every state is 0 seconds long and at its start.
 		public float length { get; }
+		public float normalizedTime { get; }
 	}
 
 	public class RuntimeAnimatorController : Object
