@@ -493,6 +493,7 @@ public partial class gameSystem{
 		if(re_sub > 0){
 			if(soubi_status_chk(app,app.plyIdx,0xd000) == 0){
 				re_sub = 0;
+				app.spike_time = 0;
 			}else{
 				re_sub--;
 				app.spike_time = re_sub;

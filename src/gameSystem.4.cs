@@ -313,8 +313,8 @@ public partial class gameSystem {
 					}
 					if(dbg_airship_muki_kaiten_flag == 0) {
                         gchr_draw_chr(app,xchr_dat_idx,x,y,(short)pat,alpha,rgb_alpha,0,0);
-						chr_draw_scale_half_flg = 0;
 					}
+					chr_draw_scale_half_flg = 0;
 	                app.trans_mode = 0;
 				}
 				// Additive passes are repeated gchr_blend_add_cnt times, each at

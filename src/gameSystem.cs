@@ -214,7 +214,7 @@ public partial class gameSystem
 				if (num4 > app.map_cel_size / 2)
 				{
 					app.mini_scr_x += num4 - app.map_cel_size / 2;
-					if (app.mini_scr_x > app.scr_max_x - app.scr_put_dot_size_x)
+					if (app.mini_scr_x > app.scr_max_x - app.mini_scr_put_dot_size_x)
 					{
 						app.mini_scr_x = app.scr_max_x - app.mini_scr_put_dot_size_x;
 					}

@@ -83,6 +83,21 @@ public class FieldTests
 		Assert.Equal(420, Field<int>(app, "scr_now_x"));
 	}
 
+	// The mini-map follows the hero to the far edge by its own width: at 200 wide against the view's 300, a hero at
+	// 560 moves it from 300 to 430, short of its limit 720 - 200, where the view's width would pin it at 520 early.
+	[Fact]
+	public void TheMiniMapStopsAtTheMapsEdgeByItsOwnWidth()
+	{
+		var (player, app) = Town();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		lib.scr_put_dot_size_x = 300;
+		lib.mini_scr_put_dot_size_x = 200;
+		lib.scr_x = 420;
+		lib.mini_scr_x = 300;
+		Call(player.Game, "scroll_map", app, 560, lib.scr_y + lib.scr_put_dot_size_y / 2);
+		Assert.Equal(430, lib.mini_scr_x);
+	}
+
 	// A hero of one cell at (4, 4): the leading corners of each facing (move_point_tbl) decide a step; ground lets it
 	// on, the wall at x 6 stops it one pixel into that cell, as does the border at y 0 going up.
 	[Fact]
@@ -610,6 +625,35 @@ public class FieldTests
 		lib.gchr_y[0] = 69 * 60;
 		fell.Invoke(player.Game, new object[] { lib, 0 });
 		Assert.Equal((1, 196, gameSystem.KEY_DIR_MENU), (lib.makParCnt, lib.makParDat[0], lib.scr_hensu[3]));
+	}
+
+	// A spike timer left running (5) when the spikes are taken off ends: after the call that finds them gone, the next
+	// one reports no spikes.
+	[Fact]
+	public void ASpikeTimerEndsWhenTheSpikesAreTakenOff()
+	{
+		var (player, app) = Town();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		lib.spike_time = 5;
+		Call(player.Game, "spike_chk", app);
+		Assert.Equal(0, lib.spike_time);
+		Assert.False((bool)Call(player.Game, "spike_chk", app));
+	}
+
+	// A character of image 92 high enough for the top layer (z of 48 pixels) is queued there, half scale; the flag is
+	// left off after it, so the characters drawn next are drawn at full size.
+	[Fact]
+	public void AnAirshipQueuedToTheTopLayerLeavesTheHalfScaleFlagOff()
+	{
+		var (player, app) = Town();
+		gameSystem.GameLib lib = player.Game.gameLibWork;
+		lib.gchr_image_num[2] = 92;
+		lib.gchr_x[2] = lib.gchr_y[2] = 180;
+		lib.gchr_flg[2] = 0;
+		lib.gchr_z[2] = 48 * 4096;
+		Call(player.Game, "gchr_disp", app, 2);
+		Assert.Equal(2, lib.top_draw_cnt);
+		Assert.Equal(0, Field<int>(player.Game, "chr_draw_scale_half_flg"));
 	}
 
 	// A hop or height change in progress (gchr_add_z: 10 to go at 4 a call) reports itself as still moving.
