@@ -8,7 +8,7 @@ public partial class gameSystem
     // slot by: weapon 1 and armour 2 (get_have_item_num's bits for 514 and 522), slot 2 4 (no equipment row has it), and
     // 512 for both accessory places, 530 and 466 (ijyou_soubi_chk keeps accessories 300..399 in each): their lists scan
     // every item, and the first rows (items 0..20: the capsules 0 and 1 hold 10) hold the accessory bit 8, as every bit
-    // up to 256, so the accessory rows hold 512 beside their 8, and item_soubi_sub's kind 8 is no slot's.
+    // up to 256, so the accessory rows hold 512 beside their 8, and item_soubi_sub's accessory test is 512.
     private int[] soubi_type_tbl = { 0, 1, 2, 3, 4 };
     private int[] item_type_tbl = { 1, 2, 4, 512, 512 };
     /// <summary>
@@ -64,7 +64,7 @@ public partial class gameSystem
                     app.efe_wait_pha = 0;
                     app.efe_draw_flg = 0;
                 }
-                if (app.efe_end_next_pha != 0) {
+                if (app.efe_end_next_pha > 0) {
                     app.gamPha = app.efe_end_next_pha;
                     app.efe_end_next_pha = -1;
                     if ((app.efe_draw_flg & 127) == 14) {
@@ -362,7 +362,7 @@ public partial class gameSystem
                 app.scr_hensu[1734 + soubi_chr] = (short)(newItemFull >> 16 & 65535);
             }
         }
-        if (itemType == 8) {
+        if (itemType == 512) {
             this.ace_soubi_hensu_chk(app);
         }
         this.all_stat_add(app, soubi_chr, hp_mode);
@@ -896,8 +896,8 @@ public partial class gameSystem
     }
     /// <summary>
     /// Runs once: map_item_max_tbl_cnt 0 means not built, and -1 means built from empty data. Each
-    /// tbox_data record is 14 shorts starting with the map number. A box is counted when either of
-    /// the next two shorts is non-zero.
+    /// tbox_data record is 14 shorts starting with the map number, and a -1 map number ends the data.
+    /// A box is counted when either of the next two shorts is non-zero.
     /// </summary>
     private void get_map_item_init(gameSystem.GameLib app) {
         int i = 0;
@@ -909,7 +909,7 @@ public partial class gameSystem
                 this.map_item_max_tbl[i] = 0;
             }
             i = 0;
-            while (i < this.tbox_data.Length && (this.tbox_data[i] != -1 || i + 1 < this.tbox_data.Length)) {
+            while (i < this.tbox_data.Length && (this.tbox_data[i] != -1 && i + 1 < this.tbox_data.Length)) {
                 int mapNo = (int)this.tbox_data[i];
                 int data1 = (int)this.tbox_data[i + 1];
                 int data2 = (int)this.tbox_data[i + 2];

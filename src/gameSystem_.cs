@@ -52,7 +52,7 @@ public partial class gameSystem
         //フラグ用
         if (flg == 1 || flg == 4) {
             if (num == 0) {
-                num = app.scr_hensu[(int)SCR_HENSU.SCR_HENSU_302];
+                w_num = num = app.scr_hensu[(int)SCR_HENSU.SCR_HENSU_302];
                 app.scr_hensu[(int)SCR_HENSU.SCR_HENSU_302] = 0;
             }
         }

@@ -341,6 +341,72 @@ public class EventTests : IDisposable
 		Assert.Equal(0, app.scr_flg[20]);
 	}
 
+	// A script's item gift of number 0 (flag 1) gives the item that variable 302 names, here item 1, and names that one
+	// in variable 288 (group 0, item 1); the variable is used up.
+	[Fact]
+	public void AnItemGiftOfNumberZeroGivesTheItemThatVariable302Names()
+	{
+		player = new Player();
+		player.Step();
+		app = player.Game.gameLibWork;
+		app.scr_hensu[302] = 1;
+		app.item_chk_cnt = 1;
+		Call("item_chk", app, 0, 1);
+		Assert.Equal((0, 1, 1, 0), (Held(0), Held(1), (int)app.scr_hensu[288], (int)app.scr_hensu[302]));
+	}
+
+	// A script command whose last number is empty (\H=200,;) stores 0 there: variable 200 becomes 0; a message game's
+	// empty last number (\(G=4,P=)) is read as well, and the talk goes on.
+	[Fact]
+	public void AScriptCommandWhoseLastNumberIsEmptyStoresZero()
+	{
+		NewGame("\\N=26;Hi.\\H=200,;\\K\\(G=4,P=)\\K\\N=26;Bye.\\E");
+		app.scr_hensu[200] = 7;
+		TalkToNpc();
+		Assert.Equal("Hi.", app.scr_msg[0]);
+		Assert.Equal(0, app.scr_hensu[200]);
+		Next();
+		Until(() => app.scr_msg_wait != 0, 10);
+		Assert.Equal("Bye.", app.scr_msg[0]);
+		Assert.Null(player.LastError);
+	}
+
+	// An effect that ends once the next phase has been taken (efe_end_next_pha -1, until the world map's start reads
+	// it) leaves the phase as it is.
+	[Fact]
+	public void AnEffectEndingAfterTheNextPhaseWasTakenLeavesThePhase()
+	{
+		player = new Player();
+		player.Step();
+		app = player.Game.gameLibWork;
+		app.gamPha = 13;
+		app.efe_end_next_pha = -1;
+		app.efe_draw_flg = 3;
+		app.efe_draw_st_time = 10;
+		app.efe_draw_time = 1;
+		Assert.True((bool)Call("disp_efe_ctrl_sub", app));
+		Assert.Equal((13, -1), (app.gamPha, (int)app.efe_end_next_pha));
+	}
+
+	// The treasure data ends at a -1 map number: map 0's record before it counts one box, the map 1 record after it none.
+	[Fact]
+	public void TheTreasureDataEndsAtItsMinusOneMapNumber()
+	{
+		player = new Player();
+		player.Step();
+		app = player.Game.gameLibWork;
+		short[] data = new short[42];
+		data[1] = data[2] = 3;
+		data[14] = -1;
+		data[28] = 1;
+		data[29] = data[30] = 4;
+		typeof(gameSystem).GetField("tbox_data", All).SetValue(player.Game, data);
+		player.Game.map_item_max_tbl_cnt = 0;
+		Call("get_map_item_init", app);
+		int[] perMap = (int[])typeof(gameSystem).GetField("map_item_max_tbl", All).GetValue(player.Game);
+		Assert.Equal((1, 0, 1), (perMap[0], perMap[1], player.Game.tbox_all_box_cnt));
+	}
+
 	int Gold => (int)Call("sint_get", app, app.scr_hensu, 308);
 	int Held(int item) => (int)Call("item_get", app, item);
 	object Call(string name, params object[] args) => typeof(gameSystem).GetMethod(name, All).Invoke(player.Game, args);
