@@ -712,10 +712,9 @@ public partial class gameSystem
 			int err_chk = 0;
 			try
 			{
-				// OpenOrCreate does not truncate, so an existing file longer than len keeps its
-				// old bytes past len. A failing Close also counts as a failed attempt, and the
-				// whole write is repeated, up to 5 tries.
-				fout = new FileStream(mem_path + fname, FileMode.OpenOrCreate, FileAccess.Write);
+				// Create truncates, so the file holds exactly len bytes. A failing Close also counts
+				// as a failed attempt, and the whole write is repeated, up to 5 tries.
+				fout = new FileStream(mem_path + fname, FileMode.Create, FileAccess.Write);
 				fout.Write(w, 0, len);
 			}
 			catch (Exception ex)
@@ -827,7 +826,7 @@ public partial class gameSystem
 			int err_chk = 0;
 			try
 			{
-				fout = new FileStream(mem_path + fname, FileMode.OpenOrCreate, FileAccess.Write);
+				fout = new FileStream(mem_path + fname, FileMode.Create, FileAccess.Write);
 				fout.Write(w, 0, len);
 			}
 			catch (Exception ex)

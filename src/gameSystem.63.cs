@@ -657,7 +657,8 @@ public partial class gameSystem
 				// タッチ開始
 				case TouchPhase.Began:
 				// Began and Stationary both count as down. The down event (code 0) goes only to
-				// slots whose old_mv_x is still -1, so each touch gets it once.
+				// slots whose old_mv_x is still -1, so each touch gets it once, and not to a touch
+				// ending this frame.
 				case TouchPhase.Stationary:
 					// タッチ状態を初期化
 					for( int t = 0 ; t < 3 ; t++ )
@@ -670,7 +671,7 @@ public partial class gameSystem
 						x = key_newx[ t ];
 						y = key_newy[ t ];
 						idx = key_newidx[ t ];
-						if( idx != -1 )
+						if( idx != -1 && Input.GetTouch( t ).phase < TouchPhase.Ended )
 						{
 							key_flgp[ t ] = 1;
 						}
@@ -735,7 +736,7 @@ public partial class gameSystem
 							idx = key_newidx[ t ];
 							if( idx != -1 )
 							{
-								key_flgp[ t ] = 0;
+								key_flgp[ idx ] = 0;
 							}
 						}
 						if( key_newidx[ idxn ] != -1 )
@@ -745,9 +746,9 @@ public partial class gameSystem
 						// タッチ状態の設定
 						for( int t = 0 ; t < 3 ; t++ )
 						{
-							if( key_flgp[ t ] != 0 && key_newidx[ t ] != -1 && old_mv_x[ key_newidx[ t ] ] != -1 )
+							if( key_flgp[ t ] != 0 && old_mv_x[ t ] != -1 )
 							{
-								onTouchEventSub( key_newidx[ t ] , old_mv_x[ t ] , old_mv_y[ t ] , 1 );
+								onTouchEventSub( t , old_mv_x[ t ] , old_mv_y[ t ] , 1 );
 								cnt--;
 							}
 						}
@@ -757,7 +758,7 @@ public partial class gameSystem
 						idx = key_newidx[ idxn ];
 						if( idx != -1 && old_mv_x[ idx ] != -1 )
 						{
-							onTouchEventSub( idx , old_mv_x[ idxn ] , old_mv_y[ idxn ] , 1 );
+							onTouchEventSub( idx , old_mv_x[ idx ] , old_mv_y[ idx ] , 1 );
 						}
 					}
 					set_last_touch_pos( key_newidx[ i ] , key_newx[ i ] , key_newy[ i ] );

@@ -439,9 +439,6 @@ private int dram_button_ctrl(int drag_id, ref int list_start, ref int list_idx, 
 				            if ((m_wk_y % m_height) != 0) {
 		                        drag_btn_idx[drag_id] += (int)m_r;
 							}
-						    if (drag_btn_idx[drag_id] >= drag_btn_list_all_num[drag_id]) {
-				                drag_btn_idx[drag_id] -= m_all_num;
-				            }
 					        m_wk_y = m_height + (m_wk_y % m_height);
 					        drag_btn_hosei_addy[drag_id] = -10;
 				        } else {
@@ -471,6 +468,9 @@ private int dram_button_ctrl(int drag_id, ref int list_start, ref int list_idx, 
 				        m_add_posy = drag_btn_hoseiy[drag_id];
 						m_dcnt = 1;
 	                }
+					if (drag_btn_idx[drag_id] >= drag_btn_list_all_num[drag_id]) {
+		                drag_btn_idx[drag_id] -= m_all_num;
+		            }
 				}
 			}
 	    } else if ((m_mv_mode >= 2) && (m_mv_mode <= KEY_DIR_3)) {

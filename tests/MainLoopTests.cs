@@ -187,6 +187,47 @@ public class MainLoopTests : IDisposable
 		}
 	}
 
+	// The touch events (kind, x, y) that one pass of the frame's touch reading adds: 0 down, 2 up.
+	static System.Collections.Generic.List<int[]> TouchEvents(gameSystem game)
+	{
+		int swap = game.sys_touch_swap, count = game.sys_touch_on_cnt[swap];
+		game.onTouchEvent();
+		var events = new System.Collections.Generic.List<int[]>();
+		for (; count != game.sys_touch_on_cnt[swap]; count = (count + 1) % gameSystem.SYS_TOUCH_MAX)
+			events.Add(new[] { game.sys_touch_on_buff[swap, count, 0], game.sys_touch_on_buff[swap, count, 1], game.sys_touch_on_buff[swap, count, 2] });
+		return events;
+	}
+
+	// Fingers 1 then 0 touch down, so finger 1 comes first in the touch list. A lifted finger's release (2) is its own
+	// and lies where it touched down (events from the top left of the 640x960 area): finger 1 lifted as finger 0 touches
+	// down, finger 0 lifted while finger 1 stays held, and finger 1 lifted while finger 0 stays, with no new press for it.
+	[Fact]
+	public void ALiftedFingersReleaseIsItsOwnAtItsOwnPlace()
+	{
+		Player TwoFingers(bool bothDown)
+		{
+			Player started = new Player();
+			started.Step();
+			started.Touch("down", 100, 800, 1);
+			TouchEvents(started.Game);
+			started.Touch("down", 500, 200, 0);
+			if (bothDown) TouchEvents(started.Game);
+			return started;
+		}
+		Player player = TwoFingers(false);
+		player.Touch("up", 100, 800, 1);
+		Assert.Equal(new[] { new[] { 2, 100, 160 }, new[] { 0, 500, 760 } }, TouchEvents(player.Game));
+
+		player = TwoFingers(true);
+		player.Touch("up", 500, 200, 0);
+		Assert.Equal(new[] { new[] { 2, 500, 760 } }, TouchEvents(player.Game));
+		Assert.NotEqual(-1, player.Game.old_mv_x[1]);		// finger 1 still held
+
+		player = TwoFingers(true);
+		player.Touch("up", 100, 800, 1);
+		Assert.Equal(new[] { new[] { 2, 100, 160 } }, TouchEvents(player.Game));
+	}
+
 	// Elapsed time in milliseconds (the play time's clock) after one frame of 1/60 s.
 	[Fact]
 	public void TheMillisecondClockCountsTheFirstFramesMilliseconds()

@@ -79,6 +79,25 @@ public class SaveTests : IDisposable
 		Assert.Equal(-1, Call(game, "data_idx_load", app, Field<sbyte[]>(app, "any_buff"), 1, 256));
 	}
 
+	// A record saved shorter than the file already under its number or name (an earlier, longer save) reads back in
+	// the next player at its own length, with nothing of the old file left past it.
+	[Fact]
+	public void AShorterSaveOverALongerOneReadsBackAtItsOwnLength()
+	{
+		var (game, app) = Restart();
+		sbyte[] longer = new sbyte[32], shorter = { 1, 2, 3, 4, 5, 6, 7, 8 };
+		Call(game, "data_idx_save", app, longer, 5, 0, 32);
+		Call(game, "data_idx_save", app, shorter, 5, 0, 8);
+		Call(game, "setRecordName", app, "record", longer, 32);
+		Call(game, "setRecordName", app, "record", shorter, 8);
+
+		(game, app) = Restart();
+		sbyte[] read = new sbyte[32];
+		Assert.Equal(8, Call(game, "data_idx_load", app, read, 5, 32));
+		Assert.Equal(8, Call(game, "getRecordName", app, "record", read, 32));
+		Assert.Equal(shorter, read[0..8]);
+	}
+
 	// A slot saved in one player is loaded from the next one's title with the keyboard (U down, H right, K decide):
 	// Continue opens the load list, right pages to slot 2, decide asks, right moves the answer to yes, and decide
 	// loads it: play starts again on the map load with the slot's party and names and the slot kept as the last one used.

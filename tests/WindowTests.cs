@@ -159,6 +159,37 @@ public class WindowTests
 		Assert.Equal(0, Up(1));
 	}
 
+	// A roll of six entries, 40 high, three rows seen: a finger drags it and lifts with under half a row left over. Up
+	// one row and 5 from the last entry wraps to the first; down 10 from the first snaps back to it. Either way the
+	// index stays inside the list.
+	[Fact]
+	public void ADragEndingUnderHalfARowKeepsTheRollsIndexInsideTheList()
+	{
+		Player player = new Player();
+		player.Step();
+		object game = player.Game;
+		int Drag(int index, int distance)
+		{
+			short listCount = 6;
+			Call(game, "dram_roll_init", 0, 1, 640, 960, new short[] { 0, 1, 2, 3, 4, 5 }, null, null, 100, 40, listCount, 3, index, 1);
+			Call(game, "dram_area_set", 0, 0, 0, 0, 0, 640, 960);
+			((int[])Get(game, "drag_wait"))[0] = 0;
+			Call(game, "touch_pos_clr");
+			object[] arguments = { 0, 0, 0, false, 0L };
+			for (int step = 0; step <= 3; step++) {
+				player.Touch(step == 0 ? "down" : "move", 320, 480 + distance * step / 3);
+				Call(game, "onTouchEvent");
+				Call(game, "dram_button_ctrl", arguments);
+			}
+			player.Touch("up", 320, 480 + distance);
+			Call(game, "onTouchEvent");
+			Call(game, "dram_button_ctrl", arguments);
+			return (int)arguments[1];
+		}
+		Assert.Equal(0, Drag(5, 45));
+		Assert.Equal(0, Drag(0, -10));
+	}
+
 	// A glyph queued under the draw offset (88 down) keeps it and its own request number as depth when the glyphs are
 	// placed at the flush, after the offset was cleared and another glyph was queued.
 	[Fact]
