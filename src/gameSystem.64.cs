@@ -957,7 +957,7 @@ public partial class gameSystem {
 				if (sys_button_key[no2, 0] != -1) {
 					// 近くにあるキーを離し扱いにする
 					int dx, dy;
-					dx = dy = 9999;
+					dx = dy = 0;
 					if (xw < sys_button_key[no2, 0]) {
 						dx = (int)(sys_button_key[no2, 0] - (xw));
 					} else if (xw > (sys_button_key[no2, 0]+ sys_button_key[no2, 2])) {

@@ -38,7 +38,7 @@ public partial class gameSystem {
             sz = 1;
             }
         // ｙ軸
-        degxyz[ 0 ] = ( short )( line_rad_get( 0 ,  0 ,  x , ( int )( sy * Mathf.Sqrt( ( float )( x * x + z * z ) ) ) * 180 ) / PI );
+        degxyz[ 0 ] = ( short )( line_rad_get( 0 ,  0 ,  x , ( int )( sy * Mathf.Sqrt( ( float )( x * x + z * z ) ) ) ) * 180f / PI );
         // Each angle is shifted by 180 and wrapped into 0..359. In C#, % keeps a negative value
         // negative, hence the loop before it.
         degxyz[ 0 ] += 180;

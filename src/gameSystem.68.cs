@@ -794,7 +794,7 @@ public partial class gameSystem {
 						if(add_idx){
 							if(icade_not_flip_flg == 0) {
 							// The emitted bit is taken from column 11.
-							long join = 1 << (int)(sys_button_key[i, 11]);
+							long join = 1L << (int)(sys_button_key[i, 11]);
 							if(icade_btn_on_cnt > 0) {
 							gameLibWork.joy |= join;
 							gameLibWork.joyAdd |= join;
@@ -1027,7 +1027,7 @@ public partial class gameSystem {
 			if(idx != -1) {
 				tmp = (int)(sys_button_key[idx, 11]);
 				if(tmp != 0) {
-					re = (1 << tmp);
+					re = (1L << tmp);
 				}
 			}
 		}

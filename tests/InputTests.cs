@@ -354,6 +354,49 @@ public class InputTests : IDisposable
 		Input.SetAxis("AndroidDpadX", 0);
 	}
 
+	// A key (20, at 100..160 both ways) held by one finger while a second touches down on no key (which drops the first's
+	// remembered key) is let go when the first lifts 10 to its right, level with it and on no key: the key is near.
+	[Fact]
+	public void AKeyLetGoOfJustBesideItIsReleased()
+	{
+		var (player, _) = Title(RuntimePlatform.Android);
+		gameSystem game = player.Game;
+		int[] held = (int[])typeof(gameSystem).GetField("sys_button_set_idx", All).GetValue(null);
+		Call(game, "sys_key_req", 20, 100, 100, 60, 60, 1, 2);
+		Call(game, "sys_key_button_on", 130, 130, 1);
+		Call(game, "sys_key_button_on", 400, 300, 1);
+		Assert.Equal(gameSystem.SYS_KEY_BUTTON_ON, held[20]);
+		Call(game, "sys_key_button_off", 170, 130, 1);
+		Assert.Equal(-1, held[20]);
+	}
+
+	// A key numbered 32 or more (40) gives its own bit of the 64: pressed by the cursor (sys_key_chk) and asked by its
+	// tag (7, the up direction's).
+	[Fact]
+	public void AKeyNumberedPast31GivesItsOwnBit()
+	{
+		var (player, o) = Title(RuntimePlatform.Android);
+		gameSystem game = player.Game;
+		gameSystem.GameLib app = (gameSystem.GameLib)o;
+		Call(game, "sys_key_req_num_tag", 0, 7);
+		Call(game, "sys_key_req", 40, 100, 100, 60, 60, 1, 1);
+		game.icade_btn_on_cnt = 2;
+		app.joyTrg = 0;
+		Call(game, "sys_key_chk", 130, 130, 1);
+		Assert.Equal(1L << 40, app.joyTrg);
+		Assert.Equal(1L << 40, Call(game, "dim_key_tag_joy_get", 7));
+	}
+
+	// The tilt's first angle (about y) of a reading half right and half up is 45 degrees, 225 once shifted by 180.
+	[Fact]
+	public void TheTiltsFirstAngleIsInDegrees()
+	{
+		var (player, _) = Title(RuntimePlatform.Android);
+		short[] degrees = new short[3];
+		player.Game.sys_katamuki_deg_calc(new gameSystem.KATAMUKI { x = 0.5f, y = 0.5f }, degrees);
+		Assert.Equal(225, degrees[0]);
+	}
+
 	[Fact]
 	public void TheBackKeyOpensTheQuitDialog()
 	{
