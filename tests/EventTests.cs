@@ -24,6 +24,14 @@ public class EventTests : IDisposable
 	}
 
 	// A new game on data/, with the NPC's messages replaced by label 5's talk when one is given.
+	// A player one frame past its start, before the title.
+	void Started()
+	{
+		player = new Player();
+		player.Step();
+		app = player.Game.gameLibWork;
+	}
+
 	void NewGame(string talk = null)
 	{
 		string d = AppContext.BaseDirectory;
@@ -319,9 +327,7 @@ public class EventTests : IDisposable
 	[Fact]
 	public void ALabelSearchPassesAMarkerWhoseDigitsEndInText()
 	{
-		player = new Player();
-		player.Step();
-		app = player.Game.gameLibWork;
+		Started();
 		byte[] s = System.Text.Encoding.ASCII.GetBytes("\\1x\\5\0Hi").Concat(new byte[] { 0xff, 0xfc }).ToArray();
 		Buffer.BlockCopy(s, 0, app.scr_data, 0, s.Length);
 		Assert.Equal(6, Call("chk_scr_msg", app, 0, 5));
@@ -331,9 +337,7 @@ public class EventTests : IDisposable
 	[Fact]
 	public void ARandomDrawOfOneValueOtherThanTheCurrentEnds()
 	{
-		player = new Player();
-		player.Step();
-		app = player.Game.gameLibWork;
+		Started();
 		app.scr_flg[20] = 0;
 		var draw = new System.Threading.Thread(() => Call("flg_hen_rnd_set", app, 0, 20, 1, -2)) { IsBackground = true };
 		draw.Start();
@@ -346,9 +350,7 @@ public class EventTests : IDisposable
 	[Fact]
 	public void AnItemGiftOfNumberZeroGivesTheItemThatVariable302Names()
 	{
-		player = new Player();
-		player.Step();
-		app = player.Game.gameLibWork;
+		Started();
 		app.scr_hensu[302] = 1;
 		app.item_chk_cnt = 1;
 		Call("item_chk", app, 0, 1);
@@ -376,9 +378,7 @@ public class EventTests : IDisposable
 	[Fact]
 	public void AnEffectEndingAfterTheNextPhaseWasTakenLeavesThePhase()
 	{
-		player = new Player();
-		player.Step();
-		app = player.Game.gameLibWork;
+		Started();
 		app.gamPha = 13;
 		app.efe_end_next_pha = -1;
 		app.efe_draw_flg = 3;
@@ -392,9 +392,7 @@ public class EventTests : IDisposable
 	[Fact]
 	public void TheTreasureDataEndsAtItsMinusOneMapNumber()
 	{
-		player = new Player();
-		player.Step();
-		app = player.Game.gameLibWork;
+		Started();
 		short[] data = new short[42];
 		data[1] = data[2] = 3;
 		data[14] = -1;
