@@ -148,7 +148,7 @@ public partial class gameSystem
 			zoom = 50;
 		}
 		if (alpha == 1) {
-			a = KEY_DIR_ANA_ALL;
+			a = 50;
 		}
 		this.SprReqSub(shared_data.all_img[idx], x, y, work[0], work[1], work[2], work[3], 0, 0, zoom, zoom, (app.trans_mode & 3) * 90, -1, 0, a, 100);
 	}
